@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using ComtradeLib;
+using GraphikaZones;
+
+namespace DiagramsOscilograms
+{
+    public partial class SignalsSettings : Form
+    {
+        public class Signal
+        {
+            //класс сигнала=> тип, цвет
+            public enum type
+            {
+                signal,
+                contact
+            }
+            public type SignalType;
+            public System.Drawing.Color SignalColor = System.Drawing.Color.Black;
+            public Signal()
+            {
+
+            }
+        }
+        List<Signal> SignalsList = new List<Signal>();
+
+        List<ComboBox> CBL = new List<ComboBox>();
+
+        OSC_Form gfmf;
+
+        public SignalsSettings(OSC_Form fmf)
+        {
+            gfmf = fmf;
+            InitializeComponent();
+
+        }
+
+
+
+
+        private void numericUpDown1_ValueChanged(object sender, EventArgs e)
+        {
+            RefreshTable();
+
+        }
+
+        private void RefreshTable()
+        {
+
+            FillTheTable(gfmf.GZ.StructOb);
+
+        }
+
+        private void FillTheTable(GraphikaZones.Structures StructOb)
+        {
+
+            dataGridView1.RowCount = 0;
+
+            for (int i = 0; i < StructOb.SignalsSeriesList.Count; i++)
+            {
+
+                if (StructOb.SignalsSeriesList.Count > i && (int)StructOb.SignalsSeriesList[i].dattype == 0)//если сигнал - аналоговый
+                {
+                    DataGridViewRow dr = new DataGridViewRow();
+
+                    DataGridViewComboBoxCell cb = new DataGridViewComboBoxCell();
+                    // CreateCells builds text-box cells from the columns, so the combo cells for
+                    // type and phase have to replace them afterwards.
+                    dr.CreateCells(this.dataGridView1);
+                    // The item order matters: the phase lookup below picks items by index 0 to 6.
+                    cb.Items.AddRange(new String[] { "A", "B", "C", "N", "AB", "BC", "CA" });
+                    dr.Cells[3] = cb;
+
+                    // Matching ignores case. A phase of any other length or spelling leaves the
+                    // cell empty.
+                    string ph = StructOb.SignalsSeriesList[i].Phase.ToLower();
+                    if (ph.Length == 1)
+                    {
+                        if (ph[0] == 'a') { dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[0]; }
+                        if (ph[0] == 'b') { dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[1]; }
+                        if (ph[0] == 'c') {  dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[2]; }
+                        if (ph[0] == 'n') { dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[3]; }
+                    }
+                    if (ph.Length == 2)
+                    {
+                        if (ph[0] == 'a' && ph[1] == 'b') { dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[4]; }
+                        if (ph[0] == 'b' && ph[1] == 'c') { dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[5]; }
+                        if (ph[0] == 'c' && ph[1] == 'a') { dr.Cells[3].Value = ((DataGridViewComboBoxCell)dr.Cells[3]).Items[6]; }
+                    }
+
+                    DataGridViewComboBoxCell cb1 = new DataGridViewComboBoxCell();
+                    cb1.Items.AddRange(new String[] { "I", "U" });
+                    dr.Cells[1] = cb1;
+                    // The type column is hidden and always starts at "I", so saving writes "I" to
+                    // IUtype for every row.
+                    dr.Cells[1].Value = ((DataGridViewComboBoxCell)dr.Cells[1]).Items[0];
+
+
+                    dataGridView1.Rows.Add(dr);
+
+                    dataGridView1[0, i].Value = StructOb.SignalsSeriesList[i].name;
+                    dataGridView1[2, i].Style.BackColor = StructOb.SignalsSeriesList[i].cvet;
+                    // The selection colour is 90% of the background, truncated. For example,
+                    // (255,100,50) gives (229,90,45), so a selected colour cell still shows its
+                    // hue.
+                    dataGridView1[2, i].Style.SelectionBackColor = Color.FromArgb(
+                        (int)(dataGridView1[2, i].Style.BackColor.R * 0.9),
+                        (int)(dataGridView1[2, i].Style.BackColor.G * 0.9),
+                        (int)(dataGridView1[2, i].Style.BackColor.B * 0.9));
+                    // The hidden column keeps PotokId, which is read back on save to find the
+                    // signal's stream.
+                    dataGridView1[4, i].Value = StructOb.SignalsSeriesList[i].PotokId;
+                }
+            }
+        }
+
+        private void numericUpDown2_ValueChanged(object sender, EventArgs e)
+        {
+            RefreshTable();
+        }
+
+        private void SignalsSettings_Load(object sender, EventArgs e)
+        {
+
+            RefreshTable();
+        }
+
+
+        private void PhasesCount_ValueChanged(object sender, EventArgs e)
+        {
+            RefreshTable();
+        }
+
+
+
+        private void SetComplete(object sender, EventArgs e)
+        {
+            Dictionary<int, int> SSL = new Dictionary<int, int>();
+
+            // SSL maps each PotokId to the list index of its first signal. Later signals with the
+            // same id are not added.
+            for (int i = 0; i < gfmf.GZ.StructOb.SignalsSeriesList.Count; i++)
+            {
+                bool contains = false;
+                for (int k = 0; k < SSL.Count; k++)
+                {
+                    if (SSL.ContainsKey(gfmf.GZ.StructOb.SignalsSeriesList[i].PotokId))
+                    {
+                       contains = true;
+                    }
+                }
+                if (SSL.Count == 0 || !contains)
+                {                    
+                    SSL.Add(gfmf.GZ.StructOb.SignalsSeriesList[i].PotokId, i);
+                }
+            }
+
+
+
+
+            for (int i = 0; i < dataGridView1.RowCount; i++)
+            {
+                // If a row has an unknown id, a null cell or an index outside the list, the
+                // exception ends that row. Fields already assigned stay written, and the other
+                // rows are still saved.
+                try
+                {
+                    int k = SSL[Convert.ToInt16(dataGridView1[4, i].Value.ToString())];
+                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].name = dataGridView1[0, i].Value.ToString();
+                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].IUtype = dataGridView1[1, i].Value.ToString();
+                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].cvet = dataGridView1[2, i].Style.BackColor;
+
+                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].Phase = dataGridView1[3, i].Value.ToString();
+                }
+                catch (Exception)
+                {
+                }
+
+
+            }
+            // The XML is written only after the signal list has been updated.
+            XMLstructure.SignalsSettingToXml(gfmf.gd);
+            this.Close();
+        }
+
+        private void dataGridView1_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
+        {
+
+            if (e.ColumnIndex == 2)
+            {
+                if (colorDialog1.ShowDialog() == DialogResult.OK)
+                {
+                    dataGridView1[e.ColumnIndex, e.RowIndex].Style.BackColor = colorDialog1.Color;
+                    // The colour goes into the signal list at once, before Готово is pressed, so
+                    // the chart can be recoloured right away.
+                    gfmf.GZ.StructOb.SignalsSeriesList[e.RowIndex].cvet = dataGridView1[2, e.RowIndex].Style.BackColor;
+                    //выясняем номер переданного сигнала, его номер в этом потоке, и номер потока, передаем информацию о всем этом дальше
+                    int RowIndex = gfmf.GZ.StructOb.SignalsSeriesList[e.RowIndex].PotokId;
+                    int ColIndex = e.RowIndex;
+                    for (int f = e.RowIndex; f > -1; f--)
+                    {
+                        if (gfmf.GZ.StructOb.SignalsSeriesList[e.RowIndex].PotokId != RowIndex)
+                        {
+                            ColIndex -= f + 1;
+                        }
+                    }
+                    // ColIndex is never passed on as negative.
+                    if (ColIndex < 0) ColIndex = 0;
+
+                    gfmf.ChangeColorOfSignal(ColIndex, RowIndex, colorDialog1.Color);
+
+                }
+                // The grid is rebuilt from the signal list, even if the dialog was cancelled.
+                RefreshTable();
+            }
+
+        }
+
+
+
+
+
+
+    }
+}

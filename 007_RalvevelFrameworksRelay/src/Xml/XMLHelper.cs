@@ -1,0 +1,314 @@
+#region
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+
+#endregion
+
+#nullable disable
+namespace Ralvevel.Frameworks.Relay.Xml
+{
+  public static class XMLHelper
+  {
+    public static IEnumerable<XElement> EnumerateElements(
+      this XElement context,
+      XName nodeName = null,
+      bool includeContext = false)
+    {
+      if (includeContext && (nodeName == null || context.Name == nodeName))
+        yield return context;
+      // Yields descendants depth-first in document order, filtered by name; the context itself is
+      // only yielded when includeContext is set.
+      foreach (XElement enumeratedChilds in context.Elements().SelectMany<XElement, XElement>((Func<XElement, IEnumerable<XElement>>) (x => x.EnumerateElements(null, true))).Where<XElement>((Func<XElement, bool>) (x => nodeName == null || x.Name == nodeName)))
+        yield return enumeratedChilds;
+    }
+
+    public static IEnumerable<XAttribute> EnumerateAttributes(
+      this XElement context,
+      XName attributeName,
+      XName nodeName = null,
+      bool includeContext = true)
+    {
+      foreach (XAttribute xattribute in context.EnumerateElements(nodeName, includeContext).Select<XElement, XAttribute>((Func<XElement, XAttribute>) (x => x.Attribute(attributeName))).Where<XAttribute>((Func<XAttribute, bool>) (y => y != null)))
+        yield return xattribute;
+    }
+
+    public static XObject ToXmlData<T>(this T value)
+    {
+      // Types whose converter can produce an XElement become elements; all others become a text
+      // node, and null yields null.
+      return value == null ? (XObject) null : (!ConvertionHelper.GetTypeConverter(typeof (T)).CanConvertTo(typeof (XElement)) ? (XObject) new XText(ConvertionHelper.ConvertToString((object) value)) : (XObject) ConvertionHelper.ConvertToXElement((object) value));
+    }
+
+    public static T FromXmlData<T>(this XElement container)
+    {
+      // An empty container gives default(T) without calling any converter.
+      return container.IsEmpty ? default (T) : (ConvertionHelper.GetTypeConverter(typeof (T)).CanConvertTo(typeof (XElement)) ? ConvertionHelper.ConvertTo<T>((object) container) : container.GetData<T>((string) null));
+    }
+
+    public static void SetText(this XElement element, string value)
+    {
+      // With child elements present only the text nodes are replaced, so the new text is appended
+      // after the children.
+      if (value != null)
+      {
+        if (!element.HasElements)
+        {
+          element.Value = value;
+          return;
+        }
+        element.Nodes().OfType<XText>().Remove();
+        element.Add((object) new XText(value));
+        return;
+      }
+      // Null may only clear text from leaf elements; an element with children throws instead.
+      if (element.HasElements)
+        throw new ArgumentNullException("Значение null разрешено только для XElement которые не содержат дочерние XElement");
+      element.Nodes().OfType<XText>().Remove();
+    }
+
+    public static void SetText(this XAttribute attribute, string value)
+    {
+      attribute.Value = value;
+    }
+
+    public static void SetText(this XObject obj, string value)
+    {
+      switch (obj)
+      {
+        case XAttribute attribute:
+          attribute.SetText(value);
+          break;
+        default:
+          (obj as XElement).SetText(value);
+          break;
+      }
+    }
+
+    public static string GetText(this XElement element)
+    {
+      // IsEmpty holds only for a self-closed element, so <a></a> returns "" while <a/> returns
+      // null.
+      if (element.IsEmpty)
+        return (string) null;
+      StringBuilder stringBuilder = new StringBuilder();
+      XNode firstNode = element.FirstNode;
+      // Only direct text nodes are joined; text inside child elements is left out, unlike
+      // XElement.Value.
+      while (firstNode != null)
+      {
+        if (firstNode is XText xtext)
+          stringBuilder.Append(xtext.Value);
+        firstNode = firstNode.NextNode;
+      }
+      return stringBuilder.ToString();
+    }
+
+    public static string GetText(this XAttribute attribute)
+    {
+      return attribute.Value;
+    }
+
+    public static string GetText(this XObject obj)
+    {
+      switch (obj)
+      {
+        case XAttribute attribute:
+          return attribute.GetText();
+        default:
+          return (obj as XElement).GetText();
+      }
+    }
+
+    public static void SetData<T>(this XObject element, T value, string path = null)
+    {
+      // Missing elements and attributes on the path are created first, so this never writes to a
+      // missing node.
+      element.ForceNavigate(path).SetText(ConvertionHelper.ConvertToString((object) value));
+    }
+
+    /// <summary>
+    /// Writes only values whose string form differs from the default's; a default removes the node
+    /// to keep the XML sparse.
+    /// </summary>
+    public static void SetDataOrDefault<T>(
+      this XObject element,
+      T value,
+      T defaultValue = default (T),
+      string path = null)
+    {
+      string text1 = ConvertionHelper.ConvertToString((object) value);
+      string text2 = ConvertionHelper.ConvertToString((object) defaultValue);
+      XObject xobject = element.ForceNavigate(path);
+      if (text1 != text2)
+      {
+        xobject.SetText(text1);
+        return;
+      }
+      switch (xobject)
+      {
+        case XAttribute attribute:
+          attribute.Remove();
+          break;
+        case XElement xelement:
+          // An element with attributes or children is kept and only its text reset, so other data
+          // is not lost.
+          if (!xelement.HasAttributes && !xelement.HasElements)
+          {
+            xelement.Remove();
+            break;
+          }
+          xelement.SetText(text1);
+          break;
+      }
+    }
+
+    public static T GetData<T>(this XObject element, string path = null)
+    {
+      // Navigate can return null for a missing path, and GetText is then called on null.
+      return ConvertionHelper.ConvertTo<T>((object) (string.IsNullOrEmpty(path) ? element : element.Navigate(path)).GetText());
+    }
+
+    public static T GetAttributeData<T>(this XElement element, string attribute)
+    {
+      return ConvertionHelper.ConvertTo<T>((object) element.Attribute((XName) attribute).Value);
+    }
+
+    public static T GetDataOrDefault<T>(this XObject element, string path = null, T defaultValue = default (T))
+    {
+      XObject xobject = string.IsNullOrEmpty(path) ? element : element.Navigate(path);
+      T obj;
+      // A missing node or a failed conversion both yield defaultValue; no exception is raised.
+      return xobject != null && ConvertionHelper.TryConvert<T>((object) xobject.GetText(), out obj) ? obj : defaultValue;
+    }
+
+    public static T GetAttributeDataOrDefault<T>(
+      this XElement element,
+      string attribute,
+      T defaultValue = default (T))
+    {
+      XAttribute xattribute = element.Attribute((XName) attribute);
+      T obj;
+      return xattribute != null && ConvertionHelper.TryConvert<T>((object) xattribute.Value, out obj) ? obj : defaultValue;
+    }
+
+    public static XObject ForceNavigate(this XObject element, string path)
+    {
+      return element.NavigateFunc(path, true);
+    }
+
+    public static XObject Navigate(this XObject element, string path)
+    {
+      return element.NavigateFunc(path);
+    }
+
+    /// <summary>
+    /// Only elements can be navigated; an attribute accepts just an empty path and returns itself.
+    /// </summary>
+    private static XObject NavigateFunc(this XObject obj, string path, bool force = false)
+    {
+      if (!(obj is XElement element))
+      {
+        if (!string.IsNullOrEmpty(path))
+          throw new ArgumentException();
+        return obj;
+      }
+      XMLPath xmlPath = new XMLPath(path);
+      XElement elementToElement = element.NavigateToElement(xmlPath.Elements, force);
+      // Without force, a missing element yields null and the attribute lookup is then called on
+      // null.
+      return xmlPath.Attribute != null ? (XObject) elementToElement.NavigateToAttribute(xmlPath.Attribute, force) : (XObject) elementToElement;
+    }
+
+    private static XElement NavigateToElement(
+      this XElement element,
+      string[] elementNames,
+      bool force = false)
+    {
+      XElement xelement1 = element;
+      foreach (string elementName in elementNames)
+      {
+        XElement xelement2 = xelement1.Element((XName) elementName);
+        if (xelement2 == null)
+        {
+          if (!force)
+            return (XElement) null;
+          xelement2 = new XElement((XName) elementName);
+          xelement1.Add((object) xelement2);
+        }
+        xelement1 = xelement2;
+      }
+      return xelement1;
+    }
+
+    private static XAttribute NavigateToAttribute(
+      this XElement element,
+      string attributeName,
+      bool force = false)
+    {
+      XAttribute xattribute = element.Attribute((XName) attributeName);
+      if (xattribute == null)
+      {
+        if (!force)
+          return (XAttribute) null;
+        // Forced attributes start as "" so callers can set text on them right away.
+        xattribute = new XAttribute((XName) attributeName, (object) "");
+        element.Add((object) xattribute);
+      }
+      return xattribute;
+    }
+
+    /// <summary>
+    /// Keys join element names with '_' and attributes with '@', the same syntax XMLPath parses
+    /// back.
+    /// </summary>
+    public static Dictionary<string, string> GetDictionary(
+      this XElement element,
+      string prefix = null,
+      bool includeRoot = false)
+    {
+      Dictionary<string, string> dic = new Dictionary<string, string>();
+      if (!includeRoot)
+        element.Elements().ForEach<XElement>((Action<XElement>) (x => dic.FillFromNode(x, prefix)));
+      else
+        dic.FillFromNode(element, prefix);
+      return dic;
+    }
+
+    public static void FillFromNode(
+      this Dictionary<string, string> dictionary,
+      XElement element,
+      string prefix = null)
+    {
+      if (element == null)
+        return;
+      string name = (prefix == null ? "" : prefix + "_") + element.Name.LocalName;
+      element.Attributes().ForEach<XAttribute>((Action<XAttribute>) (x => dictionary.Add(name + "@" + x.Name.ToString(), x.Value)));
+      if (!element.HasElements)
+      {
+        // Dictionary.Add throws on a repeated key, so two leaf siblings with the same name fail
+        // here.
+        dictionary.Add(name, element.GetData<string>((string) null));
+        return;
+      }
+      // Parent element text is kept under the parent key unless an earlier entry already took that
+      // key.
+      if (!dictionary.ContainsKey(name))
+        dictionary.Add(name, element.GetText());
+      element.Elements().ForEach<XElement>((Action<XElement>) (x => dictionary.FillFromNode(x, name)));
+    }
+
+    public static void FillFromDictionary(
+      this XElement element,
+      Dictionary<string, object> dictionary,
+      string prefix = null)
+    {
+      // Each key is an XMLPath relative to the prefix node, so keys like "A_B@c" rebuild nested
+      // structure.
+      dictionary.ForEach<KeyValuePair<string, object>>((Action<KeyValuePair<string, object>>) (x => ((XObject) (element.ForceNavigate(prefix) as XElement)).ForceNavigate(x.Key).SetData<object>(x.Value, (string) null)));
+    }
+  }
+}

@@ -1,0 +1,110 @@
+#region
+
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using Ralvevel.Frameworks.Relay.Models.Graphs;
+
+#endregion
+
+#nullable disable
+namespace Ralvevel.Frameworks.Relay.Xml
+{
+  /// <summary>
+  /// Maps result XML to flat tables and setting tables to request XML, keyed by RelayTag and
+  /// ZoneTag.
+  /// </summary>
+  public class XMLTestConverter
+  {
+    public XMLTestConverter(string relayTag, string zoneTag = "Zone1")
+    {
+      this.RelayTag = relayTag;
+      this.ZoneTag = zoneTag;
+      this.Rele = new Dictionary<string, object>();
+      this.Settings = new Dictionary<string, object>();
+      this.Parameters = new Dictionary<string, object>();
+      this.ParametersNative = new Dictionary<string, object>();
+    }
+
+    public string ZoneTag { get; private set; }
+
+    public string RelayTag { get; private set; }
+
+    public Dictionary<string, object> Rele { get; private set; }
+
+    public Dictionary<string, object> Settings { get; private set; }
+
+    public Dictionary<string, object> Parameters { get; private set; }
+
+    public Dictionary<string, object> ParametersNative { get; private set; }
+
+    public XMLTestResults GetResults(object[] data)
+    {
+      XMLTestResults xmlTestResults = new XMLTestResults();
+      // Any null entry makes the count zero, so the whole batch gives an empty result set.
+      int num = data == null || !Array.TrueForAll<object>(data, (Predicate<object>) (x => x != null || !(x is string))) ? 0 : data.Length;
+      for (int i = 0; i < num; ++i)
+      {
+        // Unparsable text gives null through TryGet, which GetTransformedResult turns into an
+        // empty zone element.
+        Func<XElement> action = (Func<XElement>) (() => XElement.Parse(data[i] as string));
+        xmlTestResults.Add(this.GetTransformedResult(EvaluationHelper.TryGet<XElement>(action)).GetDictionary((string) null));
+      }
+      return xmlTestResults;
+    }
+
+    private void HierarchicalPointsTransform(XElement element)
+    {
+      foreach (XElement element1 in element.Elements())
+      {
+        this.TransformPoints(element1);
+        this.HierarchicalPointsTransform(element1);
+      }
+    }
+
+    private void TransformPoints(XElement item)
+    {
+      XElement xelement1 = item.Element((XName) "X");
+      XElement xelement2 = item.Element((XName) "Y");
+      if (xelement1 == null || xelement2 == null)
+        return;
+      // Adds a Points child built from the X and Y texts beside them; the originals stay.
+      item.Add((object) new XElement((XName) "Points", (object) PointsContainerTypeConverter.GetNativeString(xelement1.Value, xelement2.Value)));
+    }
+
+    private XElement GetTransformedResult(XElement element)
+    {
+      XElement xelement = (XElement) null;
+      if (element != null)
+      {
+        // ForceNavigate creates Results_<relay>_<zone> when absent, so graph children always have
+        // a target.
+        xelement = element.ForceNavigate("Results_" + this.RelayTag + "_" + this.ZoneTag) as XElement;
+        XElement element1 = element.Navigate("Results_Graph_" + this.RelayTag + "_" + this.ZoneTag) as XElement;
+        if (element1 != null)
+        {
+          this.HierarchicalPointsTransform(element1);
+          // Add copies elements that already have a parent, so the graph source is left unchanged.
+          foreach (XElement element2 in element1.Elements())
+            xelement.Add((object) element2);
+        }
+      }
+      return xelement ?? new XElement((XName) this.ZoneTag);
+    }
+
+    public string GetData()
+    {
+      XElement element = new XElement((XName) "root");
+      element.FillFromDictionary(this.Rele, this.RelayTag);
+      string prefix1 = this.RelayTag + "_Settings_" + this.ZoneTag;
+      element.FillFromDictionary(this.Settings, prefix1);
+      // Native parameters go under <relay>_Parameters with no zone, apart from the zoned
+      // Parameters.
+      string prefix2 = this.RelayTag + "_Parameters";
+      element.FillFromDictionary(this.ParametersNative, prefix2);
+      string prefix3 = this.RelayTag + "_Parameters_" + this.ZoneTag;
+      element.FillFromDictionary(this.Parameters, prefix3);
+      return element.ToString();
+    }
+  }
+}

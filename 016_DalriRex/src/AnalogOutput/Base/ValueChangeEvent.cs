@@ -1,0 +1,24 @@
+namespace DalriRex.AnalogOutput.Base
+{
+    using System;
+
+    public class ValueChangeEvent : EventArgs
+    {
+        /// <summary>
+        /// NaN marks a value not yet set, so readers can tell it apart from a real zero.
+        /// </summary>
+        public ValueChangeEvent()
+        {
+            OldValue = double.NaN;
+            NewValue = double.NaN;
+            Handled = false;
+            this.ValueType = 0;
+        }
+
+        public double OldValue { get; set; }
+        public double NewValue { get; set; }
+
+        public bool Handled { get; set; }
+        public int ValueType { get; set; }
+    }
+}

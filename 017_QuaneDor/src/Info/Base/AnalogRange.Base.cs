@@ -1,0 +1,69 @@
+using System.Xml;
+using System.Xml.Serialization;
+using System.Xml.Schema;
+
+namespace QuaneDor.Info.Base
+{
+    public class AnalogRangeBase : IXmlSerializable
+    {
+        public AnalogRangeBase(double min, double max, double step)
+        {
+            MinValue = min;
+            MaxValue = max;
+            StepValue = step;
+        }
+
+        public double MinValue { get; private set; }
+        public double MaxValue { get; private set; }
+        public double StepValue { get; private set; }
+
+        /// <summary>
+        /// Writes three child elements in the order ReadXml reads them back.
+        /// </summary>
+        public virtual void WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("MinValue");
+            writer.WriteValue(MinValue);
+            writer.WriteEndElement();
+            writer.WriteStartElement("MaxValue");
+            writer.WriteValue(MaxValue);
+            writer.WriteEndElement();
+            writer.WriteStartElement("StepValue");
+            writer.WriteValue(StepValue);
+            writer.WriteEndElement();
+        }
+        /// <summary>
+        /// Expects MinValue, MaxValue and StepValue elements in that order; an empty element keeps
+        /// the value set by the constructor.
+        /// </summary>
+        public virtual void ReadXml(XmlReader reader)
+        {
+            reader.ReadStartElement("MinValue");
+            if (!reader.IsEmptyElement)
+            {
+                MinValue = reader.ReadElementContentAsDouble();
+            }
+            reader.ReadEndElement();
+            reader.ReadStartElement("MaxValue");
+            if (!reader.IsEmptyElement)
+            {
+                MaxValue = reader.ReadElementContentAsDouble();
+            }
+            reader.ReadEndElement();
+            reader.ReadStartElement("StepValue");
+            if (!reader.IsEmptyElement)
+            {
+                StepValue = reader.ReadElementContentAsDouble();
+            }
+            reader.ReadEndElement();
+        }
+
+        /// <summary>
+        /// No schema is supplied.
+        /// </summary>
+        public XmlSchema GetSchema()
+        {
+            return null;
+        }
+    }
+}

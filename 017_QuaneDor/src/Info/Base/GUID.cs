@@ -1,0 +1,9 @@
+namespace QuaneDor.Info.Base
+{
+	/// <summary>
+	/// Empty type with no members.
+	/// </summary>
+	internal class GUID
+	{
+	}
+}

@@ -1,0 +1,13 @@
+namespace QuaneDor.Info.Osilloscope
+{
+    /// <summary>
+    /// Source that starts an oscilloscope capture.
+    /// </summary>
+    public enum OscilloscopeTriggeringEnum
+    {
+        Disabled        = 0x00,
+        LevelTrigger    = 0x01,
+        BinaryInputTrigger = 0x02,
+        ExternalTrigger = 0x03
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaneDor.Sequencer.Core {
+    /// <summary>
+    /// Kind of quantity an analog output produces.
+    /// </summary>
+    public enum emAnalogChanelType {
+        Current,
+        Voltage
+    }
+}

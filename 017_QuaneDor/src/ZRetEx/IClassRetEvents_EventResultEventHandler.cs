@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+namespace ZRetEx
+{
+    /// <summary>
+    /// Raised with the test result as text marshalled from the COM component.
+    /// </summary>
+    [TypeIdentifier("e7c7fea4-f9a3-49ce-8d63-11dd52c6e24c", "ZRetEx.IClassRetEvents_EventResultEventHandler")]
+    public delegate void IClassRetEvents_EventResultEventHandler([MarshalAs(UnmanagedType.BStr)]string str);
+}

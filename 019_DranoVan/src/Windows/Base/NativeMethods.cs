@@ -1,0 +1,18 @@
+#region Using Directives
+
+using System.Runtime.InteropServices;
+
+#endregion // Using Directives
+
+namespace DranoVan.Windows.Base
+{
+    internal static class NativeMethods
+    {
+        /// <summary>
+        /// Win32 call that brings the given window to the foreground. A true fAltTab switches as if
+        /// by Alt+Tab.
+        /// </summary>
+        [DllImport("user32.dll")]
+        public static extern void SwitchToThisWindow(System.IntPtr hWnd, bool fAltTab);
+    }
+}

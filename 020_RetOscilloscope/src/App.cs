@@ -1,0 +1,5 @@
+namespace RetOscilloscope
+{
+    public partial class App : DranoVan.Windows.SplashApplication {
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using CalvaZa.NotifyPropertyChanged;
+using DranoVan.Windows;
+using CalvaZa.Programms.ApplicationPluginConstants;
+using DranoVan.Windows.Base;
+using NorteFen;
+
+namespace GaltaNex.ViewModel.SettingsPage
+{
+    /// <summary>
+    /// Implemented by settings pages so they can reach the main window's view model.
+    /// </summary>
+    public interface IPageViewModel
+    {
+        MainWindowViewModel BaseViewModel { get; set; }
+    }
+}

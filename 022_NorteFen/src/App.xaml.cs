@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace NorteFen
+{
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
