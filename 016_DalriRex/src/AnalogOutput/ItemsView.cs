@@ -15,7 +15,7 @@ using DalriRex.Base.AnalogChanel;
 using DalriRex.Base;
 using System.Windows.Input;
 using DalriRex.AnalogOutput.Base;
-using CalvaZa.Sequencer;
+using RetBase.Sequencer;
 
 namespace DalriRex.AnalogOutput
 {

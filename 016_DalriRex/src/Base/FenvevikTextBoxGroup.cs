@@ -1,4 +1,4 @@
-using FenvevikBase.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;

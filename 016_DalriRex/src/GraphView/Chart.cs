@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 using DranoVan.Windows.Base;
 using System.Windows;
 using Type = DalriRex.SettingsModel.Type;

@@ -1,5 +1,5 @@
 using System;
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 using System.Windows.Input;
 using DranoVan.Windows.Base;
 using System.Collections.Generic;

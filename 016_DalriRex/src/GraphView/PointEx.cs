@@ -1,5 +1,5 @@
 using System;
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 
 namespace DalriRex.GraphView
 {

@@ -4,7 +4,7 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Globalization;
-using CalvaZa.Programms;
+using RetBase.Programms;
 using System.Windows.Interop;
 using System.Reflection;
 using System.Windows.Media;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Security.Principal;
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 
 namespace DranoVan.Tools
 {

@@ -1,5 +1,5 @@
-using CalvaZa.Helper;
-using CalvaZa.Log;
+using RetBase.Helper;
+using RetBase.Log;
 using System;
 using System.IO;
 using System.IO.Pipes;

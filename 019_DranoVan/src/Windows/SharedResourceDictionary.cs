@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Markup;
-using CalvaZa.Log;
+using RetBase.Log;
 using System.Collections.ObjectModel;
-using CalvaZa.Tools;
+using RetBase.Tools;
 
 namespace DranoVan.Windows
 {
@@ -112,7 +112,7 @@ namespace DranoVan.Windows
         {
             // Subscribed once per AppDomain. Any language change then throws
             // NotSupportedException.
-            CalvaZa.Tools.LocalizationClassBase.LanguageChangedEvent += LocalizationClassBase_LanguageChangedEvent;
+            RetBase.Tools.LocalizationClassBase.LanguageChangedEvent += LocalizationClassBase_LanguageChangedEvent;
         }
 
         public new Uri Source

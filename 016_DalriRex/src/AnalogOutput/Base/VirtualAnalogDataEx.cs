@@ -1,4 +1,4 @@
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.ViewModel;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using CalvaZa.Sequencer;
+using RetBase.Sequencer;
 using QuaneDor.Info.Base;
 using DranoVan.Windows.Base;
 

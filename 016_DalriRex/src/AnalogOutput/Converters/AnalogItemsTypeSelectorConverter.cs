@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using FenvevikBase.Sequencer;
+using RetBase.Sequencer;
 
 using DalriRex.AnalogOutput.ViewModel;
 using DalriRex.AnalogOutput.Base;

@@ -5,7 +5,7 @@ using System.Windows.Data;
 using QuaneDor.Info.Base;
 using QuaneDor.Info;
 using DranoVan.Windows.Base;
-using FenvevikBase.Sequencer;
+using RetBase.Sequencer;
 using DalriRex.AnalogOutput.ViewModel;
 using DalriRex.AnalogOutput.Base;
 

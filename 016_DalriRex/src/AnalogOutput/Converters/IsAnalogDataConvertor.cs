@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
 using DranoVan.Windows.Base;
-using FenvevikBase.Sequencer;
+using RetBase.Sequencer;
 using QuaneDor.Info;
 
 namespace DalriRex.AnalogOutput.Converters

@@ -3,7 +3,7 @@ using System.Linq;
 using DranoVan.Windows.Base;
 using System.Windows;
 using QuaneDor.Info;
-using FenvevikBase.Sequencer;
+using RetBase.Sequencer;
 
 
 namespace DalriRex.AnalogOutput.Converters

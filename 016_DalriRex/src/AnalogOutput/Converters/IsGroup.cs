@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
 using DranoVan.Windows.Base;
-using FenvevikBase.Sequencer;
+using RetBase.Sequencer;
 using QuaneDor.Info;
 
 

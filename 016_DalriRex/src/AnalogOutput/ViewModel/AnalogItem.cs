@@ -1,8 +1,8 @@
-using CalvaZa.Collection;
-using CalvaZa.NotifyPropertyChanged;
-using CalvaZa.Sequencer;
-using CalvaZa.Threading;
-using CalvaZa.Tools;
+using RetBase.Collection;
+using RetBase.NotifyPropertyChanged;
+using RetBase.Sequencer;
+using RetBase.Threading;
+using RetBase.Tools;
 using DalriRex.AnalogOutput.Base;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;

@@ -2,10 +2,10 @@ using System;
 using System.Net.Sockets;
 using System.Windows;
 
-using FenvevikBase.Tools;
-using FenvevikBase.NotifyPropertyChanged;
+using RetBase.Tools;
+using RetBase.NotifyPropertyChanged;
 using QuaneDor.Info.Base;
-using FenvevikBase.Sequencer;
+using RetBase.Sequencer;
 using QuaneDor.Info;
 using QuaneDor.Info.V2_0;
 using QuaneDor.Info.V1_0;

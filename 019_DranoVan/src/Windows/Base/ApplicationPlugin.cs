@@ -1,6 +1,6 @@
 using System;
 
-using CalvaZa.Programms;
+using RetBase.Programms;
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
@@ -15,7 +15,7 @@ namespace DranoVan.Windows.Base
     {
         #region IApplicationPlugin Members
 
-        public CalvaZa.Programms.ApplicationPluginConstants.ProgrammType ProgrammType { get; set; }
+        public RetBase.Programms.ApplicationPluginConstants.ProgrammType ProgrammType { get; set; }
 
         public object ApplicationTitle { get; set; }
 

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Reflection;
 using System.Threading.Tasks;
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 
 namespace DranoVan.Windows.Base
 {

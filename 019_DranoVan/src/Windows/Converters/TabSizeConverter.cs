@@ -8,7 +8,7 @@ namespace DranoVan.Windows.Converters
     {
         public override object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (CalvaZa.Tools.DesignMode.IsInDesignMode) return null;
+            if (RetBase.Tools.DesignMode.IsInDesignMode) return null;
 
             // Two or more inputs are needed, and both the cell count and the total size must be
             // set. Otherwise the width is 0.

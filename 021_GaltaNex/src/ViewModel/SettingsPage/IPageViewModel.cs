@@ -1,7 +1,7 @@
 using System.Windows;
-using CalvaZa.NotifyPropertyChanged;
+using RetBase.NotifyPropertyChanged;
 using DranoVan.Windows;
-using CalvaZa.Programms.ApplicationPluginConstants;
+using RetBase.Programms.ApplicationPluginConstants;
 using DranoVan.Windows.Base;
 using NorteFen;
 
