@@ -96,10 +96,10 @@ namespace GooseConfig
         {
             new XElement("IED",new XElement("Address")),
             new XElement("GSEControl", new XAttribute("Enable", ( (GooseConfigForm.GooseNode)( GooseTree.Nodes[0])).ValsList[4].Value),
-        new XAttribute("Name", "Control_DataSet1"),
+        new XAttribute("name", "Control_DataSet1"),
            new XAttribute("appID", ((GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[2].Value),
         new XAttribute("datSet", "DataSet1"),
-        new XAttribute("lDInstr", "CTRL"),
+        new XAttribute("ldInst", "CTRL"),
         new XElement("Address"),
         new XElement("MinTime", 10),
         new XElement("MaxTime", 2000),
@@ -126,7 +126,7 @@ namespace GooseConfig
             new XAttribute("type", "tP_MAC-Address"),
             ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[3].Value),
         new XElement("P",
-            new XAttribute("type", "tP_APP-ID"),
+            new XAttribute("type", "tP_APPID"),
             ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[2].Value)});
 
             }
@@ -143,7 +143,7 @@ namespace GooseConfig
             new XAttribute("type", "tP_VLAN-PRIORITY"),
             ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[10].Value),
                 new XElement("P",
-            new XAttribute("type", "tP_APP-ID"),
+            new XAttribute("type", "tP_APPID"),
             ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[2].Value)
             });
 
@@ -261,7 +261,7 @@ namespace GooseConfig
 
 
                 //структура значений из gseAdress               
-                IEnumerable<XElement> Adrivall = gseCB.XPathSelectElements("//Address/P");//<--Выборка по пути Address
+                IEnumerable<XElement> Adrivall = gseCB.XPathSelectElements("Address/P");//<--Выборка по пути Address
                 List<XElement> Adrivall_lst = Adrivall.ToList<XElement>();
 
 

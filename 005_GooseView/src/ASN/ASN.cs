@@ -282,7 +282,7 @@ namespace ASN
                 _dim = 0;
         }
 
-        public object Content
+        public dynamic Content
         {
             get
             {

@@ -55,7 +55,7 @@ namespace Decoder
 
         public ushort Proto { get { return _proto; } }
 
-        public object Content
+        public dynamic Content
         {
             get
             {
@@ -93,5 +93,10 @@ namespace Decoder
         public byte Priority { get { return (byte)(_value >> 13); } }
         public bool CFI { get { return ((_value & 0x1000) != 0); } }
         public ushort ID { get { return (ushort)(_value & 0x0FFF); } }
+
+        public override string ToString()
+        {
+            return string.Format("ID={0} Priority={1} CFI={2}", ID, Priority, CFI);
+        }
     }
 }

@@ -44,7 +44,8 @@ namespace GooseView
                 // Only a form opened with an existing file closes itself with DialogResult.OK
                 // after an export. A form opened any other way stays open.
                 ExportCompleteEvent += (sender, e) => { DialogResult = DialogResult.OK;  Close(); };
-                LoadFile(filename);
+                // The worker posts to the controls, which needs their handles: load once shown.
+                Shown += (sender, e) => LoadFile(filename);
             }
         }
 
@@ -380,7 +381,7 @@ namespace GooseView
                         GooseListView.SetItemChecked(i, true);
             }
             else
-                foreach (var index in GooseListView.CheckedIndices)
+                foreach (var index in GooseListView.CheckedIndices.Cast<int>().ToList())
                     GooseListView.SetItemChecked((int)index, false);
         }
 
