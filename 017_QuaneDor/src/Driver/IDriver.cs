@@ -1,6 +1,5 @@
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
-using QuaneDor.Info.Data;
 using System;
 
 namespace QuaneDor.Driver

@@ -1,4 +1,3 @@
-using QuaneDor.Info.Data;
 using System;
 
 namespace QuaneDor.Driver

@@ -47,6 +47,12 @@ namespace QuaneDor.Driver
         WatchDog_Start = 0x00004000,
         WatchDog_Stop = 0x00008000,
         WatchDog_TimeOut = 0x00010000,
+        InitSucces = 0x00020000,
+        InitFailled = 0x00040000,
+        Opened = 0x00080000,
+        Closed = 0x00100000,
+        // Name the aux DC widget (016) uses.
+        Connect = Connected,
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using QuaneDor.Driver.DK;
 using QuaneDor.Info.Base;
 using System.Collections.Generic;
 using QuaneDor.Info;
@@ -7,7 +6,6 @@ using QuaneDor.Info;
 namespace QuaneDor.Driver
 {
   using System;
-  using QuaneDor.ClassesDefinition;
 
   /// <summary>
   /// Event data for a device fault; list properties are not set by either constructor and stay null

@@ -298,7 +298,7 @@ namespace QuaneDor.Info
                                     {
                                         // The link is passed on to the virtual parent only when
                                         // the channel takes part in a union.
-                                        if (Parent.Union != AnalogInfoUnion.None)
+                                        if (Parent.Union != AnalogDataUnionEnum.None)
                                         {
                                             Parent.SystemOscillator = m_pSystemOscillator;
                                         }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using QuaneDor.Info.ViewModel;
 using QuaneDor.Info.Base;
+using RetBase.Tools.Extensions;
 
 namespace QuaneDor.Info
 {

@@ -10,7 +10,6 @@ using System.Xml.Schema;
 using System.Xml;
 using QuaneDor.Info;
 using System.Runtime.CompilerServices;
-using RetBase.Tools.TypeChecks;
 using System.ComponentModel.Composition;
 using QuaneDor.Info.Base;
 

@@ -1,5 +1,3 @@
-using QuaneDor.Info.RetomExceptions;
-using RetBase.UnitClasses;
 using System;
 using System.Numerics;
 

@@ -7,9 +7,7 @@ namespace QuaneDor.Info
     using System.Xml;
     using System.Linq;
 
-    using RetBase.Hardware;
     using RetBase.Log;
-    using RetBase.Protocol;
     using QuaneDor.Info.Base;
     using QuaneDor.Info.ViewModel;
     using QuaneDor.Resources;

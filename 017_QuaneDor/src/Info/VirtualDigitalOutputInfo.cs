@@ -121,7 +121,7 @@ namespace QuaneDor.Info
                 base.Value = value;
 
                 //если объединение 
-                if (this.Union != DigitalIOUnionEnum.No)
+                if (this.Union != DigitalIOUnionEnum.None)
                 {
                     //если есть еще каналы то устанавливаем таоке значение
                     if (this.Childs.Count > 0)

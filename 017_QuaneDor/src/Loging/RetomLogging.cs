@@ -115,6 +115,14 @@ namespace QuaneDor.Loging
             // through as an undefined enum value.
             Logging.LogWriteLine(message, (Logging.LogLevelEnum)warningLevel);
         }
+
+        /// <summary>
+        /// Запись значения с уровнем значимости журнала приложения
+        /// </summary>
+        public void WriteLine(string message, Logging.LogLevelEnum level)
+        {
+            WriteLine(message, (int)level);
+        }
         #endregion Method
     }
 }

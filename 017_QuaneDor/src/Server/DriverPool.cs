@@ -11,7 +11,6 @@ using System.IO.Pipes;
 using RetBase.Log;
 using RetBase;
 using QuaneDor.Driver;
-using RetBase.Exceptions;
 using RetBase.Threading.PipePool;
 using LogLevelEnum = RetBase.Log.Logging.LogLevelEnum;
 

@@ -1,8 +1,6 @@
 using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
-using QuaneDor.Info.Base.Interfaces;
-using QuaneDor.Info.Data;
 using QuaneDor.Info.ViewModel;
 using System;
 using System.IO;
@@ -27,7 +25,7 @@ namespace QuaneDor.Special
 
             // Creates the COM driver document by its class id; fails if that class is not
             // registered on the machine.
-            var tmp = (ZRetEx.CZRetExDoc)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("FB9495A5-A63A-4F4A-AA83-30C27CC41866")));
+            var tmp = new ZRetEx.CZRetExDoc();
             tmp.CreateRetomDriver();
             // Passed by ref: goes in as the install folder and comes back holding the XML list of
             // programs.

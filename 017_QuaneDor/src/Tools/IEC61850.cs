@@ -1,7 +1,6 @@
 using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
-using QuaneDor.Info.Data;
 using QuaneDor.Info.ViewModel;
 using System;
 using System.Linq;
@@ -24,7 +23,7 @@ namespace QuaneDor.Tools
             // the window.
             if(_zretex == null && info == null)
             {
-                _zretex = (ZRetEx.CZRetExDoc)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("FB9495A5-A63A-4F4A-AA83-30C27CC41866")));
+                _zretex = new ZRetEx.CZRetExDoc();
                 _zretex.CreateRetomDriver();
                 return;
             }

@@ -14,6 +14,7 @@ namespace RetBase.Threading
         private readonly Queue<ClientHandle> _handles = new Queue<ClientHandle>();
         private readonly Thread _thread;
         private bool _isBusy;
+        private bool _disposed;
 
         /// <summary>
         /// Очередь опустела (после выполнения последней задачи)
@@ -61,6 +62,18 @@ namespace RetBase.Threading
             return handle;
         }
 
+        /// <summary>
+        /// Останавливает поток пула после уже поставленных задач
+        /// </summary>
+        public void Dispose()
+        {
+            lock (_queue)
+            {
+                _disposed = true;
+                Monitor.PulseAll(_queue);
+            }
+        }
+
         private void Run()
         {
             while (true)
@@ -70,7 +83,11 @@ namespace RetBase.Threading
                 lock (_queue)
                 {
                     while (_queue.Count == 0)
+                    {
+                        if (_disposed)
+                            return;
                         Monitor.Wait(_queue);
+                    }
                     item = _queue.Dequeue();
                     handle = _handles.Dequeue();
                     _isBusy = true;

@@ -29,6 +29,9 @@ namespace QuaneDor.Info.Base
         /// </summary>
         [System.ComponentModel.Description("DC")]
         DC = -1,
+        // Range of the IDs offered in 019's channel list.
+        None = -2,
+        DefaultInit_5 = N2,
     }
 
     /// <summary>

@@ -22,6 +22,13 @@ namespace QuaneDor.Info.Base
         [Description("Division Signals")]
         Sub,
         [Description("Inverse of value")]
-        Inverse
+        Inverse,
+        // Kinds of virtual channel that 019's configuration dialog creates and names.
+        VALUE,
+        FUNCTION,
+        Copy,
+        Avarage,
+        Parallel2Lines,
+        Serialike2Lines
     }
 }

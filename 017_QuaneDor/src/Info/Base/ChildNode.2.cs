@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using RetBase.Log;
 using RetBase.NotifyPropertyChanged;
-using RetBase.Resources;
 
 namespace QuaneDor.Info.Base
 {
@@ -23,7 +22,7 @@ namespace QuaneDor.Info.Base
     /// </summary>
     /// <typeparam name="T"></typeparam>
     [Serializable]
-    public class ChildNode<T> : ChildNode, IChildNode<T>
+    public class ChildNode<T> : ChildNode, IChildNode<T>, IEnumerator<T>
     {
         #region Свойства
 

@@ -389,10 +389,10 @@ namespace QuaneDor.Info.Base
         {
             // Forces value loading for this one read and restores the previous flag; an exception
             // in FromXElement leaves the flag set.
-            bool isValueEnable = RetCommand.XML.ValueAttribute.LoadValue;
-            RetCommand.XML.ValueAttribute.LoadValue = true;
+            bool isValueEnable = ValueAttribute.LoadValue;
+            ValueAttribute.LoadValue = true;
             FromXElement(xml);
-            RetCommand.XML.ValueAttribute.LoadValue = isValueEnable;
+            ValueAttribute.LoadValue = isValueEnable;
         }
         #endregion
 

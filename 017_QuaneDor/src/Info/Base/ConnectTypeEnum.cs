@@ -11,6 +11,9 @@ namespace QuaneDor.Info.Base
         [System.ComponentModel.Description("USB")]
         USB = 0x0002,
         [System.ComponentModel.Description("NET")]
-        NET = 0x0004
+        NET = 0x0004,
+        // Names the finder service (018) uses for the same kinds.
+        TcpIp = NET,
+        Usb = USB
     }
 }

@@ -24,5 +24,9 @@ namespace QuaneDor.Info.Base
         Ret6432 = 8,
         Ret61850 = 16,
         Retom61850 = 32,
+        // IEC 61850 (GOOSE) point kinds that 019's channel lists use.
+        SP = 64,
+        DP = 128,
+        SAT = 256,
     }
 }

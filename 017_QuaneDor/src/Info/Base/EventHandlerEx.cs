@@ -15,5 +15,17 @@ namespace QuaneDor.Info.Base
 				parent(sender, arg);
 			}
 		}
+
+		/// <summary>
+		/// Raises the event when handlers exist, isBlock is false and an InfoEventArgs argument is
+		/// not marked IsBlocked.
+		/// </summary>
+		public static void InvokeEx<T>(this EventHandler<T> parent, object sender, T arg, bool isBlock = false) where T : EventArgs
+		{
+			if (parent != null && !isBlock && !(arg is InfoEventArgs && (arg as InfoEventArgs).IsBlocked))
+			{
+				parent(sender, arg);
+			}
+		}
 	}
 }

@@ -11,3 +11,13 @@ namespace QuaneDor.Info.Base
         String Name { get; set; }
     }
 }
+
+namespace QuaneDor.Info.Base
+{
+    /// <summary>
+    /// Именованный узел с потомками типа T
+    /// </summary>
+    public interface IChildNodeName<T> : IChildNodeName, IChildNode<T>
+    {
+    }
+}

@@ -30,5 +30,26 @@ namespace QuaneDor.Info.Base
         /// Marks a change that came from a child node and not from this object.
         /// </summary>
         Child                           = 0x4000,
+        VirtualAnalogOutputsCollectionChange  = 0x8000,
+        VirtualAnalogInputsCollectionChange   = 0x10000,
+        VirtualDigitalOutputsCollectionChange = 0x20000,
+        VirtualDigitalInputsCollectionChange  = 0x40000,
+        AddAnalogOutputsCollectionChange      = 0x80000,
+        AddAnalogInputsCollectionChange       = 0x100000,
+        AddDigitalOutputsCollectionChange     = 0x200000,
+        AddDigitalInputsCollectionChange      = 0x400000,
+        Settings                        = 0x800000,
+        PowerSynchronization            = 0x1000000,
+        ChangeHardwareState             = 0x2000000,
+        InfoChanged                     = 0x4000000,
+        RowRemoved                      = 0x8000000,
+
+        ValueChange                     = AnalogOutputValueChange | AnalogInputValueChange | DigitalOutputValueChange | DigitalInputValueChange | AuxDCValueChange,
+        WorkingRetoms                   = WorkingRetomPropertyChange,
+        WorkingRetomsChangeEvent        = WorkingRetomsCollectionChange | WorkingRetomPropertyChange,
+        OuputChangeEvent                = AnalogOutputsCollectionChange | AnalogOutputValueChange | VirtualAnalogOutputsCollectionChange | AddAnalogOutputsCollectionChange,
+        InputChangeEvent                = AnalogInputsCollectionChange | AnalogInputValueChange | VirtualAnalogInputsCollectionChange | AddAnalogInputsCollectionChange,
+        DigitalOutputEvent              = DigitalOutputsCollectionChange | DigitalOutputValueChange | VirtualDigitalOutputsCollectionChange | AddDigitalOutputsCollectionChange,
+        DigitalInputEvent               = DigitalInputsCollectionChange | DigitalInputValueChange | VirtualDigitalInputsCollectionChange | AddDigitalInputsCollectionChange,
     }
 }

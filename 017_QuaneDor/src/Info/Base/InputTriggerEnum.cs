@@ -14,5 +14,10 @@ namespace QuaneDor.Info.Base
         Hi = 0x0001,    //RETOM_DIG_CFG_TRIGGER_HI
         [System.ComponentModel.Description("НЗ")]
         Lo = 0x0002,    //RETOM_DIG_CFG_TRIGGER_LO
+        // Trigger modes of 019's binary input button and input list.
+        Closed = None,
+        OnStop = 0x0004,
+        OnMove = 0x0008,
+        SignalAbsence = 0x0010,
     }
 }

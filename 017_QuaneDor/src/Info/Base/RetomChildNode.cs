@@ -1,4 +1,3 @@
-using QuaneDor.Devices.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,7 @@ namespace QuaneDor.Info.Base
     /// <summary>
     /// Коллекция ретомов
     /// </summary>
-    public class RetomCollection : ObservableCollectionEx<QuaneDor.Info.Base.Retom>
+    public class RetomCollection : ObservableCollectionEx<QuaneDor.Info.Retom>
     {
         /// <summary>
         /// Конструктор
@@ -22,7 +22,7 @@ namespace QuaneDor.Info.Base
         /// Конструктор
         /// </summary>
         /// <param name="retoms"></param>
-        public RetomCollection(IEnumerable<QuaneDor.Info.Base.Retom> retoms)
+        public RetomCollection(IEnumerable<QuaneDor.Info.Retom> retoms)
             : base(retoms)
         {
         }

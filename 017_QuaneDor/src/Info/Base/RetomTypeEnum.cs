@@ -26,6 +26,8 @@ namespace QuaneDor.Info.Base
         [System.ComponentModel.Description("61 NET")]
         Retom71 = 71,
         [System.ComponentModel.Description("61850")]
-        Retom61850 = 61850
+        Retom61850 = 61850,
+        // Any other device; never offered as a choice.
+        Other = -1
     };
 }

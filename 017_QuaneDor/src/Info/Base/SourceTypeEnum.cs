@@ -40,6 +40,13 @@ namespace QuaneDor.Info.Base
         [Symbol("Z")]
         [InfoAttribute("Om")]
         Impedance   = 0x0020,
+        // Sources of a channel and filters that 019's configuration dialog uses.
+        Manual = 0x0040,
+        RetTN = 0x0080,
+        Modbus = 0x0100,
+        IEC = 0x0200,
+        Any = 0x7FFFFFFF,
+        All = Any,
         
     }
 }

@@ -60,5 +60,8 @@ namespace QuaneDor.Info.Base
         [Symbol("DC")]
         [System.ComponentModel.Description("DC")]
         PhaseDC     = 0x4000,
+        // A virtual channel made by hand in 019's configuration dialog.
+        [Symbol("")]
+        VIRTUAL = 0x8000,
     }
 }

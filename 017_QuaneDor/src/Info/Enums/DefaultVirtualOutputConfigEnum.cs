@@ -14,6 +14,9 @@ namespace QuaneDor.Info.Enums
         Phase1_6x,
         Phase1_2x,
         PhaseC_DC,
-        PhaseC_AB
+        PhaseC_AB,
+        NotSet,
+        DO_NOT_GROUP = NotSet,
+        None = NotSet
     }
 }

@@ -1,5 +1,4 @@
 using RetBase.Sequencer;
-using QuaneDor.Devices.Base;
 using QuaneDor.Info.Base;
 using System.ComponentModel.Composition;
 

@@ -3,8 +3,7 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 
 using RetBase.NotifyPropertyChanged;
-using RetBase.NotifyPropertyChanged.Helper;
-using RetBase.Resources;
+using RetBase.Tools.Extensions;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.Enums;
 using QuaneDor.Info.ViewModel;

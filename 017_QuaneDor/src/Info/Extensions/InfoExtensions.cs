@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using QuaneDor.Driver.Base;
 
 namespace QuaneDor.Info.Extensions
 {

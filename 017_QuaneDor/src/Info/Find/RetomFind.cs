@@ -49,6 +49,11 @@ namespace QuaneDor.Info.Find
             Network = 0x01,
             USB = 0x02,
             COM_Port = 0x04,
+            ALL = Network | USB | COM_Port,
+            // The finder service (018): the client's own interfaces (network and USB), or all
+            // connections except the local (USB) ones.
+            ClientInterface = Network | USB,
+            AllConnectsExceptLocal = Network,
         }
 
         /// <summary>
@@ -112,6 +117,12 @@ namespace QuaneDor.Info.Find
         /// Порт, на который реТОМ-ы шлют запросы об поиске ретомов.
         /// </summary>
         private const int listenPort = 27300;
+
+        /// <summary>
+        /// Адрес рассылки поиска и SETNET: настройка RetomFindAddress в appSettings конфигурации
+        /// программы, без неё - 255.255.255.255.
+        /// </summary>
+        public static IPAddress FindAddress = IPAddress.Parse(System.Configuration.ConfigurationManager.AppSettings["RetomFindAddress"] ?? "255.255.255.255");
 
         /// <summary>
         /// Порт, на котором работает служба ассоциации с реТОМ-ом.
@@ -289,10 +300,10 @@ namespace QuaneDor.Info.Find
                     StartListener();
                 _net_finder_thread = new Thread(new ThreadStart(() =>
                     {
-                        // Limited broadcast to the port units listen on. Replies come back to
+                        // Broadcast (FindAddress) to the port units listen on. Replies come back to
                         // listenPort on each local address, where the listener threads receive
                         // them.
-                        IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), listenPort);
+                        IPEndPoint remoteEndPoint = new IPEndPoint(FindAddress, listenPort);
                         // count rounds of broadcasts, one socket per local IPv4 address per round,
                         // so every attached subnet is queried from its own source address.
                         for (int j = 0; j < count; j++)
@@ -677,7 +688,7 @@ namespace QuaneDor.Info.Find
             _listener = true;
             if (_listenThread == null)
                 _listenThread = new List<Thread>();
-            IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), listenPort);
+            IPEndPoint remoteEndPoint = new IPEndPoint(FindAddress, listenPort);
             bool complite = false;
 
             foreach (var localIP in localIPAdresses)
@@ -700,7 +711,7 @@ namespace QuaneDor.Info.Find
                     }
                 }
                 // Used only to choose the address family of the socket. The datagram still goes to
-                // the limited broadcast address.
+                // the broadcast address FindAddress.
                 IPEndPoint localRetomIPEndPoint = new IPEndPoint(newAddress, listenPort);
 
                 using (Socket _sender = new Socket(localRetomIPEndPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp))

@@ -36,6 +36,16 @@ namespace QuaneDor.Info.Find
         /// <summary>
         /// The client IP is not in the device's subnet.
         /// </summary>
-        ClientIP_IsNotSubnet = 1004
+        ClientIP_IsNotSubnet = 1004,
+        // Names the finder service (018) uses for the same states.
+        Querying = Success,
+        StopSearch = Testing,
+        Failure = NoReceiveFindPacket,
+        IPConflict = DuplicateIP,
+        AssociatedError = RetomIP_IsNotSubnet,
+        AssociatedOut = ClientIP_IsNotSubnet,
+        // Names the device list (019) uses.
+        OK = Success,
+        NotReachable = NoReceiveFindPacket
     }
 }

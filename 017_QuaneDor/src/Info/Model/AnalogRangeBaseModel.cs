@@ -1,7 +1,6 @@
 using RetBase.NotifyPropertyChanged;
 using System.Xml.Serialization;
 using RetBase;
-using RetBase.Tools.TypeChecks;
 using System.Runtime.CompilerServices;
 
 namespace QuaneDor.Info.Model

@@ -8,6 +8,7 @@ namespace QuaneDor.Info.Osilloscope
     public enum OscilloscopeModeEnum
     {
         Single  = 0x00,
-        Waiting = 0x01
+        Waiting = 0x01,
+        Immediately = 0x02
     }
 }

@@ -5,7 +5,7 @@ namespace QuaneDor.Info.Osilloscope
     /// </summary>
     public enum OscilloscopeTriggeringEnum
     {
-        Disabled        = 0x00,
+        NoTrigger       = 0x00,
         LevelTrigger    = 0x01,
         BinaryInputTrigger = 0x02,
         ExternalTrigger = 0x03

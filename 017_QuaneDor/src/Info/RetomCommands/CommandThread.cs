@@ -1,4 +1,3 @@
-using QuaneDor.Commands.Base;
 using QuaneDor.Threading;
 
 namespace QuaneDor.Info.RetomCommands

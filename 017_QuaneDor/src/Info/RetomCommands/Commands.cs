@@ -781,7 +781,7 @@ namespace QuaneDor.Info.RetomCommands
                 // driver call succeeded.
                 foreach( var digitalOutput in retom.RetomDigitalOutputs)
                 {
-                    if (digitalOutput.Trigger == OutputInitiationTypeEnum.Nothing)
+                    if (digitalOutput.Trigger == DigitalOutputTriggerEnum.None)
                     {
                         digitalOutput.Value = digitalOutput.InitState == DigitalOutputTypeEnum.NC;
                     }
@@ -1005,7 +1005,7 @@ namespace QuaneDor.Info.RetomCommands
                     // untriggered mode uses high-speed mode when the update and latch times differ
                     // by more than epsilon, and the uni mode when they are equal. A trigger type
                     // not listed here leaves Mode at its default.
-                    if (config.Mode == OscilloscopeModeEnum.NominalMode && config.Triggering == OscilloscopeTriggeringEnum.NoTrigger)
+                    if (config.Mode == OscilloscopeModeEnum.Single && config.Triggering == OscilloscopeTriggeringEnum.NoTrigger)
                     {
                         settings.Mode = (byte)RetomOscilloscopeModeEnum.RegularMode;
                     }

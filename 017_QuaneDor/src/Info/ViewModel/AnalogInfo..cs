@@ -11,6 +11,7 @@ using RetBase.Tools;
 using QuaneDor.Info.Base;
 using RetBase.Log;
 using RetBase.Sequencer;
+using NotifyPropertyChanged = RetBase.NotifyPropertyChanged;
 
 namespace QuaneDor.Info.ViewModel
 {
@@ -22,6 +23,11 @@ namespace QuaneDor.Info.ViewModel
 		/// </summary>
 		public AnalogInfo(IInfo infoBase, bool isVirtual = false)
 			: base(infoBase, isVirtual)
+		{
+		}
+
+		public AnalogInfo()
+			: this(null)
 		{
 		}
 
@@ -360,6 +366,11 @@ namespace QuaneDor.Info.ViewModel
         #endregion
 
         AnalogInfo IAnalogInfo.Parent { get { return (AnalogInfo)Parent; } }
+
+        /// <summary>
+        /// The virtual channel (group) this channel belongs to, for the other assemblies.
+        /// </summary>
+        public new AnalogInfo Parent { get { return base.Parent as AnalogInfo; } }
 
 		#region >> XML functions
 		/// <summary>

@@ -2,7 +2,7 @@ namespace QuaneDor.Sequencer.Core {
     /// <summary>
     /// Kind of quantity an analog output produces.
     /// </summary>
-    public enum emAnalogChanelType {
+    public enum emAnalogChannelType {
         Current,
         Voltage
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using RetBase.Database.Connections;
 using RetBase.Threading;
 using RetBase.Threading.PipePool;
 

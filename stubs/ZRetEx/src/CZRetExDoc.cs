@@ -1,0 +1,327 @@
+// Stand-in for the device's driver program, the COM server ZRetEx (class CZRetExDoc).
+// It simulates one connected test set from what the driver sends: connect/disconnect, power,
+// banks run in real time with StartStopPocess/CurrentBank/Progress events, output contacts
+// switched per bank and read back on the inputs (outputs wired to inputs), and an ADC record
+// written as a COMTRADE file from the analog values of the running bank.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace ZRetEx
+{
+    public class CZRetExDoc
+    {
+        public event IClassRetEvents_EventADCReadyEventHandler EventADCReady;
+        public event IClassRetEvents_EventAvaryXMLEventHandler EventAvaryXML;
+        public event IClassRetEvents_EventChangeContactsEventHandler EventChangeContacts;
+        public event IClassRetEvents_EventChangeOutContactsEventHandler EventChangeOutContacts;
+        public event IClassRetEvents_EventCloseSpecialProgramEventHandler EventCloseSpecialProgram;
+        public event IClassRetEvents_EventCurrentBankEventHandler EventCurrentBank;
+        public event IClassRetEvents_EventProgressEventHandler EventProgress;
+        public event IClassRetEvents_EventResultEventHandler EventResult;
+        public event IClassRetEvents_EventStartStopPocessEventHandler EventStartStopPocess;
+        public event IClassRetEvents_EventStateRetomEventHandler EventStateRetom;
+        public event IClassRetEvents_EventStateRetomXMLEventHandler EventStateRetomXML;
+        public event IClassRetEvents_EventSynhro_Master_Slave_ReadyEventHandler EventSynhro_Master_Slave_Ready;
+
+        private readonly object _lock = new object();
+        private bool _created;
+        private bool _connected;
+        private bool _power;
+        private byte _typeRetom;
+        private string _address = string.Empty;
+        private Thread _process;
+        private volatile bool _stop;
+        private ulong _outContacts;
+        private double[][] _analog = new double[0][];   // Amp, Angle (deg), Freq of the running bank
+        private string _comtradeFile;
+        private bool _adcOn;
+        private int _bounceTicks;
+        private List<XElement> _programmedBanks;
+
+        public void CreateRetomDriver() { _created = true; }
+
+        public void DestroyRetomDriver()
+        {
+            StopProcess();
+            _connected = false;
+            _power = false;
+            _created = false;
+        }
+
+        public void GetVersion(out string version) { version = typeof(CZRetExDoc).Assembly.GetName().Version.ToString(); }
+
+        /// <summary>No USB-connected device is simulated: the list is empty.</summary>
+        public int GetRetomConnected(out string entries)
+        {
+            entries = "<Root><Retoms/></Root>";
+            return _created ? 1 : 0;
+        }
+
+        /// <summary>Programs are the *.dll files found in the folder passed in.</summary>
+        public int GetListSpecialProgram(ref string folder)
+        {
+            var root = new XElement("Programs");
+            if (!string.IsNullOrEmpty(folder) && Directory.Exists(folder))
+                foreach (var file in Directory.GetFiles(folder, "*.dll"))
+                    root.Add(new XElement("Program", new XAttribute("Name", Path.GetFileNameWithoutExtension(file)), new XAttribute("Path", file)));
+            folder = root.ToString();
+            return -1;
+        }
+
+        public void SV_GOOSE_61850_Window_Show() { }
+
+        public int ConnectRetom(byte typeRetom, byte typeConnect, string address)
+        {
+            if (!_created) return 0;
+            _typeRetom = typeRetom;
+            _address = address ?? string.Empty;
+            _connected = true;
+            RaiseState();
+            return 1;
+        }
+
+        public int DisconnectRetom()
+        {
+            if (!_connected) return 0;
+            StopProcess();
+            _power = false;
+            _connected = false;
+            RaiseState();
+            return 1;
+        }
+
+        public int PowerOn()
+        {
+            if (!_connected) return 0;
+            _power = true;
+            RaiseState();
+            return 1;
+        }
+
+        public int PowerOff()
+        {
+            if (!_connected) return 0;
+            StopProcess();
+            _power = false;
+            RaiseState();
+            return 1;
+        }
+
+        public int GetRetomNumber() { return _connected ? 1 : 0; }
+
+        public int GetRetomFirmwareVersion(out string version, out string required)
+        {
+            version = _connected ? "1." + _typeRetom + ".0" : string.Empty;
+            required = version;
+            return _connected ? 1 : 0;
+        }
+
+        public int UpdateRetomFirmware(out string answer)
+        {
+            answer = _connected ? "1." + _typeRetom + ".0" : string.Empty;
+            return _connected ? 1 : 0;
+        }
+
+        /// <summary>Manual banks run once, bank after bank.</summary>
+        public int OutRetomManualBanks(string xml) { return StartBanks(ParseBanks(xml)); }
+
+        public int OutRetomSequenceBanks(byte newData, string xml) { return StartBanks(ParseBanks(xml)); }
+
+        public int OutRetomSequenceBanksOnlyProgram(byte newData, string xml)
+        {
+            if (!_power) return 0;
+            _programmedBanks = ParseBanks(xml);
+            return _programmedBanks == null ? 0 : 1;
+        }
+
+        public int OutRetomSequenceBanksStartProgram() { return StartBanks(_programmedBanks); }
+
+        public int OutRetomTestObject(string xml, out string answer)
+        {
+            answer = string.Empty;
+            if (!_power) return 0;
+            var banks = ParseBanks(xml);
+            answer = new XElement("Result", new XAttribute("Banks", banks == null ? 0 : banks.Count)).ToString();
+            return StartBanks(banks);
+        }
+
+        public int StopProcess()
+        {
+            Thread t;
+            lock (_lock) { t = _process; _stop = true; }
+            if (t != null && t != Thread.CurrentThread) t.Join(2000);
+            return 1;
+        }
+
+        /// <summary>The settings are the OscilloscopeSettings XML; a record is written once an ADC is on.</summary>
+        public int SetADCSettings(string xml)
+        {
+            if (!_connected) return 0;
+            XElement el = XElement.Parse(xml);
+            string on = (string)el.Descendants("IsOscillEnabled").FirstOrDefault();
+            _comtradeFile = (string)el.Descendants("FullComtradeFileName").FirstOrDefault();
+            _adcOn = on != null && on.Trim().ToLowerInvariant() == "true";
+            if (_adcOn && !string.IsNullOrEmpty(_comtradeFile))
+                ThreadPool.QueueUserWorkItem(x => WriteRecord());
+            return 1;
+        }
+
+        public int SetAuxDC(byte enable, double voltage)
+        {
+            if (!_connected) return 0;
+            if (EventResult != null) EventResult(string.Format(CultureInfo.InvariantCulture, "AuxDC={0};U={1}", enable != 0 ? 1 : 0, enable != 0 ? voltage : 0));
+            return 1;
+        }
+
+        public int SetPowerSynchronization(byte on) { return _connected ? 1 : 0; }
+        public int SetInContactSynchronization(byte on, int inContactIndex) { return _connected && inContactIndex >= 0 ? 1 : 0; }
+        public int SetWorkWithoutFaults(byte disableAll, byte disableINotConnect) { return _connected ? 1 : 0; }
+        public int SetAllowCurrentsOverload(byte allow) { return _connected ? 1 : 0; }
+        public int SetContactBounceTime(int ticks) { _bounceTicks = ticks; return _connected ? 1 : 0; }
+        public int SetModeTriangle(byte ua1, byte ub1, byte uc1, double k3U0, double kUni, double kUfk, double kUif, double kUik) { return _connected ? 1 : 0; }
+        public int ListOfOldSpecialDlls(out string list) { list = string.Empty; return 1; }
+
+        public int RunSpecialOldDll(string dll)
+        {
+            if (EventCloseSpecialProgram != null) EventCloseSpecialProgram(dll);
+            return 1;
+        }
+
+        public int SetSyncMasterSlave(byte mode)
+        {
+            if (!_connected) return 0;
+            if (EventSynhro_Master_Slave_Ready != null) EventSynhro_Master_Slave_Ready(mode.ToString());
+            return 1;
+        }
+
+        /// <summary>Text command: echoed back through EventResult.</summary>
+        public int OutRetomStringCommand(string command)
+        {
+            if (!_connected) return 0;
+            if (EventResult != null) EventResult(command);
+            return 1;
+        }
+
+        private void RaiseState()
+        {
+            if (EventStateRetom != null)
+                EventStateRetom(string.Format("Connected={0};Power={1};Address={2}", _connected, _power, _address));
+        }
+
+        private static double ParseDouble(string s)
+        {
+            double d;
+            if (s == null) return 0;
+            if (double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out d)) return d;
+            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return d;
+            return 0;
+        }
+
+        private static List<XElement> ParseBanks(string xml)
+        {
+            if (string.IsNullOrEmpty(xml)) return null;
+            try { return XElement.Parse(xml).Descendants("Bank").ToList(); }
+            catch (System.Xml.XmlException) { return null; }
+        }
+
+        private int StartBanks(List<XElement> banks)
+        {
+            if (!_power || banks == null || banks.Count == 0) return 0;
+            StopProcess();
+            lock (_lock)
+            {
+                _stop = false;
+                _process = new Thread(() => Run(banks)) { IsBackground = true };
+                _process.Start();
+            }
+            return 1;
+        }
+
+        private void Run(List<XElement> banks)
+        {
+            double total = banks.Sum(b => ParseDouble((string)b.Attribute("Time")));
+            double elapsed = 0;
+            if (EventStartStopPocess != null) EventStartStopPocess(0, 0, (uint)_outContacts);
+            for (int i = 0; i < banks.Count && !_stop; i++)
+            {
+                XElement bank = banks[i];
+                double time = ParseDouble((string)bank.Attribute("Time"));
+                _analog = bank.Elements("Analog").Descendants("Output").Select(a => new[] { ParseDouble((string)a.Attribute("Amp")), ParseDouble((string)a.Attribute("Angle")), ParseDouble((string)a.Attribute("Freq")) }).ToArray();
+                if (EventCurrentBank != null) EventCurrentBank(i);
+                SetContacts(bank);
+                DateTime start = DateTime.Now;
+                while (!_stop && (DateTime.Now - start).TotalSeconds < time)
+                    Thread.Sleep(Math.Max(1, Math.Min(50, (int)(time * 1000))));
+                elapsed += _stop ? (DateTime.Now - start).TotalSeconds : time;
+                if (EventProgress != null) EventProgress(0, total > 0 ? elapsed / total * 100 : 100, elapsed, total);
+            }
+            if (EventProgress != null) EventProgress(1, total > 0 ? elapsed / total * 100 : 100, elapsed, total);
+            if (EventStartStopPocess != null) EventStartStopPocess(1, elapsed, (uint)_outContacts);
+            lock (_lock) { _process = null; }
+        }
+
+        /// <summary>Outputs named in the bank's contact conditions close; the inputs read them back.</summary>
+        private void SetContacts(XElement bank)
+        {
+            ulong mask = 0;
+            foreach (var cond in bank.Descendants("OutContactsCondition"))
+                foreach (var c in cond.Descendants().Where(x => x.Attribute("Index") != null))
+                {
+                    int index;
+                    if (int.TryParse((string)c.Attribute("Index"), out index) && index >= 0 && index < 64)
+                        mask |= 1UL << index;
+                }
+            if (mask == _outContacts) return;
+            _outContacts = mask;
+            if (EventChangeOutContacts != null) EventChangeOutContacts(0, mask);
+            if (EventChangeContacts != null) EventChangeContacts(0, mask);
+        }
+
+        /// <summary>Writes one period-based record (ASCII COMTRADE 1999) of the two ADC inputs.</summary>
+        private void WriteRecord()
+        {
+            string cfg = Path.ChangeExtension(_comtradeFile, ".cfg");
+            double[][] analog = _analog;
+            const int rate = 1000;
+            const int samples = 200;
+            var ic = CultureInfo.InvariantCulture;
+            var now = DateTime.Now;
+            var sb = new StringBuilder();
+            sb.AppendLine("ZRetEx,1,1999");
+            sb.AppendLine("3,2A,1D");
+            sb.AppendLine("1,ADC1,,,V,1,0,0,-1000000,1000000,1,1,P");
+            sb.AppendLine("2,ADC2,,,V,1,0,0,-1000000,1000000,1,1,P");
+            sb.AppendLine("1,IN1,,,0");
+            sb.AppendLine("50");
+            sb.AppendLine("1");
+            sb.AppendLine(rate + "," + samples);
+            sb.AppendLine(now.ToString("dd/MM/yyyy,HH:mm:ss.ffffff", ic));
+            sb.AppendLine(now.ToString("dd/MM/yyyy,HH:mm:ss.ffffff", ic));
+            sb.AppendLine("ASCII");
+            sb.AppendLine("1");
+            File.WriteAllText(cfg, sb.ToString());
+            var dat = new StringBuilder();
+            for (int n = 0; n < samples; n++)
+            {
+                double t = (double)n / rate;
+                dat.Append(string.Format(ic, "{0},{1}", n + 1, (long)(t * 1e6)));
+                for (int k = 0; k < 2; k++)
+                {
+                    double v = 0;
+                    if (k < analog.Length)
+                        v = analog[k][0] * Math.Sqrt(2) * Math.Sin(2 * Math.PI * analog[k][2] * t + analog[k][1] * Math.PI / 180);
+                    dat.Append(string.Format(ic, ",{0:0.###}", v));
+                }
+                dat.AppendLine("," + (_outContacts & 1UL));
+            }
+            File.WriteAllText(Path.ChangeExtension(_comtradeFile, ".dat"), dat.ToString());
+            if (EventADCReady != null) EventADCReady(cfg);
+        }
+    }
+}
