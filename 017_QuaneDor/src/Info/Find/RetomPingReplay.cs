@@ -131,7 +131,7 @@ namespace QuaneDor.Info.Find
 			writer.WriteStartElement("IsAssociated");
 			if (this.IsAssociated.HasValue)
 			{
-				writer.WriteString(Convert.ToString(this.IsAssociated.Value));
+				writer.WriteString(XmlConvert.ToString(this.IsAssociated.Value));
 			}
 			writer.WriteEndElement();
 			writer.WriteElementString("RoundtripTime", Convert.ToString(this.RoundtripTime));

@@ -1,0 +1,69 @@
+using System.Linq;
+using QuaneDor.Info;
+using QuaneDor.Info.Base;
+using QuaneDor.Info.Enums;
+using QuaneDor.Info.Extensions;
+using Xunit;
+
+namespace QuaneDor.Tests
+{
+    public class InfoTests
+    {
+        private static Info.Info NewInfo(RetomTypeEnum type, int sn)
+        {
+            var info = new Info.Info();
+            var retom = new Retom { Type = type, RetomSN = sn };
+            info.WorkingRetoms.Add(retom);
+            retom.ResetVirtualAnalogOutputsToDefault(DefaultVirtualOutputConfigEnum.Phase3, DefaultVirtualOutputConfigEnum.Phase3, info);
+            return info;
+        }
+
+        [Fact]
+        public void DefaultGroupingOfDeviceType()
+        {
+            var info = NewInfo(RetomTypeEnum.Retom51, 100);
+            var retom = info.WorkingRetoms[0];
+
+            Assert.Equal(new[] { "Ia", "Ib", "Ic", "Ua", "Ub", "Uc" }, info.VirtualAnalogOutputChanels.Select(x => x.Name));
+            // every phase channel holds exactly the device output of its name, all in one group
+            foreach (VirtualAnalogOutputInfo phase in info.VirtualAnalogOutputChanels)
+                Assert.Same(retom.RetomAnalogOutputChanels.Single(x => x.Name == phase.Name), phase.Single());
+            var group = Assert.Single(info.VirtualAnalogOutputGroups);
+            Assert.Equal(info.VirtualAnalogOutputChanels, group.Cast<AnalogOutputInfo>());
+            // this model has no auxiliary DC output
+            Assert.Empty(info.VirtualAuxDCChanels);
+        }
+
+        [Fact]
+        public void XmlSaveLoadRoundTrip()
+        {
+            var info = NewInfo(RetomTypeEnum.Retom62, 2345);
+            info.VirtualAnalogOutputChanels[0].Magnitude.Value = 1.5;
+            var xml = info.XSerialize();
+
+            var loaded = new Info.Info();
+            loaded.FromXElementWithValue(xml);
+
+            var retom = loaded.WorkingRetoms.Single();
+            Assert.Equal(RetomTypeEnum.Retom62, retom.Type);
+            Assert.Equal(2345, retom.RetomSN);
+            Assert.Equal(info.WorkingRetoms[0].GUID, retom.GUID);
+            Assert.Equal(info.VirtualAnalogOutputChanels.Select(x => x.Name), loaded.VirtualAnalogOutputChanels.Select(x => x.Name));
+            Assert.Single(loaded.VirtualAnalogOutputGroups);
+            Assert.Single(loaded.VirtualAuxDCChanels);
+            var ia = (VirtualAnalogOutputInfo)loaded.VirtualAnalogOutputChanels[0];
+            Assert.Same(retom.RetomAnalogOutputChanels[0], ia.Single());
+            Assert.Equal(1.5, ia.Magnitude.Value);
+        }
+
+        [Theory]
+        [InlineData(RetomTypeEnum.Retom51, 2999, 3000)]
+        [InlineData(RetomTypeEnum.Retom52, 3000, 2999)]
+        [InlineData(RetomTypeEnum.Retom62, 2000, 1999)]
+        public void SerialNumberRanges(RetomTypeEnum type, int valid, int invalid)
+        {
+            Assert.True(type.IsValidSN(valid));
+            Assert.False(type.IsValidSN(invalid));
+        }
+    }
+}
