@@ -17,7 +17,7 @@ namespace DranoVan.DockingControl
     /// by its "DockTitleName" template part, or moved into a floating DockingWindow and docked
     /// back. WriteXml stores selected local values and bindings as XAML.
     /// </summary>
-    public class DockingControl : DranoVan.Windows.Base.LocalizationControl, IDisposable, System.Xml.Serialization.IXmlSerializable
+    public class DockingControl : LocalizationControl, IDisposable, System.Xml.Serialization.IXmlSerializable
     {
         #region Commands
         /// <summary>

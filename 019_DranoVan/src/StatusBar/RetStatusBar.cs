@@ -8,7 +8,7 @@ namespace DranoVan.StatusBar
     using DranoVan.Tools;
     using DranoVan.Windows;
     using DranoVan.Windows.Base;
-    using DranoVan.Windows.MainWindowViewModel;
+    using static DranoVan.Windows.MainWindowViewModel;
 
     /// <summary>
     /// Панель состояния

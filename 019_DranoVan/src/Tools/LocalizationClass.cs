@@ -1,6 +1,5 @@
 using RetBase.Log;
 using RetBase.Tools;
-using QuaneDor.Devices.Printers;
 using DranoVan.Windows;
 using System;
 using System.Collections.ObjectModel;

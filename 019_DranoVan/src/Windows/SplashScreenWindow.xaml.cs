@@ -70,7 +70,7 @@ namespace DranoVan.Windows
 
         [Description("Тип прибора")]
         [Category("Attributes")]
-        public static readonly DependencyProperty RetomTypeProperty = DependencyProperty.Register("RetomType", typeof(RetomTypeEnum), typeof(SplashScreenWindow), new PropertyMetadata(RetomTypeEnum.NONE));
+        public static readonly DependencyProperty RetomTypeProperty = DependencyProperty.Register("RetomType", typeof(RetomTypeEnum), typeof(SplashScreenWindow), new PropertyMetadata(RetomTypeEnum.Auto));
         /// <summary>
         /// Тип прибора
         /// </summary>

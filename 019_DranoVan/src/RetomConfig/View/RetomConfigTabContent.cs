@@ -18,6 +18,13 @@ namespace DranoVan.RetomConfig.View
         /// <summary>
         /// 0xFF sets all seven defined bits, plus 0x80, which has no tab of its own.
         /// </summary>
-        All = 0xFF
+        All = 0xFF,
+
+        // Names the programs and widgets use for the same tabs.
+        Fastening = AuxDCConfig,
+        Oscillograph = AnalogInputsConfig,
+        Analog = AnalogInputsConfig,
+        DiscreteInputsTab = DigitalInputsConfig,
+        DiscreteOutputsTab = DigitalOutputsConfig
     }
 }

@@ -1,11 +1,7 @@
 using DranoVan.RetomConfig.View;
 using DranoVan.Threading.Communication.Enums;
 using DranoVan.Threading.Communication.Resources;
-using DranoVan.ToolBar.Resources;
 using DranoVan.Windows.Resources;
-using RetomDriver.Base;
-using RetomDriver.Enums;
-using RetomDriver.Threading.Communication.Exceptions;
 
 namespace DranoVan.RetomConfig.ViewModel
 {

@@ -154,7 +154,7 @@ namespace DranoVan.RetomConfig.ViewModel
 
                 switch (_param.ChanelType)//вклад в имя
                 {
-                    case AnalogChanelIDEnum.dc:
+                    case AnalogChanelIDEnum.DC:
                         name += "dc"; break;
                     case AnalogChanelIDEnum.A:
                         name += "a"; break;

@@ -173,8 +173,8 @@ namespace DranoVan.RetomConfig.ViewModel
             if (_retom == null || !retom.Driver.IsConnected)
                 if (InfoModel is InfoBase && this.Parent != null)
                 {
-                    var querystring = (this.Parent.FindResource("DCOutputs_AlertMessage_SwitchON_MessageBox_Text") as string);
-                    var querytitle = (this.Parent.FindResource("DCOutputs_AlertMessage_SwitchON_MessageBox_Title") as string);
+                    var querystring = (((FrameworkElement)this.Parent).FindResource("DCOutputs_AlertMessage_SwitchON_MessageBox_Text") as string);
+                    var querytitle = (((FrameworkElement)this.Parent).FindResource("DCOutputs_AlertMessage_SwitchON_MessageBox_Title") as string);
                     if (retom.RetomSN > 0)
                         querystring = querystring.Replace("%N%", ("№" + retom.RetomSN.ToString()));
                     else
@@ -245,7 +245,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                     // This format reads the inner exception's message, so it
                                     // assumes the failure carries one.
                                     MessageBox.Show(null, string.Format("{0}:\n{1}", ex.Message, ex.InnerException.Message),
-                                        ex.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                        ex.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
                                     _isSwitchONCheckedCommand = false;
                                 }));
                         });

@@ -13,7 +13,6 @@ using QuaneDor.Info.Base;
 using QuaneDor.Info.Extensions;
 using QuaneDor.Info.Find;
 using QuaneDor.Info.ViewModel;
-using QuaneDor.IO;
 using RetBase;
 using RetBase.Log;
 using RetBase.NotifyPropertyChanged;
@@ -22,13 +21,11 @@ using DranoVan.RetomConfig.View.RetomListDialogs;
 using DranoVan.Windows.Base;
 using DranoVan.Windows.Controls;
 using DranoVan.Windows.Core;
-using DranoVan.RetomConfig.Code;
 using System.Xml.Linq;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
-using DranoVan.RetomConfig.ViewModel.RetomButton;
 using System.ServiceProcess;
 using Barrier = System.Threading.Barrier;
 
@@ -446,15 +443,15 @@ namespace DranoVan.RetomConfig.ViewModel
 				return false;
 			switch (retom.Type)
 			{
-				case RetomTypeEnum.RETOM_51:
-				case RetomTypeEnum.RETOM_52:
-				case RetomTypeEnum.RETOM_61:
+				case RetomTypeEnum.Retom51:
+				case RetomTypeEnum.Retom52:
+				case RetomTypeEnum.Retom61:
 					return false;
-				case RetomTypeEnum.RETOM_54:
+				case RetomTypeEnum.Retom54:
 					return true;
-				case RetomTypeEnum.RETOM_62:
+				case RetomTypeEnum.Retom62:
 					return true;
-				case RetomTypeEnum.RETOM_71:
+				case RetomTypeEnum.Retom71:
 					return true;
 				default:
 					return false;
@@ -556,7 +553,7 @@ namespace DranoVan.RetomConfig.ViewModel
 			QuaneDor.Info.Retom retom = parameter as QuaneDor.Info.Retom;
 			if (retom == null)
 				return false;
-			if (retom.Communication.ConnectionType != ConnectTypeEnum.EthernetConnection)
+			if (retom.Communication.ConnectionType != ConnectTypeEnum.NET)
 				return false;
 			// The list updater is stopped before any dialog opens. Setting the stop event ends its
 			// loop, and the stopped event confirms it has exited. The same pause and restart
@@ -711,7 +708,7 @@ namespace DranoVan.RetomConfig.ViewModel
 			QuaneDor.Info.Retom retom = parameter as QuaneDor.Info.Retom;
 			if (retom == null)
 				return false;
-			if (retom.Communication.ConnectionType != ConnectTypeEnum.EthernetConnection)
+			if (retom.Communication.ConnectionType != ConnectTypeEnum.NET)
 				return false;
 			else
 				return true;
@@ -744,7 +741,7 @@ namespace DranoVan.RetomConfig.ViewModel
 			QuaneDor.Info.Retom retom = parameter as QuaneDor.Info.Retom;
 			if (retom == null)
 				return;
-			if (retom.Communication.ConnectionType != ConnectTypeEnum.EthernetConnection)
+			if (retom.Communication.ConnectionType != ConnectTypeEnum.NET)
 				return;
 			if (ListUpdateBackgroundWorker != null && _listUpdateBackgroundWorker.IsBusy)
 			{
@@ -783,7 +780,7 @@ namespace DranoVan.RetomConfig.ViewModel
 			QuaneDor.Info.Retom retom = parameter as QuaneDor.Info.Retom;
 			if (retom == null)
 				return false;
-			if (retom.Communication.ConnectionType != ConnectTypeEnum.EthernetConnection)
+			if (retom.Communication.ConnectionType != ConnectTypeEnum.NET)
 				return false;
 			else
 				return true;
@@ -910,7 +907,7 @@ namespace DranoVan.RetomConfig.ViewModel
 				// Choosing an Ethernet device not associated with this computer needs the user's
 				// confirmation. On No, the view is refreshed so the check box goes back to its old
 				// state.
-				if (retom.Communication.IsAssociated == false && retom.Communication.ConnectionType == ConnectTypeEnum.EthernetConnection)
+				if (retom.Communication.IsAssociated == false && retom.Communication.ConnectionType == ConnectTypeEnum.NET)
 				{
 					var res = DranoVan.Windows.Core.MessageBox.Show(parentWindow as Window,
 						"Прибор не ассоциирован с данным компютером. \nВсе равно выбрать его рабочим?",
@@ -1362,7 +1359,7 @@ namespace DranoVan.RetomConfig.ViewModel
 			if (e.DetailsElement.IsVisible)
 			{
 				//Проверяем наличие плагина и являет ли прибор Ethernet прибором.
-				if (SelectedRetom != null && SelectedRetom.Communication.ConnectionType != ConnectTypeEnum.EthernetConnection)
+				if (SelectedRetom != null && SelectedRetom.Communication.ConnectionType != ConnectTypeEnum.NET)
 					e.DetailsElement.Visibility = Visibility.Collapsed;
 				if (SelectedRetom != null && _finderPlugins != null)
 				{

@@ -59,7 +59,7 @@ namespace DranoVan.StatusBar.ViewModel
 
                 // The Where query is deferred. It filters the device's channel list each time it
                 // is enumerated, not when Retom changes.
-                return _retom.RetomAnalogOutputChanels.Where(chanel => chanel.SourceType == SourceTypeEnum.Gr1);
+                return _retom.RetomAnalogOutputChanels.Where(chanel => chanel.SourceType == SourceTypeEnum.Current);
             }
         }
 
@@ -76,7 +76,7 @@ namespace DranoVan.StatusBar.ViewModel
                     return null;
                 }
 
-                return _retom.RetomAnalogOutputChanels.Where(chanel => chanel.SourceType == SourceTypeEnum.Gr2);
+                return _retom.RetomAnalogOutputChanels.Where(chanel => chanel.SourceType == SourceTypeEnum.Voltage);
             }
         }
 

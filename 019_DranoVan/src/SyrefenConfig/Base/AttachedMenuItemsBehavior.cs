@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DranoVan.SyrefenConfig.Base
+namespace DranoVan.RetomConfig.Base
 {
     /// <summary>
     /// 数据网格物品扩展

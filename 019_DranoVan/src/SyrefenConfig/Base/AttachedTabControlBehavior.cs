@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace DranoVan.SyrefenConfig.Base
+namespace DranoVan.RetomConfig.Base
 {
     /// <summary>
     /// Attached behavior for TabControl trigger the first select tab event

@@ -1,9 +1,7 @@
 using DranoVan;
 using DranoVan.Windows;
-using DranoVan.SyrefenConfig.Base;
-using DranoVan.SyrefenConfig.ViewModel;
-using DranoVan.Widows.Primitives;
-using QuaneDor.Constant;
+using DranoVan.RetomConfig.Base;
+using DranoVan.RetomConfig.ViewModel;
 using QuaneDor.Info;
 using QuaneDor.Info.Extensions;
 using System.Collections;
@@ -15,7 +13,7 @@ using DranoVan.Windows.Base;
 using System.Windows.Controls.Primitives;
 using QuaneDor.Info.Base;
 
-namespace DranoVan.SyrefenConfig.ViewModel
+namespace DranoVan.RetomConfig.ViewModel
 {
    #region View Model for AI Tab
 

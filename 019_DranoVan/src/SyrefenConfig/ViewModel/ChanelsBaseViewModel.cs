@@ -1,9 +1,7 @@
 using DranoVan;
 using DranoVan.Windows;
-using DranoVan.SyrefenConfig.Base;
-using DranoVan.SyrefenConfig.ViewModel;
-using DranoVan.Widows.Primitives;
-using QuaneDor.Constant;
+using DranoVan.RetomConfig.Base;
+using DranoVan.RetomConfig.ViewModel;
 using QuaneDor.Info;
 using QuaneDor.Info.Extensions;
 using System;
@@ -18,7 +16,7 @@ using DranoVan.Windows.Base;
 using System.Windows.Controls.Primitives;
 using QuaneDor.Info.Base;
 
-namespace DranoVan.SyrefenConfig.ViewModel
+namespace DranoVan.RetomConfig.ViewModel
 {
    #region Base class for Groups.
 
@@ -56,7 +54,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
          }
       }
 
-      public IList<Syrefen> WorkingRetoms
+      public IList<Retom> WorkingRetoms
       {
          get
          {
@@ -301,7 +299,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
             {
                // TryFindResource returns null when the key is missing, and ToLower below would
                // then throw.
-               name = (string)Parent.TryFindResource("DigitalOutputs_NewGroup_Name");
+               name = (string)((FrameworkElement)Parent).TryFindResource("DigitalOutputs_NewGroup_Name");
             }
             // Whenever a name clashes, j goes up and the scan restarts from the first group (i =
             // -1, then ++i). With "New Group" and "New Group 1" already present, j ends at 2 and
@@ -329,7 +327,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
          {
             if (Parent != null)
             {
-               name = (string)Parent.TryFindResource("DigitalInputs_NewGroup_Name");
+               name = (string)((FrameworkElement)Parent).TryFindResource("DigitalInputs_NewGroup_Name");
             }
             for (i = 0; i < Groups.Count; ++i)
             {
@@ -351,7 +349,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
          {
             if (Parent != null)
             {
-               name = (string)Parent.TryFindResource("AnalogOutputs_NewGroup_Name");
+               name = (string)((FrameworkElement)Parent).TryFindResource("AnalogOutputs_NewGroup_Name");
             }
             for (i = 0; i < Groups.Count; ++i)
             {
@@ -375,7 +373,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
          {
             if (Parent != null)
             {
-               name = (string)Parent.TryFindResource("AnalogInputs_NewGroup_Name");
+               name = (string)((FrameworkElement)Parent).TryFindResource("AnalogInputs_NewGroup_Name");
             }
             for (i = 0; i < Groups.Count; ++i)
             {
@@ -482,7 +480,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
          }
          else if (parameter.GetType() == typeof(VirtualDigitalInputInfo))
          {
-            var newItem = new VirtualDigitalInputInfo() { ChanelType = DigitalIOTypeEnum.VIRTUAL_DIGITAL_INPUT };
+            var newItem = new VirtualDigitalInputInfo() { ChanelType = DigitalIOTypeEnum.Virtual };
             ((VirtualDigitalInputInfo)parameter).Add(newItem);
             _retominfomodel.VirtualDigitalInputs.Add(newItem);
          }
@@ -495,7 +493,7 @@ namespace DranoVan.SyrefenConfig.ViewModel
          }
          else if (parameter.GetType() == typeof(VirtualAnalogInputInfo))
          {
-            var newItem = new VirtualAnalogInputInfo() { VirtualType = VirtualTypeEnum.VIRTUAL, Union = AnalogDataUnionEnum.FUNCTION, SourceType = SourceTypeEnum.NONE };
+            var newItem = new VirtualAnalogInputInfo() { VirtualType = VirtualTypeEnum.VIRTUAL, Union = AnalogDataUnionEnum.FUNCTION, SourceType = SourceTypeEnum.None };
             ((VirtualAnalogInputInfo)parameter).Add(newItem);
             _retominfomodel.VirtualAnalogInputChanels.Add(newItem);
          }

@@ -1,16 +1,8 @@
-using RetBase.Converters;
 using RetBase.Threading.PipePool;
 using DranoVan.Threading.Communication.Enums;
 using DranoVan.Threading.Communication.Resources;
-using DranoVan.ToolBar.Resources;
 using DranoVan.Tools;
 using DranoVan.Windows.Resources;
-using RetomDriver.Base;
-using RetomDriver.Enums;
-using RetomDriver.Messages;
-using RetomDriver.Messages.PipePool;
-using RetomDriver.Messages.PipePool.MessageHelpers;
-using RetomDriver.Threading.Communication.Exceptions;
 using System;
 using System.Timers;
 using Xceed.Wpf.Toolkit;

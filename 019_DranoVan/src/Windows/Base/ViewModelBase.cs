@@ -148,6 +148,14 @@ namespace DranoVan.Windows.Base
             get { return false;}
         }
 
+        /// <summary>
+        /// True inside a designer (RetBase.Tools.DesignMode).
+        /// </summary>
+        public bool IsInDesignMode
+        {
+            get { return RetBase.Tools.DesignMode.IsInDesignMode; }
+        }
+
         public bool CheckAccess
         {
             get

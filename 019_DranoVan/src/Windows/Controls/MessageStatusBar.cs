@@ -13,7 +13,12 @@ namespace DranoVan.Windows.Controls
             Blinking,
             Reverse,
             Collapsed,
-            Hidden
+            Hidden,
+
+            // Names the shell (021) uses for the same states.
+            Undefined = Hidden,
+            Start = Running,
+            Finish = Stoped
         }
 
 

@@ -91,12 +91,12 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
 
                     // Only current and voltage outputs have a grouping mode. Any other source type
                     // keeps DO_NOT_GROUP.
-                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.CURRENT_ANALOG_OUTPUT)
+                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.Current)
                     {
                         defaultVirtualOutputConfig = _retomAnalogChanel.ParentRetom.CurrentOutputsGrouping;
                     }
 
-                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.VOLTAGE_ANALOG_OUTPUT)
+                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.Voltage)
                     {
                         defaultVirtualOutputConfig = _retomAnalogChanel.ParentRetom.VoltageOutputsGrouping;
                     }
@@ -109,7 +109,7 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
 
                     // Locked when the group already holds a different source type. Also locked in
                     // any grouping mode other than DO_NOT_GROUP once the group has a member.
-                    if ((_virtualAnalogChanel.SourceType != SourceTypeEnum.EMPTY && _virtualAnalogChanel.SourceType != _retomAnalogChanel.SourceType) ||
+                    if ((_virtualAnalogChanel.SourceType != SourceTypeEnum.None && _virtualAnalogChanel.SourceType != _retomAnalogChanel.SourceType) ||
                         (defaultVirtualOutputConfig != DefaultVirtualOutputConfigEnum.DO_NOT_GROUP && _virtualAnalogChanel.Count > 0))
                     {
                         base.AssociatedObject.IsEnabled = false;
@@ -133,12 +133,12 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
                 {
                     DefaultVirtualOutputConfigEnum defaultVirtualOutputConfig = DefaultVirtualOutputConfigEnum.DO_NOT_GROUP;
 
-                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.CURRENT_ANALOG_OUTPUT)
+                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.Current)
                     {
                         defaultVirtualOutputConfig = _retomAnalogChanel.ParentRetom.CurrentOutputsGrouping;
                     }
 
-                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.VOLTAGE_ANALOG_OUTPUT)
+                    if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.Voltage)
                     {
                         defaultVirtualOutputConfig = _retomAnalogChanel.ParentRetom.VoltageOutputsGrouping;
                     }
@@ -147,7 +147,7 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
                     _virtualAnalogChanel.CollectionChanged += _virtualAnalogChanel_CollectionChanged;
                     _virtualAnalogChanel.PropertyChanged += _virtualAnalogChanel_PropertyChanged;
 
-                    if ((_virtualAnalogChanel.SourceType != SourceTypeEnum.EMPTY && _virtualAnalogChanel.SourceType != _retomAnalogChanel.SourceType) ||
+                    if ((_virtualAnalogChanel.SourceType != SourceTypeEnum.None && _virtualAnalogChanel.SourceType != _retomAnalogChanel.SourceType) ||
                         (defaultVirtualOutputConfig != DefaultVirtualOutputConfigEnum.DO_NOT_GROUP && _virtualAnalogChanel.Count > 0))
                     {
                         base.AssociatedObject.IsEnabled = false;
@@ -173,17 +173,17 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
             {
                 DefaultVirtualOutputConfigEnum defaultVirtualOutputConfig = DefaultVirtualOutputConfigEnum.DO_NOT_GROUP;
 
-                if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.CURRENT_ANALOG_OUTPUT)
+                if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.Current)
                 {
                     defaultVirtualOutputConfig = _retomAnalogChanel.ParentRetom.CurrentOutputsGrouping;
                 }
 
-                if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.VOLTAGE_ANALOG_OUTPUT)
+                if (_retomAnalogChanel.ParentRetom != null && _retomAnalogChanel.SourceType == SourceTypeEnum.Voltage)
                 {
                     defaultVirtualOutputConfig = _retomAnalogChanel.ParentRetom.VoltageOutputsGrouping;
                 }
 
-                if ((_virtualAnalogChanel.SourceType != SourceTypeEnum.EMPTY && _virtualAnalogChanel.SourceType != _retomAnalogChanel.SourceType) ||
+                if ((_virtualAnalogChanel.SourceType != SourceTypeEnum.None && _virtualAnalogChanel.SourceType != _retomAnalogChanel.SourceType) ||
                     (defaultVirtualOutputConfig != DefaultVirtualOutputConfigEnum.DO_NOT_GROUP && _virtualAnalogChanel.Count > 0))
                 {
                     base.AssociatedObject.IsEnabled = false;
@@ -211,7 +211,7 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
                 // An empty group drops its source type, so the next channel of any type can join.
                 if (_virtualAnalogChanel.Count == 0)
                 {
-                    _virtualAnalogChanel.SourceType = SourceTypeEnum.EMPTY;
+                    _virtualAnalogChanel.SourceType = SourceTypeEnum.None;
                 }
             }
         }
@@ -247,7 +247,7 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
                     _retomAnalogChanel.IsEnabled = !_isEnabled.HasValue || _isEnabled.Value;
 
                     // The first member decides the group's source type.
-                    if (_virtualAnalogChanel.SourceType == SourceTypeEnum.EMPTY)
+                    if (_virtualAnalogChanel.SourceType == SourceTypeEnum.None)
                     {
                         _virtualAnalogChanel.SourceType = _retomAnalogChanel.SourceType;
                     }
@@ -258,7 +258,7 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
                     // group, its type is cleared.
                     if (_virtualAnalogChanel.Count == 0)
                     {
-                        _virtualAnalogChanel.SourceType = SourceTypeEnum.EMPTY;
+                        _virtualAnalogChanel.SourceType = SourceTypeEnum.None;
                     }
                 }
             }

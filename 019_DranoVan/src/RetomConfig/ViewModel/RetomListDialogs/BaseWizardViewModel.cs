@@ -42,7 +42,7 @@ namespace DranoVan.RetomConfig.ViewModel.RetomListDialogs
         {
             // Composition runs only once, while FinderPlugins is still unset, and never in the
             // designer. Plug-ins are discovered from every executable in the working directory.
-            if (FinderPlugins == null && !DesignMode.IsInDesignMode)
+            if (FinderPlugins == null && !RetBase.Tools.DesignMode.IsInDesignMode)
             {
                 var c = new DirectoryCatalog(".", "*.exe");
 
@@ -770,7 +770,7 @@ namespace DranoVan.RetomConfig.ViewModel.RetomListDialogs
                     {
                         if (e2.RetomReplay.Type == this.SelectedRetom.Type &&
                         e2.RetomReplay.RetomSN == this.SelectedRetom.RetomSN &&
-                         e2.RetomReplay.Communication.ConnectionType == ConnectTypeEnum.Ethernet)
+                         e2.RetomReplay.Communication.ConnectionType == ConnectTypeEnum.NET)
                         {
                             retomFindEvent.Set();
                             if (_isRetomFindIPAddressEventFire)

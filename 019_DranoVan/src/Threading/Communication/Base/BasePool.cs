@@ -300,6 +300,22 @@ namespace DranoVan.Threading.Communication.Base
                                             SendQuery(xroot);
                                         });
                                         break;
+                                    case BasePoolCommands.StartFind:
+                                        ThreadPool.QueueUserWorkItem(_ =>
+                                        {
+                                            var xroot = new XElement("Results");
+                                            StartFindCommandResive(item, xroot);
+                                            SendQuery(xroot);
+                                        });
+                                        break;
+                                    case BasePoolCommands.StopFind:
+                                        ThreadPool.QueueUserWorkItem(_ =>
+                                        {
+                                            var xroot = new XElement("Results");
+                                            StopFindCommandResive(item, xroot);
+                                            SendQuery(xroot);
+                                        });
+                                        break;
                                 }
                             }
                             InvokeQueryEvent(new BaseCommandEventArgs(bpc, null, item, false, true));

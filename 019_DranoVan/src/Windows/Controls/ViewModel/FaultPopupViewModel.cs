@@ -1,5 +1,6 @@
 using QuaneDor.Driver;
 using QuaneDor.Info;
+using QuaneDor.Info.Base;
 using QuaneDor.Resources;
 using RetBase.Log;
 using DranoVan.Windows.Base;
@@ -142,36 +143,36 @@ namespace DranoVan.Windows.Controls.ViewModel
                 // The device-wide status decides whether the message is added. The names come from
                 // the analog output channels whose own status carries the same bit. Two overloaded
                 // channels named A and B give "A; B".
-                if (((int)retom.RetomChanelStatus & (int)ChannelStatus.Overload) > 0)
+                if (((int)retom.RetomChanelStatus & (int)AnalogChanelStatusEnum.Overload) > 0)
                 {
                     _faultsString.Add(String.Format(_resources.Logging_Driver_Fault_Chanel_Overload,
                                                     LanguageResource.GetNameByType(_resources, retom.Type),
                                                     LanguageResource.GetSerialNumberByType(_resources, retom.Type, retom.RetomSN),
-                                                    String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)ChannelStatus.Overload) > 0).Select(chanel => chanel.Name))));
+                                                    String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)AnalogChanelStatusEnum.Overload) > 0).Select(chanel => chanel.Name))));
                 }
 
-                if (((int)retom.RetomChanelStatus & (int)ChannelStatus.PT1Overheat) > 0)
+                if (((int)retom.RetomChanelStatus & (int)AnalogChanelStatusEnum.Overheat) > 0)
                 {
                     _faultsString.Add(String.Format(_resources.Logging_Driver_Fault_Chanel_Overheat,
                         LanguageResource.GetNameByType(_resources, retom.Type),
                         LanguageResource.GetSerialNumberByType(_resources, retom.Type, retom.RetomSN),
-                        String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)ChannelStatus.PT1Overheat) > 0).Select(chanel => chanel.Name))));
+                        String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)AnalogChanelStatusEnum.Overheat) > 0).Select(chanel => chanel.Name))));
                 }
 
-                if (((int)retom.RetomChanelStatus & (int)ChannelStatus.NoExternVoltage) > 0)
+                if (((int)retom.RetomChanelStatus & (int)AnalogChanelStatusEnum.ExternVoltage) > 0)
                 {
                     _faultsString.Add(String.Format(_resources.Logging_Driver_Fault_Chanel_ExternVoltage,
                         LanguageResource.GetNameByType(_resources, retom.Type),
                         LanguageResource.GetSerialNumberByType(_resources, retom.Type, retom.RetomSN),
-                        String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)ChannelStatus.NoExternVoltage) > 0).Select(chanel => chanel.Name))));
+                        String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)AnalogChanelStatusEnum.ExternVoltage) > 0).Select(chanel => chanel.Name))));
                 }
 
-                if (((int)retom.RetomChanelStatus & (int)ChannelStatus.Shutdown) > 0)
+                if (((int)retom.RetomChanelStatus & (int)AnalogChanelStatusEnum.Shutdown) > 0)
                 {
                     _faultsString.Add(String.Format(_resources.Logging_Driver_Fault_Chanel_Shutdown,
                         LanguageResource.GetNameByType(_resources, retom.Type),
                         LanguageResource.GetSerialNumberByType(_resources, retom.Type, retom.RetomSN),
-                        String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)ChannelStatus.Shutdown) > 0).Select(chanel => chanel.Name))));
+                        String.Join("; ", retom.RetomAnalogOutputChanels.Where(chanel => ((int)chanel.ChanelStatus & (int)AnalogChanelStatusEnum.Shutdown) > 0).Select(chanel => chanel.Name))));
                 }
                 
                 // The popup is shown for every event, even when no flag produced a message. Errors

@@ -1,0 +1,18 @@
+using System;
+
+namespace DranoVan.Windows.Base
+{
+    /// <summary>
+    /// Converter written inline in XAML: every use of the markup extension returns the one shared
+    /// instance of T.
+    /// </summary>
+    public abstract class ConvertorBase<T> : ConvertorBase where T : class, new()
+    {
+        private static T _converter;
+
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return _converter ?? (_converter = new T());
+        }
+    }
+}
