@@ -379,7 +379,7 @@ namespace Ralvevel.Frameworks.Relay
         }
 
 
-        public static bool TryConvert<T>(object value, out T convertedValue, CultureInfo culture = null)
+        public static bool TryConvert<T>(this object value, out T convertedValue, CultureInfo culture = null)
         {
             return Convertion<T>.Try(value, out convertedValue, culture);
         }
@@ -387,7 +387,7 @@ namespace Ralvevel.Frameworks.Relay
         /// Chosen by overload resolution when the static type already is T, skipping every
         /// conversion step.
         /// </summary>
-        public static bool TryConvert<T>(T value, out T convertedValue, CultureInfo culture = null)
+        public static bool TryConvert<T>(this T value, out T convertedValue, CultureInfo culture = null)
         {
             // this avoids casting, etc. for simple types
             convertedValue = value;

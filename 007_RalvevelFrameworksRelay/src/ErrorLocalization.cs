@@ -1,4 +1,3 @@
-using Ralvevel.Frameworks.Localization;
 
 namespace Ralvevel.Frameworks.Relay
 {

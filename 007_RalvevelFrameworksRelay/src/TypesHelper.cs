@@ -46,7 +46,7 @@ namespace Ralvevel.Frameworks.Relay
         /// <summary>
         /// GetTypes throws for an assembly whose types cannot all be loaded.
         /// </summary>
-        public static Type[] GetAssignableTypes(Type type)
+        public static Type[] GetAssignableTypes(this Type type)
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(lAssembly => lAssembly.GetTypes(), (lAssembly, lType) => new { lAssembly, lType })

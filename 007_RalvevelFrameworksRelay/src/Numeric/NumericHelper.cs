@@ -186,7 +186,7 @@ namespace Ralvevel.Frameworks.Relay.Numeric
                 return a - b;
             }
         }
-        public static Double DecimalMultiply(Double a, Double b)
+        public static Double DecimalMultiply(this Double a, Double b)
         {
             if (Double.IsInfinity(a) || Double.IsInfinity(b) || Double.IsNaN(a) || Double.IsNaN(b) || a == 0.0 || a == 1.0 || b == 0.0 || b == 1.0)
                 return a * b;
@@ -202,7 +202,7 @@ namespace Ralvevel.Frameworks.Relay.Numeric
         /// <summary>
         /// Division by zero returns NaN instead of an infinity.
         /// </summary>
-        public static Double DecimalDivide(Double a, Double b)
+        public static Double DecimalDivide(this Double a, Double b)
         {
             if (b == 0)
                 return Double.NaN;

@@ -12,7 +12,7 @@ namespace Ralvevel
   /// Base for importers that read one chosen file into a settings tree node; subclasses supply
   /// ImportData and may narrow the extension.
   /// </summary>
-  public abstract class FileImportExtensionManager : Ralvevel.Frameworks.Relay.Structure.Nodable.IStructureImportExtensionManager
+  public abstract class FileImportExtensionManager : IStructureImportExtensionManager
   {
     protected abstract void ImportData(Ralvevel.Frameworks.Relay.Structure.Nodable.Node context, FileStream stream);
 

@@ -1,10 +1,8 @@
 using System;
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.AppDomainBroker;
 using Ralvevel.Frameworks.Relay.ComponentModel;
 using Ralvevel.Frameworks.Relay.Models;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Validation;
 
 namespace Ralvevel
 {

@@ -103,6 +103,14 @@ namespace Ralvevel
             }
         }
 
+        /// <summary>
+        /// Text for the current culture (GetValue()).
+        /// </summary>
+        public string Value
+        {
+            get { return GetValue(); }
+        }
+
         public LocalString Copy()
         {
             return new LocalString(this);

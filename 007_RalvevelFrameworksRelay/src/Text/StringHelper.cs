@@ -160,7 +160,7 @@ namespace Ralvevel.Frameworks.Relay.Text
             return string.Concat(ConvertArguments(args));
         }
 
-        public static string Format(string format, params object[] args)
+        public static string Format(this string format, params object[] args)
         {
             return string.Format(format, ConvertArguments(args));
         }

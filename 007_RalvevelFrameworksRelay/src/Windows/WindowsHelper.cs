@@ -14,7 +14,7 @@ namespace Ralvevel.Frameworks.Relay.Windows
         /// Values just either side of a rounding boundary compare unequal even when nearly
         /// identical. Math.Round accepts decimals from 0 to 15 only.
         /// </summary>
-        public static bool EqualsVectors(Vector first, Vector second, Int32 decimals)
+        public static bool EqualsVectors(this Vector first, Vector second, Int32 decimals)
         {
             return Math.Round(first.X, decimals) == Math.Round(second.X, decimals) && 
                    Math.Round(first.Y, decimals) == Math.Round(second.Y, decimals);
@@ -51,7 +51,7 @@ namespace Ralvevel.Frameworks.Relay.Windows
         /// offset, so with a positive offset the result is the first match, not necessarily the
         /// nearest.
         /// </summary>
-        public static Int32 GetClosestSeqmentIndex(Point point, IList<Point> pointCollection, Double offset = 0.0D)
+        public static Int32 GetClosestSeqmentIndex(this Point point, IList<Point> pointCollection, Double offset = 0.0D)
         {
             Double distance = Double.PositiveInfinity;
             var closestIndex = -1;
@@ -74,7 +74,7 @@ namespace Ralvevel.Frameworks.Relay.Windows
             return closestIndex;
         }
 
-        public static Boolean IsIntersected(Point p11, Point p12, Point p21, Point p22, Boolean isSeqment1, Boolean isSeqment2, Double seqmentOffset, out Point intersection)
+        public static Boolean IsIntersected(this Point p11, Point p12, Point p21, Point p22, Boolean isSeqment1, Boolean isSeqment2, Double seqmentOffset, out Point intersection)
         {
             intersection = GetIntersection(p11, p12, p21, p22, isSeqment1, isSeqment2, seqmentOffset);
             return !Double.IsNaN(intersection.X) && !Double.IsNaN(intersection.Y);

@@ -29,7 +29,7 @@ namespace Ralvevel.Frameworks.Relay.ComponentModel.Composition
         /// Creates instances directly through a parameterless constructor, not through a MEF
         /// container, so imports are not satisfied. Lazy, so each enumeration makes new instances.
         /// </summary>
-        public static IEnumerable<T> GetExportedInstances<T>(ComposablePartCatalog catalog)
+        public static IEnumerable<T> GetExportedInstances<T>(this ComposablePartCatalog catalog)
         {
             return from Type type in GetExportedTypes<T>(catalog)
                    select (T)Activator.CreateInstance(type);
@@ -40,7 +40,7 @@ namespace Ralvevel.Frameworks.Relay.ComponentModel.Composition
             return GetExportedTypes<T>(GetCatalog(directory, dllNamePatterns));
         }
 
-        public static IEnumerable<Type> GetExportedTypes<T>(ComposablePartCatalog catalog)
+        public static IEnumerable<Type> GetExportedTypes<T>(this ComposablePartCatalog catalog)
         {
             return catalog.Parts.Select(part => ComposablePartExportType<T>(part))
                 .Where(t => t != null);

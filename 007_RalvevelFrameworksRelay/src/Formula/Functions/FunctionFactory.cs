@@ -16,7 +16,7 @@ namespace Ralvevel.Frameworks.Relay.Formula.Functions
 		{
 			// Created on first use without locking, so concurrent first calls may build two
 			// factories.
-			get { return _Default ?? (_Default = new FunctionFactory(new[] { @"Fenvevik*" })); }
+			get { return _Default ?? (_Default = new FunctionFactory(new[] { @"Ret_*" })); }
 		}
 
 		public FunctionFactory(string[] dllNamePatterns)

@@ -22,7 +22,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Characteristics
         /// </summary>
         /// <param name="isMax">if set to <c>true</c> [is maximum].</param>
         /// <returns></returns>
-        static public CharacteristicItem GetIndependent(bool isMax)
+        static public CharacteristicItem GetIndependent(bool isMax = true)
         {
             // The id gets a "Max" or "Min" suffix, e.g. "IndependentMax".
             string id = "Independent" + (isMax ? "Max" : "Min");
@@ -41,14 +41,14 @@ namespace Ralvevel.Frameworks.Relay.Models.Characteristics
         /// </summary>
         /// <param name="isMax">if set to <c>true</c> [is maximum].</param>
         /// <param name="id">The identifier.</param>
-        /// <param name="postfix">The postfix.</param>
-        static public CharacteristicItem GetUser(bool isMax, string id = "User", string postfix = "")
+        /// <param name="tag">The postfix.</param>
+        static public CharacteristicItem GetUser(bool isMax = true, string id = "User", string tag = "")
         {
             // tempPostFix, with its leading space, only goes into the description; the id uses the
             // raw postfix, e.g. "UserMaxA".
-            string tempPostFix = string.IsNullOrEmpty(postfix) ? "" : " " + postfix;
+            string tempPostFix = string.IsNullOrEmpty(tag) ? "" : " " + tag;
 
-            string tempId = id + (isMax ? "Max" : "Min") + postfix;
+            string tempId = id + (isMax ? "Max" : "Min") + tag;
 
             // The "{0}" template keeps the base User text and appends the postfix.
             LocalString description = BaseLocalization.Characteristic.User().Copy("{0}" + tempPostFix);

@@ -3,7 +3,6 @@ using Ralvevel.Frameworks.Relay.Xaml;
 using Ralvevel.Frameworks.Relay.Xaml.Windows.ViewModel;
 using Ralvevel.Frameworks.Relay.ComponentModel;
 using System.ComponentModel;
-using Ralvevel.Frameworks.Relay.Models.Primitives;
 
 namespace Ralvevel.Frameworks.Relay.Models.Contacts
 {

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
-using Ralvevel.Frameworks.Relay.Attributes;
 using Ralvevel.Frameworks.Relay.ComponentModel;
-using Ralvevel.Frameworks.Relay.Documents.Enums;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 
 namespace Ralvevel.Frameworks.Relay.Models.Enums

@@ -30,7 +30,62 @@ namespace Ralvevel.Frameworks.Relay.Models.Measures
         [MeasurePrefixes(MeasurePrefix.Default)]
         Ohm = 14,
         [MeasurePrefixes(MeasurePrefix.Default)]
-        HertzPerSecond = 101
+        HertzPerSecond = 101,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo)]
+        Length = 15,
+
+        // Names the libraries use for the same units; each carries the attribute of its unit, as
+        // the name of an enum value with several names may be any of them.
+        [MeasurePrefixes(true)]
+        NoMeasure = None,
+        [MeasurePrefixes(true)]
+        Unknown = None,
+        [MeasurePrefixes(true)]
+        Coefficient = None,
+        [MeasurePrefixes(true)]
+        Percents = Percent,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Milli)]
+        Time = Second,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Milli)]
+        SecondTimeMeasure = Second,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Milli)]
+        T = Second,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Milli)]
+        t = Second,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Milli)]
+        s = Second,
+        [MeasurePrefixes(true)]
+        Angle = Gradus,
+        [MeasurePrefixes(true)]
+        Deg = Gradus,
+        [MeasurePrefixes(true)]
+        Degree = Gradus,
+        [MeasurePrefixes(true)]
+        Degrees = Gradus,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        Current = Amp,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        I = Amp,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        A = Amp,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        Voltage = Volt,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        U = Volt,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        Amplitude = Volt,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Milli)]
+        TransformerVoltageMeasure = Volt,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo)]
+        Frequency = Hertz,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Mega)]
+        Power = Watt,
+        [MeasurePrefixes(MeasurePrefix.Default, MeasurePrefix.Kilo, MeasurePrefix.Mega)]
+        POperate = Watt,
+        [MeasurePrefixes(MeasurePrefix.Default)]
+        Resistance = Ohm,
+        [MeasurePrefixes(MeasurePrefix.Default)]
+        Ohms = Ohm
     }
     /// <summary>
     /// Each value is the power-of-ten exponent, so Kilo = 3 means ×10^3. For example, 1500 A shown

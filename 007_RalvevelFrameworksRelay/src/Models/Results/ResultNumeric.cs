@@ -1,4 +1,3 @@
-using Ralvevel.Frameworks.Relay.Converters;
 using Ralvevel.Frameworks.Relay.Models.Tolerances;
 using Ralvevel.Frameworks.Relay.Numeric;
 
@@ -111,7 +110,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
             _Deviation = ToleranceHelper.GetDeviation(_Tolerance, _Setting, _Measurment, out afterTolerance);
 
             // Invert flips the verdict, so a reading inside tolerance fails when Invert is true.
-            SetState(afterTolerance ^ _Invert ? ResultState.Error : ResultState.Success);
+            SetState(afterTolerance ^ _Invert ? ResultState.Success : ResultState.NotOK);
         }
 
         /// <summary>
@@ -184,7 +183,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
             // out-of-tolerance reading fails the whole set.
             _Deviation = ToleranceHelper.GetDeviation(_Tolerance, _Setting, NumericHelper.GetFarthest(_Setting, max, min), out afterTolerance);
 
-            SetState(afterTolerance ^ _Invert ? ResultState.Error : ResultState.Success);
+            SetState(afterTolerance ^ _Invert ? ResultState.Success : ResultState.NotOK);
         }
     }
 }

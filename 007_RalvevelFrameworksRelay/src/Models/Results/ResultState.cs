@@ -5,6 +5,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
     /// </summary>
     public enum ResultState
     {
-        OK, NotOK, Empty, Error, ExtendError
+        OK, NotOK, Empty, Error, ExtendError,
+        Success = OK
     }
 }

@@ -3,11 +3,9 @@ using System.ComponentModel.Composition;
 
 namespace Ralvevel.Frameworks.Relay.Models.Schemes
 {
-    using Documents.Schemes;
 
     using Enums;
 
-    using Localizations;
 
     using Structure.Nodable;
 

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 namespace Ralvevel.Frameworks.Relay.Models.Schemes
 {
     using ComponentModel;
-    using Documents.Schemes;
     using Text;
 
     public class SchemeItemTypeConverter : TextGenericTypeConverter<SchemeItem>

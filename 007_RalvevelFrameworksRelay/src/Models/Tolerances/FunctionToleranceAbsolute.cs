@@ -4,7 +4,6 @@ using Ralvevel.Frameworks.Relay.Formula.Functions;
 
 namespace Ralvevel.Frameworks.Relay.Models.Tolerances
 {
-    using Localizations;
 
     using Numeric;
 

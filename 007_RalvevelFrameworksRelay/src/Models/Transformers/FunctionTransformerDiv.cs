@@ -2,7 +2,6 @@ using Ralvevel.Frameworks.Relay.Formula;
 using Ralvevel.Frameworks.Relay.Formula.Functions;
 using System.ComponentModel.Composition;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Models.Primitives;
 
 namespace Ralvevel.Frameworks.Relay.Models.Transformers
 {

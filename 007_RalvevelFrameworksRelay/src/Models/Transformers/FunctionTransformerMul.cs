@@ -1,7 +1,6 @@
 using Ralvevel.Frameworks.Relay.Formula.Functions;
 using Ralvevel.Frameworks.Relay.Formula;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Models.Primitives;
 using System.ComponentModel.Composition;
 
 namespace Ralvevel.Frameworks.Relay.Models.Transformers

@@ -18,10 +18,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
     /// change to the effective value goes through OnValueOutChanged, which notifies listeners only
     /// when the value actually differs.
     /// </summary>
-    public class ItemD<T> : ValuableNode
+    public class Item<T> : ValuableNode
     {
-        private SourceEnum _Source;        
-        private T _Data;        
         private string _DerivedFormula;
         
 
@@ -36,7 +34,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// Last value that was published; OnValueOutChanged compares against it so it does not
         /// raise a second notification for an equal value.
         /// </summary>
-        protected Out<T> _previousValueOut;
+        protected IOut<T> _previousValueOut;
         
 
         private ValueInteractiveManager _ValueManager;
@@ -49,14 +47,17 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// </summary>
         private static bool isStructureData = StructureHelper.IsStructure(typeof(T));
 
-        public ItemD()
+        /// <summary>
+        /// Объект значения (данные, формула, источник), чьи изменения приходят в ValuePropertyChanged.
+        /// </summary>
+        public Value<T> Value { get; protected set; }
+
+        public Item()
             : this(null, null, null, default(T))
         {
         }
 
-        private IFormulaEvaluator FormulaEvaluator = ItemFormula.Empty;
-
-        public ItemD(string id, LocalString description = null, LocalString descriptionExtended = null, T data = default(T))
+        public Item(string id, LocalString description = null, LocalString descriptionExtended = null, T data = default(T))
             : base(id, description, descriptionExtended)
         {
             // Subclasses that return true from IsLazyInit must call Init themselves, otherwise
@@ -67,7 +68,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
             _ValueManager = new ValueInteractiveManager(this);
         }
 
-        public ItemD(NodeIdentifer nodeIdentifer, LocalString description = null, LocalString descriptionExtended = null, T data = default(T))
+        public Item(NodeIdentifer nodeIdentifer, LocalString description = null, LocalString descriptionExtended = null, T data = default(T))
             : base(nodeIdentifer, description, descriptionExtended)
         {
             if (!IsLazyInit())
@@ -87,8 +88,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         {
             OnSetValueDataPart();
 
-            if (SetPropertyValue("Source", value, ref _Source))
+            if (!Equals(Value.GetBaseSource(), value))
             {
+                Value.SetSource(value);
                 return OnValueOutChanged();
             }
 
@@ -97,7 +99,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         public override SourceEnum Source
         {
-            get { return _Source; }
+            get { return Value.Source; }
             set
             {
                 SetSource(value);
@@ -109,26 +111,15 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         public override string Formula
         {
-            get { return FormulaEvaluator.Formula; }
+            get { return Value.Formula; }
             set 
             {
                 OnSetValueDataPart();
 
-                // The new evaluator is built only when the text changes, because SetFormula closes
-                // the old evaluator and unhooks its events.
-                if (!string.Equals(value, FormulaEvaluator.Formula))
-                {
-                    SetFormula(value);
-
-                    OnPropertyChanged("Formula");
-                    OnPropertyChanged("FormulaParts");
-                    OnPropertyChanged("ItemPathCollection");
-                    
-                    // With Source set to Data, a formula edit leaves the visible value unchanged,
-                    // so nothing is raised.
-                    if (Source == SourceEnum.Formula)
-                        OnValueOutChanged();
-                }
+                // The value object rebuilds its evaluator only when the text changes and raises
+                // Formula, FormulaParts, ItemPathCollection (and ValueOut on a formula source),
+                // which come back through ValuePropertyChanged.
+                Value.Formula = value;
             }
         }
 
@@ -148,7 +139,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         public override IEnumerable<Out<DataExpression>> GetFormulaExpression()
         {
-            return FormulaEvaluator.FormulaExpression;
+            return Value.GetFormulaExpression();
         }
         
         public ValueInteractiveManager ValueManager
@@ -167,40 +158,17 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         {
             get
             {            
-                return GetCoercedData(_Data);
+                return GetCoercedData(Value.Data);
             }
             set
             {                
                 
                 OnSetValueDataPart();
 
-                bool b = false;
-                // A structure reference is swapped by hand so that StructureChanged moves from the
-                // old object to the new one; null on either side skips that step.
-                if (isStructureData)
-                {
-                    if (!ReferenceEquals(_Data, value))
-                    {
-                        if (_Data != null)
-                            ((_Data as IStructure))
-                                .StructureChanged -= Data_StructureChanged;
-                        _Data = value;
-                        if (_Data != null)
-                            ((_Data as IStructure))
-                                .StructureChanged += Data_StructureChanged;
-
-                        b = true;
-                        OnPropertyChanged("Data");
-                    }
-                }
-                else
-                    b = SetPropertyValue("Data", value, ref _Data);                
-
-                // Storing data while the cell is on a formula raises only "Data", not a change of
-                // value.
-                if (b && Source == SourceEnum.Data)
-                    OnValueOutChanged();
-                
+                // The value object moves the StructureChanged subscription of structure data and
+                // raises "Data"; storing data while the cell is on a formula raises only "Data",
+                // not a change of value.
+                Value.Data = value;
             }
         }
 
@@ -216,7 +184,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         {
             get
             {
-                return FormulaEvaluator.ItemPathCollection;
+                return Value.ItemPathCollection;
             }
         }
 
@@ -224,7 +192,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         {
             get
             {
-                return FormulaEvaluator.FormulaParts;
+                return Value.FormulaParts;
             }
         }
         #endregion
@@ -279,58 +247,6 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         #endregion
         
-        private void SetFormula(string formula)
-        {
-            // Only a real evaluator is unhooked and closed; the shared Empty instance is never
-            // closed.
-            if (FormulaEvaluator != ItemFormula.Empty)
-            {
-                FormulaEvaluator.ValueOutChanged -= ItemFormula_ValueOutChanged;
-                FormulaEvaluator.FormulaChanged -= ItemFormula_FormulaChanged;
-                FormulaEvaluator.Close();
-            }
-            
-            FormulaEvaluator = ItemFormula.Empty;
-
-            if (!string.IsNullOrEmpty(formula))
-            {
-                int formulaLength = formula.Length;
-                // A formula that is wholly wrapped in braces, such as "{a.b}", is treated as one
-                // path "a.b" and not as an expression. A string like "{a}+{b}" has its first '}'
-                // before the end, so it is parsed as a full formula.
-                if (formula[0] == '{' && formula.IndexOf('}') == formulaLength - 1)
-                    FormulaEvaluator = new ItemPath(this, formula.Substring(1, formulaLength - 2));
-                else
-                    FormulaEvaluator = new ItemFormula(this, formula);
-                
-                FormulaEvaluator.ValueOutChanged += ItemFormula_ValueOutChanged;
-                FormulaEvaluator.FormulaChanged += ItemFormula_FormulaChanged;
-            }
-        }
-        
-        private Out<T> GetTypedValue(IOut valueOut)
-        {            
-            var valueData = valueOut.Data;
-
-            T valueTypedData;
-            if (valueData is T)
-            {
-                valueTypedData = (T)valueData;
-
-                // A null result falls back to _DefaultValueData, which is default(T) unless
-                // HasDefaultValueData is true.
-                return new Out<T>(valueTypedData == null ? _DefaultValueData : valueTypedData, valueOut.Error);
-            }
-            else
-            {
-                bool typeHasConverted = ConvertionHelper.TryConvert(valueData, out valueTypedData);
-                
-                // An error from upstream takes precedence; the conversion error is reported only
-                // when the source value had none.
-                return new Out<T>(valueTypedData == null ? _DefaultValueData : valueTypedData, valueOut.Error ?? (!typeHasConverted ? ValueConvertionError.Default : null));
-            }
-        }
-
         protected virtual void SetFormulaFromDerived(string formula)
         {
             if (!string.IsNullOrEmpty(formula))
@@ -359,7 +275,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// Wraps any error in ItemValueOutError so that it records which cell and which path
         /// failed.
         /// </summary>
-        protected virtual Out<T> GetCoercedValue(Out<T> valueOut)
+        protected virtual IOut<T> GetCoercedValue(IOut<T> valueOut)
         {
             if (!valueOut.IsValid)
             {
@@ -415,11 +331,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         protected virtual void InitValue(T data)
         {
-            _Data = CoerceSetData(data);
-            if (isStructureData && _Data != null)
-            {
-                (_Data as IStructure).StructureChanged += Data_StructureChanged;
-            }
+            Value = new Value<T>(this, CoerceSetData(data), _DefaultValueData);
+            Value.PropertyChangedAction = ValuePropertyChanged;
         }
 
         private void CalculateDerivedFormula(bool forced)
@@ -440,19 +353,19 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         #region Evaluation of value
 
-        private Out<T> GetValueOut()
+        private IOut<T> GetValueOut()
         {
             return GetCoercedValue(Source == SourceEnum.Data ? GetDataValue() : GetFormulaValue());
         }
 
         public Out<T> GetFormulaValue()
         {
-            return GetTypedValue(FormulaEvaluator.GetActualValue());
+            return Value.GetFormulaValue();
         }
 
         public Out<T> GetDataValue()
         {
-            return new Out<T>(_Data == null ? _DefaultValueData : _Data);
+            return Value.GetDataValue();
         }
         
         protected virtual bool OnValueOutChanging(IOut<T> valueOut)
@@ -464,27 +377,28 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         }
 
 
-        private void Data_StructureChanged(object sender, EventArgs e)
+        /// <summary>
+        /// Получает имена изменённых свойств действующего объекта значения: изменение его
+        /// ValueOut пересчитывает значение элемента, остальные свойства передаются дальше.
+        /// </summary>
+        protected void ValuePropertyChanged(string propertyName)
         {
-            OnPropertyChanged("Data");
-            if (Source == SourceEnum.Data)
-                OnValueOutChanged();
+            switch (propertyName)
+            {
+                case "ValueOut":
+                    OnValueOutChanged();
+                    break;
+                case "Source":
+                case "Data":
+                case "Formula":
+                case "FormulaParts":
+                case "ItemPathCollection":
+                    OnPropertyChanged(propertyName);
+                    break;
+            }
         }
 
-        private void ItemFormula_ValueOutChanged(object sender, ValueOutArgs e)
-        {
-            if (Source == SourceEnum.Formula)
-                OnValueOutChanged(GetCoercedValue(GetTypedValue(e.ValueOut)));
-        }
-
-        private void ItemFormula_FormulaChanged(object sender, NodePathChangedArgs e)
-        {
-            OnPropertyChanged("Formula");
-            if (Source == SourceEnum.Formula)
-                OnValueOutChanged();
-        }
-
-        protected IOut OnValueOutChanged(Out<T> valueOut = null)
+        protected IOut OnValueOutChanged(IOut<T> valueOut = null)
         {
             if (valueOut == null)
                 valueOut = GetValueOut();
@@ -512,6 +426,11 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         #region Xml
         protected void SetValueXml(XElement element, XSerializableMode mode)
+        {
+            SetValueXml(Value, element, mode);
+        }
+
+        protected void SetValueXml(Value<T> value, XElement element, XSerializableMode mode)
         {            
             var dataXmlElement = element.Element("Data");
             // A "Value" element without a "Data" child is the compact form written by GetValueXml,
@@ -520,17 +439,17 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
             {
                 // Formula is cleared before Source is set, so that loading never evaluates a
                 // formula left over from earlier.
-                Data = CoerceSetData(element.FromXmlData<T>());
-                Formula = "";
-                Source = SourceEnum.Data;
+                value.Data = CoerceSetData(element.FromXmlData<T>());
+                value.Formula = "";
+                value.Source = SourceEnum.Data;
             }
             else
             {
-                Data = CoerceSetData(dataXmlElement.FromXmlData<T>());
-                Formula = element.GetDataOrDefault<string>("Formula", "");
+                value.Data = CoerceSetData(dataXmlElement.FromXmlData<T>());
+                value.Formula = element.GetDataOrDefault<string>("Formula", "");
                 // Any Source attribute other than "Formula", including a missing one, loads as
                 // Data.
-                Source = element.GetAttributeDataOrDefault<string>("Source", "Data") == "Formula" ? SourceEnum.Formula : SourceEnum.Data;
+                value.Source = element.GetAttributeDataOrDefault<string>("Source", "Data") == "Formula" ? SourceEnum.Formula : SourceEnum.Data;
             }
         }
                
@@ -552,11 +471,16 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         }
 
         protected XObject[] GetValueXml(XSerializableMode mode, bool isCompact = true)
+        {
+            return GetValueXml(Value, mode, isCompact);
+        }
+
+        protected XObject[] GetValueXml(Value<T> value, XSerializableMode mode, bool isCompact = true)
         {            
             var children = new List<XObject>();
-            bool formulaRequired = Source == SourceEnum.Formula;
-            bool formulaIsEmpty = string.IsNullOrEmpty(Formula);            
-            var dataXelement = Data.ToXmlData();
+            bool formulaRequired = value.GetBaseSource() == SourceEnum.Formula;
+            bool formulaIsEmpty = string.IsNullOrEmpty(value.Formula);            
+            var dataXelement = value.Data.ToXmlData();
             // Compact form is used only when Source is Data and there is no formula text;
             // otherwise data, formula and the Source attribute are written out in full.
             if (isCompact && !formulaRequired && formulaIsEmpty)
@@ -572,7 +496,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                 children.Add(new XElement("Data", dataXelement));
 
                 if (!formulaIsEmpty)
-                    children.Add(new XElement("Formula", Formula));
+                    children.Add(new XElement("Formula", value.Formula));
             }
 
             return children.ToArray();

@@ -142,7 +142,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// Moves each Type attribute value into a shared Types table keyed by Id, wrapping the
         /// result as Structure/Pack/Types plus Structure/Data.
         /// </summary>
-        public static XElement PackXml(XElement element)
+        public static XElement PackXml(this XElement element)
         {
             XElement typeElement = new XElement("Types");
             element.FillAttributeDictionary(XSerializableHelper.FillTypeConverter, "Type", "Node").ForEach(x => typeElement.Add(new XElement("Type", new XAttribute("Id", x.Key), x.Value)));
@@ -152,7 +152,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// Inverse of PackXml: restores the Type values from the Pack table and returns the first
         /// element under Data.
         /// </summary>
-        public static XElement UnpackXml(XElement element)
+        public static XElement UnpackXml(this XElement element)
         {
             Dictionary<string, string> dic = new Dictionary<string, string>();
             (XMLHelper.Navigate(element, "Pack_Types") as XElement).Elements().ForEach(x => dic.Add(x.Attribute("Id").Value, x.Value));
@@ -233,12 +233,12 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// </summary>
         /// <param name="node">source node.</param>
         /// <param name="mode">serializable mode</param>
-        /// <param name="isCompressed">decide use compressed or not</param>
+        /// <param name="isLazy">decide use compressed or not</param>
         /// <returns>xml stream</returns>
-        public static Stream PackStream(this Node node, XSerializableMode mode, bool isCompressed = true)
+        public static Stream PackStream(this Node node, XSerializableMode mode, bool isLazy = true)
         {
             // A null node yields an empty stream instead of throwing.
-            return node == null ? new MemoryStream() : node.GetXml(mode).PackStreamXml(mode, isCompressed);
+            return node == null ? new MemoryStream() : node.GetXml(mode).PackStreamXml(mode, isLazy);
         }
         /// <summary>
         /// create the instance of node class from the given stream.

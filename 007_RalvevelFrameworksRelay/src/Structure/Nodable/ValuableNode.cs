@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Ralvevel.Frameworks.Relay.Attributes;
-using Ralvevel.Frameworks.Relay.Commands;
 using Ralvevel.Frameworks.Relay.ComponentModel;
 using Ralvevel.Frameworks.Relay.Formula;
-using Ralvevel.Frameworks.Relay.Formula.Functions.Common;
 using Ralvevel.Frameworks.Relay.Models;
-using Ralvevel.Frameworks.Relay.Resources.Icons;
-using Ralvevel.Frameworks.Relay.Services;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 {
-    using Reflection;
 
     /// <summary>
     /// Base for nodes holding a value that comes from a source and may be a formula; derived

@@ -1,13 +1,7 @@
 using Ralvevel.Frameworks.Relay.ComponentModel;
-using Ralvevel.Frameworks.Relay.Models.Header;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Draft;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Specialized;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Nodes;
-using Ralvevel.Frameworks.Relay.TestAssets;
-using Ralvevel.Frameworks.Relay.Xaml.Collections;
 using Ralvevel.Frameworks.Relay.Xaml.Windows.ViewModel;
 using Ralvevel.Frameworks.Relay.Xml;
 using System;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using Ralvevel.Frameworks.Relay.ComponentModel;
 using Ralvevel.Frameworks.Relay.Formula.Functions;
-using Ralvevel.Frameworks.Relay.Formula.Expressions.Values;
 using System.Globalization;
 using System.Linq;
 

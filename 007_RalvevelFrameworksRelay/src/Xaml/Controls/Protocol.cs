@@ -19,7 +19,6 @@ using System.IO;
 using System.Xml.Linq;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Markup;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using DranoVan.Windows.Base;
 
 namespace Ralvevel.Frameworks.Relay.Xaml.Controls
 {

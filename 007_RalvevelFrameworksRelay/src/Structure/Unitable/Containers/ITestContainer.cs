@@ -1,7 +1,6 @@
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using DalriRex.Commands;
 using QuaneDor.Driver;
 using System;
 using System.Windows.Input;

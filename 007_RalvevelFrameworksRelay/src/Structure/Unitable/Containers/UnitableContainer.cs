@@ -9,11 +9,8 @@ using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.ComponentModel;
-using Ralvevel.Frameworks.Relay.Xml.Extensions;
-using Ralvevel.Frameworks.Relay.Extensions.StringExtensions;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Nodable.Paths;
-using Ralvevel.Frameworks.Relay.Structure.Nodable.Extensions;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Markup;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 

@@ -2,7 +2,6 @@ using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.Models.Schemes;
 using Ralvevel.Frameworks.Relay.Numeric;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Templates;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Xml;
 using System;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ralvevel.Frameworks.Relay.Reflection;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Attributes;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Limiters
 {

@@ -1,7 +1,4 @@
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
-using Ralvevel.Frameworks.Relay.Component;
-using Ralvevel.Frameworks.Relay.Reflection;
-using Ralvevel.Frameworks.Relay.Serial;
 using System;
 using System.Collections.Generic;
 using System.Windows;

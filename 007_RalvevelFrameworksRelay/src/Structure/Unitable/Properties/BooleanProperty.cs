@@ -7,13 +7,13 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Properties
     /// </summary>
     public class BooleanProperty : ItemProperty<bool>
     {
-        public BooleanProperty(NodeIdentifer nodeIdentifer,
+        public BooleanProperty(NodeIdentifer identifer,
                                LocalString description = null,
                                LocalString descriptionExtended = null,
                                bool data = false,
-                               bool isSystem = true,
+                               bool isConstructor = true,
                                bool isSerializable = true)
-            : base(nodeIdentifer, description, descriptionExtended, data, isSystem, isSerializable)
+            : base(identifer, description, descriptionExtended, data, isConstructor, isSerializable)
         { }
     }
 
@@ -22,13 +22,13 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Properties
     /// </summary>
     public class NullableBooleanProperty : ItemProperty<bool?>
     {
-        public NullableBooleanProperty(NodeIdentifer nodeIdentifer,
+        public NullableBooleanProperty(NodeIdentifer identifer,
                                LocalString description = null,
                                LocalString descriptionExtended = null,
                                bool? data = null,
-                               bool isSystem = true,
+                               bool isConstructor = true,
                                bool isSerializable = true)
-            : base(nodeIdentifer, description, descriptionExtended, data, isSystem, isSerializable)
+            : base(identifer, description, descriptionExtended, data, isConstructor, isSerializable)
         { }
     }
 }

@@ -13,8 +13,13 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Properties
                                double data = 0d,
                                bool isSystem = true,
                                bool isSerializable = true,
-                               bool isAdvanced = false)
-            : base(nodeIdentifer, description, descriptionExtended, data, isSystem, isSerializable, isAdvanced)
+                               bool isAdvanced = false,
+                               bool isEditable = false,
+                               bool isBrowsable = true,
+                               bool resettable = true)
+            // isEditable makes it a user property, a property that is not browsable is shown only
+            // among the advanced ones; resettable has no effect on a property.
+            : base(nodeIdentifer, description, descriptionExtended, data, isSystem && !isEditable, isSerializable, isAdvanced || !isBrowsable)
         { }
     }
 }

@@ -13,8 +13,13 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Properties
                                string data = null,
                                bool isSystem = true,
                                bool isSerializable = true,
-                               bool isAdvanced = false)
-            : base(nodeIdentifer, description, descriptionExtended, data, isSystem, isSerializable, isAdvanced)
+                               bool isAdvanced = false,
+                               bool isEditable = false,
+                               bool isEnabled = true,
+                               bool isAutoCoerceValue = true)
+            // isEditable makes it a user property (not system); isEnabled and isAutoCoerceValue
+            // have no effect on a plain string property.
+            : base(nodeIdentifer, description, descriptionExtended, data, isSystem && !isEditable, isSerializable, isAdvanced)
         { }
     }
 }

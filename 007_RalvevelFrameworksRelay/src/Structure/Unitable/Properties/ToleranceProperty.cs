@@ -13,9 +13,13 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Properties
                          LocalString descriptionExtended = null,
                          Tolerance data = null,
                          bool isSystem = true,
-                         bool isSerializable = true
+                         bool isSerializable = true,
+                         bool isEditable = false,
+                         bool isBrowsable = true
                         )
-            : base(nodeIdentifer, description, descriptionExtended, data, isSystem, isSerializable)
+            // isEditable makes it a user property, a property that is not browsable is shown only
+            // among the advanced ones.
+            : base(nodeIdentifer, description, descriptionExtended, data, isSystem && !isEditable, isSerializable, !isBrowsable)
         { }
     }
 }

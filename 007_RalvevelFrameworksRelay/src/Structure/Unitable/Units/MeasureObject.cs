@@ -1,8 +1,6 @@
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units
 {
   using Ralvevel.Frameworks.Relay.ComponentModel;
-  using Ralvevel.Frameworks.Relay.Drawing;
-  using Ralvevel.Frameworks.Relay.Localization;
   using Ralvevel.Frameworks.Relay.Models.Measures;
   using Ralvevel.Frameworks.Relay.Models.Transformers;
   using Ralvevel.Frameworks.Relay.Numeric;

@@ -5,7 +5,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.ComponentModel;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Processors;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units
@@ -41,7 +40,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units
         {
             List<MeasureSelector> result = new List<MeasureSelector>();
 
-            foreach (Measure measure in Enum.GetValues(typeof(Measure)))
+            foreach (Measure measure in Enum.GetValues(typeof(Measure)).Cast<Measure>().Distinct())
             {
                 if (MeasureHelper.HasPrefixes(measure))
                 {

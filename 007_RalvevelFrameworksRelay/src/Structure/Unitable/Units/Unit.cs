@@ -6,18 +6,11 @@ using System.Xml.Linq;
 using System.Windows.Input;
 
 using Ralvevel.Frameworks.Relay.Collections;
-using Ralvevel.Frameworks.Relay.Collections.Pathable;
-using Ralvevel.Frameworks.Relay.Components;
 using Ralvevel.Frameworks.Relay.ComponentModel;
-using Ralvevel.Frameworks.Relay.Controls.Nodable;
-using Ralvevel.Frameworks.Relay.Controls.Unitable;
 using Ralvevel.Frameworks.Relay.Globalization;
-using Ralvevel.Frameworks.Relay.Internal;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Settings;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results.Abstract;
 using Ralvevel.Frameworks.Relay.Xml;
 
 using NodeIdentifer = Ralvevel.Frameworks.Relay.Structure.Nodable.NodeIdentifer;

@@ -1,6 +1,5 @@
 using Ralvevel.Frameworks.Relay.Models.Connectors;
 using Ralvevel.Frameworks.Relay.Windows;
-using Ralvevel.Frameworks.Relay.Windows.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

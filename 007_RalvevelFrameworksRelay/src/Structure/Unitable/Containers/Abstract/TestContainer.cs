@@ -5,14 +5,12 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Ralvevel.Frameworks.Relay.ComponentModel;
-using Ralvevel.Frameworks.Relay.Data;
 using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Trace;
 using Ralvevel.Frameworks.Relay.Xml;
 using QuaneDor.Driver;
 

@@ -4,8 +4,6 @@ using Ralvevel.Frameworks.Relay.Models.Transformers;
 using Ralvevel.Frameworks.Relay.Numeric;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Languages;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Templates;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using System;

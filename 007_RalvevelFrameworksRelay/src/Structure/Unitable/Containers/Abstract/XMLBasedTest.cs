@@ -6,10 +6,7 @@ using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Trace;
 using Ralvevel.Frameworks.Relay.Xml;
-using Ralvevel.Frameworks.Relay.Serialization;
-using Ralvevel.Frameworks.Relay.Data;
 using System.Linq;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract

@@ -6,7 +6,6 @@ using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Trace;
 using Ralvevel.Frameworks.Relay.Xml;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic

@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Elements;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
 using Ralvevel.Frameworks.Relay.Globalization;
 

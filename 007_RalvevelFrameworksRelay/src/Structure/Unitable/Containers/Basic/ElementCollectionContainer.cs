@@ -1,13 +1,11 @@
 using System;
 using System.ComponentModel.Composition;
-using Ralvevel.Frameworks.Relay.Data;
 using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.Models.Connectors;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Elements;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Trace;
 using Ralvevel.Frameworks.Relay.Xml;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic

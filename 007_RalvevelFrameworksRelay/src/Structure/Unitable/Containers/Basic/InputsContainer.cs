@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
-using Ralvevel.Frameworks.Relay.Localization;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Infrastructure;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic

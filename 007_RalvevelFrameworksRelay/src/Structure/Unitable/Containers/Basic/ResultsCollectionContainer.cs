@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using Ralvevel.Frameworks.Relay.Localization;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
 

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using Ralvevel.Frameworks.Relay.Localization;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 

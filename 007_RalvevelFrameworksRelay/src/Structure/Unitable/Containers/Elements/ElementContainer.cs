@@ -1,10 +1,8 @@
 using Ralvevel.Frameworks.Relay.Globalization;
-using Ralvevel.Frameworks.Relay.Serialization;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Trace;
 using Ralvevel.Frameworks.Relay.Xml;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Elements

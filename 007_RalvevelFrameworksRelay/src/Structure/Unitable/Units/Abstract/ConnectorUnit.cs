@@ -3,11 +3,8 @@ using System.Xml.Linq;
 using Ralvevel.Frameworks.Relay.Models.Connectors;
 using Ralvevel.Frameworks.Relay.Xml;
 using System.ComponentModel;
-using Ralvevel.Frameworks.Relay.Resources.Local;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Collections;
 using System.Windows.Controls;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Xml.NodeSerializer;
 using Ralvevel.Frameworks.Relay.Xaml;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Media;
 using DalriRex.GraphView;
 
-using Ralvevel.Frameworks.Relay.Resources.Local;
 using Ralvevel.Frameworks.Relay.Xml;
 using System.Xml.Linq;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -163,9 +162,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract
         /// </summary>
         private void InitGraph()
         {
-            _Graph = new Chart() { ChartType = SettingsModel.Type.curve };
-            _GraphDeviationMax = new Chart() { ChartType = SettingsModel.Type.curve, Color = Brush_Deviations };
-            _GraphDeviationMin = new Chart() { ChartType = SettingsModel.Type.curve, Color = Brush_Deviations };
+            _Graph = new Chart() { ChartType = SettingsModel.Type.PolyLine };
+            _GraphDeviationMax = new Chart() { ChartType = SettingsModel.Type.PolyLine, Color = Brush_Deviations };
+            _GraphDeviationMin = new Chart() { ChartType = SettingsModel.Type.PolyLine, Color = Brush_Deviations };
 
             UpdateChartsNames();
 

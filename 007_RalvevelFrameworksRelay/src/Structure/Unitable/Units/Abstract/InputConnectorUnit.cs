@@ -1,10 +1,7 @@
 using Ralvevel.Frameworks.Relay.Models.Connectors;
 using Ralvevel.Frameworks.Relay.Xml;
-using Ralvevel.Frameworks.Relay.Resources.Local;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Collections;
 using System.Windows.Controls;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Xml.NodeSerializer;
 using Ralvevel.Frameworks.Relay.Xaml;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract

@@ -1,6 +1,5 @@
 using System;
 
-using Ralvevel.Frameworks.Relay.Components;
 using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;

@@ -11,10 +11,8 @@ using System.ComponentModel.Composition;
 
 using DalriRex.GraphView;
 using QuaneDor;
-using DranoVan.Classes;
 
 using Ralvevel.Frameworks.Relay.Models;
-using Ralvevel.Frameworks.Relay.Models.Units;
 using Ralvevel.Frameworks.Relay.Models.Ranges;
 using Ralvevel.Frameworks.Relay.Models.Graphs;
 using Ralvevel.Frameworks.Relay.Models.Tolerances;
@@ -67,13 +65,13 @@ public class CharacteristicUnit : GraphUnit<CharacteristicItem>
     private List<CharacteristicItem> UserSwitchableItems = new List<CharacteristicItem>();
 
     public CharacteristicUnit(string id, LocalString description = null, LocalString descriptionExtended = null,
-        bool isActive = true, CharacteristicItem data = null, CharacteristicItem[] items = null)
+        bool isActive = true, CharacteristicItem data = null, CharacteristicItem[] characteristics = null)
         : base(id, description ?? BaseLocalization.Unit.Characteristic(), descriptionExtended, isActive, data: data)
     {
         // The filtered list must exist before SetLimiterItems, because adding items triggers
         // lookups in it.
-        this.InitCharacteristicLimiterFiltred(items);
-        CharacteristicItem value = this.SetLimiterItems(items);
+        this.InitCharacteristicLimiterFiltred(characteristics);
+        CharacteristicItem value = this.SetLimiterItems(characteristics);
         // An explicit data item wins; otherwise the first supplied item, cloned, is the initial
         // value.
         this.Init(data ?? value);
@@ -132,7 +130,7 @@ public class CharacteristicUnit : GraphUnit<CharacteristicItem>
 
         // Setting base data runs with the mode evaluation enabled so the value passes through the
         // normal coercion path.
-        this.Mode.Evaluate(disable: false, action: () =>
+        this.Mode.Evaluate(isConstructor: false, action: () =>
         {
             base.SetUserXmlValueData(element);
         });

@@ -1,5 +1,4 @@
 using Ralvevel.Frameworks.Relay.Models.Enums;
-using Ralvevel.Frameworks.Relay.Specialized;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using System;

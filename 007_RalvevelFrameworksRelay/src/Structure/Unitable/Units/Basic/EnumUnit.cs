@@ -1,6 +1,5 @@
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
 {
-  using Ralvevel.Frameworks.Relay.Localization;
   using Ralvevel.Frameworks.Relay.Models.Enums;
   using Ralvevel.Frameworks.Relay.Structure.Nodable;
   using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;

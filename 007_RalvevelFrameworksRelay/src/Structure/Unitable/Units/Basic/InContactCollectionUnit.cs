@@ -20,12 +20,14 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
         /// </summary>
         public InContactCollectionUnit() : this(null) { }
 
-        public InContactCollectionUnit(string id, LocalString description = null, LocalString descriptionExtended = null, bool isActive = true, InContactCollection data = null) :
+        public InContactCollectionUnit(string id, LocalString description = null, LocalString descriptionExtended = null, bool isActive = true, InContactCollection data = null, bool? isEditable = true) :
             base(id, description ?? BaseLocalization.Retom.Outputs(), descriptionExtended ?? BaseLocalization.Retom.OutputsExt(), isActive, data)
         {
             // A null argument is replaced so the unit never starts without a collection.
             if (data == null)
                 Data = new InContactCollection();
+            // User access of the unit (see UnitableHelper.SetIsEditable).
+            IsEditable.Data = isEditable;
         }
 
         #endregion

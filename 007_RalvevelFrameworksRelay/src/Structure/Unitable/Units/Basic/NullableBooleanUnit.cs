@@ -1,6 +1,5 @@
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
 {
-  using Ralvevel.Frameworks.Relay.Localization;
   using Ralvevel.Frameworks.Relay.Structure.Nodable;
   using System;
   using System.ComponentModel.Composition;

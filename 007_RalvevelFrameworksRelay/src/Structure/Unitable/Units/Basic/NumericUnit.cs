@@ -1,6 +1,5 @@
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
 {
-  using Ralvevel.Frameworks.Relay.Localization;
   using Ralvevel.Frameworks.Relay.Models.Measures;
   using Ralvevel.Frameworks.Relay.Numeric;
   using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -58,6 +57,22 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
     private static readonly NodeIdentifer Identifer_RangeLimiter = new NodeIdentifer("RangeLimiter");
     private static readonly LocalString Localization_RangeLimiter = BaseLocalization.Common.Range();
     private NumericRange _Range;
+    #endregion
+
+    #region Events
+
+    /// <summary>
+    /// Occurs when the unit switches between its data and its formula.
+    /// </summary>
+    public event EventHandler SourceChanged;
+
+    protected override void OnPropertyChanged(string propertyName)
+    {
+      base.OnPropertyChanged(propertyName);
+      if (propertyName == "Source" && this.SourceChanged != null)
+        this.SourceChanged(this, EventArgs.Empty);
+    }
+
     #endregion
 
     #region Properties

@@ -30,9 +30,12 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
             IsActive = isActive;
         }
 
-        public OutContactUnit(string id, LocalString description = null, LocalString descriptionExtended = null, bool isActive = true, OutContact data = null) :
+        public OutContactUnit(string id, LocalString description = null, LocalString descriptionExtended = null, bool isActive = true, OutContact data = null, bool? isEditable = true) :
             base(id, description ?? BaseLocalization.Retom.Input(), descriptionExtended ?? BaseLocalization.Retom.InputExt(), isActive, data)
-        { }
+        {
+            // User access of the unit (see UnitableHelper.SetIsEditable).
+            IsEditable.Data = isEditable;
+        }
 
         #endregion
 

@@ -2,7 +2,6 @@ using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Utilities;
 using System.ComponentModel.Composition;
 
 namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results

@@ -1,7 +1,5 @@
 using Ralvevel.Frameworks.Relay.ComponentModel;
 using Ralvevel.Frameworks.Relay.Models.Measures;
-using Ralvevel.Frameworks.Relay.Services;
-using Ralvevel.Frameworks.Relay.Specialized;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Markup;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Xml;

@@ -1,0 +1,37 @@
+using Ralvevel.Frameworks.Relay.Structure.Nodable;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
+using Ralvevel.Frameworks.Relay.Xml;
+using Xunit;
+
+namespace Ret_FrameworkRelay.Tests
+{
+    public class NodeXmlTests
+    {
+        [Fact]
+        public void FormulaFollowsItsSourceAndSurvivesXml()
+        {
+            FormulaTests.UseTestFunctions();
+            var parameters = new ParametersContainer("Parameters");
+            var a = new NumericUnit("A");
+            var b = new NumericUnit("B");
+            parameters.Add(a);
+            parameters.Add(b);
+
+            a.Data = 2;
+            b.SetFormula(a, "*3");
+            Assert.Equal(6.0, b.ValueOut.Data);
+            a.Data = 5;
+            Assert.Equal(15.0, b.ValueOut.Data);
+
+            var xml = parameters.GetXml(XSerializableMode.System);
+            var loaded = (ParametersContainer)NodeFactory.CreateInstanceFromXml(xml, XSerializableMode.System);
+            var loadedA = (NumericUnit)loaded["A"];
+            var loadedB = (NumericUnit)loaded["B"];
+            Assert.Equal(SourceEnum.Formula, loadedB.Source);
+            Assert.Equal(15.0, loadedB.ValueOut.Data);
+            loadedA.Data = 1;
+            Assert.Equal(3.0, loadedB.ValueOut.Data);
+        }
+    }
+}
