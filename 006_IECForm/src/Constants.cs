@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Xml.XPath;
-using GooseConfig;
 using NetCommonClasses;
 using System.Net.NetworkInformation;
-using WpfSVControlLib;
+using System.Net;
+using System.Configuration;
 
 namespace IECForm
 {
@@ -193,6 +193,24 @@ namespace IECForm
         public static int Ret61950Port = 50010;               //Публичный порт RETOM 61850 для всех реторных коммуникаций
 
         public static int TestConnectExistPort = 50020;             //Порт для проверки состояния связи в локальной сети с RETOM61850
+
+        /// <summary>
+        /// Адрес рассылки поиска устройства и адрес устройства - настройки программы (appSettings FindAddress и
+        /// DeviceAddress в IECForm.exe.config, читаются и тогда, когда форму открывает другая программа).
+        /// Пустой DeviceAddress - адрес устройства из конфигурации или из ответа на поиск.
+        /// </summary>
+        public static IPAddress FindAddress = IPAddress.Parse(GetSetting("FindAddress", IPAddress.Broadcast.ToString()));
+        public static string DeviceAddress = GetSetting("DeviceAddress", string.Empty);
+
+        static string GetSetting(string key, string defValue)
+        {
+            try
+            {
+                KeyValueConfigurationElement setting = ConfigurationManager.OpenExeConfiguration(typeof(Constants).Assembly.Location).AppSettings.Settings[key];
+                return setting != null ? setting.Value : defValue;
+            }
+            catch { return defValue; }
+        }
 
         /// <summary>
         /// A sentinel for "not assigned"; it must stay above every contact limit.

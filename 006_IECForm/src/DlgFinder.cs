@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.IO.Ports;
 using System.Threading;
-using NetworkInterface;
 
 
 namespace IECForm
@@ -369,7 +368,7 @@ namespace IECForm
 				// отправляем и инкриментим значения для слежения 
                 if (_nTimerCounter % 2 == 0)
                 {
-                    _udpFinder.Send(m_bufferSend, m_bufferSend.Length, new IPEndPoint(IPAddress.Broadcast, Constants.Ret61950FindPort));
+                    _udpFinder.Send(m_bufferSend, m_bufferSend.Length, new IPEndPoint(Constants.FindAddress, Constants.Ret61950FindPort));
                 }
 				_nTimerCounter++;
 				toolStripProgressBar1.Increment(10);

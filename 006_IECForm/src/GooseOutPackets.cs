@@ -6,7 +6,6 @@ namespace IECForm
     using System.Xml.Linq;
     using System.Xml.XPath;
     using System.Windows.Forms;
-    using BitConverter;
 
     /// <summary>
     /// Lays out the outgoing status-message configuration as one byte array, built back to front on

@@ -727,7 +727,7 @@ namespace IECForm
             {
                 arrDSNames = null;
 
-                var GSEs = rootInXml.XPathSelectElements("GOOSEOut/IED[@name='" + m_strActiveIedName + "']/GSEControl/", defNSman);
+                var GSEs = rootInXml.XPathSelectElements("GOOSEOut/IED[@name='" + m_strActiveIedName + "']/GSEControl", defNSman);
 
                 if (GSEs.Count() < 1)
                     return false;

@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using IECForm.DiagramsOscilograms;
-using IECGooseSv;
 
 #endregion
 

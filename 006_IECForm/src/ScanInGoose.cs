@@ -59,6 +59,7 @@ namespace IECForm
 
         public ScanInGooses(byte[] arrData)
         {
+            m_listGooses = new SortedList<string, ScanInGoose>(StringComparer.CurrentCultureIgnoreCase);
             // Byte 11 holds the number of records, and the first record starts at byte 12.
             byte bSize = arrData[11];
             if(bSize < 1) return;
@@ -71,7 +72,7 @@ namespace IECForm
 
                 ScanInGoose gooseIn = new ScanInGoose(arrTemp);
                 if(gooseIn.m_usPacketLenght == 0) break; //no right package type
-                
+                m_listGooses.Add(gooseIn.m_strGoId, gooseIn);
                 iPos += gooseIn.m_usPacketLenght;
             }
         }

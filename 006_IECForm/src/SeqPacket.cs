@@ -23,8 +23,8 @@ namespace IECForm
                 PushToStack.PushMAC(compMAC, ref stackData);
                 // The length counts only the bytes already pushed (payload plus MAC), so it must
                 // be pushed after them and before the code.
-                PushToStack.Push((ushort)stackData.Count(), ref stackData);
-                PushToStack.Push((ushort)(0xA44), ref stackData);
+                PushToStack.Push((ushort)stackData.Count(), ref stackData, false);
+                PushToStack.Push((ushort)(0xA44), ref stackData, false);
                 arrData = stackData.ToArray();
                 return true;
             }
@@ -42,8 +42,8 @@ namespace IECForm
             {
                 Stack<byte> stackData = new Stack<byte>();
                 PushToStack.PushMAC(compMAC, ref stackData);
-                PushToStack.Push((ushort)stackData.Count(), ref stackData);
-                PushToStack.Push((ushort)(0xA45), ref stackData);
+                PushToStack.Push((ushort)stackData.Count(), ref stackData, false);
+                PushToStack.Push((ushort)(0xA45), ref stackData, false);
                 arrData = stackData.ToArray();
                 return true;
             }
@@ -62,8 +62,8 @@ namespace IECForm
                 // The cast keeps the low 16 bits, so 65536 becomes 0.
                 PushToStack.Push((ushort)bankIndex, ref stackData, true);
                 PushToStack.PushMAC(compMAC, ref stackData);
-                PushToStack.Push((ushort)stackData.Count(), ref stackData);
-                PushToStack.Push((ushort)(0xA45), ref stackData);
+                PushToStack.Push((ushort)stackData.Count(), ref stackData, false);
+                PushToStack.Push((ushort)(0xA46), ref stackData, false);
                 arrData = stackData.ToArray();
                 return true;
             }

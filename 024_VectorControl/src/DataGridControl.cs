@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Numerics;
 using System.Windows.Forms;
-using VektorsData;
+using static VectorControl.VektorsData;
 
 namespace VectorControl
 {
@@ -391,13 +391,13 @@ namespace VectorControl
         /// <returns></returns>
         private static List<Vektor> GetSameList(List<Vektor> ListElems)
         {
-            // Keeps only Ut and U vectors: all Ut first, then all U, each in their original order;
+            // Keeps only U and I vectors: all U (voltages) first, then all I, each in their original order;
             // other types are dropped. The index pairing in the power methods relies on this
             // order.
             var result = new List<Vektor>();
             for (int i = 0; i < ListElems.Count; i++) 
             {
-                if(ListElems[i].VektorType == Vektor.type.Ut)
+                if(ListElems[i].VektorType == Vektor.type.U)
                 {
                     result.Add(ListElems[i]);
                 }
@@ -406,7 +406,7 @@ namespace VectorControl
 
             for (int i = 0; i < ListElems.Count; i++) 
             {
-                if(ListElems[i].VektorType == Vektor.type.U)
+                if(ListElems[i].VektorType == Vektor.type.I)
                 {
                     result.Add(ListElems[i]);
                 }

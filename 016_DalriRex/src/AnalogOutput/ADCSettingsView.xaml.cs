@@ -23,7 +23,7 @@ namespace DalriRex.AnalogOutput
                                   DependencyProperty.Register("OscillTrigger",
                                   typeof(OscillTriggerEnum),
                                   typeof(ADCSettingsView),
-                                  new PropertyMetadata(OscillTriggerEnum.NO, OnOscillTriggerChange));
+                                  new PropertyMetadata(OscillTriggerEnum.Off, OnOscillTriggerChange));
 
         public OscillTriggerEnum OscillTrigger
         {

@@ -1,14 +1,11 @@
 using DalriRex.AnalogOutput.Base;
-using DalriRex.AnalogOutput.Model;
 using DalriRex.AnalogOutput.ViewModel;
 using DalriRex.Base.AnalogChanel;
 using DranoVan.DockingControl;
-using DranoVan.ResourceProvider.View;
 using DranoVan.RetomConfig.View;
 using DranoVan.Windows;
 using DranoVan.Windows.Base;
 using DranoVan.Windows.Controls;
-using DranoVan.Windows.Editors;
 using RetBase.NotifyPropertyChanged;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.Model;
@@ -22,7 +19,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using ItemsView;
 using System.Windows.Threading;
 
 namespace DalriRex.AnalogOutput
@@ -294,7 +290,7 @@ namespace DalriRex.AnalogOutput
         {
             ItemsProperty = DependencyProperty.Register("Items", typeof(IEnumerable<object>), typeof(AnalogOutput), new PropertyMetadata(null, OnAnalogItemsPropertyChange));
 
-            AnalogDataTypeProperty = DependencyProperty.Register("AnalogDataType", typeof(SourceTypeEnum), typeof(AnalogOutput), new PropertyMetadata(SourceTypeEnum.NO, OnAnalogDataTypePropertyChange));
+            AnalogDataTypeProperty = DependencyProperty.Register("AnalogDataType", typeof(SourceTypeEnum), typeof(AnalogOutput), new PropertyMetadata(SourceTypeEnum.None, OnAnalogDataTypePropertyChange));
 
             // Both frequency options default to true, Mode defaults to OutputMode, and
             // AdvancedMode defaults to null, so it has three states.
@@ -326,10 +322,10 @@ namespace DalriRex.AnalogOutput
         public AnalogOutput()
         {
             // This runs on every Loaded, and WPF raises Loaded again whenever the control is
-            // re-attached. Only in output mode with source type A is the first TextBoxValid of the
+            // re-attached. Only in output mode with source type Current is the first TextBoxValid of the
             // template marked Selected.
             Loaded += (sender, e) => { 
-                if (Mode == AnalogModeEnum.OutputMode && AnalogDataType == SourceTypeEnum.A)
+                if (Mode == AnalogModeEnum.OutputMode && AnalogDataType == SourceTypeEnum.Current)
                 {
                     var item = FindChild<TextBoxValid>(sender as FrameworkElement, null);
                     if (item != null)

@@ -217,17 +217,17 @@ namespace DalriRex.AnalogOutput
             }
             if (Element.ValueChangedEvent != null)
             {
-                if (Element.AnalogDataType == SourceTypeEnum.Analog)
+                if (Element.AnalogDataType == SourceTypeEnum.Current)
                 {
-                    var items = Element.ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                    var items = Element.ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                     if (items.Count() > 0)
                     {
                         return;
                     }
                 }
-                else if ((Element.AnalogDataType == SourceTypeEnum.Digital))
+                else if ((Element.AnalogDataType == SourceTypeEnum.Voltage))
                 {
-                    var items = Element.ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                    var items = Element.ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                     var count = items.Count();
                 }
             }
@@ -404,7 +404,7 @@ namespace DalriRex.AnalogOutput
 
                     var d = (p1 as FrameworkElement).Tag as IAnalogData;
                     // The source type comes from which slot of the parent holds the clicked data.
-                    // Phase always maps to Angle and Freq always maps to Frequency.
+                    // The Phase slot always maps to Phase and the Freq slot to Freq.
                     if (d is AnalogItem.AnalogData)
                     {
 
@@ -414,17 +414,17 @@ namespace DalriRex.AnalogOutput
                             if (k.Magnitude == d)
                             {
                                 // For a plain analog item the magnitude keeps the parent's own
-                                // SourceType, so Analog and Digital items stay distinct. If no
+                                // SourceType, so current and voltage items stay distinct. If no
                                 // slot matches, SourceType is left as it was.
                                 SelectedGroup.SourceType = k.SourceType;
                             }
                             else if (k.Phase == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Angle;
+                                SelectedGroup.SourceType = SourceTypeEnum.Phase;
                             }
                             else if (k.Freq == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Frequency;
+                                SelectedGroup.SourceType = SourceTypeEnum.Freq;
                             }
                         }
 
@@ -436,23 +436,23 @@ namespace DalriRex.AnalogOutput
                         {
                             if (k.Magnitude == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.AnalogPower;
+                                SelectedGroup.SourceType = SourceTypeEnum.Power;
                             }
                             else if (k.Phase == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Angle;
+                                SelectedGroup.SourceType = SourceTypeEnum.Phase;
 
                             }
                             else if (k.Freq == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Frequency;
+                                SelectedGroup.SourceType = SourceTypeEnum.Freq;
 
                             }
                             else
                             {
                                 // For power items, data outside the three slots still counts as
                                 // power. The impedance branch below does the same with Impendance.
-                                SelectedGroup.SourceType = SourceTypeEnum.AnalogPower;
+                                SelectedGroup.SourceType = SourceTypeEnum.Power;
 
                             }
                         }
@@ -464,21 +464,21 @@ namespace DalriRex.AnalogOutput
                         {
                             if (k.Magnitude == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Impendance;
+                                SelectedGroup.SourceType = SourceTypeEnum.Impedance;
                             }
                             else if (k.Phase == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Angle;
+                                SelectedGroup.SourceType = SourceTypeEnum.Phase;
 
                             }
                             else if (k.Freq == d)
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Frequency;
+                                SelectedGroup.SourceType = SourceTypeEnum.Freq;
 
                             }
                             else
                             {
-                                SelectedGroup.SourceType = SourceTypeEnum.Impendance;
+                                SelectedGroup.SourceType = SourceTypeEnum.Impedance;
 
                             }
                         }
@@ -515,16 +515,16 @@ namespace DalriRex.AnalogOutput
                     // share StepAmp. For any other source type, none of the step fields changes.
                     switch (p2.Item2)
                     {
-                        case SourceTypeEnum.Analog:
-                        case SourceTypeEnum.Digital:
-                        case SourceTypeEnum.AnalogPower:
-                        case SourceTypeEnum.Impendance:
+                        case SourceTypeEnum.Current:
+                        case SourceTypeEnum.Voltage:
+                        case SourceTypeEnum.Power:
+                        case SourceTypeEnum.Impedance:
                             SelectedGroup.StepAmp = p2.Item7;
                             break;
-                        case SourceTypeEnum.Angle:
+                        case SourceTypeEnum.Phase:
                             SelectedGroup.StepAngle = p2.Item7;
                             break;
-                        case SourceTypeEnum.Frequency:
+                        case SourceTypeEnum.Freq:
                             SelectedGroup.StepFreq = p2.Item7;
                             break;
                     }
@@ -585,20 +585,20 @@ namespace DalriRex.AnalogOutput
 
 
                     // The parent's VirtualType picks the channel IDs, and AnalogDataType picks the
-                    // wiring filter. For example, editing the Phase of a Current2 item in Analog
+                    // wiring filter. For example, editing the Phase of a PahseB item in Current
                     // mode, when the first entry is an IAnalogChanel, raises "Angle" with the
-                    // Singl-wired IB channels plus the IB infos whose SourceType is Analog. Other
-                    // AnalogDataType values, such as Angle or Frequency, raise nothing. A
+                    // current (Type 0) B channels plus the B infos whose SourceType is Current. Other
+                    // AnalogDataType values, such as Phase or Freq, raise nothing. A
                     // VirtualType with no case here also raises nothing.
                     switch (d.Parent.VirtualType)
                     {
-                        case VirtualTypeEnum.RMS:
-                            // Analog matches channels wired Singl, or infos whose SourceType is
-                            // Analog. The other branch matches GoingAndReturn wiring, or infos
-                            // with SourceType Digital.
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.PhaseDC:
+                            // Current matches current channels (Type 0), or infos whose SourceType
+                            // is Current. The other branch matches voltage channels (Type 1), or
+                            // infos with SourceType Voltage.
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.UA && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.UA && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.DC && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.DC && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 // Where is deferred, so Count() runs the filter once. The same
                                 // query then goes into the event argument, and it runs again,
                                 // against the current ItemsSource, each time a handler enumerates
@@ -611,9 +611,9 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower)|| (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power)|| (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.UA && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.UA && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.DC && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.DC && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -623,10 +623,10 @@ namespace DalriRex.AnalogOutput
                                 }
                             }
                             break;
-                        case VirtualTypeEnum.Current1:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.PahseA:
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IA && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IA && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.A && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.A && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -635,33 +635,9 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IA && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IA && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
-                                if (items.Count() > 0)
-                                {
-                                    if (ValueChangedEvent != null)
-                                    {
-                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
-                                    }
-                                }
-                            }
-                            break;
-                        case VirtualTypeEnum.Current2:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
-                            {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IB && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IB && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
-                                if (items.Count() > 0)
-                                {
-                                    if (ValueChangedEvent != null)
-                                    {
-                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
-                                    }
-                                }
-                            }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
-                            {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IB && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IB && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.A && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.A && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -671,10 +647,10 @@ namespace DalriRex.AnalogOutput
                                 }
                             }
                             break;
-                        case VirtualTypeEnum.Current3:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.PahseB:
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IC && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IC && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.B && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.B && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -683,9 +659,9 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IC && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IC && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.B && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.B && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -695,10 +671,10 @@ namespace DalriRex.AnalogOutput
                                 }
                             }
                             break;
-                        case VirtualTypeEnum.Current0:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.PahseC:
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.I0 && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.I0 && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.C && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.C && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -707,9 +683,33 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == AnalogChanelIDEnum.I0 && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.I0 && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.C && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.C && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
+                                if (items.Count() > 0)
+                                {
+                                    if (ValueChangedEvent != null)
+                                    {
+                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
+                                    }
+                                }
+                            }
+                            break;
+                        case VirtualTypeEnum.Pahse0:
+                            if (AnalogDataType == SourceTypeEnum.Current)
+                            {
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.N && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.N && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
+                                if (items.Count() > 0)
+                                {
+                                    if (ValueChangedEvent != null)
+                                    {
+                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
+                                    }
+                                }
+                            }
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
+                            {
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.N && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.N && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -723,10 +723,10 @@ namespace DalriRex.AnalogOutput
                         // gives UA and IA, Voltage23 gives IA and IB, and Voltage31 gives IB and
                         // UA. The single cases give one ID each: RMS gives UA, Current1 IA,
                         // Current2 IB, Current3 IC, and Current0 I0.
-                        case VirtualTypeEnum.Voltage12:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.LineAB:
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == AnalogChanelIDEnum.UA || (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IA) && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.UA || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IA) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.A || (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.B) && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.A || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.B) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -735,33 +735,9 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == AnalogChanelIDEnum.UA || (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IA) && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.UA || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IA) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
-                                if (items.Count() > 0)
-                                {
-                                    if (ValueChangedEvent != null)
-                                    {
-                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
-                                    }
-                                }
-                            }
-                            break;
-                        case VirtualTypeEnum.Voltage23:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
-                            {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == AnalogChanelIDEnum.IA || (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IB) && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IA || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IB) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
-                                if (items.Count() > 0)
-                                {
-                                    if (ValueChangedEvent != null)
-                                    {
-                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
-                                    }
-                                }
-                            }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
-                            {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == AnalogChanelIDEnum.IA || (p as IAnalogChanel).Phase == AnalogChanelIDEnum.IB) && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IA || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IB) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.A || (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.B) && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.A || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.B) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -771,10 +747,10 @@ namespace DalriRex.AnalogOutput
                                 }
                             }
                             break;
-                        case VirtualTypeEnum.Voltage31:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.LineBC:
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == AnalogChanelIDEnum.IB || (p as IAnalogChanel).Phase == AnalogChanelIDEnum.UA) && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IB || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.UA) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.B || (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.C) && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.B || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.C) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -783,9 +759,33 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == AnalogChanelIDEnum.IB || (p as IAnalogChanel).Phase == AnalogChanelIDEnum.UA) && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.IB || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.UA) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.B || (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.C) && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.B || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.C) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
+                                if (items.Count() > 0)
+                                {
+                                    if (ValueChangedEvent != null)
+                                    {
+                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
+                                    }
+                                }
+                            }
+                            break;
+                        case VirtualTypeEnum.LineCA:
+                            if (AnalogDataType == SourceTypeEnum.Current)
+                            {
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.C || (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.A) && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.C || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.A) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
+                                if (items.Count() > 0)
+                                {
+                                    if (ValueChangedEvent != null)
+                                    {
+                                        ValueChangedEvent.Invoke(this, new ValueChangedEventArg(items, str));
+                                    }
+                                }
+                            }
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
+                            {
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && ((p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.C || (p as IAnalogChanel).Phase == (int)AnalogChanelIDEnum.A) && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && ((p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.C || (p as IAnalogInfo).ChanelType == AnalogChanelIDEnum.A) && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -797,13 +797,13 @@ namespace DalriRex.AnalogOutput
                             break;
                         // These virtual types are not tied to one channel, so every entry that
                         // passes the wiring filter is reported.
-                        case VirtualTypeEnum.Power:
-                        case VirtualTypeEnum.Angle:
-                        case VirtualTypeEnum.Frequency:
-                        case VirtualTypeEnum.Impendance:
-                            if (AnalogDataType == SourceTypeEnum.Analog)
+                        case VirtualTypeEnum.Symmetrical1:
+                        case VirtualTypeEnum.Symmetrical2:
+                        case VirtualTypeEnum.Symmetrical0:
+                        case VirtualTypeEnum.ABC:
+                            if (AnalogDataType == SourceTypeEnum.Current)
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == ShortCircuitEnum.Singl) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Analog));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == 0) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Current));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)
@@ -812,9 +812,9 @@ namespace DalriRex.AnalogOutput
                                     }
                                 }
                             }
-                            else if ((AnalogDataType == SourceTypeEnum.Digital) || (AnalogDataType == SourceTypeEnum.AnalogPower) || (AnalogDataType == SourceTypeEnum.Impendance))
+                            else if ((AnalogDataType == SourceTypeEnum.Voltage) || (AnalogDataType == SourceTypeEnum.Power) || (AnalogDataType == SourceTypeEnum.Impedance))
                             {
-                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == ShortCircuitEnum.GoingAndReturn) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Digital));
+                                var items = ItemsSource.Where(p => (p is IAnalogChanel && (p as IAnalogChanel).Type == 1) || (p is IAnalogInfo && (p as IAnalogInfo).SourceType == SourceTypeEnum.Voltage));
                                 if (items.Count() > 0)
                                 {
                                     if (ValueChangedEvent != null)

@@ -18,7 +18,7 @@ namespace DalriRex.AnalogOutput
         #endregion
 
         public RetAnalogOutputSettings()
-            : base(SettingsTypeEnum.Application)
+            : base(SettingsTypeEnum.Global)
         {
         }
 

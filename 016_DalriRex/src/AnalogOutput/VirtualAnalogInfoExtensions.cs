@@ -213,7 +213,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent1 =  // для тока 1, для напряжения 1
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.SymmetricalPositiveSequence1024,
+                            VirtualType = VirtualTypeEnum.Symmetrical1,
                             Type = type,
                             Name = type == 0 ? "I1" : "U1",
                             ShortCircuitType = ShortCircuitEnum.Symmetrical
@@ -222,7 +222,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent2 =  // для тока 2, для напряжения 2
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.OppositeSequence2048,
+                            VirtualType = VirtualTypeEnum.Symmetrical2,
                             Type = type,
                             Name = type == 0 ? "I2" : "U2",
                             ShortCircuitType = ShortCircuitEnum.Symmetrical
@@ -231,7 +231,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent3 =  // для тока 0, для напряжения 0
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.ZeroSequence4096,
+                            VirtualType = VirtualTypeEnum.Symmetrical0,
                             Type = type,
                             Name = type == 0 ? "I0" : "U0",
                             ShortCircuitType = ShortCircuitEnum.Symmetrical
@@ -610,7 +610,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent1 =  // для токов и напряжений
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.ThreePhaseShortCircuitShotOutput8192,
+                            VirtualType = VirtualTypeEnum.ABC,
                             Type = type,
                             Name = type == 0 ? "Iabc" : "Uabc",
                             ShortCircuitType = ShortCircuitEnum.ABC
@@ -874,7 +874,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent1 =  // для тока IA и UA и так далее
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.TwoPhaseShortCircuitAB128,
+                            VirtualType = VirtualTypeEnum.LineAB,
                             Type = type,
                             Name = type == 0 ? "Ia(-Ib)" : "Uab",
                             ShortCircuitType = ShortCircuitEnum.AB
@@ -884,7 +884,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent2 =  // для тока IC и UC - здесь хранятся и амплитуда, и начальный угол 
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.TwoPhaseShortCircuitAB32,
+                            VirtualType = VirtualTypeEnum.PahseC,
                             Type = type,
                             Name = type == 0 ? "Ic" : "Uc",
                             ShortCircuitType = ShortCircuitEnum.AB
@@ -1140,7 +1140,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent1 =  // для тока IЭНЕ и UЭНЕ и так далее
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.TwoPhaseShortCircuitBC256,
+                            VirtualType = VirtualTypeEnum.LineBC,
                             Type = type,
                             Name = type == 0 ? "Ib(-Ic)" : "Ubc",
                             ShortCircuitType = ShortCircuitEnum.BC
@@ -1150,7 +1150,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent2 =  // для тока IA и UA - здесь хранятся и амплитуда, и начальный угол 
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.TwoPhaseShortCircuitBC8,
+                            VirtualType = VirtualTypeEnum.PahseA,
                             Type = type,
                             Name = type == 0 ? "Ia" : "Ua",
                             ShortCircuitType = ShortCircuitEnum.BC
@@ -1399,7 +1399,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent1 =  // для тока IЭНЕ и UЭНЕ и так далее
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.TwoPhaseShortCircuitCA512,
+                            VirtualType = VirtualTypeEnum.LineCA,
                             Type = type,
                             Name = type == 0 ? "Ic(-Ia)" : "Uca",
                             ShortCircuitType = ShortCircuitEnum.CA
@@ -1409,7 +1409,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent2 =  // для тока IA и UA - здесь хранятся и амплитуда, и начальный угол 
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.TwoPhaseShortCircuitCA16,
+                            VirtualType = VirtualTypeEnum.PahseB,
                             Type = type,
                             Name = type == 0 ? "Ib" : "Ub",
                             ShortCircuitType = ShortCircuitEnum.CA
@@ -1685,7 +1685,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent1 =  // для тока IA и UA и так далее
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.SingleShortCircuitXN8,
+                            VirtualType = VirtualTypeEnum.PahseA,
                             Phase = Phase.A,
                             Type = type,
                             Name = type == 0 ? "Ia" : "Ua",
@@ -1702,7 +1702,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent2 =  // для тока IB и UB и так далее
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.SingleShortCircuitXN16,
+                            VirtualType = VirtualTypeEnum.PahseB,
                             Phase = Phase.B,
                             Type = type,
                             Name = type == 0 ? "Ib" : "Ub",
@@ -1712,7 +1712,7 @@ namespace DalriRex.AnalogOutput
                     VirtualAnalogInfoEx parent3 =  // для тока IC и UC и так далее
                         new VirtualAnalogInfoEx(any) 
                         {
-                            VirtualType = VirtualTypeEnum.SingleShortCircuitXN32,
+                            VirtualType = VirtualTypeEnum.PahseC,
                             Phase = Phase.C,
                             Type = type,
                             Name = type == 0 ? "Ic" : "Uc",

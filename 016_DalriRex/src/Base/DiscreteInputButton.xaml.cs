@@ -35,7 +35,7 @@ namespace DalriRex.Base
                         new System.Windows.PropertyChangedCallback(OnInputTriggerPropertyChange)));
 
             /// <summary>
-            /// Drives IsChecked: the button is unchecked only for Hi and checked for Low and Blink.
+            /// Drives IsChecked: the button is unchecked only for Hi and checked for Lo and OnMove.
             /// The default is Hi, which matches ToggleButton's unchecked default, so no callback is
             /// needed at construction.
             /// </summary>
@@ -97,7 +97,7 @@ namespace DalriRex.Base
         #region OnToggle
 
         /// <summary>
-        /// Each click cycles through the modes Hi → Low → Blink → Hi. The base OnToggle is not
+        /// Each click cycles through the modes Hi → Lo → OnMove → Hi. The base OnToggle is not
         /// called, so IsChecked follows only from the new InputTrigger through the property
         /// callback. With IsRedonly set, clicks change nothing. Any value outside these three cases
         /// is left as it is.
@@ -109,12 +109,12 @@ namespace DalriRex.Base
             switch (InputTrigger)
             {
                 case InputTriggerEnum.Hi:
-                    InputTrigger = InputTriggerEnum.Low;
+                    InputTrigger = InputTriggerEnum.Lo;
                     break;
-                case InputTriggerEnum.Low:
-                    InputTrigger = InputTriggerEnum.Blink;
+                case InputTriggerEnum.Lo:
+                    InputTrigger = InputTriggerEnum.OnMove;
                     break;
-                case InputTriggerEnum.Blink:
+                case InputTriggerEnum.OnMove:
                     InputTrigger = InputTriggerEnum.Hi;
                     break;
             }

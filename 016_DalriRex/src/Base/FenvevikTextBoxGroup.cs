@@ -2,6 +2,7 @@ using RetBase.NotifyPropertyChanged;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
+using DranoVan.Windows.Controls;
 
 namespace DalriRex.Base
 {

@@ -1,7 +1,5 @@
 using DranoVan;
-using DranoVan.Reflection;
 using System;
-using QuaneDor.XSD2;
 using System.Windows.Controls;
 
 namespace DalriRex.GraphView

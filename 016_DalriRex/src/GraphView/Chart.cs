@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 using RetBase.NotifyPropertyChanged;
 using DranoVan.Windows.Base;
 using System.Windows;
-using Type = DalriRex.SettingsModel.Type;
+using Type = DalriRex.GraphView.SettingsModel.Type;
 
 namespace DalriRex.GraphView
 {

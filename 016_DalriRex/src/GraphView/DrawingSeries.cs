@@ -499,7 +499,7 @@ namespace DalriRex.GraphView
                 if (!polarGraph)
                 {
                     // Точки
-                    if (chart.ChartType == SettingsModel.Type.Points && setting.ShowItem && !isCoverArea)
+                    if (chart.ChartType == SettingsModel.Type.SingleDot && setting.ShowItem && !isCoverArea)
                     {
                         // Marker diameter equals the line thickness: thickness 6 gives radius 3.
                         foreach (PointEx point in list)
@@ -668,7 +668,7 @@ namespace DalriRex.GraphView
                 {
 
                     // Точки
-                    if (chart.ChartType == SettingsModel.Type.Points && setting.ShowItem && !isCoverArea)
+                    if (chart.ChartType == SettingsModel.Type.SingleDot && setting.ShowItem && !isCoverArea)
                     {
                         // Polar mode has no hatching, no hatching with a line and no crossing
                         // marks.

@@ -4,13 +4,10 @@ using DranoVan.Windows;
 using System;
 using System.Windows;
 using System.Windows.Media.TextFormatting;
-using QuaneDor.XSD2;
 using System.Xml.Serialization;
-using DalriRex.Setting;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Markup;
-using DranoVan.IO;
 
 using winForms = System.Windows.Forms;
 
@@ -19,7 +16,7 @@ namespace DalriRex.GraphView
     /// <summary>
     /// Логика взаимодействия для GraphExportDialog.xaml
     /// </summary>
-    public partial class GraphExportDialog : CaldeVik
+    public partial class GraphExportDialog : RetWindow
     {
         String filename;
 

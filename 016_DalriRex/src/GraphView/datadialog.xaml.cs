@@ -10,7 +10,7 @@ namespace DalriRex.GraphView
     /// <summary>
     /// Логика взаимодействия для DataDialog.xaml
     /// </summary>
-    public partial class DataDialog : CaldeVik
+    public partial class DataDialog : RetWindow
     {
         private GraphView _parent;
         public int index_in_charts;

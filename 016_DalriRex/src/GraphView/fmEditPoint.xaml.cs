@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DranoVan;
-using DranoVan.Localization;
 using DranoVan.Windows;
 
 namespace DalriRex.GraphView

@@ -5,7 +5,7 @@ using DranoVan.Windows.Base;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using DalriRex.GraphView.Chart;
+using static DalriRex.GraphView.Chart;
 
 namespace DalriRex.GraphView
 {
@@ -94,7 +94,7 @@ namespace DalriRex.GraphView
             dashArray = (DoubleCollection)_parent.Resources[dash.ToString()];
         }
         //конструктор для графика - передается все что вычисленно 
-        public SettingsModel(List<PointEx> item, GraphView parent, string _name, string _colorname, int index, SettingsModel sm, SolidColorBrush color, Dashes dash, double? thickness1, SolidColorBrush fillPolyLine)
+        public SettingsModel(List<PointEx> item, GraphView parent, string _name, string _colorname, int index, SettingsModel sm, SolidColorBrush color, Dashes dash, double? thickness1, SolidColorBrush fillPolyLine = null)
         {
             _parent = parent;
             name = _name;

@@ -18,10 +18,6 @@ using RetBase;
 using System.Runtime.CompilerServices;
 using System.Windows.Interactivity;
 using System.Xml.Serialization;
-using DranoVan.SlavePanel;
-using DranoVan.MongoDBConnection;
-using DranoVan.Tools.ExportImport;
-using DranoVan.MasterTech.Strings;
 
 namespace DalriRex.VectorView
 {

@@ -12,12 +12,12 @@ using System.Reflection;
 using System.Collections.ObjectModel;
 using RetBase.Sequencer;
 using QuaneDor.Info.Base;
-using DranoVan.Dialog;
 using DranoVan.Windows.Base;
 using System.Windows.Interactivity;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
+using TypeAnalogChanel = QuaneDor.Sequencer.Core.emAnalogChannelType;
 
 namespace DalriRex.VectorView
 {
@@ -398,7 +398,7 @@ namespace DalriRex.VectorView
         #region IDisposable Implementation
         protected override void Dispose(bool disposing)
         {
-            _info.VirtualAnalogOutputChanels.CollectionChanged -= VirtualAnalogChanels_CollectionChanged;
+            ((INotifyCollectionChanged)_info.VirtualAnalogOutputChanels).CollectionChanged -= VirtualAnalogChanels_CollectionChanged;
             if (_items != null)
             {
                 _items = null;

@@ -113,7 +113,7 @@ namespace DalriRex.VectorView
         }
 
         public VectorViewSettings()
-            : base(SettingsTypeEnum.Profile)
+            : base(SettingsTypeEnum.User)
         { }
     }
 }

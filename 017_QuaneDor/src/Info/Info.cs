@@ -92,6 +92,14 @@ namespace QuaneDor.Info
         }
 
         /// <summary>
+        /// Every working device is connected.
+        /// </summary>
+        public bool IsConnected
+        {
+            get { return WorkingRetoms.Count > 0 && WorkingRetoms.All(r => r.IsConnected); }
+        }
+
+        /// <summary>
         /// Every working device is powered.
         /// </summary>
         public bool IsPowerOn

@@ -14,10 +14,17 @@ namespace DranoVan.DockingControl
         protected LocalizationClass RetLocalization;
         protected StyleClass RetStyle;
 
+        /// <summary>
+        /// Folder of the control's language dictionaries (set before the control is initialized).
+        /// </summary>
+        public string BaseLocalizationURIPath { get; set; }
+
         protected override void OnInitialized(EventArgs e)
         {
             RetLocalization = new LocalizationClass(this.Resources);
             RetStyle = new StyleClass(this.Resources);
+            if (BaseLocalizationURIPath != null)
+                RetLocalization.SetBaseResourcesDirectory(BaseLocalizationURIPath);
             RetLocalization.LoadLanguage();
 
             base.OnInitialized(e);

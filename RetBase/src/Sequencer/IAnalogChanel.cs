@@ -19,6 +19,8 @@ namespace RetBase.Sequencer
 
         string Name { get; set; }
 
+        string Identifier { get; set; }
+
         int Type { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using RetBase.Log;
-using RetBase.Model;
 using RetBase.NotifyPropertyChanged;
 using RetBase.Sequencer;
 using RetBase.Threading;

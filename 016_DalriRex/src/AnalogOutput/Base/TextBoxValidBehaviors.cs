@@ -1,6 +1,6 @@
-using DalriRex.AnalogOutput.ViewModel.AnalogItem;
-using DalriRex.AnalogOutput.ViewModel.ImpendanceItem;
-using DalriRex.AnalogOutput.ViewModel.PowerItem;
+using static DalriRex.AnalogOutput.ViewModel.AnalogItem;
+using static DalriRex.AnalogOutput.ViewModel.ImpendanceItem;
+using static DalriRex.AnalogOutput.ViewModel.PowerItem;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.ViewModel;
 using RetBase.Tools;
@@ -140,8 +140,8 @@ namespace DalriRex.AnalogOutput.Base
                         case ShortCircuitEnum.CN:
                             switch (analogData.Parent.VirtualType)
                             {
-                                case VirtualTypeEnum.V_Single_1:
-                                case VirtualTypeEnum.AB_BC_5:
+                                case VirtualTypeEnum.PahseA:
+                                case VirtualTypeEnum.Pahse0:
                                            if (analogData.Min - GlobalConstants.epsilon < 0 && analogData.Max + GlobalConstants.epsilon > 0)
                                            {
                                                textBox.Value = 0;
@@ -150,7 +150,7 @@ namespace DalriRex.AnalogOutput.Base
 
                                            textBox.Value = analogData.Min;
                                            break;
-                                case VirtualTypeEnum.V_Single_2:
+                                case VirtualTypeEnum.PahseB:
                                            // -2π/3 is about -2.094 rad (-120°). When that angle
                                            // lies outside the range, Min is used instead.
                                            if (analogData.Min - GlobalConstants.epsilon < -Math.PI * 2 / 3 && analogData.Max + GlobalConstants.epsilon > -Math.PI * 2 / 3)
@@ -161,7 +161,7 @@ namespace DalriRex.AnalogOutput.Base
 
                                            textBox.Value = analogData.Min;
                                            break;
-                                case VirtualTypeEnum.V_Single_3:
+                                case VirtualTypeEnum.PahseC:
                                            // 2π/3 is about 2.094 rad (120°), with the same
                                            // fallback to Min.
                                            if (analogData.Min - GlobalConstants.epsilon < Math.PI * 2 / 3 && analogData.Max + GlobalConstants.epsilon > Math.PI * 2 / 3)
@@ -178,8 +178,8 @@ namespace DalriRex.AnalogOutput.Base
                         case ShortCircuitEnum.AB:
                             switch (analogData.Parent.VirtualType)
                             {
-                                case VirtualTypeEnum.AB_BC_5:
-                                case VirtualTypeEnum.AB_CA_6:
+                                case VirtualTypeEnum.Pahse0:
+                                case VirtualTypeEnum.LineAB:
                                            if (analogData.Min - GlobalConstants.epsilon < 0 && analogData.Max + GlobalConstants.epsilon > 0)
                                            {
                                                textBox.Value = 0;
@@ -188,7 +188,7 @@ namespace DalriRex.AnalogOutput.Base
 
                                            textBox.Value = analogData.Min;
                                            break;
-                                case VirtualTypeEnum.V_Single_3:
+                                case VirtualTypeEnum.PahseC:
                                            // π/2 is about 1.571 rad (90°), with the same fallback
                                            // to Min.
                                            if (analogData.Min - GlobalConstants.epsilon < Math.PI / 2 && analogData.Max + GlobalConstants.epsilon > Math.PI / 2)
@@ -205,8 +205,8 @@ namespace DalriRex.AnalogOutput.Base
                         case ShortCircuitEnum.BC:
                             switch (analogData.Parent.VirtualType)
                             {
-                                case VirtualTypeEnum.AB_BC_5:
-                                case VirtualTypeEnum.BC_CA_7:
+                                case VirtualTypeEnum.Pahse0:
+                                case VirtualTypeEnum.LineBC:
                                            if (analogData.Min - GlobalConstants.epsilon < 0 && analogData.Max + GlobalConstants.epsilon > 0)
                                            {
                                                textBox.Value = 0;
@@ -215,7 +215,7 @@ namespace DalriRex.AnalogOutput.Base
 
                                            textBox.Value = analogData.Min;
                                            break;
-                                case VirtualTypeEnum.V_Single_1:
+                                case VirtualTypeEnum.PahseA:
                                            if (analogData.Min - GlobalConstants.epsilon < Math.PI / 2 && analogData.Max + GlobalConstants.epsilon > Math.PI / 2)
                                            {
                                                textBox.Value = Math.PI / 2;
@@ -230,8 +230,8 @@ namespace DalriRex.AnalogOutput.Base
                         case ShortCircuitEnum.CA:
                             switch (analogData.Parent.VirtualType)
                             {
-                                case VirtualTypeEnum.AB_BC_5:
-                                case VirtualTypeEnum.BC_CA_8:
+                                case VirtualTypeEnum.Pahse0:
+                                case VirtualTypeEnum.LineCA:
                                            if (analogData.Min - GlobalConstants.epsilon < 0 && analogData.Max + GlobalConstants.epsilon > 0)
                                            {
                                                textBox.Value = 0;
@@ -240,7 +240,7 @@ namespace DalriRex.AnalogOutput.Base
 
                                            textBox.Value = analogData.Min;
                                            break;
-                                case VirtualTypeEnum.V_Single_1:
+                                case VirtualTypeEnum.PahseA:
                                            if (analogData.Min - GlobalConstants.epsilon < Math.PI / 2 && analogData.Max + GlobalConstants.epsilon > Math.PI / 2)
                                            {
                                                textBox.Value = Math.PI / 2;

@@ -19,6 +19,16 @@ namespace DalriRex.AnalogOutput.Base
         public double NewValue { get; set; }
 
         public bool Handled { get; set; }
-        public int ValueType { get; set; }
+        public Type ValueType { get; set; }
+
+        /// <summary>
+        /// Какое значение канала изменилось
+        /// </summary>
+        public enum Type
+        {
+            Amp,
+            Phase,
+            Freq,
+        }
     }
 }

@@ -50,7 +50,7 @@ namespace DalriRex.AnalogOutput.Converters
                     return _list;
 
             IEnumerable<IAnalogChanel> lst = (IEnumerable<IAnalogChanel>)values[0];
-            SourceTypeEnum st = (SourceTypeEnum)values[1];      // AC or DC
+            SourceTypeEnum st = (SourceTypeEnum)values[1];      // Current or Voltage
 
             ShortCircuitEnum selected = ShortCircuitEnum.Singl;
 
@@ -65,13 +65,13 @@ namespace DalriRex.AnalogOutput.Converters
 
             List<SourceTypeEnum> mylist = new List<SourceTypeEnum>();
 
-            if (st == SourceTypeEnum.AC || st == SourceTypeEnum.DC || st == SourceTypeEnum.AC_DC)
+            if (st == SourceTypeEnum.Current || st == SourceTypeEnum.Voltage)
                 mylist.Add(st);
 
-            // Flow and pressure sources get both an AC and a DC set of items, so every case below
+            // The two test modes get both a current and a voltage set of items, so every case below
             // runs twice for them.
-            if (st == SourceTypeEnum.Flow || st == SourceTypeEnum.Pressure) // special condition enum types.
-                mylist.AddRange(new SourceTypeEnum[] { SourceTypeEnum.AC, SourceTypeEnum.DC });
+            if (st == SourceTypeEnum.ImpendanceAutoCalibrovka || st == SourceTypeEnum.PowerPhaseCorrection) // special condition enum types.
+                mylist.AddRange(new SourceTypeEnum[] { SourceTypeEnum.Current, SourceTypeEnum.Voltage });
 
             foreach (var vt in mylist)
             {
@@ -82,26 +82,26 @@ namespace DalriRex.AnalogOutput.Converters
                         // One item is made per phase that has at least one channel, in phase order
                         // 0 to 3.
                         if (lst.Where(p => p.Phase == 0).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single1, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseA, vt, selected, lst, null));
                         if (lst.Where(p => p.Phase == 1).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single2, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseB, vt, selected, lst, null));
                         if (lst.Where(p => p.Phase == 2).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single3, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseC, vt, selected, lst, null));
                         if (lst.Where(p => p.Phase == 3).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single4, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.Pahse0, vt, selected, lst, null));
                         // Channels with phase -1 are not grouped; each one gets its own item that
                         // wraps only that channel.
                         if (lst.Where(p => p.Phase == -1).Count() > 0)
                             foreach (IAnalogChanel chanel in lst.Where(p => p.Phase == -1))
-                                _list.Add(new AnalogItem(VirtualTypeEnum.Single5, vt, selected, new IAnalogChanel[] { chanel }, null));
+                                _list.Add(new AnalogItem(VirtualTypeEnum.PhaseDC, vt, selected, new IAnalogChanel[] { chanel }, null));
                         break;
 
                     case ShortCircuitEnum.Symmetrical:
                         // All three items hold references to the whole trio, including themselves,
                         // so any one of them can reach its partners.
-                        AnalogItem fAanelOne = new AnalogItem(VirtualTypeEnum.Summetrical1, vt, selected, lst, null); // pozitive
-                        AnalogItem fAanelTwo = new AnalogItem(VirtualTypeEnum.Summetrical2, vt, selected, lst, null); // negative
-                        AnalogItem fAanelZero = new AnalogItem(VirtualTypeEnum.Summetrical0, vt, selected, lst, null); // zero
+                        AnalogItem fAanelOne = new AnalogItem(VirtualTypeEnum.Symmetrical1, vt, selected, lst, null); // pozitive
+                        AnalogItem fAanelTwo = new AnalogItem(VirtualTypeEnum.Symmetrical2, vt, selected, lst, null); // negative
+                        AnalogItem fAanelZero = new AnalogItem(VirtualTypeEnum.Symmetrical0, vt, selected, lst, null); // zero
 
                         // mutual linking :( 
                         fAanelOne.Summetrical1 = fAanelOne;
@@ -134,9 +134,9 @@ namespace DalriRex.AnalogOutput.Converters
                         // The phases outside the fault pair stay as single items, linked to the
                         // line item when one exists.
                         if (lst.Where(p => p.Phase == 2).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single3, vt, selected, lst, null) { LineAB = fAfAB });
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseC, vt, selected, lst, null) { LineAB = fAfAB });
                         if (lst.Where(p => p.Phase == 3).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single4, vt, selected, lst, null) { LineAB = fAfAB });
+                            _list.Add(new AnalogItem(VirtualTypeEnum.Pahse0, vt, selected, lst, null) { LineAB = fAfAB });
                         break;
 
                     case ShortCircuitEnum.BC: // B-C
@@ -148,9 +148,9 @@ namespace DalriRex.AnalogOutput.Converters
                         }
 
                         if (lst.Where(p => p.Phase == 0).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single1, vt, selected, lst, null) { LineBC = fAfBC });
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseA, vt, selected, lst, null) { LineBC = fAfBC });
                         if (lst.Where(p => p.Phase == 3).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single4, vt, selected, lst, null) { LineBC = fAfBC });
+                            _list.Add(new AnalogItem(VirtualTypeEnum.Pahse0, vt, selected, lst, null) { LineBC = fAfBC });
                         break;
 
                     case ShortCircuitEnum.CA: // C-A
@@ -162,14 +162,14 @@ namespace DalriRex.AnalogOutput.Converters
                         }
 
                         if (lst.Where(p => p.Phase == 1).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single2, vt, selected, lst, null) { LineCA = fAfCA });
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseB, vt, selected, lst, null) { LineCA = fAfCA });
                         if (lst.Where(p => p.Phase == 3).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single4, vt, selected, lst, null) { LineCA = fAfCA });
+                            _list.Add(new AnalogItem(VirtualTypeEnum.Pahse0, vt, selected, lst, null) { LineCA = fAfCA });
                         break;
 
                     case ShortCircuitEnum.ABC:
                         // A three-phase fault yields one combined item over all channels.
-                        _list.Add(new AnalogItem(VirtualTypeEnum.Single456, vt, selected, lst, null));
+                        _list.Add(new AnalogItem(VirtualTypeEnum.ABC, vt, selected, lst, null));
                         break;
                     // The three phase-to-neutral faults give the same items: one per wired phase 0
                     // to 3.
@@ -177,13 +177,13 @@ namespace DalriRex.AnalogOutput.Converters
                     case ShortCircuitEnum.BN:
                     case ShortCircuitEnum.CN:
                         if (lst.Where(p => p.Phase == 0).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single1, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseA, vt, selected, lst, null));
                         if (lst.Where(p => p.Phase == 1).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single2, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseB, vt, selected, lst, null));
                         if (lst.Where(p => p.Phase == 2).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single3, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.PahseC, vt, selected, lst, null));
                         if (lst.Where(p => p.Phase == 3).Count() > 0)
-                            _list.Add(new AnalogItem(VirtualTypeEnum.Single4, vt, selected, lst, null));
+                            _list.Add(new AnalogItem(VirtualTypeEnum.Pahse0, vt, selected, lst, null));
                         break;
                 }
             }

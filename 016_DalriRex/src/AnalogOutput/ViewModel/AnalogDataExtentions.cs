@@ -15,7 +15,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// input and an empty list for empty input. Amp and Angle are filled only once both halves
         /// of a pair are present.
         /// </summary>
-        public static IList<AnalogOutput.Base.IVirtualAnalogChanel> ToPower(this IEnumerable<AnalogOutput.Base.IVirtualAnalogChanel> parent)
+        public static IList<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel> ToPower(this IEnumerable<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel> parent)
         {
             if (parent == null)
             {
@@ -64,20 +64,16 @@ namespace DalriRex.AnalogOutput.ViewModel
                     // unset.
                     switch (p.AnalogInfo.ChanelType)
                     {
-                        case Info.Base.AnalogChanelIDEnum.U_0:
-                        case Info.Base.AnalogChanelIDEnum.I_0:
+                        case Info.Base.AnalogChanelIDEnum.A:
                             a.Name = "Sa";
                             break;
-                        case Info.Base.AnalogChanelIDEnum.U_1:
-                        case Info.Base.AnalogChanelIDEnum.I_1:
+                        case Info.Base.AnalogChanelIDEnum.B:
                             a.Name = "Sb";
                             break;
-                        case Info.Base.AnalogChanelIDEnum.U_2:
-                        case Info.Base.AnalogChanelIDEnum.I_2:
+                        case Info.Base.AnalogChanelIDEnum.C:
                             a.Name = "Sc";
                             break;
-                        case Info.Base.AnalogChanelIDEnum.U_N:
-                        case Info.Base.AnalogChanelIDEnum.I_N:
+                        case Info.Base.AnalogChanelIDEnum.N:
                             a.Name = "So";
                             break;
                         default:
@@ -122,7 +118,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                     // Power is the product of the voltage and current phasors. For example,
                     // 100∠0.5 rad × 2∠0.3 rad gives 200∠0.8 rad: magnitudes multiply and angles
                     // add.
-                    var taa = System.Numerics.Complex.FromPolarCoordinates(a.UChanel.Amp, a.UChanel.Phase) * System.Numerics.Complex.FromPolarCoordinates(a.IChanel.Amp, a.IChanel.Phase);
+                    var taa = System.Numerics.Complex.FromPolarCoordinates(a.UChanel.Amp, a.UChanel.Angle) * System.Numerics.Complex.FromPolarCoordinates(a.IChanel.Amp, a.IChanel.Angle);
 
                     a.Amp = taa.Magnitude;
                     a.Angle = taa.Phase;
@@ -133,22 +129,22 @@ namespace DalriRex.AnalogOutput.ViewModel
 
 
             // Returns a copy of the built collection as a plain list.
-            return result.ToList<AnalogOutput.Base.IVirtualAnalogChanel>();
+            return result.ToList<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel>();
         }
 
         /// <summary>
         /// Recalculates the derived channel when its voltage source changes. Amplitude and phase
         /// changes recompute the phasor, and a frequency change propagates the voltage frequency.
         /// </summary>
-        static void UChanel_ValueChangeEvent(object sender, AnalogOutput.Base.ValueChangeEvent e)
+        static void UChanel_ValueChangeEvent(object sender, DalriRex.AnalogOutput.Base.ValueChangeEvent e)
         {
-            var t = sender as AnalogOutput.Base.IVirtualAnalogChanel;
+            var t = sender as DalriRex.AnalogOutput.Base.IVirtualAnalogChanel;
             if (t == null)
             {
                 return;
             }
 
-            var parent = GetAnalogInfoToo((AnalogOutput.Base.IVirtualAnalogChanel)sender);
+            var parent = GetAnalogInfoToo((DalriRex.AnalogOutput.Base.IVirtualAnalogChanel)sender);
             if (parent == null)
             {
                 return;
@@ -166,7 +162,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             {
                 case Info.Base.SourceTypeEnum.Power:
                     {
-                        if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Phase)
+                        if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Phase)
                         {
                             // Starting from One means a missing voltage or current contributes a
                             // factor of 1, so the result is just the other phasor.
@@ -182,7 +178,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle =tp.Phase;
                         }
-                        else if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
                         {
                             // This branch reads both UChanel and IChanel, so it needs a complete
                             // voltage/current pair. The voltage frequency wins and is copied to
@@ -194,7 +190,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                     break;
                 case Info.Base.SourceTypeEnum.Impedance:
                     {
-                        if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Phase)
+                        if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Phase)
                         {
                             // Impedance is voltage divided by current. For example, 100∠0.5 /
                             // 2∠0.3 gives 50∠0.2: magnitudes divide and angles subtract.
@@ -213,7 +209,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle = tp.Phase;
                         }
-                        else if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
                         {
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
@@ -231,15 +227,15 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// <summary>
         /// Mirror of the voltage handler for changes raised by the current source.
         /// </summary>
-        static void IChanel_ValueChangeEvent(object sender, AnalogOutput.Base.ValueChangeEvent e)
+        static void IChanel_ValueChangeEvent(object sender, DalriRex.AnalogOutput.Base.ValueChangeEvent e)
         {
-            var t = sender as AnalogOutput.Base.IVirtualAnalogChanel;
+            var t = sender as DalriRex.AnalogOutput.Base.IVirtualAnalogChanel;
             if (t == null)
             {
                 return;
             }
             
-            var parent = GetAnalogInfoToo((AnalogOutput.Base.IVirtualAnalogChanel)sender);
+            var parent = GetAnalogInfoToo((DalriRex.AnalogOutput.Base.IVirtualAnalogChanel)sender);
             if (parent == null)
             {
                 return;
@@ -254,7 +250,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             {
                 case Info.Base.SourceTypeEnum.Power:
                     {
-                        if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Phase)
+                        if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Phase)
                         {
                             System.Numerics.Complex tp = System.Numerics.Complex.One;
                             if (parent.UChanel != null)
@@ -268,7 +264,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle = tp.Phase;
                         }
-                        else if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
                         {
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
@@ -277,7 +273,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                     break;
                 case Info.Base.SourceTypeEnum.Impedance:
                     {
-                        if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Phase)
+                        if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Amp || e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Phase)
                         {
                             System.Numerics.Complex tp = System.Numerics.Complex.One;
                             if (parent.UChanel != null)
@@ -293,7 +289,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle = tp.Phase;          
                         }
-                        else if (e.ValueType == AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
                         {
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
@@ -311,7 +307,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// pairing and limit rules as ToPower. Amp and Angle are filled only once both halves of a
         /// pair are present.
         /// </summary>
-        public static IList<AnalogOutput.Base.IVirtualAnalogChanel> ToImpedance(this IEnumerable<AnalogOutput.Base.IVirtualAnalogChanel> parent)
+        public static IList<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel> ToImpedance(this IEnumerable<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel> parent)
         {
             if (parent == null)
             {
@@ -346,20 +342,16 @@ namespace DalriRex.AnalogOutput.ViewModel
                     a.AnalogInfo.Freq.Max = p.AnalogInfo.Freq.Max;
                     switch (p.AnalogInfo.ChanelType)
                     {
-                        case Info.Base.AnalogChanelIDEnum.U_0:
-                        case Info.Base.AnalogChanelIDEnum.I_0:
+                        case Info.Base.AnalogChanelIDEnum.A:
                             a.Name = "Za";
                             break;
-                        case Info.Base.AnalogChanelIDEnum.U_1:
-                        case Info.Base.AnalogChanelIDEnum.I_1:
+                        case Info.Base.AnalogChanelIDEnum.B:
                             a.Name = "Zb";
                             break;
-                        case Info.Base.AnalogChanelIDEnum.U_2:
-                        case Info.Base.AnalogChanelIDEnum.I_2:
+                        case Info.Base.AnalogChanelIDEnum.C:
                             a.Name = "Zc";
                             break;
-                        case Info.Base.AnalogChanelIDEnum.U_N:
-                        case Info.Base.AnalogChanelIDEnum.I_N:
+                        case Info.Base.AnalogChanelIDEnum.N:
                             a.Name = "Zo";
                             break;
                         default:
@@ -393,7 +385,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                     // both 0 instead of the result of dividing by zero.
                     if (a.IChanel.Amp != 0)
                     {
-                        tp = System.Numerics.Complex.FromPolarCoordinates(a.UChanel.Amp, a.UChanel.Phase) / System.Numerics.Complex.FromPolarCoordinates(a.IChanel.Amp, a.IChanel.Phase);
+                        tp = System.Numerics.Complex.FromPolarCoordinates(a.UChanel.Amp, a.UChanel.Angle) / System.Numerics.Complex.FromPolarCoordinates(a.IChanel.Amp, a.IChanel.Angle);
                     }
                     a.Amp = tp.Magnitude;
                     a.Angle =tp.Phase;
@@ -402,7 +394,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 
 
 
-            return result.ToList<AnalogOutput.Base.IVirtualAnalogChanel>();
+            return result.ToList<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel>();
         }
 
 
@@ -410,7 +402,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// Looks up the derived channel that a source channel was last attached to. Returns null
         /// for a null channel and for a channel that ToPower or ToImpedance never attached.
         /// </summary>
-        public static AnalogInfoToo GetAnalogInfoToo(AnalogOutput.Base.IVirtualAnalogChanel phase)
+        public static AnalogInfoToo GetAnalogInfoToo(this DalriRex.AnalogOutput.Base.IVirtualAnalogChanel phase)
         {
             if (phase == null)
             {
@@ -431,6 +423,6 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// maps to whichever ran last. The value-change handlers resolve their target through this
         /// map, so they update only that one.
         /// </summary>
-        static Dictionary<AnalogOutput.Base.IVirtualAnalogChanel, AnalogInfoToo> _propertyStore = new Dictionary<AnalogOutput.Base.IVirtualAnalogChanel, AnalogInfoToo>();
+        static Dictionary<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel, AnalogInfoToo> _propertyStore = new Dictionary<DalriRex.AnalogOutput.Base.IVirtualAnalogChanel, AnalogInfoToo>();
     }
 }

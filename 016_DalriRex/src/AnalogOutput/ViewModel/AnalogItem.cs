@@ -1,4 +1,3 @@
-using RetBase.Collection;
 using RetBase.NotifyPropertyChanged;
 using RetBase.Sequencer;
 using RetBase.Threading;
@@ -40,7 +39,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         private IAnalogChanel _phaseN = null;
         private IAnalogChanel _phaseDC = null;
 
-        private VirtualTypeEnum _virtualType = VirtualTypeEnum.Single;
+        private VirtualTypeEnum _virtualType = VirtualTypeEnum.None;
         private ShortCircuitEnum _short_circuit = ShortCircuitEnum.None;
         private SourceTypeEnum _source_type;
         private bool _isEnabled = true;
@@ -84,6 +83,90 @@ namespace DalriRex.AnalogOutput.ViewModel
             _freq.HardMax = double.NaN;
             _freq.Min = double.NaN;
             _freq.Max = double.NaN;
+        }
+
+        /// <summary>
+        /// Элемент редактора для вида virtualType по фазам из chanels (Phase 0..3 - A, B, C, N;
+        /// -1 - постоянный ток). Подписывается на значения и пределы фаз, берёт начальные
+        /// значения из каналов. name - отображаемое имя; null - имя фазы или вида элемента.
+        /// </summary>
+        public AnalogItem(VirtualTypeEnum virtualType, SourceTypeEnum sourceType, ShortCircuitEnum shortCircuit, System.Collections.Generic.IEnumerable<IAnalogChanel> chanels, string name)
+            : this()
+        {
+            _virtualType = virtualType;
+            _source_type = sourceType;
+            _short_circuit = shortCircuit;
+
+            if (chanels != null)
+            {
+                foreach (IAnalogChanel chanel in chanels)
+                {
+                    if (chanel == null)
+                        continue;
+                    switch (chanel.Phase)
+                    {
+                        case 0: if (_phaseA == null) _phaseA = chanel; break;
+                        case 1: if (_phaseB == null) _phaseB = chanel; break;
+                        case 2: if (_phaseC == null) _phaseC = chanel; break;
+                        case 3: if (_phaseN == null) _phaseN = chanel; break;
+                        case -1: if (_phaseDC == null) _phaseDC = chanel; break;
+                    }
+                }
+            }
+
+            Subscribe(_phaseA, AnalogItemPhaseA_PropertyChanged);
+            Subscribe(_phaseB, AnalogItemPhaseB_PropertyChanged);
+            Subscribe(_phaseC, AnalogItemPhaseC_PropertyChanged);
+            Subscribe(_phaseN, AnalogItemPhaseN_PropertyChanged);
+            Subscribe(_phaseDC, AnalogItemPhaseDC_PropertyChanged);
+
+            // Имя одиночного элемента - имя его фазы, составного - вид элемента.
+            foreach (IAnalogChanel chanel in new IAnalogChanel[] { _phaseA, _phaseB, _phaseC, _phaseN, _phaseDC })
+                if (chanel != null)
+                    PhasePropertyChanged(chanel, "Name");
+            if (name != null)
+                _name = name;
+            else if (String.IsNullOrEmpty(_name))
+                _name = _virtualType.ToString();
+
+            SetPowerMinMax();
+            SetFixedPonts(chanels);
+
+            // Начальные значения - как при изменении фаз.
+            if (_phaseA != null)
+                foreach (string property in new[] { "Amp", "Angle", "Freq" })
+                    AnalogItemPhaseA_PropertyChanged(_phaseA, new PropertyChangedEventArgs(property));
+            if (_phaseB != null)
+                foreach (string property in new[] { "Amp", "Angle", "Freq" })
+                    AnalogItemPhaseB_PropertyChanged(_phaseB, new PropertyChangedEventArgs(property));
+            if (_phaseC != null)
+                foreach (string property in new[] { "Amp", "Angle", "Freq" })
+                    AnalogItemPhaseC_PropertyChanged(_phaseC, new PropertyChangedEventArgs(property));
+            if (_phaseN != null)
+                foreach (string property in new[] { "Amp", "Angle", "Freq" })
+                    AnalogItemPhaseN_PropertyChanged(_phaseN, new PropertyChangedEventArgs(property));
+            if (_phaseDC != null)
+                foreach (string property in new[] { "Amp", "Angle", "Freq" })
+                    AnalogItemPhaseDC_PropertyChanged(_phaseDC, new PropertyChangedEventArgs(property));
+            _loaded = true;
+        }
+
+        /// <summary>
+        /// Подписка на имя, значения и состояние канала и на пределы его AnalogInfo.
+        /// </summary>
+        private void Subscribe(IAnalogChanel chanel, PropertyChangedEventHandler handler)
+        {
+            if (chanel == null)
+                return;
+            if (chanel is INotifyPropertyChanged)
+            {
+                ((INotifyPropertyChanged)chanel).PropertyChanged += (s, e) => { PhasePropertyChanged(s, e.PropertyName); };
+                ((INotifyPropertyChanged)chanel).PropertyChanged += handler;
+                ((INotifyPropertyChanged)chanel).PropertyChanged += AnalogItem_PropertyChanged;
+            }
+            IAnalogInfo info = (IAnalogInfo)GetPropValue(chanel, "AnalogInfo");
+            if (info != null && info is INotifyPropertyChanged)
+                ((INotifyPropertyChanged)info).PropertyChanged += PhaseItemMinMax_PropertyChanged;
         }
 
         /// <summary>
@@ -173,7 +256,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             {
                 switch (_virtualType)
                 {
-                    case VirtualTypeEnum.A:
+                    case VirtualTypeEnum.PahseA:
                         // The sender check matters because this handler can be attached to several
                         // channels; only the channel matching the virtual type may rename the
                         // item.
@@ -183,28 +266,28 @@ namespace DalriRex.AnalogOutput.ViewModel
                             RaisePropertyChanged("Name");
                         }
                         break;
-                    case VirtualTypeEnum.B:
+                    case VirtualTypeEnum.PahseB:
                         if (_phaseB != null && sender == _phaseB)
                         {
                             _name = _phaseB.Name;
                             RaisePropertyChanged("Name");
                         }
                         break;
-                    case VirtualTypeEnum.C:
+                    case VirtualTypeEnum.PahseC:
                         if (_phaseC != null && sender == _phaseC)
                         {
                             _name = _phaseC.Name;
                             RaisePropertyChanged("Name");
                         }
                         break;
-                    case VirtualTypeEnum.N:
+                    case VirtualTypeEnum.Pahse0:
                         if (_phaseN != null && sender == _phaseN)
                         {
                             _name = _phaseN.Name;
                             RaisePropertyChanged("Name");
                         }
                         break;
-                    case VirtualTypeEnum.DC:
+                    case VirtualTypeEnum.PhaseDC:
                         if (_phaseDC != null && sender == _phaseDC)
                         {
                             _name = _phaseDC.Name;
@@ -224,14 +307,14 @@ namespace DalriRex.AnalogOutput.ViewModel
             if (e.PropertyName.Equals("Type") && chanel != null)
             {
                 // Only the channel whose phase index (0=A, 1=B, 2=C, 3=N) matches the single-phase
-                // virtual type decides SourceType. A channel Type of 0 means line-referenced; any
-                // other value means phase-referenced.
-                if ((chanel.Phase == 0 && _virtualType == VirtualTypeEnum.A) ||
-                    (chanel.Phase == 1 && _virtualType == VirtualTypeEnum.B) ||
-                    (chanel.Phase == 2 && _virtualType == VirtualTypeEnum.C) ||
-                    (chanel.Phase == 3 && _virtualType == VirtualTypeEnum.N))
+                // virtual type decides SourceType. A channel Type of 0 (current) is line-referenced; any
+                // other value (voltage) is phase-referenced.
+                if ((chanel.Phase == 0 && _virtualType == VirtualTypeEnum.PahseA) ||
+                    (chanel.Phase == 1 && _virtualType == VirtualTypeEnum.PahseB) ||
+                    (chanel.Phase == 2 && _virtualType == VirtualTypeEnum.PahseC) ||
+                    (chanel.Phase == 3 && _virtualType == VirtualTypeEnum.Pahse0))
                 {
-                    _source_type = ((IAnalogChanel)sender).Type == 0 ? SourceTypeEnum.line : SourceTypeEnum.phase;
+                    _source_type = ((IAnalogChanel)sender).Type == 0 ? SourceTypeEnum.Current : SourceTypeEnum.Voltage;
                     RaisePropertyChanged("SourceType");
                 }
             }
@@ -247,9 +330,9 @@ namespace DalriRex.AnalogOutput.ViewModel
                     case 0:
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.A:
-                            case VirtualTypeEnum.AB:
-                            case VirtualTypeEnum.CA:
+                            case VirtualTypeEnum.PahseA:
+                            case VirtualTypeEnum.LineAB:
+                            case VirtualTypeEnum.LineCA:
                             case VirtualTypeEnum.Symmetrical1:
                             case VirtualTypeEnum.Symmetrical2:
                             case VirtualTypeEnum.Symmetrical0:
@@ -262,9 +345,9 @@ namespace DalriRex.AnalogOutput.ViewModel
                     case 1:
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.B:
-                            case VirtualTypeEnum.AB:
-                            case VirtualTypeEnum.BC:
+                            case VirtualTypeEnum.PahseB:
+                            case VirtualTypeEnum.LineAB:
+                            case VirtualTypeEnum.LineBC:
                             case VirtualTypeEnum.Symmetrical1:
                             case VirtualTypeEnum.Symmetrical2:
                             case VirtualTypeEnum.Symmetrical0:
@@ -277,9 +360,9 @@ namespace DalriRex.AnalogOutput.ViewModel
                     case 2:
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.C:
-                            case VirtualTypeEnum.BC:
-                            case VirtualTypeEnum.CA:
+                            case VirtualTypeEnum.PahseC:
+                            case VirtualTypeEnum.LineBC:
+                            case VirtualTypeEnum.LineCA:
                             case VirtualTypeEnum.Symmetrical1:
                             case VirtualTypeEnum.Symmetrical2:
                             case VirtualTypeEnum.Symmetrical0:
@@ -292,7 +375,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                     case 3:
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                             case VirtualTypeEnum.Symmetrical1:
                             case VirtualTypeEnum.Symmetrical2:
                             case VirtualTypeEnum.Symmetrical0:
@@ -326,7 +409,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         {
             switch (_virtualType)
             {
-                case VirtualTypeEnum.A:
+                case VirtualTypeEnum.PahseA:
                     if (_phaseA != null)
                     {
                         IAnalogInfo info = (IAnalogInfo)GetPropValue(_phaseA, "AnalogInfo");
@@ -358,7 +441,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         }
                     }
                     break;
-                case VirtualTypeEnum.B:
+                case VirtualTypeEnum.PahseB:
                     if (_phaseB != null)
                     {
                         IAnalogInfo info = (IAnalogInfo)GetPropValue(_phaseB, "AnalogInfo");
@@ -388,7 +471,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         }
                     }
                     break;
-                case VirtualTypeEnum.C:
+                case VirtualTypeEnum.PahseC:
                     if (_phaseC != null)
                     {
                         IAnalogInfo info = (IAnalogInfo)GetPropValue(_phaseC, "AnalogInfo");
@@ -418,7 +501,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         }
                     }
                     break;
-                case VirtualTypeEnum.N:
+                case VirtualTypeEnum.Pahse0:
                     if (_phaseN != null)
                     {
                         IAnalogInfo info = (IAnalogInfo)GetPropValue(_phaseN, "AnalogInfo");
@@ -448,7 +531,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         }
                     }
                     break;
-                case VirtualTypeEnum.DC:
+                case VirtualTypeEnum.PhaseDC:
                     if (_phaseDC != null)
                     {
                         IAnalogInfo info = (IAnalogInfo)GetPropValue(_phaseDC, "AnalogInfo");
@@ -487,9 +570,9 @@ namespace DalriRex.AnalogOutput.ViewModel
                         }
                     }
                     break;
-                case VirtualTypeEnum.AB:
-                case VirtualTypeEnum.BC:
-                case VirtualTypeEnum.CA:
+                case VirtualTypeEnum.LineAB:
+                case VirtualTypeEnum.LineBC:
+                case VirtualTypeEnum.LineCA:
                     {
                         // infoA and infoB are the two phases forming the line, in order. ampC is
                         // the amplitude of the third phase, which, in a phase-referenced source,
@@ -497,23 +580,23 @@ namespace DalriRex.AnalogOutput.ViewModel
                         IAnalogInfo infoA = null;
                         IAnalogInfo infoB = null;
                         double ampC = 0;
-                        if (_virtualType == VirtualTypeEnum.AB && _phaseA != null)
+                        if (_virtualType == VirtualTypeEnum.LineAB && _phaseA != null)
                             infoA = (IAnalogInfo)GetPropValue(_phaseA, "AnalogInfo");
-                        if (_virtualType == VirtualTypeEnum.AB && _phaseB != null)
+                        if (_virtualType == VirtualTypeEnum.LineAB && _phaseB != null)
                             infoB = (IAnalogInfo)GetPropValue(_phaseB, "AnalogInfo");
-                        if (_virtualType == VirtualTypeEnum.AB && _phaseC != null)
+                        if (_virtualType == VirtualTypeEnum.LineAB && _phaseC != null)
                             ampC = _phaseC.Amp;
-                        if (_virtualType == VirtualTypeEnum.BC && _phaseB != null)
+                        if (_virtualType == VirtualTypeEnum.LineBC && _phaseB != null)
                             infoA = (IAnalogInfo)GetPropValue(_phaseB, "AnalogInfo");
-                        if (_virtualType == VirtualTypeEnum.BC && _phaseC != null)
+                        if (_virtualType == VirtualTypeEnum.LineBC && _phaseC != null)
                             infoB = (IAnalogInfo)GetPropValue(_phaseC, "AnalogInfo");
-                        if (_virtualType == VirtualTypeEnum.BC && _phaseA != null)
+                        if (_virtualType == VirtualTypeEnum.LineBC && _phaseA != null)
                             ampC = _phaseA.Amp;
-                        if (_virtualType == VirtualTypeEnum.CA && _phaseC != null)
+                        if (_virtualType == VirtualTypeEnum.LineCA && _phaseC != null)
                             infoA = (IAnalogInfo)GetPropValue(_phaseC, "AnalogInfo");
-                        if (_virtualType == VirtualTypeEnum.CA && _phaseA != null)
+                        if (_virtualType == VirtualTypeEnum.LineCA && _phaseA != null)
                             infoB = (IAnalogInfo)GetPropValue(_phaseA, "AnalogInfo");
-                        if (_virtualType == VirtualTypeEnum.CA && _phaseB != null)
+                        if (_virtualType == VirtualTypeEnum.LineCA && _phaseB != null)
                             ampC = _phaseB.Amp;
                         // Both bounds start at 0, because a line magnitude is never negative.
                         if (infoA != null)
@@ -523,11 +606,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                             // (ampC/2)²). Example: Amax = 100, ampC = 100 gives 2·√(10000 − 2500)
                             // ≈ 173.2. With a line-referenced source, the phase limit is used
                             // directly. If ampC/2 exceeds Amax, the square root yields NaN.
-                            _magnitude.Max = _source_type != SourceTypeEnum.line ? 2 * Math.Sqrt(Math.Pow(infoA.Magnitude.Max, 2) - Math.Pow(ampC / 2, 2)) : infoA.Magnitude.Max;
+                            _magnitude.Max = _source_type != SourceTypeEnum.Current ? 2 * Math.Sqrt(Math.Pow(infoA.Magnitude.Max, 2) - Math.Pow(ampC / 2, 2)) : infoA.Magnitude.Max;
                             if (infoA.Magnitude is VirtualAnalogData)
                             {
                                 _magnitude.HardMin = 0;
-                                _magnitude.HardMax = _source_type != SourceTypeEnum.line ? 2 * Math.Sqrt(Math.Pow(((VirtualAnalogData)infoA.Magnitude).HardMax, 2) - Math.Pow(ampC / 2, 2)) : ((VirtualAnalogData)infoA.Magnitude).HardMax;
+                                _magnitude.HardMax = _source_type != SourceTypeEnum.Current ? 2 * Math.Sqrt(Math.Pow(((VirtualAnalogData)infoA.Magnitude).HardMax, 2) - Math.Pow(ampC / 2, 2)) : ((VirtualAnalogData)infoA.Magnitude).HardMax;
                             }
                             _phase.Min = infoA.Phase.Min;
                             _phase.Max = infoA.Phase.Max;
@@ -550,11 +633,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                         if (infoB != null)
                         {
                             _magnitude.Min = 0;
-                            _magnitude.Max = Math.Min(_source_type != SourceTypeEnum.line ? 2 * Math.Sqrt(Math.Pow(infoB.Magnitude.Max, 2) - Math.Pow(ampC / 2, 2)) : infoB.Magnitude.Max, _magnitude.Max);
+                            _magnitude.Max = Math.Min(_source_type != SourceTypeEnum.Current ? 2 * Math.Sqrt(Math.Pow(infoB.Magnitude.Max, 2) - Math.Pow(ampC / 2, 2)) : infoB.Magnitude.Max, _magnitude.Max);
                             if (infoB.Magnitude is VirtualAnalogData)
                             {
                                 _magnitude.HardMin = 0;
-                                _magnitude.HardMax = Math.Min(_source_type != SourceTypeEnum.line ? 2 * Math.Sqrt(Math.Pow(((VirtualAnalogData)infoB.Magnitude).HardMax, 2) - Math.Pow(ampC / 2, 2)) : ((VirtualAnalogData)infoB.Magnitude).HardMax, _magnitude.HardMax);
+                                _magnitude.HardMax = Math.Min(_source_type != SourceTypeEnum.Current ? 2 * Math.Sqrt(Math.Pow(((VirtualAnalogData)infoB.Magnitude).HardMax, 2) - Math.Pow(ampC / 2, 2)) : ((VirtualAnalogData)infoB.Magnitude).HardMax, _magnitude.HardMax);
                             }
                             // Math.Max/Math.Min with a NaN operand return NaN. If the first phase
                             // was absent, the limits stay NaN from the constructor.
@@ -717,12 +800,12 @@ namespace DalriRex.AnalogOutput.ViewModel
                 // that would otherwise come back: item → channel → item.
                 lock (this)
                 {
-                    if (_phaseA == null || (_virtualType == VirtualTypeEnum.A && Math.Abs(_magnitude.Value - _phaseA.Amp) < GlobalConstants.epsilon))
+                    if (_phaseA == null || (_virtualType == VirtualTypeEnum.PahseA && Math.Abs(_magnitude.Value - _phaseA.Amp) < GlobalConstants.epsilon))
                         return;
                 }
                 // For BC, phase A is the third phase whose amplitude enters the BC limit formula,
                 // so the limits must be refreshed before the value is.
-                if (_virtualType == VirtualTypeEnum.BC)
+                if (_virtualType == VirtualTypeEnum.LineBC)
                     SetPowerMinMax();
                 // The task is always created here, because the local variable was just set to
                 // null. The null check has no effect.
@@ -732,16 +815,16 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             switch (_virtualType)
                             {
-                                case VirtualTypeEnum.A:
+                                case VirtualTypeEnum.PahseA:
                                     if (_phaseA != null)
                                         _magnitude.LocalValue = _phaseA.Amp;
                                     break;
-                                case VirtualTypeEnum.AB:
+                                case VirtualTypeEnum.LineAB:
                                     // Line-referenced source: the channel already carries the line
                                     // value, so it is copied unchanged.
-                                    if (_source_type == SourceTypeEnum.line)
+                                    if (_source_type == SourceTypeEnum.Current)
                                         _magnitude.Value = _phaseA.Amp;
-                                    else if (_source_type == SourceTypeEnum.phase)
+                                    else if (_source_type == SourceTypeEnum.Voltage)
                                     {
                                         // Line magnitude from a phase pair: 2·√(A² − (C/2)²).
                                         // Example: A = C = 57.735 gives 2·√(3333.3 − 833.3) = 2·50
@@ -760,10 +843,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                                         Calculate_LineAB_Vectors();
                                     }
                                     break;
-                                case VirtualTypeEnum.CA:
-                                    if (_source_type == SourceTypeEnum.line)
+                                case VirtualTypeEnum.LineCA:
+                                    if (_source_type == SourceTypeEnum.Current)
                                         _magnitude.Value = _phaseA.Amp;
-                                    else if (_source_type == SourceTypeEnum.phase)
+                                    else if (_source_type == SourceTypeEnum.Voltage)
                                     {
                                         double value = 2 * Math.Sqrt(Math.Pow(_phaseA.Amp, 2) - Math.Pow(_phaseB != null ? _phaseB.Amp / 2 : math_100_sqrt3 / 2, 2));
                                         if (double.IsNaN(value))
@@ -825,7 +908,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAngle = null;
                 lock (this)
                 {
-                    if (_phaseA == null || (_virtualType == VirtualTypeEnum.A && Math.Abs(_phase.Value - _phaseA.Angle) < GlobalConstants.epsilon))
+                    if (_phaseA == null || (_virtualType == VirtualTypeEnum.PahseA && Math.Abs(_phase.Value - _phaseA.Angle) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateAngle == null)
@@ -834,12 +917,12 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             switch (_virtualType)
                             {
-                                case VirtualTypeEnum.A:
+                                case VirtualTypeEnum.PahseA:
                                     if (_phaseA != null)
                                         _phase.LocalValue = _phaseA.Angle;
                                     break;
-                                case VirtualTypeEnum.AB:
-                                    if (_source_type == SourceTypeEnum.line)
+                                case VirtualTypeEnum.LineAB:
+                                    if (_source_type == SourceTypeEnum.Current)
                                     {
                                         // When the line magnitude is zero, its angle is left
                                         // alone, because an angle has no meaning at zero length.
@@ -853,7 +936,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                                 _phase.Value = _phaseA.Angle;
                                         }
                                     }
-                                    else if (_source_type == SourceTypeEnum.phase)
+                                    else if (_source_type == SourceTypeEnum.Voltage)
                                     {
                                         // With a zero line in a phase-referenced source, A and B
                                         // are made coincident and C is put opposite them. The line
@@ -890,8 +973,8 @@ namespace DalriRex.AnalogOutput.ViewModel
                                         }
                                     }
                                     break;
-                                case VirtualTypeEnum.CA:
-                                    if (_source_type == SourceTypeEnum.line)
+                                case VirtualTypeEnum.LineCA:
+                                    if (_source_type == SourceTypeEnum.Current)
                                     {
                                         if (Math.Abs(_magnitude.Value) > GlobalConstants.epsilon)
                                         {
@@ -901,7 +984,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phase.Value = Complex.FromPolarCoordinates(1, Math.PI + _phaseA.Angle).Phase;
                                         }
                                     }
-                                    else if (_source_type == SourceTypeEnum.phase)
+                                    else if (_source_type == SourceTypeEnum.Voltage)
                                     {
                                         if (Math.Abs(_magnitude.Value) < GlobalConstants.epsilon)
                                         {
@@ -972,7 +1055,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateFreq = null;
                 lock (this)
                 {
-                    if (_phaseA == null || (_virtualType == VirtualTypeEnum.A && Math.Abs(_freq.Value - _phaseA.Freq) < GlobalConstants.epsilon))
+                    if (_phaseA == null || (_virtualType == VirtualTypeEnum.PahseA && Math.Abs(_freq.Value - _phaseA.Freq) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateFreq == null)
@@ -995,10 +1078,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAmp = null;
                 lock (this)
                 {
-                    if (_phaseB == null || (_virtualType == VirtualTypeEnum.B && Math.Abs(_magnitude.Value - _phaseB.Amp) < GlobalConstants.epsilon))
+                    if (_phaseB == null || (_virtualType == VirtualTypeEnum.PahseB && Math.Abs(_magnitude.Value - _phaseB.Amp) < GlobalConstants.epsilon))
                         return;
                 }
-                if (_virtualType == VirtualTypeEnum.CA)
+                if (_virtualType == VirtualTypeEnum.LineCA)
                     SetPowerMinMax();
                 if (updateAmp == null)
                 {
@@ -1006,14 +1089,14 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.B:
+                            case VirtualTypeEnum.PahseB:
                                 if (_phaseB != null)
                                     _magnitude.LocalValue = _phaseB.Amp;
                                 break;
-                            case VirtualTypeEnum.AB:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineAB:
+                                if (_source_type == SourceTypeEnum.Current)
                                     _magnitude.Value = _phaseB.Amp;
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     double value = 2 * Math.Sqrt(Math.Pow(_phaseB.Amp, 2) - Math.Pow(_phaseC != null ? _phaseC.Amp / 2 : math_100_sqrt3 / 2, 2));
                                     if (double.IsNaN(value))
@@ -1025,10 +1108,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                                     Calculate_LineAB_Vectors();
                                 }
                                 break;
-                            case VirtualTypeEnum.BC:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineBC:
+                                if (_source_type == SourceTypeEnum.Current)
                                     _magnitude.Value = _phaseB.Amp;
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     double value = 2 * Math.Sqrt(Math.Pow(_phaseB.Amp, 2) - Math.Pow(_phaseA != null ? _phaseA.Amp / 2 : math_100_sqrt3 / 2, 2));
                                     if (double.IsNaN(value))
@@ -1082,7 +1165,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAngle = null;
                 lock (this)
                 {
-                    if (_phaseB == null || (_virtualType == VirtualTypeEnum.B && Math.Abs(_phase.Value - _phaseB.Angle) < GlobalConstants.epsilon))
+                    if (_phaseB == null || (_virtualType == VirtualTypeEnum.PahseB && Math.Abs(_phase.Value - _phaseB.Angle) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateAngle == null)
@@ -1091,12 +1174,12 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.B:
+                            case VirtualTypeEnum.PahseB:
                                 if (_phaseB != null)
                                     _phase.LocalValue = _phaseB.Angle;
                                 break;
-                            case VirtualTypeEnum.AB:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineAB:
+                                if (_source_type == SourceTypeEnum.Current)
                                 {
                                     if (_magnitude != null && Math.Abs(_magnitude.Value) > GlobalConstants.epsilon)
                                     {
@@ -1105,7 +1188,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phase.Value = Complex.FromPolarCoordinates(1, Math.PI + _phaseB.Angle).Phase;
                                     }
                                 }
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     if (Math.Abs(_magnitude.Value) < GlobalConstants.epsilon)
                                     {
@@ -1131,15 +1214,15 @@ namespace DalriRex.AnalogOutput.ViewModel
                                     }
                                 }
                                 break;
-                            case VirtualTypeEnum.BC:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineBC:
+                                if (_source_type == SourceTypeEnum.Current)
                                 {
                                     if (Math.Abs(_magnitude.Value) > GlobalConstants.epsilon)
                                     {
                                         _phase.Value = Complex.FromPolarCoordinates(1, _phaseB.Angle).Phase;
                                     }
                                 }
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     if (Math.Abs(_magnitude.Value) < GlobalConstants.epsilon)
                                     {
@@ -1210,7 +1293,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateFreq = null;
                 lock (this)
                 {
-                    if (_phaseB == null || (_virtualType == VirtualTypeEnum.B && Math.Abs(_freq.Value - _phaseB.Freq) < GlobalConstants.epsilon))
+                    if (_phaseB == null || (_virtualType == VirtualTypeEnum.PahseB && Math.Abs(_freq.Value - _phaseB.Freq) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateFreq == null)
@@ -1231,10 +1314,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAmp = null;
                 lock (this)
                 {
-                    if (_phaseC == null || (_virtualType == VirtualTypeEnum.C && Math.Abs(_magnitude.Value - _phaseC.Amp) < GlobalConstants.epsilon))
+                    if (_phaseC == null || (_virtualType == VirtualTypeEnum.PahseC && Math.Abs(_magnitude.Value - _phaseC.Amp) < GlobalConstants.epsilon))
                         return;
                 }
-                if (_virtualType == VirtualTypeEnum.AB)
+                if (_virtualType == VirtualTypeEnum.LineAB)
                     SetPowerMinMax();
                 if (updateAmp == null)
                 {
@@ -1242,14 +1325,14 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.C:
+                            case VirtualTypeEnum.PahseC:
                                 if (_phaseC != null)
                                     _magnitude.LocalValue = _phaseC.Amp;
                                 break;
-                            case VirtualTypeEnum.BC:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineBC:
+                                if (_source_type == SourceTypeEnum.Current)
                                     _magnitude.Value = _phaseC.Amp;
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     double value = 2 * Math.Sqrt(Math.Pow(_phaseC.Amp, 2) - Math.Pow(_phaseA != null ? _phaseA.Amp / 2 : math_100_sqrt3 / 2, 2));
                                     if (double.IsNaN(value))
@@ -1261,10 +1344,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                                     Calculate_LineBC_Vectors();
                                 }
                                 break;
-                            case VirtualTypeEnum.CA:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineCA:
+                                if (_source_type == SourceTypeEnum.Current)
                                     _magnitude.Value = _phaseC.Amp;
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     double value = 2 * Math.Sqrt(Math.Pow(_phaseC.Amp, 2) - Math.Pow(_phaseB != null ? _phaseB.Amp / 2 : math_100_sqrt3 / 2, 2));
                                     if (double.IsNaN(value))
@@ -1319,7 +1402,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAngle = null;
                 lock (this)
                 {
-                    if (_phaseC == null || (_virtualType == VirtualTypeEnum.C && Math.Abs(_phase.Value - _phaseC.Angle) < GlobalConstants.epsilon))
+                    if (_phaseC == null || (_virtualType == VirtualTypeEnum.PahseC && Math.Abs(_phase.Value - _phaseC.Angle) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateAngle == null)
@@ -1328,19 +1411,19 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.C:
+                            case VirtualTypeEnum.PahseC:
                                 if (_phaseC != null)
                                     _phase.LocalValue = _phaseC.Angle;
                                 break;
-                            case VirtualTypeEnum.BC:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineBC:
+                                if (_source_type == SourceTypeEnum.Current)
                                 {
                                     if (Math.Abs(_magnitude.Value) > GlobalConstants.epsilon)
                                     {
                                         _phase.Value = Complex.FromPolarCoordinates(1, Math.PI + _phaseC.Angle).Phase;
                                     }
                                 }
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     if (Math.Abs(_magnitude.Value) < GlobalConstants.epsilon)
                                     {
@@ -1366,8 +1449,8 @@ namespace DalriRex.AnalogOutput.ViewModel
                                     }
                                 }
                                 break;
-                            case VirtualTypeEnum.CA:
-                                if (_source_type == SourceTypeEnum.line)
+                            case VirtualTypeEnum.LineCA:
+                                if (_source_type == SourceTypeEnum.Current)
                                 {
                                     if (Math.Abs(_magnitude.Value) > GlobalConstants.epsilon)
                                     {
@@ -1376,7 +1459,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phase.Value = Complex.FromPolarCoordinates(1, _phaseC.Angle).Phase;
                                     }
                                 }
-                                else if (_source_type == SourceTypeEnum.phase)
+                                else if (_source_type == SourceTypeEnum.Voltage)
                                 {
                                     if (Math.Abs(_magnitude.Value) < GlobalConstants.epsilon)
                                     {
@@ -1447,7 +1530,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateFreq = null;
                 lock (this)
                 {
-                    if (_phaseC == null || (_virtualType == VirtualTypeEnum.C && Math.Abs(_freq.Value - _phaseC.Freq) < GlobalConstants.epsilon))
+                    if (_phaseC == null || (_virtualType == VirtualTypeEnum.PahseC && Math.Abs(_freq.Value - _phaseC.Freq) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateFreq == null)
@@ -1468,7 +1551,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAmp = null;
                 lock (this)
                 {
-                    if (_phaseN == null || (_virtualType == VirtualTypeEnum.N && Math.Abs(_magnitude.Value - _phaseN.Amp) < GlobalConstants.epsilon))
+                    if (_phaseN == null || (_virtualType == VirtualTypeEnum.Pahse0 && Math.Abs(_magnitude.Value - _phaseN.Amp) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateAmp == null)
@@ -1477,7 +1560,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             switch (_virtualType)
                             {
-                                case VirtualTypeEnum.N:
+                                case VirtualTypeEnum.Pahse0:
                                     if (_phaseN != null)
                                         _magnitude.LocalValue = _phaseN.Amp;
                                     break;
@@ -1521,7 +1604,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateAngle = null;
                 lock (this)
                 {
-                    if (_phaseN == null || (_virtualType == VirtualTypeEnum.N && Math.Abs(_phase.Value - _phaseN.Angle) < GlobalConstants.epsilon))
+                    if (_phaseN == null || (_virtualType == VirtualTypeEnum.Pahse0 && Math.Abs(_phase.Value - _phaseN.Angle) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateAngle == null)
@@ -1530,7 +1613,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             switch (_virtualType)
                             {
-                                case VirtualTypeEnum.N:
+                                case VirtualTypeEnum.Pahse0:
                                     // A neutral angle is not mirrored while a fault scenario is
                                     // active. In that case the neutral is derived by
                                     // Calculate_V0_Vector, not edited directly.
@@ -1577,7 +1660,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 UserTask updateFreq = null;
                 lock (this)
                 {
-                    if (_phaseN == null || (_virtualType == VirtualTypeEnum.N && Math.Abs(_freq.Value - _phaseN.Freq) < GlobalConstants.epsilon))
+                    if (_phaseN == null || (_virtualType == VirtualTypeEnum.Pahse0 && Math.Abs(_freq.Value - _phaseN.Freq) < GlobalConstants.epsilon))
                         return;
                 }
                 if (updateFreq == null)
@@ -1586,7 +1669,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             // Unlike A–C, the neutral frequency is mirrored only into the N item,
                             // so line and symmetrical items do not follow it.
-                            if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                            if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                 _freq.LocalValue = _phaseN.Freq;
                         });
                 }
@@ -1612,7 +1695,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             switch (_virtualType)
                             {
-                                case VirtualTypeEnum.DC:
+                                case VirtualTypeEnum.PhaseDC:
                                     if (_phaseDC != null)
                                         _magnitude.LocalValue = _phaseDC.Amp;
                                     break;
@@ -1635,7 +1718,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             switch (_virtualType)
                             {
-                                case VirtualTypeEnum.DC:
+                                case VirtualTypeEnum.PhaseDC:
                                     if (_phaseDC != null)
                                         _phase.LocalValue = _phaseDC.Angle;
                                     break;
@@ -1656,7 +1739,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 {
                     updateFreq = new UserTask(() =>
                         {
-                            if (_virtualType == VirtualTypeEnum.DC && _phaseDC != null)
+                            if (_virtualType == VirtualTypeEnum.PhaseDC && _phaseDC != null)
                                 _freq.LocalValue = _phaseDC.Freq;
                         });
                 }
@@ -1743,7 +1826,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateMagnitude3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                    if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                     {
                                         _phaseA.Amp = (double)e.NewValue;
                                         // Every change to a phase channel is followed by
@@ -1751,21 +1834,21 @@ namespace DalriRex.AnalogOutput.ViewModel
                                         // N consistent with the fault state.
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                     {
                                         _phaseB.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C && _phaseC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC && _phaseC != null)
                                     {
                                         _phaseC.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                    else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                     {
                                         _phaseN.Amp = (double)e.NewValue;
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.DC && _phaseDC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PhaseDC && _phaseDC != null)
                                     {
                                         _phaseDC.Amp = (double)e.NewValue;
                                     }
@@ -1781,12 +1864,12 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateMagnitude3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                    if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                     {
                                         _phaseA.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                     {
                                         // In an AN fault, B and C are the healthy phases and share
                                         // one amplitude, whichever of the two was edited.
@@ -1796,7 +1879,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phaseC.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC)
                                     {
                                         if (_phaseB != null)
                                             _phaseB.Amp = (double)e.NewValue;
@@ -1804,7 +1887,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phaseC.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                    else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                     {
                                         _phaseN.Amp = (double)e.NewValue;
                                     }
@@ -1820,7 +1903,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateMagnitude3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                    if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                     {
                                         // In a BN fault, A and C share the amplitude. These writes
                                         // do not check the other channel for null.
@@ -1828,18 +1911,18 @@ namespace DalriRex.AnalogOutput.ViewModel
                                         _phaseC.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                     {
                                         _phaseB.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C && _phaseC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC && _phaseC != null)
                                     {
                                         _phaseA.Amp = (double)e.NewValue;
                                         _phaseC.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                    else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                     {
                                         _phaseN.Amp = (double)e.NewValue;
                                     }
@@ -1855,24 +1938,24 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateMagnitude3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                    if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                     {
                                         _phaseA.Amp = (double)e.NewValue;
                                         _phaseB.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                     {
                                         _phaseA.Amp = (double)e.NewValue;
                                         _phaseB.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C && _phaseC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC && _phaseC != null)
                                     {
                                         _phaseC.Amp = (double)e.NewValue;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                    else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                     {
                                         _phaseN.Amp = (double)e.NewValue;
                                     }
@@ -1891,7 +1974,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                     // With the AB line item edited, both faulted phases are
                                     // rebuilt from the line value, and then the neutral is
                                     // refreshed.
-                                    if (_virtualType == VirtualTypeEnum.AB)
+                                    if (_virtualType == VirtualTypeEnum.LineAB)
                                     {
                                         if (_phaseA != null || _phaseB != null)
                                         {
@@ -1899,7 +1982,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             Calculate_V0_Vector();
                                         }
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC)
                                     {
                                         // Editing the healthy phase C in an AB fault rebuilds A
                                         // and B from their present difference, so the line stays
@@ -1927,7 +2010,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateMagnitude3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.BC)
+                                    if (_virtualType == VirtualTypeEnum.LineBC)
                                     {
                                         if (_phaseB != null || _phaseC != null)
                                         {
@@ -1935,7 +2018,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             Calculate_V0_Vector();
                                         }
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.A)
+                                    else if (_virtualType == VirtualTypeEnum.PahseA)
                                     {
                                         if (_phaseA != null)
                                             _phaseA.Amp = _magnitude.Value;
@@ -1957,7 +2040,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateMagnitude3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.CA)
+                                    if (_virtualType == VirtualTypeEnum.LineCA)
                                     {
                                         if (_phaseA != null || _phaseC != null)
                                         {
@@ -1965,7 +2048,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             Calculate_V0_Vector();
                                         }
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB)
                                     {
                                         if (_phaseB != null)
                                             _phaseB.Amp = _magnitude.Value;
@@ -2180,26 +2263,26 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateAngle3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                    if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                     {
                                         _phaseA.Angle = _phase.Value;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                     {
                                         _phaseB.Angle = _phase.Value;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C && _phaseC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC && _phaseC != null)
                                     {
                                         _phaseC.Angle = _phase.Value;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                    else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                     {
                                         _phaseN.Angle = _phase.Value;
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.DC && _phaseDC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PhaseDC && _phaseDC != null)
                                     {
                                         _phaseDC.Angle = _phase.Value;
                                     }
@@ -2217,7 +2300,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateAngle3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                    if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                     {
                                         _phaseA.Angle = _phase.Value;
                                         if (_phaseB != null)
@@ -2226,7 +2309,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phaseC.Angle = Complex.FromPolarCoordinates(1, _phase.Value + math_120dg).Phase;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                     {
                                         _phaseB.Angle = _phase.Value;
                                         if (_phaseA != null)
@@ -2235,7 +2318,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phaseC.Angle = Complex.FromPolarCoordinates(1, _phase.Value - math_120dg).Phase;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C && _phaseC != null)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC && _phaseC != null)
                                     {
                                         _phaseC.Angle = _phase.Value;
                                         if (_phaseA != null)
@@ -2244,7 +2327,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             _phaseB.Angle = Complex.FromPolarCoordinates(1, _phase.Value + math_120dg).Phase;
                                         Calculate_V0_Vector();
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                    else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                     {
                                         _phaseN.Angle = _phase.Value;
                                     }
@@ -2260,7 +2343,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateAngle3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.AB)
+                                    if (_virtualType == VirtualTypeEnum.LineAB)
                                     {
                                         if (_phaseA != null || _phaseB != null)
                                         {
@@ -2272,7 +2355,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             Calculate_V0_Vector();
                                         }
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.C)
+                                    else if (_virtualType == VirtualTypeEnum.PahseC)
                                     {
                                         if (_phaseC != null)
                                             _phaseC.Angle = _phase.Value;
@@ -2296,7 +2379,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateAngle3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.BC)
+                                    if (_virtualType == VirtualTypeEnum.LineBC)
                                     {
                                         if (_phaseC != null || _phaseB != null)
                                         {
@@ -2306,7 +2389,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             Calculate_V0_Vector();
                                         }
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.A)
+                                    else if (_virtualType == VirtualTypeEnum.PahseA)
                                     {
                                         if (_phaseA != null)
                                             _phaseA.Angle = _phase.Value;
@@ -2331,7 +2414,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                         {
                             updateAngle3 = new UserTask(() =>
                                 {
-                                    if (_virtualType == VirtualTypeEnum.CA)
+                                    if (_virtualType == VirtualTypeEnum.LineCA)
                                     {
                                         if (_phaseC != null || _phaseA != null)
                                         {
@@ -2341,7 +2424,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                             Calculate_V0_Vector();
                                         }
                                     }
-                                    else if (_virtualType == VirtualTypeEnum.B)
+                                    else if (_virtualType == VirtualTypeEnum.PahseB)
                                     {
                                         if (_phaseB != null)
                                             _phaseB.Angle = _phase.Value;
@@ -2510,15 +2593,15 @@ namespace DalriRex.AnalogOutput.ViewModel
                             {
                                 updateFreq3 = new UserTask(() =>
                                     {
-                                        if (_virtualType == VirtualTypeEnum.A && _phaseA != null)
+                                        if (_virtualType == VirtualTypeEnum.PahseA && _phaseA != null)
                                             _phaseA.Freq = (double)e.NewValue;
-                                        else if (_virtualType == VirtualTypeEnum.B && _phaseB != null)
+                                        else if (_virtualType == VirtualTypeEnum.PahseB && _phaseB != null)
                                             _phaseB.Freq = (double)e.NewValue;
-                                        else if (_virtualType == VirtualTypeEnum.C && _phaseC != null)
+                                        else if (_virtualType == VirtualTypeEnum.PahseC && _phaseC != null)
                                             _phaseC.Freq = (double)e.NewValue;
-                                        else if (_virtualType == VirtualTypeEnum.N && _phaseN != null)
+                                        else if (_virtualType == VirtualTypeEnum.Pahse0 && _phaseN != null)
                                             _phaseN.Freq = (double)e.NewValue;
-                                        else if (_virtualType == VirtualTypeEnum.DC && _phaseDC != null)
+                                        else if (_virtualType == VirtualTypeEnum.PhaseDC && _phaseDC != null)
                                             _phaseDC.Freq = (double)e.NewValue;
                                     });
                             }
@@ -2595,21 +2678,21 @@ namespace DalriRex.AnalogOutput.ViewModel
 
             if (cmp == null)
             {
-                if (_virtualType == VirtualTypeEnum.AB)
+                if (_virtualType == VirtualTypeEnum.LineAB)
                 {
-                    cmp = _source_type == SourceTypeEnum.line ? 2 * Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value) : Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value);
+                    cmp = _source_type == SourceTypeEnum.Current ? 2 * Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value) : Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value);
                 }
                 else return;
             }
 
-            Complex a = GarsaVex.FromLineToPhaseStart_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseC != null && _source_type != SourceTypeEnum.line ? _phaseC.ToComplex() : Complex.Zero, true);
-            Complex b = GarsaVex.FromLineToPhaseEnd_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseC != null && _source_type != SourceTypeEnum.line ? _phaseC.ToComplex() : Complex.Zero, true);
+            Complex a = GarsaVex.FromLineToPhaseStart_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseC != null && _source_type != SourceTypeEnum.Current ? _phaseC.ToComplex() : Complex.Zero, true);
+            Complex b = GarsaVex.FromLineToPhaseEnd_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseC != null && _source_type != SourceTypeEnum.Current ? _phaseC.ToComplex() : Complex.Zero, true);
             Complex c = _phaseC != null ? System.Numerics.Complex.FromPolarCoordinates(_phaseC.Amp, _phaseC.Angle) : Complex.Zero;
             // A zero line with no third phase gives no direction to split along. Both phases go to
             // zero amplitude and keep an angle derived from this item's angle.
             if (c == Complex.Zero && cmp == Complex.Zero)
             {
-                if (_virtualType == VirtualTypeEnum.AB)
+                if (_virtualType == VirtualTypeEnum.LineAB)
                 {
                     if (_phaseA != null)
                     {
@@ -2642,12 +2725,12 @@ namespace DalriRex.AnalogOutput.ViewModel
             {
                 // When cmp is zero but C is present in a phase-referenced source, each phase
                 // becomes half of C, reversed. These are the collapsed positions of a dead short.
-                _phaseA.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.line ? a : Complex.FromPolarCoordinates(_phaseC.Amp / 2, _phaseC.Angle + Math.PI));
+                _phaseA.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.Current ? a : Complex.FromPolarCoordinates(_phaseC.Amp / 2, _phaseC.Angle + Math.PI));
             }
 
             if (_phaseB != null)
             {
-                _phaseB.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.line ? b : Complex.FromPolarCoordinates(_phaseC.Amp / 2, _phaseC.Angle + Math.PI));
+                _phaseB.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.Current ? b : Complex.FromPolarCoordinates(_phaseC.Amp / 2, _phaseC.Angle + Math.PI));
             }
         }
 
@@ -2658,19 +2741,19 @@ namespace DalriRex.AnalogOutput.ViewModel
 
             if (cmp == null)
             {
-                if (_virtualType == VirtualTypeEnum.BC)
+                if (_virtualType == VirtualTypeEnum.LineBC)
                 {
-                    cmp = _source_type == SourceTypeEnum.line ? 2 * Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value) : Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value);
+                    cmp = _source_type == SourceTypeEnum.Current ? 2 * Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value) : Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value);
                 }
                 else return;
             }
 
-            Complex a = GarsaVex.FromLineToPhaseStart_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseA != null && _source_type != SourceTypeEnum.line ? _phaseA.ToComplex() : Complex.Zero, true);
-            Complex b = GarsaVex.FromLineToPhaseEnd_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseA != null && _source_type != SourceTypeEnum.line ? _phaseA.ToComplex() : Complex.Zero, true);
+            Complex a = GarsaVex.FromLineToPhaseStart_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseA != null && _source_type != SourceTypeEnum.Current ? _phaseA.ToComplex() : Complex.Zero, true);
+            Complex b = GarsaVex.FromLineToPhaseEnd_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseA != null && _source_type != SourceTypeEnum.Current ? _phaseA.ToComplex() : Complex.Zero, true);
             Complex c = _phaseA != null ? System.Numerics.Complex.FromPolarCoordinates(_phaseA.Amp, _phaseA.Angle) : Complex.Zero;
             if (c == Complex.Zero && cmp == Complex.Zero)
             {
-                if (_virtualType == VirtualTypeEnum.BC)
+                if (_virtualType == VirtualTypeEnum.LineBC)
                 {
                     if (_phaseB != null)
                     {
@@ -2701,12 +2784,12 @@ namespace DalriRex.AnalogOutput.ViewModel
 
             if (_phaseB != null)
             {
-                _phaseB.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.line ? a : Complex.FromPolarCoordinates(_phaseA.Amp / 2, _phaseA.Angle + Math.PI));
+                _phaseB.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.Current ? a : Complex.FromPolarCoordinates(_phaseA.Amp / 2, _phaseA.Angle + Math.PI));
             }
 
             if (_phaseC != null)
             {
-                _phaseC.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.line ? b : Complex.FromPolarCoordinates(_phaseA.Amp / 2, _phaseA.Angle + Math.PI));
+                _phaseC.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.Current ? b : Complex.FromPolarCoordinates(_phaseA.Amp / 2, _phaseA.Angle + Math.PI));
             }
         }
 
@@ -2717,9 +2800,9 @@ namespace DalriRex.AnalogOutput.ViewModel
 
             if (cmp == null)
             {
-                if (_virtualType == VirtualTypeEnum.CA)
+                if (_virtualType == VirtualTypeEnum.LineCA)
                 {
-                    cmp = _source_type == SourceTypeEnum.line ? 2 * Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value) : Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value);
+                    cmp = _source_type == SourceTypeEnum.Current ? 2 * Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value) : Complex.FromPolarCoordinates(_magnitude.Value, _phase.Value);
                 }
                 else return;
             }
@@ -2727,12 +2810,12 @@ namespace DalriRex.AnalogOutput.ViewModel
             // CA.
             if (double.IsNaN(cmp.Value.Magnitude) || double.IsNaN(cmp.Value.Phase))
                 return;
-            Complex a = GarsaVex.FromLineToPhaseStart_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseB != null && _source_type != SourceTypeEnum.line ? _phaseB.ToComplex() : Complex.Zero, true);
-            Complex b = GarsaVex.FromLineToPhaseEnd_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseB != null && _source_type != SourceTypeEnum.line ? _phaseB.ToComplex() : Complex.Zero, true);
+            Complex a = GarsaVex.FromLineToPhaseStart_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseB != null && _source_type != SourceTypeEnum.Current ? _phaseB.ToComplex() : Complex.Zero, true);
+            Complex b = GarsaVex.FromLineToPhaseEnd_Voltage(cmp.HasValue ? cmp.Value : Complex.Zero, _phaseB != null && _source_type != SourceTypeEnum.Current ? _phaseB.ToComplex() : Complex.Zero, true);
             Complex c = _phaseB != null ? System.Numerics.Complex.FromPolarCoordinates(_phaseB.Amp, _phaseB.Angle) : Complex.Zero;
             if (c == Complex.Zero && cmp == Complex.Zero)
             {
-                if (_virtualType == VirtualTypeEnum.CA)
+                if (_virtualType == VirtualTypeEnum.LineCA)
                 {
                     if (_phaseC != null)
                     {
@@ -2763,12 +2846,12 @@ namespace DalriRex.AnalogOutput.ViewModel
 
             if (_phaseC != null)
             {
-                _phaseC.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.line ? a : Complex.FromPolarCoordinates(_phaseB.Amp / 2, _phaseB.Angle + Math.PI));
+                _phaseC.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.Current ? a : Complex.FromPolarCoordinates(_phaseB.Amp / 2, _phaseB.Angle + Math.PI));
             }
 
             if (_phaseA != null)
             {
-                _phaseA.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.line ? b : Complex.FromPolarCoordinates(_phaseB.Amp / 2, _phaseB.Angle + Math.PI));
+                _phaseA.SetComplex(cmp != Complex.Zero || _source_type == SourceTypeEnum.Current ? b : Complex.FromPolarCoordinates(_phaseB.Amp / 2, _phaseB.Angle + Math.PI));
             }
         }
 
@@ -2897,22 +2980,22 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.A:
+                            case VirtualTypeEnum.PahseA:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.B:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseB:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Phase.Value = -2.0943951023931953;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.C:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseC:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Phase.Value = math_120dg;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -2924,22 +3007,22 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.A:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseA:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.B:
+                            case VirtualTypeEnum.PahseB:
                                 Magnitude.Value = 0;
                                 Phase.Value = -2.0943951023931953;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.C:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseC:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Phase.Value = math_120dg;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -2951,22 +3034,22 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.A:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseA:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.B:
+                            case VirtualTypeEnum.PahseB:
                                 Magnitude.Value = 0;
                                 Phase.Value = -2.0943951023931953;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.C:
+                            case VirtualTypeEnum.PahseC:
                                 Magnitude.Value = 0;
                                 Phase.Value = math_120dg;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -2978,18 +3061,18 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.C:
+                            case VirtualTypeEnum.PahseC:
                                 // The healthy phase in a phase-to-phase fault keeps its angle.
                                 // Only magnitude and frequency are reset.
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.AB:
+                            case VirtualTypeEnum.LineAB:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -3001,16 +3084,16 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.A:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseA:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.BC:
+                            case VirtualTypeEnum.LineBC:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -3022,16 +3105,16 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.B:
-                                Magnitude.Value = _source_type == SourceTypeEnum.line ? 0 : math_100_sqrt3;
+                            case VirtualTypeEnum.PahseB:
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.CA:
+                            case VirtualTypeEnum.LineCA:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -3043,22 +3126,22 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         switch (_virtualType)
                         {
-                            case VirtualTypeEnum.A:
+                            case VirtualTypeEnum.PahseA:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.B:
+                            case VirtualTypeEnum.PahseB:
                                 Magnitude.Value = 0;
                                 Phase.Value = -2.0943951023931953;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.C:
+                            case VirtualTypeEnum.PahseC:
                                 Magnitude.Value = 0;
                                 Phase.Value = math_120dg;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
-                            case VirtualTypeEnum.N:
+                            case VirtualTypeEnum.Pahse0:
                                 Magnitude.Value = 0;
                                 Phase.Value = 0;
                                 Freq.Value = GlobalConstants.Freq;
@@ -3094,7 +3177,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                     break;
             }
             // DC always ends at 0/0, whatever the scenario branch above set.
-            if (_virtualType == VirtualTypeEnum.DC)
+            if (_virtualType == VirtualTypeEnum.PhaseDC)
             {
                 Magnitude.Value = 0;
                 Phase.Value = 0;

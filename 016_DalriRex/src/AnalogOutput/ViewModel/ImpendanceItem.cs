@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 
-using RetBase.Messages;
 using RetBase.NotifyPropertyChanged;
 using RetBase.Sequencer;
 using RetBase.Tools;
@@ -523,20 +522,20 @@ namespace DalriRex.AnalogOutput.ViewModel
             switch (ShortCircuit)
             {
                 case ShortCircuitEnum.AN:
-                    _current = GetChanels(VirtualTypeEnum.A, _current_list);
-                    _voltage = GetChanels(VirtualTypeEnum.A, _voltage_list);
+                    _current = GetChanels(VirtualTypeEnum.PahseA, _current_list);
+                    _voltage = GetChanels(VirtualTypeEnum.PahseA, _voltage_list);
                     break;
                 case ShortCircuitEnum.BN:
-                    _current = GetChanels(VirtualTypeEnum.B, _current_list);
-                    _voltage = GetChanels(VirtualTypeEnum.B, _voltage_list);
+                    _current = GetChanels(VirtualTypeEnum.PahseB, _current_list);
+                    _voltage = GetChanels(VirtualTypeEnum.PahseB, _voltage_list);
                     break;
                 case ShortCircuitEnum.CN:
-                    _current = GetChanels(VirtualTypeEnum.C, _current_list);
-                    _voltage = GetChanels(VirtualTypeEnum.C, _voltage_list);
+                    _current = GetChanels(VirtualTypeEnum.PahseC, _current_list);
+                    _voltage = GetChanels(VirtualTypeEnum.PahseC, _voltage_list);
                     break;
                 case ShortCircuitEnum.AB:
-                    _current = GetChanels(VirtualTypeEnum.AB, _current_list);
-                    _voltage = GetChanels(VirtualTypeEnum.AB, _voltage_list);
+                    _current = GetChanels(VirtualTypeEnum.LineAB, _current_list);
+                    _voltage = GetChanels(VirtualTypeEnum.LineAB, _voltage_list);
                     // Phase is set only on the main thread. Background calls leave the voltage
                     // phase as it is.
                     if (_voltage != null && GlobalConstants.IsMainThread())
@@ -545,16 +544,16 @@ namespace DalriRex.AnalogOutput.ViewModel
                     }
                     break;
                 case ShortCircuitEnum.BC:
-                    _current = GetChanels(VirtualTypeEnum.BC, _current_list);
-                    _voltage = GetChanels(VirtualTypeEnum.BC, _voltage_list);
+                    _current = GetChanels(VirtualTypeEnum.LineBC, _current_list);
+                    _voltage = GetChanels(VirtualTypeEnum.LineBC, _voltage_list);
                     if (_voltage != null && GlobalConstants.IsMainThread())
                     {
                         _voltage.Phase.Value = Correct_BC_Phase;
                     }
                     break;
                 case ShortCircuitEnum.CA:
-                    _current = GetChanels(VirtualTypeEnum.CA, _current_list);
-                    _voltage = GetChanels(VirtualTypeEnum.CA, _voltage_list);
+                    _current = GetChanels(VirtualTypeEnum.LineCA, _current_list);
+                    _voltage = GetChanels(VirtualTypeEnum.LineCA, _voltage_list);
                     if (_voltage != null && GlobalConstants.IsMainThread())
                     {
                         _voltage.Phase.Value = Complex.FromPolarCoordinates(1, Correct_CA_Phase).Phase;

@@ -128,10 +128,10 @@ namespace DalriRex.AnalogOutput.ViewModel
 										}
 									}
 
-									// Impendance and PowerIstensUbycObm groups force their fault
+									// Impedance and Power groups force their fault
 									// type onto every conflicting overlapping group, whatever that
 									// group's source type.
-									if (SourceType == SourceTypeEnum.Impendance || SourceType == SourceTypeEnum.PowerIstensUbycObm)
+									if (SourceType == SourceTypeEnum.Impedance || SourceType == SourceTypeEnum.Power)
 									{
 										foreach (var item in shortCircuits.ToArray())
 										{
@@ -219,7 +219,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 		/// </summary>
 		void ItemsViewModel_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			AnalogChanels = (IList<AnalogItem>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+			AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 			ShortCircuit = ShortCircuitList.First();
 			ResetValues();
 
@@ -234,7 +234,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 				// collection-changed handler is attached only through the setter.
 				if (_analogChanels == null)
 				{
-					_analogChanels = (IList<AnalogItem>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+					_analogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 					if (_analogChanels != null)
 						foreach (var item in _analogChanels)
 						{
@@ -293,7 +293,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 			// list is rebuilt.
 			if (e.PropertyName.Equals("Phase"))
 			{
-				AnalogChanels = (IList<AnalogItem>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+				AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 			}
 		}
 
@@ -318,16 +318,16 @@ namespace DalriRex.AnalogOutput.ViewModel
 
 					// Channels are rebuilt before the fault type is adjusted, so the composite
 					// items created below wrap the channels of the new mode.
-					AnalogChanels = (IList<AnalogItem>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+					AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 
 					RaisePropertyChanged("ShortCircuitList");
 					RaisePropertyChanged("AnalogChanels");
 					RaisePropertyChanged("AnalogItems");
 					RaisePropertyChanged("Impendance");
 
-					if (value == SourceTypeEnum.Impendance)
+					if (value == SourceTypeEnum.Impedance)
 					{
-						// The Impendance and PowerIstensUbycObm modes require a phase fault, so
+						// The Impedance and Power modes require a phase fault, so
 						// Singl and Symmetrical are replaced by AN.
 						if (ShortCircuit == ShortCircuitEnum.Singl || ShortCircuit == ShortCircuitEnum.Symmetrical)
 						{
@@ -342,7 +342,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 						_impendanceItem.ShortCircuit = ShortCircuit;
 					}
 
-					if (value == SourceTypeEnum.PowerIstensUbycObm)
+					if (value == SourceTypeEnum.Power)
 					{
 						if (ShortCircuit == ShortCircuitEnum.Singl || ShortCircuit == ShortCircuitEnum.Symmetrical)
 						{
@@ -457,7 +457,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 			_saved_source_type = this.SourceType;
 
 			ShortCircuit = ShortCircuitEnum.Singl;
-			SourceType = SourceTypeEnum.NULL;
+			SourceType = SourceTypeEnum.None;
 		}
 
 		private void ItemsViewModel_Loaded(object sender, RoutedEventArgs e)
@@ -479,9 +479,9 @@ namespace DalriRex.AnalogOutput.ViewModel
 			if (ShortCircuitDictionary == null || ShortCircuitDictionary.Count == 0)
 				return;
 
-			var powers = ShortCircuitDictionary.Keys.Where(x => x.SourceType == SourceTypeEnum.PowerIstensUbycObm);
+			var powers = ShortCircuitDictionary.Keys.Where(x => x.SourceType == SourceTypeEnum.Power);
 
-			var impendances = ShortCircuitDictionary.Keys.Where(x => x.SourceType == SourceTypeEnum.Impendance);
+			var impendances = ShortCircuitDictionary.Keys.Where(x => x.SourceType == SourceTypeEnum.Impedance);
 
 			var tests = ShortCircuitDictionary.Keys.Where(
 				x =>

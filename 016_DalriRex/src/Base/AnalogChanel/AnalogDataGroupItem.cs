@@ -7,8 +7,6 @@ using RetBase.NotifyPropertyChanged;
 using QuaneDor.Info.Base;
 using RetBase.Sequencer;
 using QuaneDor.Info;
-using QuaneDor.Info.V2_0;
-using QuaneDor.Info.V1_0;
 
 namespace DalriRex.Base.AnalogChanel
 {

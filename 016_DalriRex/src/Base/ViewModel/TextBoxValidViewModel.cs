@@ -1,4 +1,5 @@
 using DranoVan.Windows.Base;
+using DranoVan.Windows.Controls;
 
 namespace DalriRex.Base.ViewModel
 {

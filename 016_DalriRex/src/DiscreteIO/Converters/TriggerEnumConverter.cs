@@ -16,9 +16,9 @@ namespace DalriRex.DiscreteIO.Converters
             // Same four values, in the same order, as RelayOutputsSettingsViewModel.TriggersList.
             DigitalOutputTriggerEnum[] items = new DigitalOutputTriggerEnum[]{
                 DigitalOutputTriggerEnum.None, 
-                DigitalOutputTriggerEnum.FallingEdge,
-                DigitalOutputTriggerEnum.RisingEdge,
-                DigitalOutputTriggerEnum.BothEdges
+                DigitalOutputTriggerEnum.SwitchOff,
+                DigitalOutputTriggerEnum.SwitchOn,
+                DigitalOutputTriggerEnum.SwitchOff | DigitalOutputTriggerEnum.SwitchOn
             };
             return new List<DigitalOutputTriggerEnum>(items);
         }

@@ -1,4 +1,3 @@
-using QuaneDor.Diagnostics;
 using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
@@ -49,8 +48,8 @@ namespace DalriRex.DiscreteIO.ViewModel
         {
             // The handler only raises notifications. It does not clear _collectionView, so
             // GroupsItems keeps the view it already built.
-            _retomInfo.VirtualDigitalInputs.CollectionChanged += new NotifyCollectionChangedEventHandler(VirtualDiscreteIO_CollectionChanged);
-            _retomInfo.VirtualDigitalOutputs.CollectionChanged += new NotifyCollectionChangedEventHandler(VirtualDiscreteIO_CollectionChanged);
+            ((INotifyCollectionChanged)_retomInfo.VirtualDigitalInputs).CollectionChanged += new NotifyCollectionChangedEventHandler(VirtualDiscreteIO_CollectionChanged);
+            ((INotifyCollectionChanged)_retomInfo.VirtualDigitalOutputs).CollectionChanged += new NotifyCollectionChangedEventHandler(VirtualDiscreteIO_CollectionChanged);
             this.CanSettings = true;
         }
 
@@ -334,7 +333,7 @@ namespace DalriRex.DiscreteIO.ViewModel
 
         /// <summary>
         /// Acts only on a VirtualDigitalOutputInfo with no trigger. InitState is flipped only when
-        /// it matches the current Value: Low with false becomes High, High with true becomes Low.
+        /// it matches the current Value: NO with false becomes NC, NC with true becomes NO.
         /// Any other pairing is left unchanged.
         /// </summary>
         public void DoDiscreteOutputChange(object param)
@@ -346,13 +345,13 @@ namespace DalriRex.DiscreteIO.ViewModel
                 return;
             }
 
-            if (discreteOutputInfo.InitState == DigitalOutputTypeEnum.Low && discreteOutputInfo.Value == false)
+            if (discreteOutputInfo.InitState == DigitalOutputTypeEnum.NO && discreteOutputInfo.Value == false)
             {
-                discreteOutputInfo.InitState = DigitalOutputTypeEnum.High;
+                discreteOutputInfo.InitState = DigitalOutputTypeEnum.NC;
             }
-            else if (discreteOutputInfo.InitState == DigitalOutputTypeEnum.High && discreteOutputInfo.Value == true)
+            else if (discreteOutputInfo.InitState == DigitalOutputTypeEnum.NC && discreteOutputInfo.Value == true)
             {
-                discreteOutputInfo.InitState = DigitalOutputTypeEnum.Low;
+                discreteOutputInfo.InitState = DigitalOutputTypeEnum.NO;
             }
         }
 

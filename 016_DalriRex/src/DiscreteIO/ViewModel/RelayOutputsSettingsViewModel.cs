@@ -4,7 +4,6 @@ using QuaneDor.Info.Base;
 using System.Collections.Generic;
 using System.Windows.Data;
 using DranoVan.Windows.Base;
-using DranoVan.ValidationRules;
 
 namespace DalriRex.DiscreteIO.ViewModel
 {
@@ -25,9 +24,9 @@ namespace DalriRex.DiscreteIO.ViewModel
             // Built once per instance. The order is the order shown in the trigger selector.
             _triggersList = new List<DigitalOutputTriggerEnum>(new DigitalOutputTriggerEnum[]{
                 DigitalOutputTriggerEnum.None, 
-                DigitalOutputTriggerEnum.FallingEdge,
-                DigitalOutputTriggerEnum.RisingEdge,
-                DigitalOutputTriggerEnum.BothEdges
+                DigitalOutputTriggerEnum.SwitchOff,
+                DigitalOutputTriggerEnum.SwitchOn,
+                DigitalOutputTriggerEnum.SwitchOff | DigitalOutputTriggerEnum.SwitchOn
             });
 
             _retomInfo = Info.RetomInfo;

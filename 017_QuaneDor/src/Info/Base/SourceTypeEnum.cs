@@ -45,6 +45,9 @@ namespace QuaneDor.Info.Base
         RetTN = 0x0080,
         Modbus = 0x0100,
         IEC = 0x0200,
+        // Test modes of 016's analog-output editor.
+        ImpendanceAutoCalibrovka = 0x0400,
+        PowerPhaseCorrection = 0x0800,
         Any = 0x7FFFFFFF,
         All = Any,
         
