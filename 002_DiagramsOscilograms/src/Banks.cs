@@ -5,8 +5,7 @@ using System.Xml.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using GraphikaZones;
-using DranoVan.Structures;
+using static DiagramsOscilograms.GraphikaZones;
 
 namespace DiagramsOscilograms
 {
@@ -154,7 +153,7 @@ namespace DiagramsOscilograms
                 //Отбрасывание формульных сигналов
                 for (int i = 0; i < StructOb.BanksSeriesList.Count; i++)
                 {
-                    if (StructOb.BanksSeriesList[i].dattype == GraphikDataType.ByFormula)
+                    if (StructOb.BanksSeriesList[i].DrawByFormula)
                     {
                         // Formula series are dropped before rebuilding; stepping i back keeps the
                         // element that slid into the removed slot from being skipped.

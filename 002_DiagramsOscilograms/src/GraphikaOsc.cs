@@ -4,7 +4,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using Potok;
+using static DiagramsOscilograms.Potok;
+using VectorControl;
 
 namespace DiagramsOscilograms
 {
@@ -19,7 +20,7 @@ namespace DiagramsOscilograms
         {
             var resList = new List<PointF>();
             if (potok != null && CurSig != null && CurSig.RealPoints != null && CurSig.RealPoints.Count > 0 && CurSig.SignalType !=
-                StructurePotok.Signal.type.digital)
+                StructurePotok.Signal.type.contact)
             {
                 double startCoint = 0.0;
                 double endCoint = 0.0;
@@ -125,7 +126,7 @@ namespace DiagramsOscilograms
             var CurSig = potok.Signals[SignalIndex];
             
             if (potok != null && CurSig != null && CurSig.OptRealPoints != null && CurSig.OptRealPoints.Count > 0 && CurSig.SignalType !=
-                StructurePotok.Signal.type.digital)
+                StructurePotok.Signal.type.contact)
             {
                 // Preallocated to the point count and filled by index, keeping the same order as
                 // OptRealPoints.
@@ -196,7 +197,7 @@ namespace DiagramsOscilograms
             if (VizRectCounts < 1)
                 VizRectCounts = 1;
             if (potok != null && CurSig != null && CurSig.OptRealPoints != null && CurSig.OptRealPoints.Count > 0 && CurSig.SignalType !=
-                StructurePotok.Signal.type.digital)
+                StructurePotok.Signal.type.contact)
             {
                 resList = new List<PointF>(new PointF[CurSig.OptRealPoints.Count]);
                 int i = 0;
@@ -390,7 +391,7 @@ namespace DiagramsOscilograms
                     GOSC.CurrentGraphics.DrawLines(new Pen(signal.color, signal.width), signal.PointsOnPanel.ToArray());
                 }
 
-                if (signal.SignalTypeView == StructurePotok.Signal.TypeView.Points)
+                if (signal.SignalTypeView == StructurePotok.Signal.TypeView.Point)
                 {
                     for (int i = 0; i < signal.PointsOnPanel.Count; i++)
                     {

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Numerics;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using VectorControl;
 
 namespace DiagramsOscilograms
 {

@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using GraphikaZones;
-using GraphikaZones.Structures.SetkaStructure;
+using static DiagramsOscilograms.GraphikaZones;
+using static DiagramsOscilograms.GraphikaZones.Structures.SetkaStructure;
+using VectorControl;
 
 namespace DiagramsOscilograms
 {
@@ -137,7 +138,7 @@ namespace DiagramsOscilograms
 		/// <param name="PrMrChY"></param>
 		/// <param name="SingleMrChX"></param>
 		/// <param name="SingleMrChY"></param>
-		public static void DrawMarks(bool PrMrChX, bool PrMrChY, bool SingleMrChX, bool SingleMrChY, List<SetkaRegion> RegionsList, GraphikaZones.GraphikaZones GZ)
+		public static void DrawMarks(bool PrMrChX, bool PrMrChY, bool SingleMrChX, bool SingleMrChY, List<SetkaRegion> RegionsList, GraphikaZones GZ)
 		{
 			// Clipping to the panel keeps full-height and full-width marker lines from drawing
 			// outside it.
@@ -158,7 +159,7 @@ namespace DiagramsOscilograms
 		}
 
 
-		public static void DrawAreaBetweenMarkers(int Ind, GraphikaZones.GraphikaZones GZ)
+		public static void DrawAreaBetweenMarkers(int Ind, GraphikaZones GZ)
 		{
 			// With fewer or more than two markers the list stays empty and the loop below draws no
 			// distance.

@@ -5,7 +5,8 @@ using DiagramsOscilograms;
 using DiagramsOscilograms.WPF_INTERFACE;
 using DiagramsOscilograms.PacketAnaliz;
 
-using Comtrade;
+using static ComtradeLib.Comtrade;
+using VectorControl;
 
 
 

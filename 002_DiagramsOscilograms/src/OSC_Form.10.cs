@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using VectorControl;
 
 namespace DiagramsOscilograms
 {
@@ -50,7 +51,7 @@ namespace DiagramsOscilograms
             this.шагToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.SvContainer = new System.Windows.Forms.SplitContainer();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
-            this.PotokInterfacePanel = new DiagramsOscilograms.DbPanel();
+            this.PotokInterfacePanel = new VectorControl.DbPanel();
             this.InterfaceMenuContext = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.сбросЦветовПоУмолчаниюToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.выбратьВсеКонтактыToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -60,13 +61,13 @@ namespace DiagramsOscilograms
             this.маркерYToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.удалитьТекущийПотокToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.SignalsInterfaceScroll = new System.Windows.Forms.VScrollBar();
-            this.ContactsPanel = new DiagramsOscilograms.DbPanel();
+            this.ContactsPanel = new VectorControl.DbPanel();
             this.ContactsInterfaceScroll = new System.Windows.Forms.VScrollBar();
             this.panel1 = new System.Windows.Forms.Panel();
             this.ZoomMinusY = new System.Windows.Forms.Button();
             this.ravno = new System.Windows.Forms.Button();
             this.ZoomPlusY = new System.Windows.Forms.Button();
-            this.SvPanel = new DiagramsOscilograms.DbPanel();
+            this.SvPanel = new VectorControl.DbPanel();
             this.SvPanelContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.удалитьТекущийМаркерToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.добавитьОдиночныйМаркерYToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();

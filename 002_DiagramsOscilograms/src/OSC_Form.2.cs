@@ -583,7 +583,7 @@ namespace DiagramsOscilograms
 		{
 			// The handler is copied to a local so it cannot become null between the check and the
 			// call.
-			PropertyChangedEventHandler propertyChangedEventHandler = bs;
+			PropertyChangedEventHandler propertyChangedEventHandler = PropertyChanged;
 			if (propertyChangedEventHandler != null)
 			{
 				propertyChangedEventHandler(this, new PropertyChangedEventArgs(name));

@@ -1,25 +1,20 @@
-using DiagramOscilog;
-using DiagramOscilog.Structures;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Numerics;
-using GraphikaZones;
-using static Potok.StructurePotok;
+using static DiagramsOscilograms.GraphikaZones;
+using static DiagramsOscilograms.Potok.StructurePotok;
 using ComtradeLib;
-using ArchiveDR;
 using System.IO.Ports;
 using System.Runtime.InteropServices;
-using Vector;
-using static GraphikaZones.Structures.Series.Chanel;
-using static GraphikaZones.Structures.Series;
+using static DiagramsOscilograms.GraphikaZones.Structures.Series.Chanel;
+using static DiagramsOscilograms.GraphikaZones.Structures;
+using static DiagramsOscilograms.GraphikaZones.Structures.Series;
 using System.ComponentModel;
-using static GraphikaZones.Structures.SetkaStructure.SetkaRegion;
-using StyleUserContrlOscilog;
-using static GraphikaZones.Structures.SetkaStructure;
-using DranoVan;
+using static DiagramsOscilograms.GraphikaZones.Structures.SetkaStructure.SetkaRegion;
+using static DiagramsOscilograms.GraphikaZones.Structures.SetkaStructure;
 
 namespace DiagramsOscilograms
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Xml.Linq;
 using ComtradeLib;
+using VectorControl;
 
 
 namespace DiagramsOscilograms
@@ -100,7 +101,7 @@ namespace DiagramsOscilograms
                 {
                     // Streams that are not analog are labelled as discrete inputs/outputs.
                     string ShowPotokType = "Дискретные входы/выходы";
-                    if (PotoksList[i].PotokusTypus == Potok.StructurePotok.PotokType.analog)
+                    if (PotoksList[i].PotokusTypus == Potok.StructurePotok.PotokType.signal)
                         ShowPotokType = "Токи/Напряжения";
                     PointF point = new PointF(PixelEnter.X + 10, PixelEnter.Y);
                     Graphics gr = PotokInterfacePanel.CreateGraphics();
@@ -129,7 +130,7 @@ namespace DiagramsOscilograms
                 // True selects analog streams and false selects contact streams. Hidden streams
                 // are never matched.
                 if (i < PotoksList.Count)
-                    if ((PotoksList[i].PotokusTypus == Potok.StructurePotok.PotokType.analog && UpDownSignals != false) || (PotoksList[i].PotokusTypus == Potok.StructurePotok.PotokType.contact && UpDownSignals == false))
+                    if ((PotoksList[i].PotokusTypus == Potok.StructurePotok.PotokType.signal && UpDownSignals != false) || (PotoksList[i].PotokusTypus == Potok.StructurePotok.PotokType.contact && UpDownSignals == false))
                     {
                         for (int k = 0; k < ListVizualPotok[i].SignalsRectangles.Count; k++)
                         {

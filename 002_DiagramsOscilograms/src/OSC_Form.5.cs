@@ -17,27 +17,6 @@ namespace DiagramsOscilograms
     public partial class OSC_Form : System.Windows.Forms.UserControl, INotifyPropertyChanged
     {
         /// <summary>
-        /// Типы отображаемых данных в окне рекордера
-        /// </summary>
-        enum TypeProg
-        {
-            /// <summary>
-            /// Осциллограммы
-            /// </summary>
-            Oscillogram,
-
-            /// <summary>
-            /// Спектральные характеристики
-            /// </summary>
-            Spectr,
-
-            /// <summary>
-            /// Графики коэффициентов кусочно-линейной аппроксимации
-            /// </summary>
-            graphik
-        }
-
-        /// <summary>
         /// Добавить серию сигналов с результатами расчета действующего значения всем выбранным сигналам
         /// </summary>
         /// <param name="SerList">Список добавляемых результатов</param>
@@ -50,7 +29,7 @@ namespace DiagramsOscilograms
             List<GraphikaZones.Structures.Series> Addable = new List<GraphikaZones.Structures.Series>();
             for (int i = 0; i < cnt; ++i)
             {
-                if (SerList[i].dattype == GraphikaZones.Structures.Series.DataType.Analog)
+                if (SerList[i].dattype == GraphikaZones.Structures.Series.DataType.Signal)
                 {
                     // Formula-driven signals get only a descriptor that shares the source
                     // ChanList. No points are computed here.
@@ -319,11 +298,6 @@ namespace DiagramsOscilograms
             }
         }
 
-        /// <summary>
-        /// Делегат для чтения контактов
-        /// </summary>
-        /// <param name="Path"></param>
-        public delegate void MethodDelegateCont(string Path);
 
         /// <summary>
         /// Найти потоки, соответствущие данному сигналу
@@ -603,7 +577,7 @@ namespace DiagramsOscilograms
         void RecalcHzOfSignal(int IndexSig, float StartX, float EndX)
         {
             if (GZ.StructOb.SignalsSeriesList[IndexSig].AlRealPoints.Count > 0 &&
-                GZ.StructOb.SignalsSeriesList[IndexSig].dattype == GraphikaZones.Structures.Series.DataType.Analog)
+                GZ.StructOb.SignalsSeriesList[IndexSig].dattype == GraphikaZones.Structures.Series.DataType.Signal)
             {
                 GZ.StructOb.SignalsSeriesList[IndexSig].Garmonics.Clear();
                 List<PointF> SpectrPoints = new List<PointF>();

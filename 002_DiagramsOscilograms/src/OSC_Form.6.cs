@@ -5,12 +5,10 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using GraphikaZones;
-using GraphikaZones.Setka;
-using MathStuff;
-using GraphikaZones.Structures.SetkaStructure;
-using GraphikaZones.Structures;
-using System.Windows.Threading;
+using static DiagramsOscilograms.GraphikaZones;
+using static DiagramsOscilograms.GraphikaZones.Structures.SetkaStructure;
+using static DiagramsOscilograms.GraphikaZones.Structures;
+using VectorControl;
 namespace DiagramsOscilograms
 {
     public partial class OSC_Form : UserControl, INotifyPropertyChanged
@@ -282,7 +280,7 @@ namespace DiagramsOscilograms
             int InformSignalIndex = 0;
             for (int i = 0; i < GZ.StructOb.SignalsSeriesList.Count; i++)
             {
-                if (GZ.StructOb.SignalsSeriesList[i].dattype == GraphikaZones.Structures.DataType.Analog)
+                if (GZ.StructOb.SignalsSeriesList[i].dattype == GraphikaZones.Structures.Series.DataType.Signal)
                 {
                     bool firstpoint = false;
                     for (int j = 0; j < GZ.StructOb.SignalsSeriesList[i].AlRealPoints.Count; j++)
@@ -340,7 +338,7 @@ namespace DiagramsOscilograms
             {
                 if (GZ.StructOb.SignalsSeriesList[i].AlRealPoints.Count > 0)
                 {
-                    if (GZ.StructOb.SignalsSeriesList[i].dattype == DataType.Analog && GZ.StructOb.SignalsSeriesList[i].CanSpectrRecalc)
+                    if (GZ.StructOb.SignalsSeriesList[i].dattype == Series.DataType.Signal && GZ.StructOb.SignalsSeriesList[i].CanSpectrRecalc)
                     {
                         // Old harmonics are cleared first, so the list holds only the result of
                         // this transform.

@@ -6,17 +6,15 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
-using GraphikaZones;
+using static DiagramsOscilograms.GraphikaZones;
 using System.Xml;
-using GraphikaZones.Structures;
-using Potok;
+using static DiagramsOscilograms.GraphikaZones.Structures;
+using static DiagramsOscilograms.Potok;
 using System.Xml.Linq;
 using System.Drawing.Printing;
 using System.Drawing.Imaging;
-using GraphicsInterface;
+using static DiagramsOscilograms.GraphicsInterface;
 using VectorControl;
-using ZedGraph;
-using WMF;
 
 namespace DiagramsOscilograms
 {

@@ -7,10 +7,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Linq;
 using DiagramsOscilograms.Properties;
-using BaseSpectrLib;
-using GraphicsInterface;
-using Organizer;
-using Exceptions;
+using static DiagramsOscilograms.GraphicsInterface;
 
 namespace DiagramsOscilograms
 {

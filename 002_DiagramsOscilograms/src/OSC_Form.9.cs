@@ -1,6 +1,5 @@
-using DiagramsOscilograms.Structures;
-using GraphikaZones;
-using GraphikaZones.Structures;
+using static DiagramsOscilograms.GraphikaZones;
+using static DiagramsOscilograms.GraphikaZones.Structures;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -6,17 +6,15 @@ using System.Threading;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using Markers;
+using static DiagramsOscilograms.Markers;
 using System.Xml.Linq;
-using GraphicsInterface;
+using static DiagramsOscilograms.GraphicsInterface;
 using ComtradeLib;
-using DranoVan;
-using GraphikaZones;
-using GraphikaZones.Structures;
-using GraphikaZones.Methodes;
+using static DiagramsOscilograms.GraphikaZones;
+using static DiagramsOscilograms.GraphikaZones.Structures;
+using static DiagramsOscilograms.GraphikaZones.Structures.SetkaStructure;
 using VectorControl;
-using Spectr;
-using TransSignals;
+using static DiagramsOscilograms.Spectr;
 
 
 namespace DiagramsOscilograms
@@ -78,11 +76,11 @@ namespace DiagramsOscilograms
         public int LoadsCounter = 0;
         public int CurrentSplitter = -1;
         public Potok PotokOb;
-        public Spectr.Spectr SpectrOb;
+        public Spectr SpectrOb;
         public GraphikaOsc Gosc;
         public GlobalData gd;
-        public GraphikaZones.GraphikaZones GZ;
-        public GraphicsInterface.GraphicsInterface GI;
+        public GraphikaZones GZ;
+        public GraphicsInterface GI;
         public float maxXotstup;
         public float maxYotstup;
         public bool firstsize = true;
@@ -98,7 +96,6 @@ namespace DiagramsOscilograms
         private bool EnableSpektrCalc = false;
         f_ComtradeRange cr;
         public static bool LanPotokRecived = false;
-        delegate void MethodDelegateRefresh(Rectangle rec);
         MethodDelegateRefresh dd;
         Statistics StatForm;
 
@@ -129,7 +126,6 @@ namespace DiagramsOscilograms
         List<List<String>> SignalsPartnersGuids = new List<List<String>>();
 
 
-        enum TypeProg { graphik, histogramm }
 
 
         private TypeProg TypePr = TypeProg.graphik;
@@ -137,12 +133,10 @@ namespace DiagramsOscilograms
         Setka ContactSetka;
         Setka SignalSetka;
 
-        public delegate void ChangeScrollValue(int val, object ob);
         private ChangeScrollValue changeob = new ChangeScrollValue(ChangeValScroll);
 
         bool EachOutEach = false;
 
-        private delegate void ChangeBool(bool val, Object ob);
 
         RefreshPanel refreshob;
         RefreshPanel refreshinterob;
@@ -320,11 +314,11 @@ namespace DiagramsOscilograms
             if (PotokOb == null)
                 PotokOb = new Potok();
             if (SpectrOb == null)
-                SpectrOb = new Spectr.Spectr();
+                SpectrOb = new Spectr();
             if (Gosc == null)
                 Gosc = new GraphikaOsc();
             if (GZ == null)
-                GZ = new GraphikaZones.GraphikaZones();
+                GZ = new GraphikaZones();
             if (gd == null)
             {
                 gd = new GlobalData();
@@ -339,7 +333,7 @@ namespace DiagramsOscilograms
             gd.GZ = GZ;
             gd.SpectrOb = SpectrOb;
             gd.SF = sf;
-            GI = new GraphicsInterface.GraphicsInterface();
+            GI = new GraphicsInterface();
             gd.GI = GI;
         }
 
@@ -407,7 +401,7 @@ namespace DiagramsOscilograms
             ssf = new SignalsSettings(this);
             // This is a static setting of the spectrum algorithm, so it applies to every spectrum
             // in the process, not only to this control.
-            Spectr.AlgorithmMethodes.PointsToCalcCount = 80;
+            AlgorithmMethodes.PointsToCalcCount = 80;
             refreshob = new RefreshPanel(SvPanel.Refresh);
             changevisob = new ChangeBool(ChangeVis);
             refreshinterob = new RefreshPanel(PotokInterfacePanel.Refresh);
@@ -430,8 +424,8 @@ namespace DiagramsOscilograms
             RegionsList[0].PixelRectangleInPanel = SvPanel.DisplayRectangle;
             // Markers live in static members, so creating another OSC_Form clears the marker list
             // and re-targets every instance to the new panel.
-            Markers.Markers.MarksList = new List<Markers.Marker>();
-            Markers.Markers.panel = SvPanel;
+            Markers.MarksList = new List<Markers.Marker>();
+            Markers.panel = SvPanel;
 
             // Sizes are computed last, after the grids and the first region exist.
             CalcSize();
@@ -661,7 +655,7 @@ namespace DiagramsOscilograms
                 // The shared drawing objects get the paint Graphics. It is valid only during this
                 // handler, so they must not draw with it outside a Paint event.
                 Banks.CurrentGraphics = e.Graphics;
-                Markers.Markers.CurrentGraphics = e.Graphics;
+                Markers.CurrentGraphics = e.Graphics;
                 Gosc.CurrentGraphics = e.Graphics;
                 GZ.CurrentGraphics = e.Graphics;
                 SpectrOb.CurrentGraphics = e.Graphics;

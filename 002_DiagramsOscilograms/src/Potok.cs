@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using ComtradeLib;
 using System.Drawing.Printing;
+using VectorControl;
 
 namespace DiagramsOscilograms
 {
@@ -504,7 +505,9 @@ namespace DiagramsOscilograms
             public enum PotokType
             {
                 signal,
-                contact
+                contact,
+                Analog = signal,
+                Binary = contact
             }
 
             public StructurePotok()

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
-using Potok;
+using static DiagramsOscilograms.Potok;
+using VectorControl;
 
 namespace DiagramsOscilograms
 {
@@ -36,7 +37,7 @@ namespace DiagramsOscilograms
         public List<List<string>> GuidsList = new List<List<string>>();
         public int HeightRectdelta = 25;
         public double RectOffsetFromUp = 10;
-        public double OXoffsetPixel, OYoffsetPixel;
+        public float OXoffsetPixel, OYoffsetPixel;
         public double MiddleOsOffsetCoord, MiddleOsOffsetPixel;
         public bool CanRecalc = true;
         public HScrollBar hscroll;
@@ -252,7 +253,7 @@ namespace DiagramsOscilograms
                 d = d + PixelShagX;
                 lx = lx + CoordShagX;
             }
-            OXoffsetPixel = mw;
+            OXoffsetPixel = (float)mw;
             NumAfterPointY = 0;
             if (CoordShagY < 0)
                 CoordShagY = 1;
@@ -275,7 +276,7 @@ namespace DiagramsOscilograms
                 d = d - PixelShagY;
                 lx = lx + CoordShagY;
             }
-            OYoffsetPixel = mw;
+            OYoffsetPixel = (float)mw;
         }
 
         /// <summary>
@@ -385,7 +386,7 @@ namespace DiagramsOscilograms
                 d = d + PixelShagX;
                 lx = lx + CoordShagX;
             }
-            OXoffsetPixel = mw;
+            OXoffsetPixel = (float)mw;
             NumAfterPointY = 0;
             if (CoordShagY <= 0)
                 CoordShagY = 1;
@@ -407,7 +408,7 @@ namespace DiagramsOscilograms
                     mw = Math.Max(mw, String2PixelsW(stroka2, Shrift, g));
                 }
             }
-            OYoffsetPixel = mw;
+            OYoffsetPixel = (float)mw;
 
             // Only visible signals of type signal or contact take a share of the height when
             // stacking the rectangles.
@@ -488,12 +489,12 @@ namespace DiagramsOscilograms
         /// </summary>
         public class elementus
         {
-            public double Pixel;
+            public float Pixel;
             public double Coord;
             public elementus(double tcoord, double tpixel)
             {
                 Coord = tcoord;
-                Pixel = tpixel;
+                Pixel = (float)tpixel;
             }
         }
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using ComtradeLib;
-using GraphikaZones;
+using static DiagramsOscilograms.GraphikaZones;
 
 namespace DiagramsOscilograms
 {

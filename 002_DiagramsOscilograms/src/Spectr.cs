@@ -53,7 +53,7 @@ namespace DiagramsOscilograms
         {
             for (int br = 0; br < SerList.Count; br++)
             {
-                if (SerList[br].dattype == GraphikaZones.GraphikDataType.Potok)
+                if (SerList[br].dattype == GraphikaZones.Structures.Series.DataType.Signal)
                 {
                     var Array = new List<double>();
                     // Coarse pass at 1-unit steps with the end included; CreateSpektrFromPotokNew
@@ -93,7 +93,7 @@ namespace DiagramsOscilograms
                 {
                     try
                     {
-                        if (SerList[br].dattype == GraphikaZones.GraphikDataType.Potok)
+                        if (SerList[br].dattype == GraphikaZones.Structures.Series.DataType.Signal)
                         {
                             var Array = new List<double>();
                             for (double i = gd.SpectrAreaStart; i < gd.SpectrAreaEnd; i += 1)

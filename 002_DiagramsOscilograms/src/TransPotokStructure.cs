@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Drawing;
-using GraphikaZones.Structures.Series;
+using static DiagramsOscilograms.GraphikaZones.Structures.Series;
 namespace DiagramsOscilograms
 {
     /// <summary>
@@ -103,7 +103,9 @@ namespace DiagramsOscilograms
                 /// Current is 0 and voltage is 1; integer casts depend on these values.
                 /// </summary>
                 i = 0,
-                u = 1
+                u = 1,
+                Current = i,
+                Voltage = u
             };
 
             /// <summary>

@@ -6,7 +6,7 @@ using System.Numerics;
 using System.Windows.Forms;
 using VectorControl;
 using System.Drawing;
-using VectorControl.VektorsData;
+using static VectorControl.VektorsData;
 
 namespace DiagramsOscilograms
 {
@@ -63,7 +63,7 @@ namespace DiagramsOscilograms
                     if (GD.GZ.StructOb.SignalsSeriesList[i].AlRealPoints.Count > 1)
                         if (Markers.MarksList.Count > 0)
                         {
-                            if (GD.GZ.StructOb.SignalsSeriesList[i].dattype != GraphikaZones.Structures.Series.Chanel.Types.FuncType.Аналоговый)
+                            if (GD.GZ.StructOb.SignalsSeriesList[i].dattype != GraphikaZones.Structures.Series.DataType.Signal)
                                 continue;
                             // Проверяем можно ли рассчитать векторные диаграммы для данной серии               
                             float lenght = GD.GZ.StructOb.SignalsSeriesList[i].AlRealPoints.Last().X - GD.GZ.StructOb.SignalsSeriesList[i].AlRealPoints.First().X;
@@ -103,7 +103,7 @@ namespace DiagramsOscilograms
                                     name = name + "_" + GD.GZ.StructOb.SignalsSeriesList[i].PotokName;
                                 // Any name containing "U" is treated as a voltage.
                                 if (GD.GZ.StructOb.SignalsSeriesList[i].name.Contains("U"))
-                                    Vx.VektorType = VectorControl.VektorsData.Vektor.type.voltage;
+                                    Vx.VektorType = VectorControl.VektorsData.Vektor.type.U;
                                 Vx.name = name;
                                 Vx.PotokId = GD.GZ.StructOb.SignalsSeriesList[i].PotokId;
                                 // Hidden series are still computed but are not drawn.

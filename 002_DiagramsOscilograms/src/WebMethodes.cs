@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Net;
-using System.Windows.Controls;
 using System.Timers;
 using Microsoft.Win32;
 using System.Net.NetworkInformation;

@@ -1,4 +1,4 @@
-using GraphikaZones.Structures;
+using static DiagramsOscilograms.GraphikaZones.Structures;
 using DranoVan.DockingControl;
 using System;
 using System.Windows;

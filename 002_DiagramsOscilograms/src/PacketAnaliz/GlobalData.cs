@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DiagramsOscilograms.WPF_INTERFACE;
 using System.Drawing;
+using VectorControl;
 namespace DiagramsOscilograms.PacketAnaliz
 {
     /// <summary>
