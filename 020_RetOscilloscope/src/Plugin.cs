@@ -1,8 +1,6 @@
 using System.ComponentModel.Composition;
 using RetBase.Programms;
 using DranoVan;
-using DranoVan.Documents;
-using DranoVan.Interfaces;
 using DranoVan.Windows;
 
 namespace RetOscilloscope

@@ -6,7 +6,7 @@ using System.Globalization;
 using RetBase.Programms;
 using RetBase.NotifyPropertyChanged;
 using DranoVan.Windows.Base;
-using RetBase.Programms.ApplicationPluginConstants;
+using static RetBase.Programms.ApplicationPluginConstants;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows;

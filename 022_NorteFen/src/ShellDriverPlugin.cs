@@ -171,7 +171,7 @@ namespace NorteFen
             try
             {
                 Type ff = Type.GetTypeFromCLSID(new Guid("FB9495A5-A63A-4F4A-AA83-30C27CC41866"));
-                f = (ZRetEx.CZRetExDoc)Activator.CreateInstance(ff);
+                f = new ZRetEx.CZRetExDoc();
 
             }
             catch (Exception)
@@ -193,7 +193,7 @@ namespace NorteFen
                 _driverStatus = ShellDriverStatusEnum.Error;
                 // The COM instance is released on every exit after creation, including this early
                 // one.
-                f.DestroySyrefenDriver();
+                f.DestroyRetomDriver();
                 f = null;
                 return;
             }
@@ -226,7 +226,7 @@ namespace NorteFen
                                         {
                                             _driverStatusString = "Driver_Is_Old";
                                             _driverStatus = ShellDriverStatusEnum.Varning;
-                                            f.DestroySyrefenDriver();
+                                            f.DestroyRetomDriver();
                                             f = null;
                                             return;
                                         }
@@ -238,7 +238,7 @@ namespace NorteFen
                                         {
                                             _driverStatusString = "Driver_Is_Old";
                                             _driverStatus = ShellDriverStatusEnum.Varning;
-                                            f.DestroySyrefenDriver();
+                                            f.DestroyRetomDriver();
                                             f = null;
                                             return;
                                         }
@@ -250,7 +250,7 @@ namespace NorteFen
                                         {
                                             _driverStatusString = "Driver_Is_Old";
                                             _driverStatus = ShellDriverStatusEnum.Varning;
-                                            f.DestroySyrefenDriver();
+                                            f.DestroyRetomDriver();
                                             f = null;
                                             return;
                                         }
@@ -262,7 +262,7 @@ namespace NorteFen
                                         {
                                             _driverStatusString = "Driver_Is_Old";
                                             _driverStatus = ShellDriverStatusEnum.Varning;
-                                            f.DestroySyrefenDriver();
+                                            f.DestroyRetomDriver();
                                             f = null;
                                             return;
                                         }
@@ -274,14 +274,14 @@ namespace NorteFen
                 }
                 _driverStatusString = "Driver_Version_Is_Not_Equal";
                 _driverStatus = ShellDriverStatusEnum.Varning;
-                f.DestroySyrefenDriver();
+                f.DestroyRetomDriver();
                 f = null;
                 return;
             }
 
             _driverStatusString = "Driver_OK";
             _driverStatus = ShellDriverStatusEnum.OK;
-            f.DestroySyrefenDriver();
+            f.DestroyRetomDriver();
             f = null;
         }
     }

@@ -79,7 +79,7 @@ namespace RetAuxDC.ViewModel {
             // The outputs count as running only if every channel reports Ok; with no channels at
             // all the result stays true.
             foreach (AnalogOutputInfo item in _retomInfo.VirtualAuxDCChanels) {
-                isRun &= item.ChanelStatus == AnalogChanelStatusEnum.Ok;
+                isRun &= item.ChanelStatus == AnalogChanelStatusEnum.Run;
             }
 
             if (isRun) {
@@ -91,7 +91,7 @@ namespace RetAuxDC.ViewModel {
             if (!isRun) {
                 bool isEnableChanged = false;
                 foreach (AnalogOutputInfo item in _retomInfo.VirtualAuxDCChanels) {
-                    if (item.ChanelStatus == AnalogChanelStatusEnum.Ok) {
+                    if (item.ChanelStatus == AnalogChanelStatusEnum.Run) {
                         item.IsEnabled = false;
                         isEnableChanged = true;
                     }
@@ -113,7 +113,7 @@ namespace RetAuxDC.ViewModel {
                 && e.PropertyName == "AuxDCOutputsStatus") {
 
                 if (_retomInfo.WorkingRetoms.Count == 1) {
-                    this.IsRetomRunning = _retomInfo.WorkingRetoms[0].AuxDCOutputsStatus == AnalogChanelStatusEnum.Ok;
+                    this.IsRetomRunning = _retomInfo.WorkingRetoms[0].AuxDCOutputsStatus == AnalogChanelStatusEnum.Run;
                 }
                 else if (_retomInfo.WorkingRetoms.Count > 0) {
                     AnalogChanelStatusEnum retval = _retomInfo.WorkingRetoms[0].AuxDCOutputsStatus;
@@ -121,11 +121,11 @@ namespace RetAuxDC.ViewModel {
                         retval |= item.AuxDCOutputsStatus;
                     }
 
-                    this.IsRetomRunning = retval == AnalogChanelStatusEnum.Ok;
+                    this.IsRetomRunning = retval == AnalogChanelStatusEnum.Run;
                 }
             }
 
-            if ((int)e.InfoChangeType == (int)Retom.GeneralInfo.InfoChangeType.AnalogChanel
+            if ((int)e.InfoChangeType == (int)InfoChangeEventEnum.AuxDCValueChange
                 && e.PropertyName.Equals("Value")) {
 
                 AnalogData pa = e.Sender as AnalogData;

@@ -4,7 +4,6 @@ using QuaneDor.Threading;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.Osilloscope;
-using QuaneDor.Error;
 using QuaneDor.Driver;
 
 namespace RetOscilloscope.Base

@@ -2,12 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Microsoft.Win32;
-using DiagramsPlotterControl.AxisLover;
 
 using QuaneDor.Info;
 using QuaneDor;
 using RetOscilloscope.ViewModel;
-using DranoVan.Core.Windows;
 using RetOscilloscope.Properties;
 using DranoVan.DockingControl;
 using DranoVan.Windows;

@@ -13,14 +13,11 @@ using Microsoft.Win32;
 using RetOscilloscope.View;
 using QuaneDor.Info.Osilloscope;
 using RetOscilloscope.Base;
-using DranoVan.Core;
-using DranoVan.Core.DependencyInjection.Attributes;
 using DranoVan.RetomConfig.View;
 using QuaneDor;
 using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
-using DranoVan.Core.Windows;
 using DranoVan.Windows;
 using QuaneDor.Threading;
 using RetBase;
@@ -239,11 +236,10 @@ namespace RetOscilloscope.ViewModel
             dlg.FileName = "COMTRADE";
             dlg.DefaultExt = ".cfg";
             dlg.Filter = _dlgFilter;
+            // The loaded recording is the source; the chosen path becomes the current file.
+            var sourceFile = _fileName;
             if (dlg.ShowDialog() == true)
             {
-                // The chosen path replaces the source name before the source path is computed
-                // below. So the source and target always share the same base, and the _dir !=
-                // sourcePath branch is not reached.
                 FileName = dlg.FileName;
             }
             else return;
@@ -252,12 +248,12 @@ namespace RetOscilloscope.ViewModel
                 return;
 
             // No copy is done without a loaded recording, since there would be no pair to copy.
-            if (string.IsNullOrEmpty(_fileName))
+            if (string.IsNullOrEmpty(sourceFile))
             {
                 return;
             }
 
-            var sourcePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(_fileName), System.IO.Path.GetFileNameWithoutExtension(_fileName));
+            var sourcePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(sourceFile), System.IO.Path.GetFileNameWithoutExtension(sourceFile));
 
             if (!System.IO.File.Exists(sourcePath + ".cfg"))
             {
@@ -378,6 +374,25 @@ namespace RetOscilloscope.ViewModel
         #endregion
 
         #region properties
+        /// <summary>
+        /// COMTRADE file (.cfg) of the current recording
+        /// </summary>
+        public string FileName
+        {
+            get
+            {
+                return _fileName;
+            }
+            set
+            {
+                if (_fileName != value)
+                {
+                    _fileName = value;
+
+                    RaisePropertyChanged();
+                }
+            }
+        }
         /// <summary>
         /// Sets or sets <see cref="OscilloscopeModeEnum"/> for osillicope
         /// </summary>
@@ -700,7 +715,7 @@ namespace RetOscilloscope.ViewModel
                     // Turning triggering off also forces the trigger mode to NoTirgger, so a stale
                     // trigger source is not kept for the next capture.
                     if (!this._isAllowTriggering)
-                        Triggering = OscilloscopeTriggeringEnum.NoTirgger;
+                        Triggering = OscilloscopeTriggeringEnum.NoTrigger;
 
                     RaisePropertyChanged();
                 }
@@ -874,7 +889,7 @@ namespace RetOscilloscope.ViewModel
         {
             // Any program release turns triggering off, whichever program it was.
             this.IsAllowTriggering = false;
-            Triggering = OscilloscopeTriggeringEnum.NoTirgger;
+            Triggering = OscilloscopeTriggeringEnum.NoTrigger;
         }
 
         ///<inheritdoc/>

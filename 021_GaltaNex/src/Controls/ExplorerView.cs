@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using RetBase.Programms;
-using DranoVan.Helper;
 using System.Windows.Input;
 using DranoVan.Windows.Base;
 

@@ -29,6 +29,12 @@ namespace GaltaNex.View
             // The constructor runs on the interface thread, so this scheduler later sends work
             // back to it.
             m_Ui = TaskScheduler.FromCurrentSynchronizationContext();
+            // При закрытии оболочки закрываются запущенные из неё программы.
+            Closing += (sender, e) =>
+            {
+                if (MainViewModel is ViewModel.MainWindowViewModel)
+                    ((ViewModel.MainWindowViewModel)MainViewModel).MainWindow_Closing(sender, e);
+            };
         }
 
         internal bool CloseAllPrograms()

@@ -49,7 +49,7 @@ namespace GaltaNex.ViewModel
 
             // Device types are compared by their numeric enum value, so any type declared at or
             // after Shatun counts as supported.
-            if (!info.WorkingRetoms.Any(x => (int)x.Type >= (int)TypesRetom.Shatun))
+            if (!info.WorkingRetoms.Any(x => (int)x.Type >= (int)QuaneDor.Info.Base.RetomTypeEnum.Retom61))
             {
                 // Нет ретомов, поддерживающих данное ПО
                 return;
@@ -64,7 +64,7 @@ namespace GaltaNex.ViewModel
             }
 
             // Uses the first supported device, even when several are connected.
-            var retom = info.WorkingRetoms.Where(x => (int)x.Type >= (int)TypesRetom.Shatun).First().Driver;
+            var retom = info.WorkingRetoms.Where(x => (int)x.Type >= (int)QuaneDor.Info.Base.RetomTypeEnum.Retom61).First().Driver;
             // The library is looked up next to the entry executable, not in the current directory.
             var dllPath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Rt_DifT.dll");
 

@@ -30,7 +30,6 @@ using DranoVan.Windows.Controls;
 using DranoVan.Windows.Core;
 
 using GaltaNex.Controls;
-using GaltaNex.Localization;
 using GaltaNex.View;
 using System.Windows.Threading;
 using System.Xml.Serialization;
@@ -46,7 +45,8 @@ namespace GaltaNex.ViewModel
 {
 	class MainWindowViewModel : DranoVan.Windows.MainWindowViewModel, IShellViewModel, ISpecialDeserialize
 	{
-		public const string DefaultServerUri = "http://203.0.113.14/update/";
+		// Адрес сервера обновлений по умолчанию - настройка UpdateServerUri в GaltaNex.exe.config.
+		public static readonly string DefaultServerUri = System.Configuration.ConfigurationManager.AppSettings["UpdateServerUri"];
 		public const string FileUpdateConfig = "config.xml";
 		public const string AnchorFileUpdate = "GaltaNex.exe";
 
@@ -251,6 +251,15 @@ namespace GaltaNex.ViewModel
 							});
 						_loaded = true;
 					}
+					// Старые специальные программы драйвера добавляются через SpecialDeserialize.
+					try
+					{
+						SpecialMethods.SpecialProgramms(this);
+					}
+					catch (Exception ex)
+					{
+						Logging.LogWriteException(ex);
+					}
 				}
 				return _programms;
 			}
@@ -427,11 +436,11 @@ namespace GaltaNex.ViewModel
 			}
 		}
 
-		public MainWindow Parent
+		public View.MainWindow Parent
 		{
 			get
 			{
-				return (MainWindow)base.Parent;
+				return (View.MainWindow)base.Parent;
 			}
 			set
 			{
@@ -494,6 +503,47 @@ namespace GaltaNex.ViewModel
 		}
 		#endregion
 
+		#region Templates
+		private ObservableCollection<DranoVan.Themes.TemplateListNode> _templateList = null;
+
+		/// <summary>
+		/// Шаблоны оформления: стандартный и выбранный из файла (SettingsWindow добавляет новые).
+		/// </summary>
+		public ObservableCollection<DranoVan.Themes.TemplateListNode> TemplateList
+		{
+			get
+			{
+				if (_templateList == null)
+				{
+					_templateList = new ObservableCollection<DranoVan.Themes.TemplateListNode>();
+					bool isDefault = String.IsNullOrWhiteSpace(Template) || Template == DefaultTemplate;
+					_templateList.Add(new DranoVan.Themes.TemplateListNode(isDefault, false, "Default", DefaultTemplate));
+					if (!isDefault)
+						_templateList.Add(new DranoVan.Themes.TemplateListNode(true, true, Path.GetFileNameWithoutExtension(Template), Template));
+				}
+				return _templateList;
+			}
+		}
+
+		public const string DefaultTemplate = "/DranoVan;component/Themes/Generic.xaml";
+
+		/// <summary>
+		/// Файл текущего шаблона оформления.
+		/// </summary>
+		public string Template
+		{
+			get { return RetBase.Tools.LocalizationClassBase.Template; }
+			set
+			{
+				if (RetBase.Tools.LocalizationClassBase.Template != value)
+				{
+					RetBase.Tools.LocalizationClassBase.Template = value;
+					RaisePropertyChanged("Template");
+				}
+			}
+		}
+		#endregion
+
 		#region Retoms
 
 		public IEnumerable<int> RetomsSN
@@ -552,7 +602,7 @@ namespace GaltaNex.ViewModel
 		{
 			if (_updateThread != null) _updateThread.Abort();
 			_updateThread = null;
-			Invoke(() => { StatusBarState = MessageStatusBar.OperateEnum.Finish; StatusBarMessage = (FrameworkElement)(Application.Current.MainWindow).FindResource("CheckUpdate_Cancel"); StatusBarState = MessageStatusBar.OperateEnum.Stop; });
+			Invoke(() => { StatusBarState = MessageStatusBar.OperateEnum.Finish; StatusBarMessage = (FrameworkElement)(Application.Current.MainWindow).FindResource("CheckUpdate_Cancel"); StatusBarState = MessageStatusBar.OperateEnum.Stoped; });
 		}
 
 		public bool CanCancelUpdate(object parameter)
@@ -621,7 +671,7 @@ namespace GaltaNex.ViewModel
 
 		public void DoShellSettings(object parameter)
 		{
-            SettingsWindow settings = new SettingsWindow(this);
+            View.SettingsWindow settings = new View.SettingsWindow(this);
 			settings.Owner = Parent;
 			settings.ShowDialog();
 			settings.SaveSettings();

@@ -47,7 +47,7 @@ namespace GaltaNex.ViewModel
             {
                 return;
             }
-            if (!info.WorkingRetoms.Any(x => (int)x.Type >= (int)TypesRetom.Shatun))
+            if (!info.WorkingRetoms.Any(x => (int)x.Type >= (int)QuaneDor.Info.Base.RetomTypeEnum.Retom61))
             {
                 // Нет ретомов, поддерживающих данное ПО
                 return;
@@ -62,7 +62,7 @@ namespace GaltaNex.ViewModel
             }
 
             // The first supported device in the list is used.
-            var retom = info.WorkingRetoms.Where(x => (int)x.Type >= (int)TypesRetom.Shatun).First().Driver;
+            var retom = info.WorkingRetoms.Where(x => (int)x.Type >= (int)QuaneDor.Info.Base.RetomTypeEnum.Retom61).First().Driver;
             // Rt_Arm.dll is resolved in the folder of the entry executable.
             var dllPath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Rt_Arm.dll");
 

@@ -77,7 +77,7 @@ namespace GaltaNex.ViewModel
                 // stays empty in that case, so the default is never written back by
                 // AutoUpdateToXElement.
                 if (string.IsNullOrEmpty(_updateServerAddress))
-                    return "http://203.0.113.14/update/";
+                    return MainWindowViewModel.DefaultServerUri;
                 else
                     return _updateServerAddress;
             }

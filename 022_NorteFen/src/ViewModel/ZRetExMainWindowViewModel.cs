@@ -81,7 +81,7 @@ namespace NorteFen.ViewModel
                 try
                 {
                     Type ff = Type.GetTypeFromCLSID(new Guid("FB9495A5-A63A-4F4A-AA83-30C27CC41866"));
-                    f = (ZRetEx.CZRetExDoc)Activator.CreateInstance(ff);
+                    f = new ZRetEx.CZRetExDoc();
 
                 }
                 catch (Exception)
@@ -112,7 +112,7 @@ namespace NorteFen.ViewModel
                                             {
                                                 _driverStatusString = "Driver_Is_Old";
 
-                                                f.DestroySyrefenDriver();
+                                                f.DestroyRetomDriver();
                                                 f = null;
                                                 return;
                                             }
@@ -124,7 +124,7 @@ namespace NorteFen.ViewModel
                                             {
                                                 _driverStatusString = "Driver_Is_Old";
 
-                                                f.DestroySyrefenDriver();
+                                                f.DestroyRetomDriver();
                                                 f = null;
                                                 return;
                                             }
@@ -136,7 +136,7 @@ namespace NorteFen.ViewModel
                                             {
                                                 _driverStatusString = "Driver_Is_Old";
 
-                                                f.DestroySyrefenDriver();
+                                                f.DestroyRetomDriver();
                                                 f = null;
                                                 return;
                                             }
@@ -148,7 +148,7 @@ namespace NorteFen.ViewModel
                                             {
                                                 _driverStatusString = "Driver_Is_Old";
 
-                                                f.DestroySyrefenDriver();
+                                                f.DestroyRetomDriver();
                                                 f = null;
                                                 return;
                                             }
@@ -161,14 +161,14 @@ namespace NorteFen.ViewModel
                     // Versions differ but no part of the server version is lower than the file's.
                     _driverStatusString = "Driver_Version_Is_Not_Equal";
 
-                    f.DestroySyrefenDriver();
+                    f.DestroyRetomDriver();
                     f = null;
                     return;
                 }
 
                 _driverStatusString = "Driver_OK";
 
-                f.DestroySyrefenDriver();
+                f.DestroyRetomDriver();
                 f = null;
             }
         }

@@ -1,7 +1,7 @@
 using System.Windows;
 using RetBase.NotifyPropertyChanged;
 using DranoVan.Windows;
-using RetBase.Programms.ApplicationPluginConstants;
+using static RetBase.Programms.ApplicationPluginConstants;
 using DranoVan.Windows.Base;
 using NorteFen;
 
@@ -10,7 +10,7 @@ namespace GaltaNex.ViewModel.SettingsPage
     /// <summary>
     /// Implemented by settings pages so they can reach the main window's view model.
     /// </summary>
-    public interface IPageViewModel
+    internal interface IPageViewModel
     {
         MainWindowViewModel BaseViewModel { get; set; }
     }
