@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DataMathematics_Dravavio;
 
 namespace DiagramsOscilograms
 {

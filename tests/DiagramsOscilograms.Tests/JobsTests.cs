@@ -6,6 +6,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
+// Mono's WinForms is not thread-safe (its file dialogs share one folder table): test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DiagramsOscilograms.Tests
 {
     /// <summary>Each job of the viewer, run on a main window made as Program.Main makes it.</summary>

@@ -1,5 +1,3 @@
-using Ralvevel.Frameworks.Relay.BaseLocalization;
-using Ralvevel.Frameworks.Relay.Drivers;
 using Ralvevel.Frameworks.Relay.Globalization;
 using Ralvevel.Frameworks.Relay.Models.SequencerPresentation;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -7,6 +5,8 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized;
+using Ralvevel;
+using Ralvevel.Frameworks.Relay;
 using QuaneDor.Driver;
 using Sequencer.ViewModel;
 using System.ComponentModel.Composition;
@@ -42,7 +42,7 @@ namespace SydaLor
 		/// </summary>
 		/// <param name="id">идентификатор типа</param>
 		public SequencerTest(string id, LocalString description = null, LocalString descriptionExtended = null)
-			: base(id, description ?? Tests.Universal(), descriptionExtended) { }
+			: base(id, description ?? BaseLocalization.Tests.Universal(), descriptionExtended) { }
 
 		#region IUniversalTestContainer
 
@@ -65,16 +65,16 @@ namespace SydaLor
 
 			// The overall result is created before the state and time results, while the formula
 			// below reads all three of their IsEditable nodes.
-			_Result = new ResultSequencerBaseUnit("Result", Tests.Result());
+			_Result = new ResultSequencerBaseUnit("Result", BaseLocalization.Tests.Result());
 			Results.Add(_Result);
 
 			// The state and time units set their own IsEditable to true when their data is valid
 			// and to null otherwise, and the formula below relies on that.
-			_ResultState = new ResultSequencerStateUnit("ResultState", Frameworks.Relay.BaseLocalization.Sequencer.States());
+			_ResultState = new ResultSequencerStateUnit("ResultState", Ralvevel.Frameworks.Relay.BaseLocalization.Sequencer.States());
 			Results.Add(_ResultState);
 
 			// The time result is measured in seconds, as set in its own constructor.
-			_ResultTime = new ResultSequencerTimeUnit("ResultTime", Frameworks.Relay.BaseLocalization.Sequencer.Times());
+			_ResultTime = new ResultSequencerTimeUnit("ResultTime", Ralvevel.Frameworks.Relay.BaseLocalization.Sequencer.Times());
 			Results.Add(_ResultTime);
 
 			// установка формулы для результирующих величин
@@ -106,7 +106,7 @@ namespace SydaLor
 		protected override void OnTestBlockInitialized()
 		{
 			// добавляем все узлы, которые непосредственно относятся к настройке выполнения группы одинаковых тестов
-			Parameters.Add(new SeparateUnit("GroupTestsSettings", null, null, new LocalStringData(Groups.TestsSettings())));
+			Parameters.Add(new SeparateUnit("GroupTestsSettings", null, null, new LocalStringData(BaseLocalization.Groups.TestsSettings())));
 
 			// Scheme and the before and after actions are added only once the test block is set
 			// up, so they appear under the group settings separator.
@@ -172,7 +172,7 @@ namespace SydaLor
 			else
 			{
 				// устанавливаем уже неуспешный результат
-				_Result.Data = new ResultSequencerBase(Ralvevel.Frameworks.Relay.Models.Results.ResultState.Failed);
+				_Result.Data = new ResultSequencerBase(Ralvevel.Frameworks.Relay.Models.Results.ResultState.NotOK);
 				// Clearing the parts makes their CoerceSetData replace null with an empty result,
 				// which sets IsEditable back to null.
 				_ResultState.Data = null;

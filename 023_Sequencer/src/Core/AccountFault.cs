@@ -64,7 +64,7 @@ namespace Sequencer.Core
         {
             ComplexThreePhaseSystem analResult = new ComplexThreePhaseSystem(predVal, 0d);
             //для тока аварии, амплитуда должна быть вдвое меньше, чтобы IA = -IB 
-            if (chanType == (int)ChanType.current)val /= 2d;
+            if (chanType == (int)emAnalogChannelSourceType.Current)val /= 2d;
             //считаем значения фазоров в ветках
             System.Numerics.Complex teta1 = new System.Numerics.Complex(val, -predVal/2d);
             System.Numerics.Complex teta2 = new System.Numerics.Complex(-val, -predVal/2d);

@@ -8,8 +8,6 @@ using System.Numerics;
 using System.Globalization;
 using RetBase;
 using RetBase.Log;
-using RetBase.FileUtils;
-using RetBase.Charts;
 using RetBase.Sequencer;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
@@ -350,7 +348,7 @@ namespace Sequencer.Model
             IsEnabled = true;
             Index = chInfo.Index;
             // Source types other than current and voltage leave Type as it was.
-            if (chInfo.SourceType == SourceTypeEnum.Curent)
+            if (chInfo.SourceType == SourceTypeEnum.Current)
                 Type = 0;
             if (chInfo.SourceType == SourceTypeEnum.Voltage)
                 Type = 1;
@@ -380,7 +378,7 @@ namespace Sequencer.Model
             ChInfo = chInfo;
             IsEnabled = true;
             Index = index;
-            if (chInfo.SourceType == SourceTypeEnum.Curent)
+            if (chInfo.SourceType == SourceTypeEnum.Current)
                 Type = 0;
             if (chInfo.SourceType == SourceTypeEnum.Voltage)
                 Type = 1;

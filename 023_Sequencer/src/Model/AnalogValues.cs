@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using RetBase.Log;
 using QuaneDor.Info;
-using Mode = QuaneDor.Info.Mode;
+using Mode = Sequencer.emBankType;
 
 namespace Sequencer.Model
 {
@@ -124,11 +124,11 @@ namespace Sequencer.Model
                 case ZPerIConstDataType:
                 case ZPerUConstDataType:
                 case (int)Mode.SymComp:
-                case (int)Mode.RL:
+                case (int)Mode.RLModel:
                     return 50d;
                 case (int)Mode.Comtrade:
                     return -1;
-                case (int)Mode.Harmonic:
+                case (int)Mode.Harmonics:
                     return HarmonicValues.FreqForAllSignals(timeMax);
                 default:
                     return 50d;
@@ -189,7 +189,7 @@ namespace Sequencer.Model
                     case (int)Mode.Fault:
                         retElement.Add(FaultValues.GetRetomXElement(retom));
                         break;
-                    case (int)Mode.Harmonic:
+                    case (int)Mode.Harmonics:
                         retElement.Add(HarmonicValues.GetRetomXElement(retom, timeMax));
                         break;
                     case (int)Mode.Comtrade:
@@ -210,7 +210,7 @@ namespace Sequencer.Model
                     case (int)Mode.SymComp:
                         retElement.Add(SymCompValues.GetRetomXElement(retom));
                         break;
-                    case (int)Mode.RL:
+                    case (int)Mode.RLModel:
                         retElement.Add(RLModValues.GetRetomXElement(retom));
                         break;
                     // Unknown codes fall back to the independent values.
@@ -325,7 +325,7 @@ namespace Sequencer.Model
                 case (int)Mode.Fault:
                     AddFaultValuesWithTest();
                     break;
-                case (int)Mode.Harmonic:
+                case (int)Mode.Harmonics:
                     AddHarmonicValuesWithTest();
                     break;
                 case ZIConstDataType:
@@ -343,7 +343,7 @@ namespace Sequencer.Model
                 case (int)Mode.SymComp:
                     AddSymCompValuesWithTest();
                     break;
-                case (int)Mode.RL:
+                case (int)Mode.RLModel:
                     AddRLModelValuesWithTest();
                     break;
             }
@@ -384,7 +384,7 @@ namespace Sequencer.Model
                                 FaultValues = new FaultValues();
                             FaultValues.LoadFromXElement(xElement, retom);
                             break;
-                        case (int)Mode.Harmonic:
+                        case (int)Mode.Harmonics:
                             if (HarmonicValues == null)
                                 HarmonicValues = new HarmonicValues();
                             HarmonicValues.LoadFromXElement(xElement, retom);
@@ -414,7 +414,7 @@ namespace Sequencer.Model
                                 SymCompValues = new SymCompValues();
                             SymCompValues.LoadFromXElement(xElement, retom);
                             break;
-                        case (int)Mode.RL:
+                        case (int)Mode.RLModel:
                             if (RLModValues == null)
                                 RLModValues = new RLModelSettings();
                             RLModValues.LoadFromXElement(xElement, retom);
@@ -447,7 +447,7 @@ namespace Sequencer.Model
                     return (IndependendValues.GetSamples(tMax, tOffset, sampleRate) ?? null);
                 case (int)Mode.Fault:
                     return (FaultValues.GetSamples(tMax, tOffset, sampleRate) ?? null);
-                case (int)Mode.Harmonic:
+                case (int)Mode.Harmonics:
                     return (HarmonicValues.GetSamples(tMax, sampleRate) ?? null);
                 case ZIConstDataType:
                     return (ZIConstValues.GetSamples(tMax, tOffset, sampleRate) ?? null);
@@ -459,7 +459,7 @@ namespace Sequencer.Model
                     return (ZPerUConstValues.GetSamples(tMax, tOffset, sampleRate) ?? null);
                 case (int)Mode.SymComp:
                     return (SymCompValues.GetSamples(tMax, tOffset, sampleRate) ?? null);
-                case (int)Mode.RL:
+                case (int)Mode.RLModel:
                     return (RLModValues.GetSamples(sampleRate) ?? null);
                 default:
                     return (IndependendValues.GetSamples(tMax, tOffset, sampleRate) ?? null);

@@ -426,7 +426,7 @@ namespace Sequencer.Model
                         {
                             // Only timer conditions, or any condition in a bank switching from
                             // contacts, need a reachable target.
-                            if (bank.SwitchConditions.IsEnabledSwitchFromContacts || bsc.Type == BaseSwitchConditionType.Timer)
+                            if (bank.SwitchConditions.IsEnabledSwitchFromContacts || bsc.Type == (int)emBankSwitchContidionType.Time)
                             {
                                 // A target that is disabled or missing has no key and counts as a
                                 // conflict.
@@ -442,7 +442,7 @@ namespace Sequencer.Model
                                     // Bank numbers in messages are 1-based.
                                     string placeHeader = @" на банк №: " + (bsc.NextBankIndex + 1);
 
-                                    if (bsc.Type == BaseSwitchConditionType.Timer)
+                                    if (bsc.Type == (int)emBankSwitchContidionType.Time)
                                     {
                                         messageHeader += Environment.NewLine + "В " + bank.Name + " отсутствует: " + bsc.Name + placeHeader + ".";
                                     }

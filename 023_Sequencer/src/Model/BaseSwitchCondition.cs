@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using QuaneDor.Info;
-using RetBase.Enums;
 
 namespace Sequencer.Model
 {
@@ -28,7 +27,7 @@ namespace Sequencer.Model
             Type = (int)emBankSwitchContidionType.Time;
             Name = ConditionName(Type);
             NextBankIndex = nextBankIndex;
-            NextBankIndexType = (int)emTransformVarableType.Auto;
+            NextBankIndexType = (int)emBankIndexType.Absolute;
             Delay = 0.0;
         }
 
@@ -181,7 +180,7 @@ namespace Sequencer.Model
                 attr = el.Attribute("NextBankIndex");
                 NextBankIndex = (attr != null && int.TryParse(attr.Value, out nVal)) ? nVal : 0;
                 attr = el.Attribute("NextBankIndexType");
-                NextBankIndexType = (attr != null && int.TryParse(attr.Value, out nVal)) ? nVal : (int)emTransformVarableType.Auto;
+                NextBankIndexType = (attr != null && int.TryParse(attr.Value, out nVal)) ? nVal : (int)emBankIndexType.Absolute;
                 attr = el.Attribute("Delay");
                 Delay = (attr != null && double.TryParse(attr.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out dVal)) ? dVal : 0.0;
                 return true;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Drawing;
 using RetBase.Log;
-using RetBase.Filters;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.ViewModel;
@@ -55,9 +54,9 @@ namespace Sequencer.Model
             Name = chInfo.Name;
             Title = Name;
 
-            if (chInfo.SourceType == SourceTypeEnum.ANALOG_SIGNAL)
+            if (chInfo.SourceType == SourceTypeEnum.Current)
                 Type = 0;
-            if (chInfo.SourceType == SourceTypeEnum.SIGNAL_GENERATOR)
+            if (chInfo.SourceType == SourceTypeEnum.Voltage)
                 Type = 1;
 
             Phase = (int) chInfo.ChanelType;

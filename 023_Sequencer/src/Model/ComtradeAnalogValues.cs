@@ -7,7 +7,6 @@ using RetBase.Log;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.ViewModel;
-using QuaneDor.ViewModel;
 
 
 namespace Sequencer.Model
@@ -186,12 +185,12 @@ namespace Sequencer.Model
             if (ch.IsEnabled != true)
                 return false;
 
-            if (ch.ChanelType != AnalogChanelIDEnum.AInsU4 &&
-                ch.ChanelType != AnalogChanelIDEnum.AInsF4 &&
-                ch.ChanelType != AnalogChanelIDEnum.AInsU1 &&
-                ch.ChanelType != AnalogChanelIDEnum.AInsF1 &&
-                ch.ChanelType != AnalogChanelIDEnum.AInsU2 &&
-                ch.ChanelType != AnalogChanelIDEnum.AInsF2)
+            if (ch.ChanelType != AnalogChanelIDEnum.A2 &&
+                ch.ChanelType != AnalogChanelIDEnum.B2 &&
+                ch.ChanelType != AnalogChanelIDEnum.A &&
+                ch.ChanelType != AnalogChanelIDEnum.B &&
+                ch.ChanelType != AnalogChanelIDEnum.C &&
+                ch.ChanelType != AnalogChanelIDEnum.N)
                 return false;
 
             return true;

@@ -104,6 +104,11 @@ namespace Sequencer.Model
 
         public int RecordIndex { get; set; }
 
+        /// <summary>
+        /// Моменты переключения контакта по записи COMTRADE (заполняются InitOutContValues)
+        /// </summary>
+        public List<double> SwitchigTimes { get; set; }
+
     #endregion Public Properties
 
     #region Get Xml

@@ -110,7 +110,7 @@ namespace Sequencer.Model
 
                     XElement xEl = new XElement("Binary", el);
 
-                    el.Add(new XAttribute("DataType", ((int)DataType.Binary).ToString()));
+                    el.Add(new XAttribute("DataType", ((int)emOutContConditionType.Comtrade).ToString()));
 
                     return xEl;
                 }
@@ -131,7 +131,7 @@ namespace Sequencer.Model
 
                 // Only active channels that yield at least one switching time are added. The
                 // condition is still returned when none qualify.
-                OutContactCondition cond = new OutContactCondition(conditionIndex, (int)DataType.Binary, true);
+                OutContactCondition cond = new OutContactCondition(conditionIndex, (int)emOutContConditionType.Comtrade, true);
 
                 foreach (ComtradeBinaryChannel ch in Channels)
                 {

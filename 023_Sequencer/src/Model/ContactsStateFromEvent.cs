@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using RetBase.Log;
-using DranoVan.Common;
 
 namespace Sequencer.Model
 {

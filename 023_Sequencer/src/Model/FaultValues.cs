@@ -1,14 +1,12 @@
 using System;
+using Sequencer.Core;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.Drawing;
-using QuaneDor.Analogs;
 using QuaneDor.Info.Base;
 using QuaneDor.Info;
 using RetBase.Log;
-using QuaneDor.Device;
-using RetBase.Converters;
 
 namespace Sequencer.Model
 {
@@ -221,11 +219,11 @@ namespace Sequencer.Model
             // angle. Each fault's channels are recalculated, then Channels is rebuilt.
             foreach (Fault f in FaultsList)
             {
-                f.FaultI.Type = (int)FaultPhaseEnum.Short1;
+                f.FaultI.Type = (int)emFaultType.AN;
                 f.FaultI.Amp = Constants.cstIxx;
                 f.FaultI.Angle = 0;
 
-                f.FaultU.Type = (int)FaultPhaseEnum.Short1;
+                f.FaultU.Type = (int)emFaultType.AN;
                 f.FaultU.Amp = Constants.cstUxx;
                 f.FaultU.Angle = 0;
 
@@ -244,11 +242,11 @@ namespace Sequencer.Model
             CreateFaults(retom);
             foreach (Fault f in FaultsList)
             {
-                f.FaultI.Type = (int)FaultPhaseEnum.Short1;
+                f.FaultI.Type = (int)emFaultType.AN;
                 f.FaultI.Amp = Constants.cstIxx;
                 f.FaultI.Angle = 0;
 
-                f.FaultU.Type = (int)FaultPhaseEnum.Short1;
+                f.FaultU.Type = (int)emFaultType.AN;
                 f.FaultU.Amp = Constants.cstUxx;
                 f.FaultU.Angle = 0;
 

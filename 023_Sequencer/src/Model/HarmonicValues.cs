@@ -188,12 +188,12 @@ namespace Sequencer.Model
         private bool IsVirtualChanelEnabled(AnalogOutputInfo ch)
         {
             if (!(ch.IsEnabled ?? false)) return false;
-            if (ch.ChanelType != AnalogChanelIDEnum.Ua &&
-                ch.ChanelType != AnalogChanelIDEnum.Ia &&
-                ch.ChanelType != AnalogChanelIDEnum.Ub &&
-                ch.ChanelType != AnalogChanelIDEnum.Ib &&
-                ch.ChanelType != AnalogChanelIDEnum.Uc &&
-                ch.ChanelType != AnalogChanelIDEnum.Ic) return false;
+            if (ch.ChanelType != AnalogChanelIDEnum.A &&
+                ch.ChanelType != AnalogChanelIDEnum.A &&
+                ch.ChanelType != AnalogChanelIDEnum.B &&
+                ch.ChanelType != AnalogChanelIDEnum.B &&
+                ch.ChanelType != AnalogChanelIDEnum.C &&
+                ch.ChanelType != AnalogChanelIDEnum.C) return false;
 
             return true;
         }

@@ -384,7 +384,7 @@ namespace Sequencer.Model
                         xe = new AnalogChannel((AnalogOutputInfo)chd, false).GetBaseXElementForRetom("Output");
                         if (xe == null) return null;
 
-                        xe.Add(new XAttribute("DataType", ((int) OutputDataTypeEnum.Samples).ToString()));
+                        xe.Add(new XAttribute("DataType", ((int) emRetomAnalogChannelType.Samples).ToString()));
                         xe.Add(new XElement("Data", PointsToString(GetSamples(tMax, 
                             double.IsNaN(chd.SampleRate)?10000: chd.SampleRate,
                             chd.Magnitude.Value / ch.Magnitude.Value, true))));
@@ -397,7 +397,7 @@ namespace Sequencer.Model
                         xe = new AnalogChannel((AnalogOutputInfo)chd, true).GetBaseXElementForRetom("Output");
                         if (xe == null) return null;
 
-                        xe.Add(new XAttribute("DataType", ((int) OutputDataTypeEnum.Harmonics).ToString()));
+                        xe.Add(new XAttribute("DataType", ((int) emRetomAnalogChannelType.Harmonics).ToString()));
                         foreach (var harmonicse in Harmonics.Where(har => har.IsEnabled))
                         {
                             xe.Add(harmonicse.GetRetomXElement(chd.Magnitude.Value / ch.Magnitude.Value));

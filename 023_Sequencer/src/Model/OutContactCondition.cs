@@ -6,7 +6,6 @@ using System.Globalization;
 using QuaneDor.Info;
 using RetBase.Log;
 using System.Xml.XPath;
-using RetBase.Helpers;
 
 namespace Sequencer.Model
 {

@@ -1,4 +1,3 @@
-using QuaneDor.Device;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using System;

@@ -1,6 +1,4 @@
-using RetBase.Converters;
 using RetBase.Log;
-using RetBase.Types;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using System;
@@ -16,7 +14,7 @@ namespace Sequencer.Model
     {
         public RetomConfig()
         {
-            RetomType = ((int)RetomTypeEnum.RET61).ToString();
+            RetomType = ((int)RetomTypeEnum.Retom61).ToString();
         }
         public RetomConfig(RetomConfig val)
         {
@@ -66,14 +64,14 @@ namespace Sequencer.Model
                 switch (RetomTypeFromString(RetomType))
                 {
                     case default(RetomTypeEnum):
-                    case RetomTypeEnum.RET51:
-                    case RetomTypeEnum.RET52:
-                    case RetomTypeEnum.RET61:
+                    case RetomTypeEnum.Retom51:
+                    case RetomTypeEnum.Retom52:
+                    case RetomTypeEnum.Retom61:
                         return false;
-                    case RetomTypeEnum.RET54:
-                    case RetomTypeEnum.RET62:
-                    case RetomTypeEnum.RET71:
-                    case RetomTypeEnum.BASTET:
+                    case RetomTypeEnum.Retom54:
+                    case RetomTypeEnum.Retom62:
+                    case RetomTypeEnum.Retom71:
+                    case RetomTypeEnum.Retom61850:
                         return true;
                     default: return true;
                 }
@@ -91,12 +89,12 @@ namespace Sequencer.Model
                 {
                     return ret;
                 }
-                return RetomTypeEnum.RET61;
+                return RetomTypeEnum.Retom61;
             }
             catch (Exception ex)
             {
                 Logging.LogWriteException(ex);
-                return RetomTypeEnum.RET61;
+                return RetomTypeEnum.Retom61;
             }
         }
 
@@ -111,7 +109,7 @@ namespace Sequencer.Model
                 XAttribute xmlAttr = el.Attribute("Type");
                 // A missing Type attribute means RET61. Any other text is stored as is and only
                 // interpreted when read.
-                RetomType = (xmlAttr == null) ? ((int)RetomTypeEnum.RET61).ToString() : xmlAttr.Value;
+                RetomType = (xmlAttr == null) ? ((int)RetomTypeEnum.Retom61).ToString() : xmlAttr.Value;
 
                 return true;
             }

@@ -3,12 +3,9 @@ using System.Collections;
 using System.Linq;
 using System.Xml.Linq;
 using System.Windows;
-using QuaneDor.Device;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using RetBase.Wordprocessing;
 using Xceed.Wpf.Toolkit;
-using RetBase.Converters;
 using RetBase.Log;
 using QuaneDor.Info;
 using System.Globalization;
@@ -30,7 +27,7 @@ namespace Sequencer.Model
         {
             // The default status is "0". The parameter constructor's default and a load without a
             // Status attribute give an empty string instead.
-            Type = (int)RetomEventTypeEnum.InContactsIsOn;
+            Type = (int)emRetomEvents.InContacts;
             Time = 0;
             BankIndex = 0;
             StrContactsStatus = "0";
@@ -117,7 +114,7 @@ namespace Sequencer.Model
         {
             get
             {
-                return Type == (int)RetomEventTypeEnum.InContactsIsOn;
+                return Type == (int)emRetomEvents.InContacts;
             }
         }
 
@@ -128,14 +125,14 @@ namespace Sequencer.Model
         {
             get
             {
-                return Type == (int)RetomEventTypeEnum.OutContactsIsOn;
+                return Type == (int)emRetomEvents.OutContacts;
             }
         }
         public bool IsBankSwitching
         {
             get
             {
-                return Type == (int)RetomEventTypeEnum.BankSwitchingIsExecuted;
+                return Type == (int)emRetomEvents.BankSwitch;
             }
         }
 
@@ -146,7 +143,7 @@ namespace Sequencer.Model
         {
             get
             {
-                return Type == (int)RetomEventTypeEnum.StopProcessIsExecuted;
+                return Type == (int)emRetomEvents.StopProcess;
             }
         }
         #endregion
@@ -197,7 +194,7 @@ namespace Sequencer.Model
         /// </summary>
         private void SetDefaultValues()
         {
-            Type = (int)RetomEventTypeEnum.InContactsIsOn;
+            Type = (int)emRetomEvents.InContacts;
             Time = 0;
             BankIndex = 0;
             StrContactsStatus = "0";
@@ -250,7 +247,7 @@ namespace Sequencer.Model
                 // Each attribute falls back on its own when missing or unparsable: Type to
                 // InContactsIsOn, Time to 0, bank index to 0 and status to empty. The result is
                 // still true.
-                Type = (curN != null && int.TryParse(curN.Value, out i)) ? i : (int)RetomEventTypeEnum.InContactsIsOn;
+                Type = (curN != null && int.TryParse(curN.Value, out i)) ? i : (int)emRetomEvents.InContacts;
                 curN = el.Attribute("Time");
                 Time = (curN != null && Double.TryParse(curN.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out d)) ? d : 0;
                 curN = el.Attribute("NumBank");

@@ -127,15 +127,15 @@ namespace Sequencer.Model
         private bool IsEnabledOnlyContactsEvents(XElement el)
         {
             String type = el.Attribute("Type").Value;
-            return (type == ((int)RelayEventType.InputState).ToString() || type == ((int)RelayEventType.OutputState).ToString());
+            return (type == ((int)emRetomEvents.InContacts).ToString() || type == ((int)emRetomEvents.OutContacts).ToString());
         }
         private bool IsEnabledContAndSwitchingEvents(XElement el)
         {
             String type = el.Attribute("Type").Value;
-            return (type == ((int)RelayEventType.InputState).ToString() ||
-                    type == ((int)RelayEventType.OutputState).ToString() ||
-                    type == ((int)RelayEventType.FirstPartStartSignal).ToString() ||
-                    type == ((int)RelayEventType.SecondPartStartSignal).ToString());
+            return (type == ((int)emRetomEvents.InContacts).ToString() ||
+                    type == ((int)emRetomEvents.OutContacts).ToString() ||
+                    type == ((int)emRetomEvents.BankSwitch).ToString() ||
+                    type == ((int)emRetomEvents.StopProcess).ToString());
         }
 
         /// <summary>

@@ -5,10 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using RetBase.Log;
-using QuaneDor.Device;
 using QuaneDor.Info;
-using DranoVan.Classes;
-using DranoVan.Enums;
 using Sequencer.Properties;
 
 namespace Sequencer.Model

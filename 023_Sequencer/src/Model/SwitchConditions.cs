@@ -278,14 +278,14 @@ namespace Sequencer.Model
                         int val;
                         if(int.TryParse(typeAttribute.Value, out val))
                         {
-                            switch ((BaseSwitchCondition.Types)val)
+                            switch ((emBankSwitchContidionType)val)
                             {
-                                case BaseSwitchCondition.Types.Time:
+                                case emBankSwitchContidionType.Time:
                                     {
                                         TimeSwitchCondition = new TimeSwitchCondition(item);
                                         break;
                                     }
-                                case BaseSwitchCondition.Types.User:
+                                case emBankSwitchContidionType.User:
                                     {
                                         UserSwitchCondition = new UserSwitchCondition(item);
                                         break;

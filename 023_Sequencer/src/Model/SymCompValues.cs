@@ -126,7 +126,7 @@ namespace Sequencer.Model
                     // DataTypeEnum changes how saved files are read.
                     XElement val = new XElement(
                         "Outputs",
-                        new XAttribute("DataType", ((int)ModelViewModel.DataTypeEnum.SymmetricalComponents).ToString()));
+                        new XAttribute("DataType", ((int)emBankType.SymComp).ToString()));
                     // создаем корневой элемент
 
                     if (val != null)

@@ -1,4 +1,5 @@
 using System;
+using Sequencer.Core;
 using System.Numerics;
 using RetBase.Log;
 
@@ -164,44 +165,44 @@ namespace Sequencer.Model
         {
             get
             {
-                return analogChannels[(Int32)PhasesIUXEnum.PA];
+                return analogChannels[(Int32)emPhase.A];
             }
             set
             {
-                analogChannels[(Int32)PhasesIUXEnum.PA] = value;
+                analogChannels[(Int32)emPhase.A] = value;
             }
         }
         public AnalogChannel B
         {
             get
             {
-                return analogChannels[(Int32)PhasesIUXEnum.PB];
+                return analogChannels[(Int32)emPhase.B];
             }
             set
             {
-                analogChannels[(Int32)PhasesIUXEnum.PB] = value;
+                analogChannels[(Int32)emPhase.B] = value;
             }
         }
         public AnalogChannel C
         {
             get
             {
-                return analogChannels[(Int32)PhasesIUXEnum.PC];
+                return analogChannels[(Int32)emPhase.C];
             }
             set
             {
-                analogChannels[(Int32)PhasesIUXEnum.PC] = value;
+                analogChannels[(Int32)emPhase.C] = value;
             }
         }
         public AnalogChannel N
         {
             get
             {
-                return analogChannels[(Int32)PhasesIUXEnum.PN];
+                return analogChannels[(Int32)emPhase.N];
             }
             set
             {
-                analogChannels[(Int32)PhasesIUXEnum.PN] = value;
+                analogChannels[(Int32)emPhase.N] = value;
             }
         }
         /// <summary>

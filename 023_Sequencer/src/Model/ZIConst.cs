@@ -20,7 +20,7 @@ namespace Sequencer.Model
         /// current 1.
         /// </summary>
         public ZIConst()
-            : this((int)FaultTypeEnum.ThreePhaseToGround, 1.0, 0.0, 1.0) { }
+            : this((int)emFaultType.ABC, 1.0, 0.0, 1.0) { }
 
         public ZIConst(int flType, double zAmp, double zAngle, double iTest)
         {

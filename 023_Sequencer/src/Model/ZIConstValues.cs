@@ -27,7 +27,7 @@ namespace Sequencer.Model
         {
             // Each item is copied through the ZIConst copy constructor, so the new list shares no
             // items with val.
-            OutputsDataType = (int)ProcessOutputsEnum.AnalogCurrentStable;
+            OutputsDataType = (int)emBankType.ZIConst;
             ZList = new List<BaseZConst>();
             var channels = new List<AnalogChannel>();
             foreach (var dScheme in val.ZList)
@@ -46,7 +46,7 @@ namespace Sequencer.Model
         {
             try
             {
-                OutputsDataType = (int)ProcessOutputsEnum.AnalogCurrentStable;
+                OutputsDataType = (int)emBankType.ZIConst;
                 // With a null retom, ZList stays unset. Exceptions are logged, not rethrown, so
                 // construction itself does not fail.
                 if (retom == null) return;
@@ -117,7 +117,7 @@ namespace Sequencer.Model
         {
             foreach (var dScheme in ZList)
             {
-                dScheme._faultType = (int)FaultTypeEnum.ThreePhaseToGround;
+                dScheme._faultType = (int)emFaultType.ABC;
                 dScheme._iTest = 1.0;
                 dScheme._zTestAmp = 1.0;
                 dScheme._zTestAngle = 0.0;
@@ -133,7 +133,7 @@ namespace Sequencer.Model
             CreateZList(retom);
             foreach (var dScheme in ZList)
             {
-                dScheme._faultType = (int)FaultTypeEnum.ThreePhaseToGround;
+                dScheme._faultType = (int)emFaultType.ABC;
                 dScheme._iTest = 1.0;
                 dScheme._zTestAmp = 1.0;
                 dScheme._zTestAngle = 0.0;

@@ -20,7 +20,7 @@ namespace Sequencer.Model
         /// absolute impedance.
         /// </summary>
         public ZPerIConst()
-            : this((int)FaultTypeEnum.ThreePhaseToGround, 1.0, 0.0, 1.0) { }
+            : this((int)emFaultType.ABC, 1.0, 0.0, 1.0) { }
 
         public ZPerIConst(int flType, double zAmp, double zAngle, double iTest)
         {

@@ -1,7 +1,6 @@
 namespace Sequencer.Model
 {
     using RetBase;
-    using RetBase.Enums;
     using RetBase.Log;
     using QuaneDor.Info;
     using QuaneDor.Info.Base;
@@ -29,7 +28,7 @@ namespace Sequencer.Model
 		/// never shares channels with val.
 		/// </summary>
 		public ZPerIConstValues(ZPerIConstValues val) {
-			OutputsDataType = (int)emOutputsDataType.ZPerI;
+			OutputsDataType = (int)emBankType.ZPerIConst;
 			ZList = new List<BaseZConst>();
 			List<AnalogChannel> analogChannels = new List<AnalogChannel>();
 			ZPerIConst zConst;
@@ -45,7 +44,7 @@ namespace Sequencer.Model
 		public ZPerIConstValues(Info retom) {
 			// Errors are logged and swallowed. With a null retom no list is built here.
 			try {
-				OutputsDataType = (int)emOutputsDataType.ZPerI;
+				OutputsDataType = (int)emBankType.ZPerIConst;
                 if (retom != null) {
 					CreateZList(retom);
                 }
@@ -121,7 +120,7 @@ namespace Sequencer.Model
 
 		public override void SetDefaultValues() {
             foreach (BaseZConst z in ZList) {
-				z._faultType = (int)emFaultType.P3F;
+				z._faultType = (int)emFaultType.ABC;
 				z._iTest = 1.0;
 				z._zTestAmp = 1.0;
 				z._zTestAngle = 0.0;
@@ -135,7 +134,7 @@ namespace Sequencer.Model
 		public override void SetDefaultValues(Info retom) {
 			CreateZList(retom);
 			foreach (BaseZConst z in ZList) {
-				z._faultType = (int)emFaultType.P3F;
+				z._faultType = (int)emFaultType.ABC;
 				z._iTest = 1.0;
 				z._zTestAmp = 1.0;
 				z._zTestAngle = 0.0;

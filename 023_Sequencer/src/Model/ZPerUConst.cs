@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using RetBase.Enums;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using System;
@@ -21,7 +20,7 @@ namespace Sequencer.Model
         /// Defaults are a three-phase fault, 100 % of the line, angle 0 and UTest 1.0.
         /// </summary>
         public ZPerUConst() : 
-            this((int)emFaultType.P3F, 100.0, 0.0, 1.0) { }
+            this((int)emFaultType.ABC, 100.0, 0.0, 1.0) { }
 
         public ZPerUConst (int flType, double zAmp, double zAngle, double uTest) {
             _faultType = flType;

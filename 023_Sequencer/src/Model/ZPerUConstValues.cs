@@ -1,7 +1,6 @@
 namespace Sequencer.Model
 {
     using RetBase;
-    using RetBase.Enums;
     using RetBase.Log;
     using QuaneDor.Info;
     using QuaneDor.Info.Base;
@@ -26,7 +25,7 @@ namespace Sequencer.Model
 		/// the copies rather than from val.
 		/// </summary>
 		public ZPerUConstValues(ZPerUConstValues val) {
-			OutputsDataType = (int)emOutputsDataType.ZPerU;
+			OutputsDataType = (int)emBankType.ZPerUConst;
 			ZList = new List<BaseZConst>();
 			List<AnalogChannel> analogChannels = new List<AnalogChannel>();
 			ZPerUConst zConst;
@@ -42,7 +41,7 @@ namespace Sequencer.Model
 		public ZPerUConstValues(Info retom) {
 			// Exceptions are logged and not rethrown. A null retom leaves the list unbuilt here.
 			try {
-				OutputsDataType = (int)emOutputsDataType.ZPerU;
+				OutputsDataType = (int)emBankType.ZPerUConst;
                 if (retom != null) {
 					CreateZList(retom);
                 }
@@ -117,7 +116,7 @@ namespace Sequencer.Model
 
 		public override void SetDefaultValues() {
             foreach (BaseZConst z in ZList) {
-				z._faultType = (int)emFaultType.P3F;
+				z._faultType = (int)emFaultType.ABC;
 				z._uTest = 1.0;
 				z._zTestAmp = 1.0;
 				z._zTestAngle = 0.0;
@@ -130,7 +129,7 @@ namespace Sequencer.Model
 		public override void SetDefaultValues(Info retom) {
 			CreateZList(retom);
 			foreach (BaseZConst z in ZList) {
-				z._faultType = (int)emFaultType.P3F;
+				z._faultType = (int)emFaultType.ABC;
 				z._uTest = 1.0;
 				z._zTestAmp = 1.0;
 				z._zTestAngle = 0.0;

@@ -20,7 +20,7 @@ namespace Sequencer.Model
         /// voltage 1.
         /// </summary>
         public ZUConst()
-            : this((int)FaultTypeEnum.ThreePhaseToGround, 1.0, 0.0, 1.0) { }
+            : this((int)emFaultType.ABC, 1.0, 0.0, 1.0) { }
 
         public ZUConst(int flType, double zAmp, double zAngle, double uTest)
         {

@@ -27,7 +27,7 @@ namespace Sequencer.Model
         {
             // Each item is copied through the ZUConst copy constructor, so the copy and the source
             // share no items.
-            OutputsDataType = (int)ProcessOutputsEnum.AnalogVoltageStable;
+            OutputsDataType = (int)emBankType.ZUConst;
             ZList = new List<BaseZConst>();
             var channels = new List<AnalogChannel>();
             foreach (var dScheme in val.ZList)
@@ -45,7 +45,7 @@ namespace Sequencer.Model
         {
             try
             {
-                OutputsDataType = (int)ProcessOutputsEnum.AnalogVoltageStable;
+                OutputsDataType = (int)emBankType.ZUConst;
                 // With a null retom, ZList stays unset. Errors are only logged, so the object is
                 // always created.
                 if (retom == null) return;
@@ -114,7 +114,7 @@ namespace Sequencer.Model
         {
             foreach (var dScheme in ZList)
             {
-                dScheme._faultType = (int)FaultTypeEnum.ThreePhaseToGround;
+                dScheme._faultType = (int)emFaultType.ABC;
                 dScheme._uTest = 1.0;
                 dScheme._zTestAmp = 1.0;
                 dScheme._zTestAngle = 0.0;
@@ -129,7 +129,7 @@ namespace Sequencer.Model
             CreateZList(retom);
             foreach (var dScheme in ZList)
             {
-                dScheme._faultType = (int)FaultTypeEnum.ThreePhaseToGround;
+                dScheme._faultType = (int)emFaultType.ABC;
                 dScheme._uTest = 1.0;
                 dScheme._zTestAmp = 1.0;
                 dScheme._zTestAngle = 0.0;

@@ -1,7 +1,5 @@
 using Sequencer.Model;
 using RetBase.Log;
-using RetBase.Config;
-using DranoVan.Comtrade;
 using QuaneDor.Info;
 using System;
 using System.Collections.Generic;
@@ -84,7 +82,7 @@ namespace Sequencer.ViewModel
                     if (RLModelValues != null && RLModelValues.Settings != null && RLModelValues.Settings.TSets != null) RLModelValues.Settings.TSets.TSC.Value = _time;
                     // Only in HARM mode is the new time pushed to the harmonic child and "Time"
                     // raised; in other modes the field changes silently and no binding sees it.
-                    if (_dataType == (int)AnalogData.HARM)
+                    if (_dataType == (int)emBankType.Harmonics)
                     {
                         if (HarmonicValues != null) HarmonicValues.Time = _time;
                         RaisePropertyChanged("Time");
@@ -250,14 +248,14 @@ namespace Sequencer.ViewModel
             {
                 switch (_dataType)
                 {
-                    case (int)AnalogData.NOMINAL: return _independentValues.Channels;
-                    case (int)AnalogData.FAULT: return _faultValues.Channels;
-                    case (int)AnalogData.ZIIZM: return _zIConstValues.Channels;
-                    case (int)AnalogData.ZIUST: return _zUConstValues.Channels;
-                    case (int)AnalogData.ZPERIIZM: return _zPerIConstValues.Channels;
-                    case (int)AnalogData.ZPERIUST: return _zPerUConstValues.Channels;
-                    case (int)AnalogData.SYMCOMP: return _symCompValues.Channels;
-                    case (int)AnalogData.LINEMODEL: return _rlModelValues.Channels;
+                    case (int)emBankType.Independent: return _independentValues.Channels;
+                    case (int)emBankType.Fault: return _faultValues.Channels;
+                    case (int)emBankType.ZIConst: return _zIConstValues.Channels;
+                    case (int)emBankType.ZUConst: return _zUConstValues.Channels;
+                    case (int)emBankType.ZPerIConst: return _zPerIConstValues.Channels;
+                    case (int)emBankType.ZPerUConst: return _zPerUConstValues.Channels;
+                    case (int)emBankType.SymComp: return _symCompValues.Channels;
+                    case (int)emBankType.RLModel: return _rlModelValues.Channels;
                     default: return NullChannels;
                 }
 
@@ -274,24 +272,24 @@ namespace Sequencer.ViewModel
             {
                 switch (_dataType)
                 {
-                    case (int)AnalogData.NOMINAL: return
+                    case (int)emBankType.Independent: return
                             _independentValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.FAULT: return _faultValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.Fault: return _faultValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.HARM: return _harmonicValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.Harmonics: return _harmonicValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.COMTRADE: return _comtradeValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, "выборки", "выборки", "выборки")).ToList();
+                    case (int)emBankType.Comtrade: return _comtradeValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, "выборки", "выборки", "выборки")).ToList();
 
-                    case (int)AnalogData.ZIIZM: return _zIConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.ZIConst: return _zIConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.ZIUST: return _zUConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.ZUConst: return _zUConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.ZPERIIZM: return _zPerIConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.ZPerIConst: return _zPerIConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.ZPERIUST: return _zPerUConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.ZPerUConst: return _zPerUConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
-                    case (int)AnalogData.LINEMODEL: return _rlModelValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+                    case (int)emBankType.RLModel: return _rlModelValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
                     // Throws if SetNullChannels failed and left NullChannels null.
                     default: return NullChannels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
@@ -379,25 +377,25 @@ namespace Sequencer.ViewModel
                 ZIConstValues.SetProcessParams(procParams);
                 // A change is announced only for the active impedance mode and only with a
                 // one-phase fault, since only then do its channels depend on these parameters.
-                if (_dataType == (int)AnalogData.ZIIZM && ZIConstValues.IsActiveOnePhaseFault)
+                if (_dataType == (int)emBankType.ZIConst && ZIConstValues.IsActiveOnePhaseFault)
                     OnChanged();
             }
             if (ZUConstValues != null)
             {
                 ZUConstValues.SetProcessParams(procParams);
-                if (_dataType == (int)AnalogData.ZIUST && ZUConstValues.IsActiveOnePhaseFault)
+                if (_dataType == (int)emBankType.ZUConst && ZUConstValues.IsActiveOnePhaseFault)
                     OnChanged();
             }
             if (ZPerIConstValues != null)
             {
                 ZPerIConstValues.SetProcessParams(procParams);
-                if (_dataType == (int)AnalogData.ZPERIIZM && ZPerIConstValues.IsActiveOnePhaseFault)
+                if (_dataType == (int)emBankType.ZPerIConst && ZPerIConstValues.IsActiveOnePhaseFault)
                     OnChanged();
             }
             if (ZPerUConstValues != null)
             {
                 ZPerUConstValues.SetProcessParams(procParams);
-                if (_dataType == (int)AnalogData.ZPERIUST && ZPerUConstValues.IsActiveOnePhaseFault)
+                if (_dataType == (int)emBankType.ZPerUConst && ZPerUConstValues.IsActiveOnePhaseFault)
                     OnChanged();
             }
         }
@@ -729,28 +727,28 @@ namespace Sequencer.ViewModel
         {
             switch (_dataType)
             {
-                case (int)AnalogData.FAULT:
+                case (int)emBankType.Fault:
                     AddFaultValuesWithTest();
                     break;
-                case (int)AnalogData.HARM:
+                case (int)emBankType.Harmonics:
                     AddHarmonicValuesWithTest();
                     break;
-                case (int)AnalogData.ZIIZM:
+                case (int)emBankType.ZIConst:
                     AddZIConstValuesWithTest();
                     break;
-                case (int)AnalogData.ZIUST:
+                case (int)emBankType.ZUConst:
                     AddZUConstValuesWithTest();
                     break;
-                case (int)AnalogData.ZPERIIZM:
+                case (int)emBankType.ZPerIConst:
                     AddZPerIConstValuesWithTest();
                     break;
-                case (int)AnalogData.ZPERIUST:
+                case (int)emBankType.ZPerUConst:
                     AddZPerUConstValuesWithTest();
                     break;
-                case (int)AnalogData.SYMCOMP:
+                case (int)emBankType.SymComp:
                     AddSymCompValuesWithTest();
                     break;
-                case (int)AnalogData.LINEMODEL:
+                case (int)emBankType.RLModel:
                     AddRLModelValuesWithTest();
                     break;
             }

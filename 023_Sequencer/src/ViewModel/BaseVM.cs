@@ -1,4 +1,5 @@
 using Sequencer.Model;
+using Sequencer.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,6 +10,7 @@ namespace Sequencer.ViewModel
     using QuaneDor.Info.Base;
     using Model;
     using Sequencer.Helpers;
+    using Sequencer.Core;
 
     /// <summary>
     /// Sequencer.ComtradeAnalogChannel view-model

@@ -1,4 +1,5 @@
 using System;
+using Sequencer.Core;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Forms;

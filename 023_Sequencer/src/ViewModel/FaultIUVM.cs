@@ -5,7 +5,6 @@ using System.Windows.Controls;
 
 using RetBase.Log;
 using QuaneDor.Info.Base;
-using Sequencer.Controls.Charts;
 using Sequencer.Core;
 using Sequencer.Helpers;
 using Sequencer.Model;
@@ -118,7 +117,7 @@ namespace Sequencer.ViewModel
             get
             {
                 // Any filter type other than None is treated as voltage.
-                if (this.Mdl.ChannelsType == FilterType.None)
+                if (this.Mdl.ChannelsType == 0)
                 {
                     return "I";
                 }
@@ -195,7 +194,7 @@ namespace Sequencer.ViewModel
         {
             get
             {
-                if (Mdl.ChannelsType == FilterType.None)
+                if (Mdl.ChannelsType == 0)
                 {
                     return Constants.cstIincrement;
                 }

@@ -1,4 +1,5 @@
 using RetBase.Log;
+using Sequencer.Core;
 using Sequencer.Helpers;
 using Sequencer.Model;
 using System;

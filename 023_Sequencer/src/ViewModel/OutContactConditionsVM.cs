@@ -1,4 +1,5 @@
 using System;
+using Sequencer.Core;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -11,9 +12,7 @@ using Sequencer.Model;
 using Sequencer.View;
 using Sequencer.ViewModel;
 using System.Windows;
-using Sequencer.StreamRead;
 using QuaneDor.Info;
-using DranoVan.Base.Method;
 
 
 namespace Sequencer.ViewModel

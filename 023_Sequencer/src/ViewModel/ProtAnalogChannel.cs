@@ -1,4 +1,3 @@
-using QuaneDor.Cavm;
 
 
 namespace Sequencer.ViewModel

@@ -251,7 +251,7 @@ namespace Sequencer.ViewModel
                 // type in line.
                 switch (sBank.AnalogValues.DataType)
                 {
-                    case AnalogDataType.Independend:
+                    case (int)emBankType.Independent:
                         // Each value moves linearly: start + (end - start) * step / StepsCount.
                         // For example, start Amp 1.0, end 5.0, StepsCount 4 and step 2 give 1 + 4
                         // * 2 / 4 = 3.0, and step 4 gives exactly the end value 5.0.
@@ -262,7 +262,7 @@ namespace Sequencer.ViewModel
                             step0.AnalogValues.IndependendValues.Channels[i].Freq = sBank.AnalogValues.IndependendValues.Channels[i].Freq + (eBank.AnalogValues.IndependendValues.Channels[i].Freq - sBank.AnalogValues.IndependendValues.Channels[i].Freq) * step / _mdl.StepsCount;
                         }
                         break;
-                    case AnalogDataType.Faults:
+                    case (int)emBankType.Fault:
                         for (int i = 0; i < step0.AnalogValues.FaultValues.FaultsList.Count; i++)
                         {
                             // Fault current and voltage are ramped separately with the same linear
@@ -279,7 +279,7 @@ namespace Sequencer.ViewModel
                         }
                         break;
 
-                    case AnalogDataType.ZIConst:
+                    case (int)emBankType.ZIConst:
                         for (int i = 0; i < step0.AnalogValues.ZIConstValues.ZList.Count; i++)
                         {
                             // Entries that are not ZIConst are left as copied from the start
@@ -297,7 +297,7 @@ namespace Sequencer.ViewModel
                         }
                         break;
 
-                    case AnalogDataType.ZUConst:
+                    case (int)emBankType.ZUConst:
                         for (int i = 0; i < step0.AnalogValues.ZUConstValues.ZList.Count; i++)
                         {
                             ZUConst z = step0.AnalogValues.ZUConstValues.ZList[i] as ZUConst;
@@ -312,7 +312,7 @@ namespace Sequencer.ViewModel
                         }
                         break;
 
-                    case AnalogDataType.ZPerIConst:
+                    case (int)emBankType.ZPerIConst:
                         for (int i = 0; i < step0.AnalogValues.ZPerIConstValues.ZList.Count; i++)
                         {
                             ZPerIConst z = step0.AnalogValues.ZPerIConstValues.ZList[i] as ZPerIConst;
@@ -325,7 +325,7 @@ namespace Sequencer.ViewModel
                         }
                         break;
 
-                    case AnalogDataType.ZPerUConst:
+                    case (int)emBankType.ZPerUConst:
                         for (int i = 0; i < step0.AnalogValues.ZPerUConstValues.ZList.Count; i++)
                         {
                             ZPerUConst z = step0.AnalogValues.ZPerUConstValues.ZList[i] as ZPerUConst;

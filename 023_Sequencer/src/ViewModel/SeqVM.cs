@@ -8,8 +8,6 @@ using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.ViewModel;
-using QuaneDor.Registry;
-using QuaneDor.Transformator;
 using DranoVan.Windows;
 using Sequencer.Core;
 using Sequencer.Helpers;
@@ -630,6 +628,8 @@ namespace Sequencer.ViewModel
                 if (_lastOpenArchiveName != value)
                 {
                     _lastOpenArchiveName = value;
+                    Sequencer.Properties.Settings.Default.LastOpenArchiveName = value;
+                    Sequencer.Properties.Settings.Default.Save();
                     RaisePropertyChanged("LastOpenArchiveName");
                 }
             }
@@ -852,6 +852,23 @@ namespace Sequencer.ViewModel
         #endregion
 
         #region IsCallFromExternalProgramm
+
+        private bool _canTestObjectCommand = true;
+        /// <summary>
+        /// Команда объекта испытаний доступна только при самостоятельном запуске
+        /// </summary>
+        public bool CanTestObjectCommand
+        {
+            get { return _canTestObjectCommand; }
+            set
+            {
+                if (_canTestObjectCommand != value)
+                {
+                    _canTestObjectCommand = value;
+                    RaisePropertyChanged("CanTestObjectCommand");
+                }
+            }
+        }
 
         public bool IsCallFromExternalProgramm
         {
@@ -1208,6 +1225,8 @@ namespace Sequencer.ViewModel
                 if (_archiveName != value)
                 {
                     _archiveName = value;
+                    if (!string.IsNullOrEmpty(value))
+                        LastOpenArchiveName = value;
                     RaisePropertyChanged("ProgTitle");
                     RaisePropertyChanged("ArchiveName");
                 }
@@ -1619,10 +1638,10 @@ namespace Sequencer.ViewModel
             sg.Name = info.Name;
             switch (info.SourceType)
             {
-                case SourceTypeEnum.Independent:
+                case SourceTypeEnum.Current:
                     sg.iutype = TransPotokStructure.Signal.IUtype.Current;
                     break;
-                case SourceTypeEnum.SeowedOnSource1:
+                case SourceTypeEnum.Voltage:
                     sg.iutype = TransPotokStructure.Signal.IUtype.Voltage;
                     break;
                 default:
@@ -1655,10 +1674,10 @@ namespace Sequencer.ViewModel
             sg.Name = ch.Name;
             switch (ch.Type)
             {
-                case (int)AnalogChannelVM.eType.CURRENT:
+                case (int)emAnalogChannelSourceType.Current:
                     sg.iutype = TransPotokStructure.Signal.IUtype.Current;
                     break;
-                case (int)AnalogChannelVM.eType.VOLTAGE:
+                case (int)emAnalogChannelSourceType.Voltage:
                     sg.iutype = TransPotokStructure.Signal.IUtype.Voltage;
                     break;
                 default:
@@ -2291,17 +2310,17 @@ namespace Sequencer.ViewModel
             {
                 switch (e.InfoChangeType)
                 {
-                    case InfoChangeEventEnum.ChangeLocation:
-                    case InfoChangeEventEnum.ChangeLocationWizIndex:
+                    case InfoChangeEventEnum.WorkingRetomPropertyChange:
+                    case InfoChangeEventEnum.Settings:
                         _isNeedCreatNewArchive = true;
                         break;
-                    case InfoChangeEventEnum.New:
+                    case InfoChangeEventEnum.WorkingRetomsCollectionChange:
                         _isNeedCreatNewArchive = true;
                         break;
-                    case InfoChangeEventEnum.Remove:
+                    case InfoChangeEventEnum.AssociatedRetomsCollectionChange:
                         _isNeedCreatNewArchive = true;
                         break;
-                    case InfoChangeEventEnum.Replase:
+                    case InfoChangeEventEnum.ChangeHardwareState:
                         _isNeedCreatNewArchive = true;
                         break;
                 }
@@ -2311,13 +2330,13 @@ namespace Sequencer.ViewModel
             {
                 switch (e.InfoChangeType)
                 {
-                    case InfoChangeEventEnum.ChangeNameAnalogIFace:
+                    case InfoChangeEventEnum.VirtualAnalogOutputsCollectionChange:
                         ResetAnalogChannelNamesFromRetom(e);
                         break;
-                    case InfoChangeEventEnum.ChangeNameBinaryIFace:
+                    case InfoChangeEventEnum.VirtualDigitalOutputsCollectionChange:
                         ResetBinaryOutputChannelNamesFromRetom(e);
                         break;
-                    case InfoChangeEventEnum.ChangeNameDiscretIFace:
+                    case InfoChangeEventEnum.VirtualDigitalInputsCollectionChange:
                         ResetBinaryInputChannelNamesFromRetom(e);
                         break;
                     default:
@@ -2336,7 +2355,7 @@ namespace Sequencer.ViewModel
             if ((_banks == null) || (_banks.BanksList == null) || (_banks.BanksList.Count < 1))
                 return;
 
-            IEnumerable<BankVM> sineBanks = _banks.BanksList.Where(bk => (bk.Type == (int)BankSwitching.BankType.SINE) || (bk.Type == (int)BankSwitching.BankType.SYNC_SINE));
+            IEnumerable<BankVM> sineBanks = _banks.BanksList.Where(bk => (bk.Type == (int)emBankType.Independent) || (bk.Type == (int)emBankType.RLModel));
             foreach (BankVM bk in sineBanks)
             {
                 bk.RecalcRMSValues();
@@ -2368,7 +2387,7 @@ namespace Sequencer.ViewModel
                 // routed to OnInfoChanged.
                 _retomInfo = _retomForArchive;
                 _retomInfo.InfoChangeEvent += new EventHandler<InfoEventArgs>(OnInfoChanged);
-                IsEnabledSelectSwitchBankIndex = RetomConfig.IsEnabledSelectSwitchBankIndex(_retomForArchive);
+                IsEnabledSelectSwitchBankIndex = _retomForArchive.WorkingRetoms.All(r => new RetomConfig(r).IsEnabledSelectSwitchBankIndex);
                 // Advanced mode survives loading only when the hardware supports selecting the
                 // next bank.
                 IsAdvancedSeqMode = IsEnabledSelectSwitchBankIndex && mdl.IsAdvancedMode;
@@ -3366,15 +3385,15 @@ namespace Sequencer.ViewModel
         {
             if ((_retomInfo.WorkingRetoms == null) || (_retomInfo.WorkingRetoms.Count < 1))
             {
-                IsAdvancedMode = false;
+                IsAdvancedSeqMode = false;
                 return;
             }
 
             if (e.InfoChangeType == InfoChangeEventEnum.ChangeHardwareState)
             {
-                IsEnabledSelectSwitchBankIndex = RetomConfig.IsEnabledSelectSwitchBankIndex(_retomInfo);
-                if (!IsEnabledSelectSwitchBankIndex && IsAdvancedMode)
-                    IsAdvancedMode = false;
+                IsEnabledSelectSwitchBankIndex = _retomInfo.WorkingRetoms.All(r => new RetomConfig(r).IsEnabledSelectSwitchBankIndex);
+                if (!IsEnabledSelectSwitchBankIndex && IsAdvancedSeqMode)
+                    IsAdvancedSeqMode = false;
             }                
         }
         #endregion

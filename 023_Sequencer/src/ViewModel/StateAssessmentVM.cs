@@ -461,10 +461,10 @@ namespace Sequencer.ViewModel
                         if (statesBefore.Count > 1) statesOfInterval.Insert(0, statesBefore.Last());
 
                         // An interval with no recorded states counts as passed.
-                        if (statesOfInterval.Count < 1) resOfCycles.Add((int)Common.YesOrNo.Yes);
+                        if (statesOfInterval.Count < 1) resOfCycles.Add((int)emAssessmentResultType.Success);
                         else if (statesOfInterval.Count < 2)
                         {
-                            resOfCycles.Add(IsStatusSuccess(statesOfInterval[0].Status) ? (int)Common.YesOrNo.Yes : (int)Common.YesOrNo.No);
+                            resOfCycles.Add(IsStatusSuccess(statesOfInterval[0].Status) ? (int)emAssessmentResultType.Success : (int)emAssessmentResultType.Failed);
                         }
                         else
                         {
@@ -476,7 +476,7 @@ namespace Sequencer.ViewModel
                             // there is nothing to check and the cycle passes.
                             double timeMax = EventsFromResult.EventsList[range.Item1].Time + IgnoreTimeFromStart;
                             double timeMin = EventsFromResult.EventsList[range.Item2].Time - IgnoreTimeFromStop;
-                            if (timeMax > timeMin) resOfCycles.Add((int)Common.YesOrNo.Yes);
+                            if (timeMax > timeMin) resOfCycles.Add((int)emAssessmentResultType.Success);
                             else
                             {
                                 ContactsStateFromEvent prevState = statesOfInterval[0];
@@ -490,21 +490,21 @@ namespace Sequencer.ViewModel
                                     {
                                         if ((prevState != null) && (!IsStatusSuccess(prevState.Status)))
                                         {
-                                            resOfCycles.Add((int)Common.YesOrNo.No);
+                                            resOfCycles.Add((int)emAssessmentResultType.Failed);
                                             break;
                                         }
                                         else
                                         {
                                             if (st.Time > timeMin)
                                             {
-                                                resOfCycles.Add((int)Common.YesOrNo.Yes);
+                                                resOfCycles.Add((int)emAssessmentResultType.Success);
                                                 break;
                                             }
                                             else
                                             {
                                                 if (!IsStatusSuccess(st.Status))
                                                 {
-                                                    resOfCycles.Add((int)Common.YesOrNo.No);
+                                                    resOfCycles.Add((int)emAssessmentResultType.Failed);
                                                     break;
                                                 }
                                             }
@@ -518,7 +518,7 @@ namespace Sequencer.ViewModel
                                 // The loop adds at most one entry per range; if none was added for
                                 // this range, every checked state passed.
                                 if (resOfCycles.Count <= _analysingIdexRanges.IndexOf(range))
-                                    resOfCycles.Add((int)Common.YesOrNo.Yes);
+                                    resOfCycles.Add((int)emAssessmentResultType.Success);
                             }
                         }
                     }

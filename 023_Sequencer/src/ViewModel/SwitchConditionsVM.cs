@@ -1,4 +1,5 @@
 using System;
+using Sequencer.Core;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -7,7 +8,6 @@ using System.Windows;
 using Sequencer.Helpers;
 using Sequencer.Model;
 using Sequencer.View;
-using Sequencer.ViewModel.Banks;
 using QuaneDor;
 using QuaneDor.Info;
 using RetBase.Log;

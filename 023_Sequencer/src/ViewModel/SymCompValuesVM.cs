@@ -192,14 +192,14 @@ namespace Sequencer.ViewModel
         /// Загрузка названий каналов из модели Syrefen.
         /// </summary>
         /// <param name="vCh">аналоговый канал модели Syrefen.</param>
-        public void ResetAnalogChannelNamesFromSyrefen(VirtualAnalogOutputInfo vCh)
+        public void ResetAnalogChannelNamesFromRetom(VirtualAnalogOutputInfo vCh)
         {
             try
             {
                 // The channel is found by the position of vCh in the Syrefen output list. This
                 // assumes Channels, sorted by Index, lines up one-to-one with that list. A vCh not
                 // in the list gives -1, which throws and is only logged.
-                _channels[_mdl.Syrefen.VirtualAnalogOutputChanels.IndexOf(vCh)].Name = vCh.Name;
+                _channels[_mdl.Retom.VirtualAnalogOutputChanels.IndexOf(vCh)].Name = vCh.Name;
             }
             catch (Exception ex)
             {

@@ -1,4 +1,3 @@
-using Ralvevel.Model.Helpers;
 using Sequencer.Model;
 
 namespace Sequencer.ViewModel

@@ -3,17 +3,13 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
-using Ralvevel.Frameworks.Retom.Outline;
-using Ralvevel.Model.Helpers;
 using Ralvevel.Frameworks.Relay.Text;
 using System.Windows.Documents;
 using Helpers = Sequencer.Helpers;
 using Model = Sequencer.Model;
 using Sequencer.Core;
 using Sequencer.Helpers;
-using Sequencer.HelpersView;
 using System;
-using TM = Ralvevel.TextManager;       
 
 namespace Sequencer.ViewModel
 {

@@ -88,7 +88,7 @@ namespace Sequencer.ViewModel.RLModel
             get { return this._value; }
             // Changed is raised only when the value really changes, so assigning the same number
             // never writes to the model.
-            set { if (this._value != value) { this._value = value; RaisePropertyChanged("Value"); OnChanged(this); }}
+            set { if (this._value != value) { this._value = value; RaisePropertyChanged("Value"); OnChanged(this, null); }}
         }
 
         /// <summary> Минимально возможное значение параметра </summary>

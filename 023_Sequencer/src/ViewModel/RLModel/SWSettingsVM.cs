@@ -1,13 +1,8 @@
 using System.Windows;
-using Ralvevel.Frameworks.Retom.Outline;
-using Ralvevel.Model.Helpers;
-using RetPC.Communication;
 using Sequencer.Core;
 using Sequencer.Helpers;
-using Sequencer.HelpersView;
 using Sequencer.Model;
 using Sequencer.Model.RLModel;
-using Constants = Sequencer.Model.Constants;
 
 
 namespace Sequencer.ViewModel.RLModel

@@ -56,7 +56,7 @@ namespace Sequencer.ViewModel.RLModel
                     if (this.FaultSets != null) this.FaultSets.ModelType = this._mdl.Model;
 
                     RaisePropertyChanged("IsVisibledZf");
-                    base.OnChanged(this);
+                    base.OnChanged(this, null);
                     RaisePropertyChanged("ModelType");
                 }
             }

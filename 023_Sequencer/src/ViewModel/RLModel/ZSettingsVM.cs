@@ -1,15 +1,8 @@
 using System.ComponentModel;
 using System.Windows;
-using Ralvevel.Frameworks.Retom.Outline;
-using Ralvevel.Model.Helpers;
-using RetPC.Communication;
 using Sequencer.Core;
 using Sequencer.Helpers;
-using Sequencer.HelpersView;
 using Sequencer.Model;
-using Constants = Sequencer.Model.Constants;
-using Minoli = Ralvevel.Frameworks.Retom.Outline.Outline.Container;
-using Minols = Sequencer.Model.Outline.Outline.Minols;
 
 
 namespace Sequencer.ViewModel.RLModel

@@ -1,12 +1,8 @@
 using System.Windows;
-using Ralvevel.Frameworks.Retom.Outline;
-using Ralvevel.Model.Helpers;
 using Sequencer.Core;
 using Sequencer.Helpers;
-using Sequencer.HelpersView;
 using Sequencer.Model;
 
-using Constants = Sequencer.Model.Constants;
 
 
 namespace Sequencer.ViewModel.RLModel

@@ -36,21 +36,21 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     public TimeAssessmentsVM TimeAssessments { get; private set; }
 
     /// <summary>
-    /// An empty list leaves TimeAssessments null and the state Invalid. Any later reader of
+    /// An empty list leaves TimeAssessments null and the state Empty. Any later reader of
     /// TimeAssessments must allow for that.
     /// </summary>
     private void SetTimes(TimeAssessmentsVM times)
     {
       if (times.Assessments.Count == 0)
       {
-        this.SetState(ResultState.Invalid, (LocalString) null);
+        this.SetState(ResultState.Empty, (LocalString) null);
       }
       else
       {
         this.TimeAssessments = times;
-        // Only an explicit false makes the result Unverified. A null IsResOk counts as passed, so
-        // results [true, null] give Verified.
-        this.SetState(times.Assessments.Any<TimeAssessmentVM>((Func<TimeAssessmentVM, bool>) (x => x.IsResOk == (bool?) false)) ? ResultState.Unverified : ResultState.Verified, (LocalString) null);
+        // Only a failed assessment (0) makes the result NotOK. No result (-1) counts as passed, so
+        // results [1, -1] give OK.
+        this.SetState(times.Assessments.Any<TimeAssessmentVM>((Func<TimeAssessmentVM, bool>) (x => x.IsResOk == (int)global::Sequencer.emAssessmentResultType.Failed)) ? ResultState.NotOK : ResultState.OK, (LocalString) null);
       }
     }
   }
@@ -297,8 +297,8 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       if (!(xmlValue.Name.LocalName == "ResultSequencer"))
         return (ResultSequencerBase) null;
       XAttribute xattribute = xmlValue.Attribute((XName) "State");
-      // A missing State attribute means Invalid. Any present value must convert to ResultState.
-      return new ResultSequencerBase(xattribute == null ? ResultState.Invalid : ConvertionHelper.ConvertTo<ResultState>((object) xattribute, false, (CultureInfo) null), (LocalString) null, (LocalString) null);
+      // A missing State attribute means Empty. Any present value must convert to ResultState.
+      return new ResultSequencerBase(xattribute == null ? ResultState.Empty : ConvertionHelper.ConvertTo<ResultState>((object) xattribute, false, (CultureInfo) null), (LocalString) null, (LocalString) null);
     }
 
     public override XElement ConvertGenericToXml(ResultSequencerBase result)
@@ -310,7 +310,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       XElement xelement = new XElement((XName) "ResultSequencer");
       // The State attribute is written only when a state exists, so a missing attribute reads back
-      // as Invalid.
+      // as Empty.
       if (result.IsValid.HasValue)
         xelement.Add((object) new XAttribute((XName) "State", (object) ConvertionHelper.ConvertToString((object) result.ResultState, false, (CultureInfo) null)));
       return xelement;
@@ -339,13 +339,13 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       StateAssessmentVM[] states = state.Where(x => x.IsContactsSelect == true).ToArray<StateAssessmentVM>();
       if (states.Length == 0)
       {
-        this.SetState(ResultState.Invalid, (LocalString) null);
+        this.SetState(ResultState.Empty, (LocalString) null);
       }
       else
       {
         this.StateAssessments = states;
-        // As with times, a null Res counts as passed. Only an explicit false gives Unverified.
-        this.SetState(states.Any<StateAssessmentVM>((Func<StateAssessmentVM, bool>) (x => x.Res == (bool?) false)) ? ResultState.Unverified : ResultState.Verified, (LocalString) null);
+        // As with times, no result (-1) counts as passed. Only a failed assessment (0) gives NotOK.
+        this.SetState(states.Any<StateAssessmentVM>((Func<StateAssessmentVM, bool>) (x => x.Res == (int)global::Sequencer.emAssessmentResultType.Failed)) ? ResultState.NotOK : ResultState.OK, (LocalString) null);
       }
     }
   }

@@ -3,7 +3,6 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 	using System.Collections.Generic;
 	using System.Windows;
 	using System.Windows.Documents;
-	using Ralvevel.Frameworks.Relay.BaseLocalization;
 	using Ralvevel.Frameworks.Relay.Globalization;
 	using Ralvevel.Frameworks.Relay.Models.Results;
 	using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -75,8 +74,8 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 		/// </summary>
 		private static Dictionary<string, LocalStringData> ResultSequencerBaseHeaderBindingDictionary() {
 			return new Dictionary<string, LocalStringData> {
-				{ "p:D", new LocalStringData(Common.Description()) },
-				{ "p:Res", new LocalStringData(Tests.Result()) },
+				{ "p:D", new LocalStringData(BaseLocalization.Common.Description()) },
+				{ "p:Res", new LocalStringData(BaseLocalization.Tests.Result()) },
 			};
 		}
 
@@ -99,7 +98,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 			// This cell is left empty so the results caption sits above the result column rather
 			// than the name column.
 			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell("", 1, 1, TextAlignment.Center));
-			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(Tests.Results().GetValue(), 1, 1, TextAlignment.Center));
+			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(BaseLocalization.Tests.Results().GetValue(), 1, 1, TextAlignment.Center));
 			return new RichFormatedText(FlowDocumentHelper.GenerateRtfDocument(table));
 		}
 
@@ -136,8 +135,8 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 
 		private static Dictionary<string, LocalStringData> ResultSequencerStateHeaderBindingDictionary() {
 			return new Dictionary<string, LocalStringData> {
-				{ "p:D", new LocalStringData(Common.Description()) },
-				{ "p:Res", new LocalStringData(Tests.Result()) },
+				{ "p:D", new LocalStringData(BaseLocalization.Common.Description()) },
+				{ "p:Res", new LocalStringData(BaseLocalization.Tests.Result()) },
 			};
 		}
 
@@ -156,8 +155,8 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 
 		private static Dictionary<string, LocalStringData> ResultSequencerStateBodyBindingDictionary() {
 			return new Dictionary<string, LocalStringData> {
-				{ "p:D", new LocalStringData(Common.Description()) },
-				{ "p:Res", new LocalStringData(Tests.Result()) },
+				{ "p:D", new LocalStringData(BaseLocalization.Common.Description()) },
+				{ "p:Res", new LocalStringData(BaseLocalization.Tests.Result()) },
 			};
 		}
 
@@ -181,10 +180,10 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 			TableRow tableRow2 = new TableRow();
 			tableRowGroup.Rows.Add(tableRow2);
 			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell("", 1, 1, TextAlignment.Center));
-			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(Tests.Setting().GetValue(), 1, 1, TextAlignment.Center));
-			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(Tests.Measurment().GetValue(), 1, 1, TextAlignment.Center));
-			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(Tolerance.Deviation().GetValue(), 1, 1, TextAlignment.Center));
-			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(Tests.Results().GetValue(), 1, 1, TextAlignment.Center));
+			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(BaseLocalization.Tests.Setting().GetValue(), 1, 1, TextAlignment.Center));
+			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(BaseLocalization.Tests.Measurment().GetValue(), 1, 1, TextAlignment.Center));
+			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(BaseLocalization.Tolerance.Deviation().GetValue(), 1, 1, TextAlignment.Center));
+			tableRow2.Cells.Add(FlowDocumentHelper.Create.HeadCell(BaseLocalization.Tests.Results().GetValue(), 1, 1, TextAlignment.Center));
 
 			return new RichFormatedText(FlowDocumentHelper.GenerateRtfDocument(table));
 		}
@@ -232,8 +231,8 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 
 		private static Dictionary<string, LocalStringData> ResultSequencerTimeHeaderBindingDictionary() {
 			return new Dictionary<string, LocalStringData> {
-				{ "p:D", new LocalStringData(Common.Description()) },
-				{ "p:Res", new LocalStringData(Tests.Result()) },
+				{ "p:D", new LocalStringData(BaseLocalization.Common.Description()) },
+				{ "p:Res", new LocalStringData(BaseLocalization.Tests.Result()) },
 			};
 		}
 
@@ -265,11 +264,11 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 		/// </summary>
 		private static Dictionary<string, LocalStringData> ResultSequencerTimeBodyBindingDictionary() {
 			return new Dictionary<string, LocalStringData> {
-				{ "p:D", new LocalStringData(Common.Description()) },
-				{ "p:Set", new LocalStringData(Tests.Setting()) },
-				{ "p:Val", new LocalStringData(Common.Value()) },
-				{ "p:Dev", new LocalStringData(Tolerance.Deviation()) },
-				{ "p:Res", new LocalStringData(Tests.Result()) },
+				{ "p:D", new LocalStringData(BaseLocalization.Common.Description()) },
+				{ "p:Set", new LocalStringData(BaseLocalization.Tests.Setting()) },
+				{ "p:Val", new LocalStringData(BaseLocalization.Common.Value()) },
+				{ "p:Dev", new LocalStringData(BaseLocalization.Tolerance.Deviation()) },
+				{ "p:Res", new LocalStringData(BaseLocalization.Tests.Result()) },
 			};
 		}
 

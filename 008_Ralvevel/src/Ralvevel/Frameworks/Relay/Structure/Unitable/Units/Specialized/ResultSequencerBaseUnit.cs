@@ -1,5 +1,4 @@
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.BaseLocalization;
 using Ralvevel.Frameworks.Relay.Models.SequencerPresentation;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Markup;
@@ -14,7 +13,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 	/// Результат, который содержит <see cref="ResultSequencerBase"/>
 	/// </summary>
 	[Export(typeof(Node))]
-	public class ResultSequencerBaseUnit : ResultUnitBase<ResultSequencerBase>
+	public class ResultSequencerBaseUnit : ResultUnitBase<ResultSequencerBase>, IResultExtendedUnit
 	{
 		/// <summary>
 		/// конструктор
@@ -31,7 +30,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 										bool isActive = true,
 										ResultSequencerBase data = null)
 			: base(	id,
-					description ?? Unit.Result.SequencerBase(),
+					description ?? BaseLocalization.Unit.Result.SequencerBase(),
 					descriptionExtended,
 					isActive,
 					data) { }
@@ -70,11 +69,11 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 			// added in this order. Unlike the state and time units, no per-assessment data is used
 			// here.
 			var result = new Section();
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Block, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Block].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Header, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Header].GetDisplayData()));
 			// Null is passed as the binding context, so the sub-block template can bind only to
 			// this unit's own values.
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.SubBlock, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.SubBlock].GetDisplayData()));
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.FailureMessage, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.FailureMessage].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Body, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Body].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Footer, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Footer].GetDisplayData()));
 
 			return result;
 		}

@@ -1,5 +1,4 @@
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.BaseLocalization;
 using Ralvevel.Frameworks.Relay.Models.SequencerPresentation;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Markup;
@@ -15,7 +14,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 	/// Результат, который содержит <see cref="ResultSequencerState"/>
 	/// </summary>
 	[Export(typeof(Node))]
-	public class ResultSequencerStateUnit : ResultUnitBase<ResultSequencerState>
+	public class ResultSequencerStateUnit : ResultUnitBase<ResultSequencerState>, IResultExtendedUnit
 	{
 		/// <summary>
 		/// конструктор
@@ -32,7 +31,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 										bool isActive = true,
 										ResultSequencerState data = null)
 			: base(	id,
-					description ?? Unit.Result.SequencerState(),
+					description ?? BaseLocalization.Unit.Result.SequencerState(),
 					descriptionExtended,
 					isActive,
                     data) { }
@@ -76,15 +75,15 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 			// Sections are added in this order: header, one sub-block per state assessment, then
 			// the failure message.
 			var result = new Section();
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Block, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Block].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Header, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Header].GetDisplayData()));
             
             // The template is fetched once outside the loop and reused for each assessment.
-            string assessmentTemplate = MarkupTemplateManager.Template.Block[UnitableMarkupEnum.SubBlock].GetDisplayData();
+            string assessmentTemplate = MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Body].GetDisplayData();
             // With no state assessments, only the header and the failure message are produced.
             foreach (var assessment in ValueOut.Data.StateAssessments)
-                Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.SubBlock, this, assessment, assessmentTemplate));
+                Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Body, this, assessment, assessmentTemplate));
 
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.FailureMessage, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.FailureMessage].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Footer, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Footer].GetDisplayData()));
 
 			return result;
 		}

@@ -1,5 +1,4 @@
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.BaseLocalization;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.SequencerPresentation;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -16,7 +15,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 	/// Результат, который содержит <see cref="ResultSequencerTime"/>
 	/// </summary>
 	[Export(typeof(Node))]
-	public class ResultSequencerTimeUnit : ResultUnitMeasurableBase<ResultSequencerTime>
+	public class ResultSequencerTimeUnit : ResultUnitMeasurableBase<ResultSequencerTime>, IResultExtendedUnit
 	{
 		/// <summary>
 		/// конструктор
@@ -33,7 +32,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 										bool isActive = true,
 										ResultSequencerTime data = null)
 			: base(	id,
-					description ?? Unit.Result.SequencerTime(),
+					description ?? BaseLocalization.Unit.Result.SequencerTime(),
 					descriptionExtended,
 					Measure.Second,
 					isActive,
@@ -78,16 +77,16 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 			// The protocol section holds the header block, then one sub-block for each time
 			// assessment, then the failure message, in that order.
 			var result = new Section();
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Block, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Block].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Header, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Header].GetDisplayData()));
 
             // The sub-block template is read once and applied to every assessment.
-            string assessmentTemplate = MarkupTemplateManager.Template.Block[UnitableMarkupEnum.SubBlock].GetDisplayData();
+            string assessmentTemplate = MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Body].GetDisplayData();
 			// This relies on CoerceSetData never leaving the data null; an empty assessment list
 			// just adds no sub-blocks.
 			foreach (var assessment in ValueOut.Data.TimeAssessments.Assessments)
-				Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.SubBlock, this, assessment, assessmentTemplate));
+				Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Body, this, assessment, assessmentTemplate));
 
-			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.FailureMessage, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.FailureMessage].GetDisplayData()));
+			Protocol.InsertBlockFromMarkup(result, Protocol.ApplyBinders(UnitableMarkupEnum.Footer, this, null, MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Footer].GetDisplayData()));
 
 			return result;
 		}

@@ -1,5 +1,4 @@
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.BaseLocalization;
 using Ralvevel.Frameworks.Relay.Models.SequencerPresentation;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using System.ComponentModel.Composition;
@@ -27,7 +26,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 										bool isActive = true,
 										SequencerData data = null)
 			: base(	id ?? "Settings",
-					description ?? Common.Tuning(),
+					description ?? BaseLocalization.Common.Tuning(),
 					descriptionExtended,
 					isActive,
 					data) { }

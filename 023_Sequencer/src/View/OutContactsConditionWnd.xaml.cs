@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace Sequencer.View
+{
+    public partial class OutContactsConditionWnd : Window
+    {
+        public OutContactsConditionWnd()
+        {
+            InitializeComponent();
+        }
+    }
+}
