@@ -18,7 +18,7 @@ namespace SydaLor
 	/// </summary>
 	[System.ComponentModel.Description("Sequencer")]
 	[Export(typeof(Node))]
-	public class SequencerTest : TestContainer
+	public class SequencerTest : TestContainer, IUniversalTestContainer
 	{
 		/// <summary>
 		/// Выполнение последовательности.
