@@ -8,6 +8,7 @@ namespace DranoVan.Tests
 {
     /// <summary>
     /// The two ends of the programs' pipe: a started program (client) and the shell (server).
+    /// The server end is closed first: closing it just after its client left races its re-listen.
     /// </summary>
     public class BasePoolTests
     {
@@ -15,8 +16,9 @@ namespace DranoVan.Tests
         public void ClientReadsAndSetsAdvancedModeAndSendsConfigToServer()
         {
             string guid = "DranoVanTest_" + Guid.NewGuid().ToString("N");
-            using (var server = new BasePool(false, guid))
+            var server = new BasePool(false, guid);
             using (var client = new BasePool(guid))
+            using (server)
             {
                 Assert.True(client.IsConnected);
 
@@ -43,8 +45,9 @@ namespace DranoVan.Tests
         public void ServerRefusesConfigWhenAccessIsDenied()
         {
             string guid = "DranoVanTest_" + Guid.NewGuid().ToString("N");
-            using (var server = new BasePool(false, guid))
+            var server = new BasePool(false, guid);
             using (var client = new BasePool(guid))
+            using (server)
             {
                 bool applied = false;
                 server.SetRetomConfigCheckAccess = pool => false;

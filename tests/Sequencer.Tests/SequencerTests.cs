@@ -125,7 +125,7 @@ namespace Sequencer.Tests
         }
 
         [Fact]
-        public void SequenceRunsOnStandInDevice()
+        public void SequenceRunOnStandInGivesEventsAndStates()
         {
             Retom retom;
             Info info = NewInfo(out retom);
@@ -133,60 +133,60 @@ namespace Sequencer.Tests
             Seq seq = NewSeq(info);
             for (int i = 0; i < 3; i++)
                 seq.Banks.BanksList[i].Time = 0.05;
+            // the fault bank closes output 1 (index 0) 20 ms after its start; output 2 is listed but off
+            var cond = new OutContactCondition(0, (int)emOutContConditionType.FromStartBank) { Retom = info, Delay = 0.02 };
+            cond.AllOutContacts.AddRange(new[] { new OutContact(0), new OutContact(1, 0, false) });
+            seq.Banks.BanksList[1].OutContactsConditions.Conditions.Add(cond);
             Dictionary<int, int> bankIndexes;
-            // the program as SeqVM.Start sends it: Root -> Process(parameters, banks); banks first
+            // the program as Seq.GetRetomXElement builds it for SeqVM.Start (its MessageBox keeps it from loading here)
             XElement banksXml = seq.Banks.GetRetomXElement(retom, false, out bankIndexes);
-            string program = new XElement("Root", new XElement("Process",
-                seq.ProcParams.GetRetomXElement(retom, false, bankIndexes), banksXml)).ToString();
+            string program = new XElement("Root", new XAttribute("RetomType", retom.Type), new XAttribute("RetomSN", retom.RetomSN),
+                new XElement("Process", seq.ProcParams.GetRetomXElement(retom, false, bankIndexes), banksXml)).ToString();
             info.Client = new ShellLink();
             try
             {
                 var banks = new List<int>();
+                var results = new List<string>();
                 var done = new System.Threading.AutoResetEvent(false);
                 var stopped = new System.Threading.ManualResetEventSlim();
-                retom.Driver.CurrentBankChangeEvent += (s, e) => banks.Add(e.Index);
-                retom.Driver.StopEvent += (s, e) => stopped.Set();
+                // SeqVM's handlers: the device reports ready -> start; events are collected; stop ends
+                info.MasterSlaveSyncEvent += (s, e) => { foreach (Retom r in info.WorkingRetoms) r.Driver.SendSequencerBanks_Start(); };
+                info.EventResult += (s, e) => results.Add(e.Result);
+                info.CurrentBankChangeEvent += (s, e) => banks.Add(e.Index);
+                info.StopEvent += (s, e) => stopped.Set();
                 Assert.True(info.RetomCommands.ConnectCommand(c => done.Set()));
                 Assert.True(done.WaitOne(5000));
                 Assert.True(info.RetomCommands.PowerOnCommand(c => done.Set()));
                 Assert.True(done.WaitOne(5000));
 
-                Assert.True(retom.Driver.SendSequencerBanks_Programm(true, program, () => done.Set()));
-                Assert.True(done.WaitOne(5000));
-                Assert.True(retom.Driver.SendSequencerBanks_Start());
+                Assert.True(retom.Driver.SendSequencerBanks_Programm(true, program));
                 Assert.True(stopped.Wait(5000));
                 Assert.Equal(new[] { 0, 1, 2 }, banks);
+
+                // SeqVM.CreateResultsXElement: Result -> Retom(Number) -> Events, per device report
+                XElement report = XDocument.Parse(results.Single()).Root;
+                var device = new XElement(report.Element("Retom"));
+                device.Add(new XElement(report.Element("Events")));
+                var result = new XElement("Result", device);
+                var events = new RetomEvents(result, info);
+                Banks ran = seq.Banks.LoadFromEvents(events);
+                var states = new ContactsStatesFromEvents();
+                Assert.True(states.LoadInContactsFromEvents(info, events));
+
+                Assert.Equal(new[] { 0.05, 0.05, 0.05 }, ran.BanksList.Select(b => Math.Round(b.Time, 6)));
+                Assert.Equal((int)emBankType.Fault, ran.BanksList[1].Type);
+                Assert.True(events.EventsList.Last().IsStopProcess);
+                Assert.Equal(new[] { 0.07, 0.1 }, states.ContStates.Select(st => Math.Round(st.Time, 6)));
+                Assert.True(states.ContStates[0].Status[0]);
+                Assert.False(states.ContStates[0].Status[1]);
+                Assert.False(states.ContStates[1].Status[0]);
+                Assert.Equal(1, events.EventsList.First(ev => ev.IsInContacts).BankIndex);
             }
             finally
             {
                 info.Client = null;
                 retom.DriverDisconnect();
             }
-        }
-
-        [Fact]
-        public void DeviceEventsGiveBankTimes()
-        {
-            Retom retom;
-            Info info = NewInfo(out retom);
-            Seq seq = NewSeq(info);
-            var result = new XElement("Result",
-                new XElement("Retom", new XAttribute("Number", retom.RetomSN),
-                    new XElement("Events", new XAttribute("InContactsCount", 16), new XAttribute("OutContactsCount", 8),
-                        new XElement("Event", new XAttribute("Type", 16), new XAttribute("Time", "0"), new XAttribute("NumBank", 0)),
-                        new XElement("Event", new XAttribute("Type", 0), new XAttribute("Time", "0.05"), new XAttribute("Status", "1")),
-                        new XElement("Event", new XAttribute("Type", 16), new XAttribute("Time", "0.1"), new XAttribute("NumBank", 1)),
-                        new XElement("Event", new XAttribute("Type", 16), new XAttribute("Time", "0.3"), new XAttribute("NumBank", 2)),
-                        new XElement("Event", new XAttribute("Type", 15), new XAttribute("Time", "0.6")))));
-
-            var events = new RetomEvents(result, info);
-            Banks done = seq.Banks.LoadFromEvents(events);
-
-            Assert.Equal(5, events.EventsList.Count);
-            Assert.True(events.EventsList[1].InContactsBitArray[0]);
-            Assert.Equal(new[] { 0.1, 0.2, 0.3 }, done.BanksList.Select(b => Math.Round(b.Time, 6)));
-            Assert.Equal((int)emBankType.Fault, done.BanksList[1].Type);
-
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using RetBase.Log;
 using RetBase.NotifyPropertyChanged;
+using RetBase.Threading;
 using RetBase.Tools;
 using DranoVan.RetomConfig.View;
 using DranoVan.Threading.Communication.Server;
@@ -73,6 +75,7 @@ namespace DranoVan.Windows
 
         private readonly MainWindowModel _model;
         private MessageServer _pool;
+        private readonly List<MessageServer> _servers = new List<MessageServer>();
         private readonly TestProgressBar _progressBar = new TestProgressBar();
 
         private bool _isRetomRunning;
@@ -135,7 +138,8 @@ namespace DranoVan.Windows
 
         /// <summary>
         /// "ServerID=guid" joins the shell's pipe as a client and takes the device configuration
-        /// from it; without it this program is the shell and opens the server itself.
+        /// from it; without it this program is the shell and opens the server itself, one instance
+        /// of the pipe for each program it may serve at once (Constants.NumThreads).
         /// </summary>
         private void ConnectToServer()
         {
@@ -144,6 +148,7 @@ namespace DranoVan.Windows
             if (!string.IsNullOrEmpty(serverId))
             {
                 _pool = new MessageServer(true, serverId);
+                _servers.Add(_pool);
                 if (_pool.IsConnected)
                 {
                     Logging.LogWriteLine(string.Format(res.Loging_ConnectedToServerMessage, serverId));
@@ -173,29 +178,47 @@ namespace DranoVan.Windows
             }
             else
             {
-                _pool = new MessageServer(false, Guid.NewGuid().ToString());
+                string guid = Guid.NewGuid().ToString();
+                for (int i = 0; i < Constants.NumThreads; i++)
+                    _servers.Add(new MessageServer(false, guid));
+                _pool = _servers[0];
                 _retomInfo.IsMaster = true;
-                // A started program that connects its devices takes them over until it releases
-                // them; meanwhile this program is not their master.
-                _pool.GetMasterMode = pool =>
-                {
-                    _retomInfo.IsMaster = false;
-                    return true;
-                };
-                _pool.ReleaseMasterMode = pool => _retomInfo.IsMaster = true;
+                // This program's calls on the devices' configuration go to the server end (and from
+                // it to the program joined to it).
+                _retomInfo.Client = _pool;
             }
 
-            _pool.GetRetomConfigXMLFunc = () => _retomInfo.XSerialize();
-            _pool.SetRetomConfigXMLAction = (config, done) =>
+            foreach (MessageServer server in _servers)
             {
-                Invoke(() => _retomInfo.FromXElementWithValue(config));
-                if (done != null)
-                    done();
-            };
-            _pool.SetAdvancedModeAction = (isAdvanced, sender) => Invoke(() => IsAdvancedMode = isAdvanced);
-            _pool.GetAdvancedModeFunction = () => IsAdvancedMode;
-            _pool.ServerBusy += uid => OnServerBusy(uid);
-            _pool.ServerFree += uid => OnServerFree(uid);
+                if (!server.IsClient)
+                {
+                    // A started program that connects its devices takes them over until it releases
+                    // them; meanwhile this program is not their master. Every program served learns
+                    // which program (its UID) took or released them.
+                    server.GetMasterMode = pool =>
+                    {
+                        _retomInfo.IsMaster = false;
+                        _servers.ForEach(s => s.ServerIsBusy(pool.Remote_UID));
+                        return true;
+                    };
+                    server.ReleaseMasterMode = pool =>
+                    {
+                        _retomInfo.IsMaster = true;
+                        _servers.ForEach(s => s.ServerIsFree(pool.Remote_UID));
+                    };
+                }
+                server.GetRetomConfigXMLFunc = () => _retomInfo.XSerialize();
+                server.SetRetomConfigXMLAction = (config, done) =>
+                {
+                    Invoke(() => _retomInfo.FromXElementWithValue(config));
+                    if (done != null)
+                        done();
+                };
+                server.SetAdvancedModeAction = (isAdvanced, sender) => Invoke(() => IsAdvancedMode = isAdvanced);
+                server.GetAdvancedModeFunction = () => IsAdvancedMode;
+                server.ServerBusy += uid => OnServerBusy(uid);
+                server.ServerFree += uid => OnServerFree(uid);
+            }
         }
 
         /// <summary>
@@ -845,7 +868,7 @@ namespace DranoVan.Windows
                 {
                     if (_retomInfo.Client == _pool)
                         _retomInfo.Client = null;
-                    _pool.Dispose();
+                    _servers.ForEach(s => s.Dispose());
                     _pool = null;
                 }
                 Logging.LogWriteLine(LanguageResource.GetResource().Loging_CloseApplication);

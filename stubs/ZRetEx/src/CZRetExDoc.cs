@@ -1,8 +1,10 @@
 // Stand-in for the device's driver program, the COM server ZRetEx (class CZRetExDoc).
 // It simulates one connected test set from what the driver sends: connect/disconnect, power,
 // banks run in real time with StartStopPocess/CurrentBank/Progress events, output contacts
-// switched per bank and read back on the inputs (outputs wired to inputs), and an ADC record
-// written as a COMTRADE file from the analog values of the running bank.
+// switched per bank by its contact conditions and read back on the inputs (outputs wired to
+// inputs), the events of a run (bank switches, contact changes, stop) reported through
+// EventResult, a loaded sequence program reported ready through EventSynhro_Master_Slave_Ready,
+// and an ADC record written as a COMTRADE file from the analog values of the running bank.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -38,11 +40,14 @@ namespace ZRetEx
         private Thread _process;
         private volatile bool _stop;
         private ulong _outContacts;
-        private double[][] _analog = new double[0][];   // Amp, Angle (deg), Freq of the running bank
+        private double[][] _analog = new double[0][];   // Amp (peak), Angle (rad), Freq of the running bank
         private string _comtradeFile;
         private bool _adcOn;
         private int _bounceTicks;
         private List<XElement> _programmedBanks;
+        private int _retomSN;
+        private byte _syncMode;
+        private const int ContactsCount = 64;   // 64 inputs wired one to one to 64 outputs
 
         public void CreateRetomDriver() { _created = true; }
 
@@ -137,7 +142,10 @@ namespace ZRetEx
         {
             if (!_power) return 0;
             _programmedBanks = ParseBanks(xml);
-            return _programmedBanks == null ? 0 : 1;
+            if (_programmedBanks == null) return 0;
+            // the program is loaded: the device reports it is ready for the (synchronous) start
+            ThreadPool.QueueUserWorkItem(x => { if (EventSynhro_Master_Slave_Ready != null) EventSynhro_Master_Slave_Ready(_syncMode.ToString()); });
+            return 1;
         }
 
         public int OutRetomSequenceBanksStartProgram() { return StartBanks(_programmedBanks); }
@@ -196,7 +204,7 @@ namespace ZRetEx
         public int SetSyncMasterSlave(byte mode)
         {
             if (!_connected) return 0;
-            if (EventSynhro_Master_Slave_Ready != null) EventSynhro_Master_Slave_Ready(mode.ToString());
+            _syncMode = mode;
             return 1;
         }
 
@@ -223,10 +231,16 @@ namespace ZRetEx
             return 0;
         }
 
-        private static List<XElement> ParseBanks(string xml)
+        /// <summary>The Bank elements of a program; a sequence program's root names the device's serial number.</summary>
+        private List<XElement> ParseBanks(string xml)
         {
             if (string.IsNullOrEmpty(xml)) return null;
-            try { return XElement.Parse(xml).Descendants("Bank").ToList(); }
+            try
+            {
+                XElement root = XElement.Parse(xml);
+                _retomSN = (int?)root.Attribute("RetomSN") ?? _retomSN;
+                return root.Descendants("Bank").ToList();
+            }
             catch (System.Xml.XmlException) { return null; }
         }
 
@@ -243,42 +257,116 @@ namespace ZRetEx
             return 1;
         }
 
+        /// <summary>
+        /// Runs the banks one after another for their Time; the events of the run are reported with
+        /// their process times through EventResult before the stop.
+        /// </summary>
         private void Run(List<XElement> banks)
         {
             double total = banks.Sum(b => ParseDouble((string)b.Attribute("Time")));
             double elapsed = 0;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            var events = new List<XElement>();
             if (EventStartStopPocess != null) EventStartStopPocess(0, 0, (uint)_outContacts);
             for (int i = 0; i < banks.Count && !_stop; i++)
             {
                 XElement bank = banks[i];
                 double time = ParseDouble((string)bank.Attribute("Time"));
-                _analog = bank.Elements("Analog").Descendants("Output").Select(a => new[] { ParseDouble((string)a.Attribute("Amp")), ParseDouble((string)a.Attribute("Angle")), ParseDouble((string)a.Attribute("Freq")) }).ToArray();
+                // values in the Data child (sequencer) or on the Output itself (manual banks)
+                _analog = bank.Elements("Analog").Descendants("Output").Select(a => a.Element("Data") ?? a)
+                    .Select(a => new[] { ParseDouble((string)a.Attribute("Amp")), ParseDouble((string)a.Attribute("Angle")), ParseDouble((string)a.Attribute("Freq")) }).ToArray();
+                events.Add(NewEvent(16, elapsed, new XAttribute("NumBank", i)));
                 if (EventCurrentBank != null) EventCurrentBank(i);
-                SetContacts(bank);
-                DateTime start = DateTime.Now;
-                while (!_stop && (DateTime.Now - start).TotalSeconds < time)
-                    Thread.Sleep(Math.Max(1, Math.Min(50, (int)(time * 1000))));
-                elapsed += _stop ? (DateTime.Now - start).TotalSeconds : time;
+                RunContacts(bank, elapsed, time, clock, events);
+                WaitUntil(clock, elapsed + time);
+                elapsed = _stop ? Math.Min(clock.Elapsed.TotalSeconds, elapsed + time) : elapsed + time;
                 if (EventProgress != null) EventProgress(0, total > 0 ? elapsed / total * 100 : 100, elapsed, total);
             }
+            events.Add(NewEvent(15, elapsed));
+            if (EventResult != null)
+                EventResult(new XElement("Root", new XElement("Retom", new XAttribute("Number", _retomSN)),
+                    new XElement("Events", new XAttribute("InContactsCount", ContactsCount), new XAttribute("OutContactsCount", ContactsCount), events)).ToString());
             if (EventProgress != null) EventProgress(1, total > 0 ? elapsed / total * 100 : 100, elapsed, total);
             if (EventStartStopPocess != null) EventStartStopPocess(1, elapsed, (uint)_outContacts);
             lock (_lock) { _process = null; }
         }
 
-        /// <summary>Outputs named in the bank's contact conditions close; the inputs read them back.</summary>
-        private void SetContacts(XElement bank)
+        private static XElement NewEvent(int type, double time, params object[] content)
+        {
+            return new XElement("Event", new XAttribute("Type", type), new XAttribute("Time", time.ToString("R", CultureInfo.InvariantCulture)), content);
+        }
+
+        private bool WaitUntil(System.Diagnostics.Stopwatch clock, double time)
+        {
+            double left;
+            while (!_stop && (left = time - clock.Elapsed.TotalSeconds) > 0)
+                Thread.Sleep(Math.Max(1, Math.Min(50, (int)(left * 1000))));
+            return !_stop;
+        }
+
+        private static bool IsEnabled(XElement el)
+        {
+            string v = (string)el.Attribute("Enabled");
+            return v == null || v.Trim().ToLowerInvariant() == "true" || v.Trim() == "1";
+        }
+
+        /// <summary>Mask of the enabled contacts of a condition's Contacts/Inputs or Contacts/Outputs.</summary>
+        private static ulong Mask(XElement cond, string group)
         {
             ulong mask = 0;
-            foreach (var cond in bank.Descendants("OutContactsCondition"))
-                foreach (var c in cond.Descendants().Where(x => x.Attribute("Index") != null))
+            foreach (var c in cond.Elements("Contacts").Elements(group).Elements().Where(IsEnabled))
+            {
+                int index;
+                if (int.TryParse((string)c.Attribute("Index"), out index) && index >= 0 && index < ContactsCount)
+                    mask |= 1UL << index;
+            }
+            return mask;
+        }
+
+        /// <summary>
+        /// A bank starts with its outputs open. Each enabled contact condition closes its enabled
+        /// outputs Delay after the process start (type 0), after the bank start (1, 4), or after its
+        /// inputs, which read the outputs back, are met: any of them (2) or all of them (3).
+        /// </summary>
+        private void RunContacts(XElement bank, double bankStart, double time, System.Diagnostics.Stopwatch clock, List<XElement> events)
+        {
+            var pending = bank.Descendants("OutContactsCondition").Where(IsEnabled).ToList();
+            var due = new Dictionary<XElement, double>();
+            double t = 0;
+            ulong mask = 0;
+            SetContacts(mask, bankStart, events);
+            while (pending.Count > 0)
+            {
+                foreach (var cond in pending.Where(c => !due.ContainsKey(c)))
                 {
-                    int index;
-                    if (int.TryParse((string)c.Attribute("Index"), out index) && index >= 0 && index < 64)
-                        mask |= 1UL << index;
+                    int type = (int?)cond.Attribute("Type") ?? 1;
+                    double delay = ParseDouble((string)cond.Attribute("Delay"));
+                    ulong inputs = Mask(cond, "Inputs");
+                    if (type == 0) due[cond] = Math.Max(t, delay - bankStart);
+                    else if (type == 2 && (mask & inputs) != 0) due[cond] = t + delay;
+                    else if (type == 3 && inputs != 0 && (mask & inputs) == inputs) due[cond] = t + delay;
+                    else if (type != 2 && type != 3) due[cond] = t + delay;
                 }
+                var waiting = pending.Where(due.ContainsKey).ToList();
+                if (waiting.Count == 0) return;
+                t = waiting.Min(c => due[c]);
+                if (t >= time || !WaitUntil(clock, bankStart + t)) return;
+                foreach (var cond in waiting.Where(c => due[c] <= t))
+                {
+                    mask |= Mask(cond, "Outputs");
+                    pending.Remove(cond);
+                }
+                SetContacts(mask, bankStart + t, events);
+            }
+        }
+
+        /// <summary>Sets the outputs; the inputs read them back. A change is recorded as two events.</summary>
+        private void SetContacts(ulong mask, double time, List<XElement> events)
+        {
             if (mask == _outContacts) return;
             _outContacts = mask;
+            events.Add(NewEvent(1, time, new XAttribute("Status", mask)));
+            events.Add(NewEvent(0, time, new XAttribute("Status", mask)));
             if (EventChangeOutContacts != null) EventChangeOutContacts(0, mask);
             if (EventChangeContacts != null) EventChangeContacts(0, mask);
         }
@@ -315,7 +403,7 @@ namespace ZRetEx
                 {
                     double v = 0;
                     if (k < analog.Length)
-                        v = analog[k][0] * Math.Sqrt(2) * Math.Sin(2 * Math.PI * analog[k][2] * t + analog[k][1] * Math.PI / 180);
+                        v = analog[k][0] * Math.Sin(2 * Math.PI * analog[k][2] * t + analog[k][1]);
                     dat.Append(string.Format(ic, ",{0:0.###}", v));
                 }
                 dat.AppendLine("," + (_outContacts & 1UL));
