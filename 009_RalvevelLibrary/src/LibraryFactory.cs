@@ -198,9 +198,9 @@ namespace Ralvevel.Library
             /// <param name="isActive">Активация</param>
             /// <param name="items">Элементы</param>
             /// <returns>перечислимый тип</returns>
-            public static EnumUnit AnalogType(string id = null, bool isActive = true, EnumItem[] items = null)
+            public static EnumUnit AnalogType(string id = null, bool isActive = true, params EnumItem[] items)
             {
-                // When items is omitted, null is passed straight to EnumUnit. Unlike
+                // When items is omitted, an empty list is passed straight to EnumUnit. Unlike
                 // TestAlgorithm, this method has no built-in list, so callers normally supply
                 // their own items.
                 return new EnumUnit(id ?? "AnalogType", LibraryLocalization.Common.Type,

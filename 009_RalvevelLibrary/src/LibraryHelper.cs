@@ -193,7 +193,7 @@ namespace Ralvevel.Library
         /// <param name="step">Unidade do passo.</param>
         /// <param name="start">Unidade do inicio.</param>
         /// <param name="finish">Unidade do fim.</param>
-        public static void SetAsStep(NumericUnit step, NumericUnit start, NumericUnit finish)
+        public static void SetAsStep(this NumericUnit step, NumericUnit start, NumericUnit finish)
         {
             // The step is a tenth of the span, e.g. start 2 and finish 7 give a step of 0.5. It
             // goes negative when finish is below start.

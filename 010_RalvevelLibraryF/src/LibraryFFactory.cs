@@ -37,13 +37,13 @@ namespace Ralvevel.Library.F
             public static Frameworks.Relay.Structure.Unitable.Units.Basic.EnumCollectionUnit Fault()
             {
                 return new Frameworks.Relay.Structure.Unitable.Units.Basic.EnumCollectionUnit(
-                    "Fault", LibraryLocalization.Fault.Type, LibraryLocalization.Fault.TypeExt, true, null,
+                    "Fault", LibraryLocalization.Fault.Type, LibraryLocalization.Fault.TypeExt, true, null, new[] {
                     new Frameworks.Relay.Models.Enums.EnumItem("ABC", LibraryLocalization.Fault.ABC, null),
                     new Frameworks.Relay.Models.Enums.EnumItem("AN", LibraryLocalization.Fault.AN, null),
                     new Frameworks.Relay.Models.Enums.EnumItem("BN", LibraryLocalization.Fault.BN, null),
                     new Frameworks.Relay.Models.Enums.EnumItem("CN", LibraryLocalization.Fault.CN, null),
                     new Frameworks.Relay.Models.Enums.EnumItem("CN_DC", LibraryLocalization.Fault.CN_DC, null)
-                );
+                });
             }
         }
     }

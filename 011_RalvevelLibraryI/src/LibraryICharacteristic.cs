@@ -40,7 +40,7 @@ namespace Ralvevel.Library.I
                 new CharacteristicItem("IECLongTimeInverse", new LocalString("IEC long time inverse"){ { "ru-RU", "МЭК длительно инверсная" } }, null, "120/(({x}/{I})-1)*({T}/13.33)"),
                 new CharacteristicItem("IECExtremelyInverse", new LocalString("IEC extremely inverse"){ { "ru-RU", "МЭК очень длительно инверсная" } }, null, "80/(({x}/{I})^2-1)*({T}/0.808)"),
                 new CharacteristicItem("IECUltraInverse", new LocalString("IEC ultra inverse"){ { "ru-RU", "МЭК ультра инверсная" } }, null, "315.2/(({x}/{I})^2.5-1)*{T}"),
-                new CharacteristicItem("IECRI", new LocalString("IEC RI"){ { "ru-RU", "МЭК RI" } }, null, "1/(0.339-0.236*(I/x))*({T}/3.1706)"),
+                new CharacteristicItem("IECRI", new LocalString("IEC RI"){ { "ru-RU", "МЭК RI" } }, null, "1/(0.339-0.236*({I}/{x}))*({T}/3.1706)"),
                 new CharacteristicItem("IEEModeratelyInverse", new LocalString("IEE moderately inverse"){ { "ru-RU", "IEE нормально инверсная" } }, null, "(0.0103/(({x}/{I})^0.02-1)+0.0228)*({T}/0.241)"),
                 new CharacteristicItem("IEEVeryInverse", new LocalString("IEE very inverse"){ { "ru-RU", "IEE очень инверсная" } }, null, "(3.922/(({x}/{I})^2-1)+0.0982)*({T}/0.138)"),
                 new CharacteristicItem("IEEExtremelyInverse", new LocalString("IEE extremely inverse"){ { "ru-RU", "IEE черезвычайно инверсная" } }, null, "(5.64/(({x}/{I})^2-1)+0.02434)*({T}/0.081)"),

@@ -6,7 +6,6 @@ using Ralvevel.Frameworks.Relay.Models.Schemes;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Identified;
 
 namespace Ralvevel.Library.I
 {
@@ -126,7 +125,7 @@ namespace Ralvevel.Library.I
 			{
 				// These keys are compared as literal strings in the SetFaultBindings formulas, so
 				// renaming one here silently breaks the hidden-item and editability rules.
-				return LibraryFactory.Mode.AnalogType(_isImmutable: true,
+				return LibraryFactory.Mode.AnalogType(isActive: true,
 					items: new[]
 					{
 			new EnumItem              ("Phase",    LibraryLocalization.AnalogLogic.Phase),

@@ -1,4 +1,3 @@
-using Ralvevel.Library.Localization;
 using Ralvevel.Frameworks.Relay;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

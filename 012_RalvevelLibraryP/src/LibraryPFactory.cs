@@ -17,9 +17,9 @@ namespace Ralvevel.Library.P
             /// </summary>
             public static EnumUnit P_search_mode()
             {
-                return new EnumUnit("P_search_mode", LibraryLocalization.Common.ChangingOption, null, true, null,
+                return new EnumUnit("P_search_mode", LibraryLocalization.Common.ChangingOption, null, true, null, new[] {
                     new EnumItem("U", LibraryLocalization.U.Base),
-                    new EnumItem("I", LibraryLocalization.I.Base));
+                    new EnumItem("I", LibraryLocalization.I.Base) });
             }
 
             /// <summary>

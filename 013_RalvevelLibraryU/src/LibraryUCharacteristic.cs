@@ -10,8 +10,8 @@ namespace Ralvevel.Library.U
         /// </summary>
         public static CharacteristicItem[] Items = new[]
                                                    {
-                                                       new CharacteristicItem("ANSI_27", new LocalString("ANSI 27"), behaviour:"{T}/(1-({x}/{U}))", isPositive:false, isPickUp:false),
-                                                       new CharacteristicItem("ANSI_59N", new LocalString("ANSI 59N"), behaviour:"{T}/(({x}/{U})-1)", isPositive:false, isPickUp:true)
+                                                       new CharacteristicItem("ANSI_27", new LocalString("ANSI 27"), formula:"{T}/(1-({x}/{U}))", isEditable:false, isMax:false),
+                                                       new CharacteristicItem("ANSI_59N", new LocalString("ANSI 59N"), formula:"{T}/(({x}/{U})-1)", isEditable:false, isMax:true)
                                                    };
     }
 }

@@ -62,7 +62,7 @@ namespace Ralvevel.Library.U
             /// </summary>
             public static EnumUnit AnalogType()
             {
-                return LibraryFactory.Mode.AnalogType(isActive: true, analogTypes: new[]
+                return LibraryFactory.Mode.AnalogType(isActive: true, items: new[]
                                                                                    {
                                                                                    new EnumItem("Phase", LibraryLocalization.Fault.Phase),
                                                                                    new EnumItem("U1", LibraryLocalization.Fault.U1),

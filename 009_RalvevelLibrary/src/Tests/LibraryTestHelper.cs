@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Collections;
-using Ralvevel.Frameworks.Relay.Collections.Own;
-using Ralvevel.Frameworks.Relay.Collections.Specialized;
 using Ralvevel.Frameworks.Relay.Models.Characteristics;
-using Ralvevel.Frameworks.Relay.Models.Characteristics.Interpolations;
 using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Models.Graphs;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Ranges;
 using Ralvevel.Frameworks.Relay.Models.Results;
-using Ralvevel.Frameworks.Relay.Models.Serializing;
 using Ralvevel.Frameworks.Relay.Models.Tolerances;
 using Ralvevel.Frameworks.Relay.Numeric;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -21,7 +17,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results.Abstract;
 using Ralvevel.Frameworks.Relay.Xml;
 
 namespace Ralvevel.Library.Tests

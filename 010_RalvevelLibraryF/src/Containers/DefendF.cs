@@ -40,6 +40,9 @@ namespace Ralvevel.Library.F.Containers
         /// </summary>
         public DefendF() : this(null, null, null, true) { }
 
+        public DefendF(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableTests = null)
+            : base(id, description, descriptionExtended, isEditableTests) { }
+
         #endregion
 
         #region Data

@@ -18,6 +18,9 @@ namespace Ralvevel.Library.F.Containers
         /// </summary>
         public DefendGroupF() : this("GroupF", null, null, true) { }
 
+        public DefendGroupF(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableDefends = null)
+            : base(id, description, descriptionExtended, isEditableDefends) { }
+
         #region Template
 
         /// <summary>

@@ -78,6 +78,16 @@ namespace Ralvevel.Library.F.Tests
             }
         }
 
+        protected static T AddUnit<T>(Node container, T unit, object isEditableFormula = null, string derivedFormula = null, bool? stayActiveOnDerived = null) where T : Frameworks.Relay.Structure.Unitable.Units.IUnit
+        {
+            return LibraryHelper.AddUnit(container, unit, isEditableFormula, derivedFormula, stayActiveOnDerived);
+        }
+
+        protected static NumericUnit AddNumericUnit(Node container, NumericUnit unit, object rangeSource = null, object analogTransformer = null, object isEditableFormula = null, string derivedFormula = null, bool? stayActiveOnDerived = null)
+        {
+            return LibraryHelper.AddNumericUnit(container, unit, rangeSource, analogTransformer, isEditableFormula, derivedFormula, stayActiveOnDerived);
+        }
+
         protected LocalString ConvertFault(string key)
         {
             return LibraryTestHelper.ConvertFault(_Fault, key);

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.Helpers;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Structure.Diagnostics.Annotating;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
@@ -12,8 +10,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Library.Tests;
-using Ralvevel.LibraryUnits;
-using Ralvevel.LibraryWrappers;
 
 namespace Ralvevel.Library.F.Tests
 {
@@ -61,7 +57,7 @@ namespace Ralvevel.Library.F.Tests
 		}
 		protected override void FillInterpretation()
 		{
-			this.FillInterpretationMultiNumeric(LibraryLocalization.T.Reset, Measure.REL_s, "",
+			this.FillInterpretationMultiNumeric(LibraryLocalization.T.Reset, Measure.Second, "",
 				RatingT, null, "{[@]Settings.Treset}", "{[@]Settings.dT}");
 		}
 		public override void SetPlainMode()

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.Helpers;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Structure.Diagnostics.Annotating;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
@@ -13,8 +11,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Library.Tests;
-using Ralvevel.LibraryUnits;
-using Ralvevel.LibraryWrappers;
 
 namespace Ralvevel.Library.F.Tests
 {
@@ -66,7 +62,7 @@ namespace Ralvevel.Library.F.Tests
 		}
 		protected override void FillInterpretation()
 		{
-			this.FillInterpretationMultiNumeric(LibraryLocalization.F.Reset, Measure.REL_f, "",
+			this.FillInterpretationMultiNumeric(LibraryLocalization.F.Reset, Measure.Hertz, "",
 				RatingF, null, "{[@]Settings.Freset}", "{[@]Settings.dF}");
 		}
 		public override void SetPlainMode()
@@ -90,9 +86,9 @@ namespace Ralvevel.Library.F.Tests
 			data.Parameters.Add("FreqReset@CheckTest", "ON");
 			data.Parameters.Add("FreqReset@Pause", "ON");
 			data.Parameters.Add("FreqReset@Utest", parameters["U"]);
-			data.Parameters.Add("FreqReset@Init", parameters["ResetStart"]);
-			data.Parameters.Add("FreqReset@Finish", parameters["ResetFinish"]);
-			data.Parameters.Add("FreqReset@Step", Math.Abs(ConvertionHelper.ConvertTo<double>(parameters["ResetStep"])));
+			data.Parameters.Add("FreqReset@Init", parameters["FresetStart"]);
+			data.Parameters.Add("FreqReset@Finish", parameters["FresetFinish"]);
+			data.Parameters.Add("FreqReset@Step", Math.Abs(ConvertionHelper.ConvertTo<double>(parameters["FresetStep"])));
 			// The export names differ from the local names: TimeNoLoad carries the pickup hold TSC
 			// and TimeSC carries the per-step time Tstep.
 			data.Parameters.Add("FreqReset@TimeNoLoad", parameters["TSC"]);

@@ -6,6 +6,7 @@ using Ret = Ralvevel.Frameworks.Relay;
 
 using System.Linq.Expressions;
 using Ralvevel.Library.I.Tests;
+using Ralvevel.Frameworks.Relay.Structure.Nodable;
 
 namespace Ralvevel.Library.I.Containers
 {
@@ -19,6 +20,10 @@ namespace Ralvevel.Library.I.Containers
         /// "GroupI", no descriptions and true.
         /// </summary>
         public DefendGroupI() : this("GroupI", null, null, true)
+        { }
+
+        public DefendGroupI(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableDefends = null)
+            : base(id, description, descriptionExtended, isEditableDefends)
         { }
 
         protected override void FillTemplate()
@@ -70,7 +75,7 @@ namespace Ralvevel.Library.I.Containers
         protected override void GenerateDefaultItems(bool setData)
         {
             // Default children are generated as DefendI instances.
-            Defends.GenerateDefault(true, setData, typeof(DefendI));
+            GenerateDefault(Defends, true, setData, typeof(DefendI));
         }
 
         protected override Type[] GetTestsType()

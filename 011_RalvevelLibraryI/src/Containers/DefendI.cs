@@ -9,10 +9,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Extensions;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.MultiMeter;
-using Ralvevel.Library.I.Filters;
-using Ralvevel.Library.I.Groups;
 using Ralvevel.Library.I.Tests;
 using System;
 using System.ComponentModel;
@@ -28,6 +24,9 @@ namespace Ralvevel.Library.I.Containers
     public class DefendI : DefendContainer, ICharacteristicDefendContainer
     {
         public DefendI() : base(null, null, null, true) { }
+
+        public DefendI(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableTests = null)
+            : base(id, description, descriptionExtended, isEditableTests) { }
 
         protected EnumUnit TestAlgorithm, Direction;
         public EnumUnit AnalogLogic { get; private set; } 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 
 using Ret = Ralvevel.Frameworks.Relay;
+using Ralvevel.Frameworks.Relay.Structure.Nodable;
 
 namespace Ralvevel.Library.I.Containers
 {

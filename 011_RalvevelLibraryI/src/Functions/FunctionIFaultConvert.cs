@@ -10,6 +10,8 @@ namespace Ralvevel.Library.I.Functions
     [Export(typeof(Function))]
     public sealed class FunctionIFaultConvert : Function<String>
     {
+        public FunctionIFaultConvert() : base("I.FaultConvert", LocalString.Create("Returns the fault type for the analog type", "Возвращает вид КЗ по типу аналоговой величины")) { }
+
         /// <summary>
         /// I1, I2 and I30 pass through unchanged, while Phase and Inphase are renamed. Any other
         /// value, null included, returns null with ValueConvertionError.Default.

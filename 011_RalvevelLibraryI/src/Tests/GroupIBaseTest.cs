@@ -4,16 +4,12 @@ using Ralvevel;
 
 using Ralvevel.Frameworks.Relay.Models;
 using Ralvevel.Frameworks.Relay.Models.Enums;
-using Ralvevel.Frameworks.Relay.Models.Faults;
 using Ralvevel.Frameworks.Relay.Models.Measures;
-using Ralvevel.Frameworks.Relay.Securities;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Controllers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Xml;
-using Ralvevel.Frameworks.Relay.Xml.Tests;
 using Ralvevel.Library.I.Containers;
 using Ralvevel.Library.Tests;
 
@@ -48,16 +44,16 @@ namespace Ralvevel.Library.I.Tests
 			// _Fault must be assigned here, before SetFaultScheme and before any ConvertFault
 			// call. Until this runs, ConvertFault passes null to the helper. Derived tests call
 			// base.FillMode first for this reason.
-			_Fault = LibraryHelper.AddUnit<EnumCollectionUnit>(Parameters, LibraryIFactory.Mode.Fault(), formula: "{[@]Parameters.Fault}");
+			_Fault = LibraryHelper.AddUnit<EnumCollectionUnit>(Parameters, LibraryIFactory.Mode.Fault(), derivedFormula: "{[@]Parameters.Fault}");
 
 			LibraryIFactory.SetFaultScheme(_Fault, Scheme);
 		}
 
 		protected override void FillAnalog()
 		{
-			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.F.Base(), RatingF, formula: "{[@]Settings.Freq}");
-			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.Base(), RatingU, TransformerU, formula: "{[@]Parameters.Umin}");
-			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), formula: "{[@]Settings.Phi}");
+			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.F.Base(), RatingF, derivedFormula: "{[@]Settings.Freq}");
+			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.Base(), RatingU, TransformerU, derivedFormula: "{[@]Parameters.Umin}");
+			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), derivedFormula: "{[@]Settings.Phi}");
 		}
 		#endregion
 

@@ -1,3 +1,5 @@
+using Ralvevel.Frameworks.Relay.Structure.Nodable;
+
 namespace Ralvevel.Library.I.Tests
 {
     /// <summary>
@@ -98,7 +100,7 @@ namespace Ralvevel.Library.I.Tests
             this.CharacteristicGroup.XMin.SetFormula(this.XMin);
             this.CharacteristicGroup.XMax.SetFormula(this.XMax);
             this.CharacteristicGroup.YMax.SetFormula(this.YMax);
-            Ralvevel.Library.Tests.LibraryTestHelper.FillInterpretationMultiComplexGraph(this, this.CharacteristicGroup, "I", 10, "T", 2);
+            Ralvevel.Library.Tests.LibraryTestHelper.FillInterpretationMultiComplexGraph(this, this.CharacteristicGroup, "I", Ralvevel.Frameworks.Relay.Models.Measures.Measure.Amp, "T", Ralvevel.Frameworks.Relay.Models.Measures.Measure.Second);
         }
         #endregion
 

@@ -2,7 +2,6 @@ using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Identified;
 
 using Ralvevel.Frameworks.Relay.Xml;
 
@@ -92,7 +91,7 @@ namespace Ralvevel.Library.I.Tests
 		{
 			// _Fault has to be assigned before SetFaultScheme runs, because the scheme formula is
 			// built from it.
-			_Fault = Parameters.AddUnit(LibraryIFactory.Mode.Fault(), formula: "{[@]Parameters.Fault}");
+			_Fault = Parameters.AddUnit(LibraryIFactory.Mode.Fault(), derivedFormula: "{[@]Parameters.Fault}");
 			LibraryIFactory.SetFaultScheme(_Fault, Scheme);
 		}
 
@@ -101,11 +100,11 @@ namespace Ralvevel.Library.I.Tests
 		/// </summary>
 		protected override void FillAnalog()
 		{
-			_Freq = Parameters.AddNumericUnit(LibraryFactory.F.Base(    _isActive: true, _default: 50), _new: RatingF, formula: "{[@]Settings.Freq}");
+			_Freq = Parameters.AddNumericUnit(LibraryFactory.F.Base(    isActive: true, data: 50), rangeSource: RatingF, derivedFormula: "{[@]Settings.Freq}");
 			// U is the larger of Umin and 1.2*Upd. When Direction is 'None', the Upd term becomes
 			// 0 instead. Example: Upd=50, Umin=10 gives 60; with Direction 'None' it gives 10.
-			_U    = Parameters.AddNumericUnit(LibraryFactory.U.Base(    _isActive: true, _default: 0 ), _new: RatingU, _new2: TransformerU, formula: "Math.Max(({[@]Settings.Direction} == 'None' ? 0 : 1.2*{[@]Settings.Upd}), {[@]Parameters.Umin})");
-			_Phi  = Parameters.AddNumericUnit(LibraryFactory.Phi.UI(    _isActive: true          ), formula: "{[@]Settings.Phi}");
+			_U    = Parameters.AddNumericUnit(LibraryFactory.U.Base(    isActive: true, data: 0 ), rangeSource: RatingU, analogTransformer: TransformerU, derivedFormula: "Math.Max(({[@]Settings.Direction} == 'None' ? 0 : 1.2*{[@]Settings.Upd}), {[@]Parameters.Umin})");
+			_Phi  = Parameters.AddNumericUnit(LibraryFactory.Phi.UI(    isActive: true          ), derivedFormula: "{[@]Settings.Phi}");
 		}
 
 		protected override string GetReleName()

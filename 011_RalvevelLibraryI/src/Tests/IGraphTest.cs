@@ -8,7 +8,6 @@ using Ralvevel.Frameworks.Relay.Models;
 using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Models.Characteristics;
 using Ralvevel.Frameworks.Relay.Models.Measures;
-using Ralvevel.Frameworks.Relay.Securities;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
@@ -55,20 +54,20 @@ namespace Ralvevel.Library.I.Tests
 		{
 			base.FillMode();
 
-			AnalogLogic = LibraryHelper.AddUnit<EnumUnit>(Parameters, LibraryFactory.Mode.AnalogLogic(isDefended: true), formula: "{[@]Settings.AnalogLogic}");
+			AnalogLogic = LibraryHelper.AddUnit<EnumUnit>(Parameters, LibraryFactory.Mode.AnalogLogic(isActive: true), derivedFormula: "{[@]Settings.AnalogLogic}");
 		}
 
 		protected override void FillAnalog()
 		{
 			base.FillAnalog();
 
-			INL = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.NL(isDefended: true), RatingI, TransformerI);
+			INL = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.NL(isActive: true), RatingI, TransformerI);
 			// The sweep starts just past the operate current, on the side the relay must act. With
 			// Ioperate = 5 A it starts at 5.5 A for 'Max' logic and at 4.5 A for 'Min' logic.
-			ISCStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SCstart(isDefended: true), RatingI, TransformerI, formula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.9 : 1.1)*{[@]Settings.Ioperate}", isFormulaDefended: true);
+			ISCStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SCstart(isActive: true), RatingI, TransformerI, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.9 : 1.1)*{[@]Settings.Ioperate}", stayActiveOnDerived: true);
 			// With Ioperate = 5 A the sweep ends at 10 A for 'Max' logic and at 2.5 A for 'Min'
 			// logic. For 'Min' logic the current therefore falls from start to finish.
-			ISCFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SCfinish(isDefended: true), RatingI, TransformerI, formula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.5 : 2)*{[@]Settings.Ioperate}", isFormulaDefended: true);
+			ISCFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SCfinish(isActive: true), RatingI, TransformerI, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.5 : 2)*{[@]Settings.Ioperate}", stayActiveOnDerived: true);
 			LibraryHelper.AddUnit<NumericWrapper>(Parameters, LibraryFactory.Wrapper.Numeric("WrapperISC", ISCStart, ISCFinish));
 			// The id "IStepCount" is read back as the Npoints value in FillTestDataConverter, so
 			// the two must match.
@@ -77,9 +76,9 @@ namespace Ralvevel.Library.I.Tests
 
 		protected override void FillTime()
 		{
-			var timeNL = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(isDefended: true), RatingT, formula: "{[@]Parameters.TNL}");
-			TSC = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(isDefended: false, defaultValue: 100), RatingT);
-			var timePause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(isDefended: true), RatingT, formula: "{[@]Parameters.TPause}");
+			var timeNL = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(isActive: true), RatingT, derivedFormula: "{[@]Parameters.TNL}");
+			TSC = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(isActive: false, data: 100), RatingT);
+			var timePause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(isActive: true), RatingT, derivedFormula: "{[@]Parameters.TPause}");
 
 			LibraryHelper.AddUnit<NumericWrapper>(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", timeNL, TSC, timePause));
         }
@@ -89,11 +88,11 @@ namespace Ralvevel.Library.I.Tests
 		{
 			// The unit is created before the helper call and the formula bindings below, because
 			// both use it.
-			this.Characteristic = LibraryIFactory.Mode.Characteristic("SettingCharacteristic", isDefended: false);
-			LibraryTestHelper.FillInterpretationMultiGraph(this, Characteristic, resultX: "I", measureX: Measure.A, resultY: "T", measureY: Measure.s, resName: "",
-				ratingX: RatingI, transformerX: TransformerI, ratingY: RatingT, transformerY: null,
-				characteristic: "{[@]Settings.Characteristic}",
-				baseOperateX: "{[@]Settings.Ioperate}", baseOperateY: "{[@]Settings.Toperate}", dxy: "{[@]Settings.dTI}");
+			this.Characteristic = LibraryIFactory.Mode.Characteristic("SettingCharacteristic", isActive: false);
+			LibraryTestHelper.FillInterpretationMultiGraph(this, Characteristic, descriptionX: "I", measureX: Measure.Amp, descriptionY: "T", measureY: Measure.Second, idPostfix: "",
+				rangeSourceX: RatingI, analogTransformerX: TransformerI, rangeSourceY: RatingT, analogTransformerY: null,
+				characteristicDerivedFormula: "{[@]Settings.Characteristic}",
+				settingXDerivedFormula: "{[@]Settings.Ioperate}", settingYDerivedFormula: "{[@]Settings.Toperate}", toleranceDerivedFormula: "{[@]Settings.dTI}");
 
 
 			// The curve's X range follows the sweep limits. MaxLogic is true for any AnalogLogic

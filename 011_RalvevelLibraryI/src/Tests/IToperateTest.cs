@@ -1,7 +1,4 @@
-using Ralvevel.Frameworks.Relay.Acacia;
 using Ralvevel.Frameworks.Relay.Models.Measures;
-using Ralvevel.Frameworks.Relay.Services.Interpretations;
-using Ralvevel.Frameworks.Relay.Structure.Behaved;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;

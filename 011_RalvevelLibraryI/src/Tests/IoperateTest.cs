@@ -8,11 +8,10 @@ using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Numeric;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
+using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Tests;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Identified;
 using Ralvevel.Frameworks.Relay.Xml;
 
 using Ralvevel.Library.Tests;
@@ -132,7 +131,7 @@ namespace Ralvevel.Library.I.Tests
 		{
 			// TestAlgorithm must exist before FillTime, where the editability of TPause is bound
 			// to it.
-			TestAlgorithm = Parameters.AddUnit(LibraryFactory.Mode.TestAlgorithm(), formula: "{[@]Parameters.TestAlgorithm}");
+			TestAlgorithm = Parameters.AddUnit(LibraryFactory.Mode.TestAlgorithm(), derivedFormula: "{[@]Parameters.TestAlgorithm}");
 			
 			base.FillMode();
 		}
@@ -147,15 +146,15 @@ namespace Ralvevel.Library.I.Tests
 			// No-load current is 0 unless analog logic is 'Min'. Otherwise it is the larger of the
 			// two scaled settings. Example: Ioperate=5, kIoperateMin=0.8 gives 4; Ireset=4.5,
 			// kIresetMin=0.9 gives 4.05; so INL=4.05.
-			INL     = Parameters.AddNumericUnit(LibraryFactory.I.NL(      _isActive: true), _new: RatingI, _new2: TransformerI, formula: "{[@]Settings.AnalogLogic} != 'Min' ? 0 : Math.Max({[@]Parameters.kIoperateMin}*{[@]Settings.Ioperate}, {[@]Parameters.kIresetMin}*{[@]Settings.Ireset})");
+			INL     = Parameters.AddNumericUnit(LibraryFactory.I.NL(      isActive: true), rangeSource: RatingI, analogTransformer: TransformerI, derivedFormula: "{[@]Settings.AnalogLogic} != 'Min' ? 0 : Math.Max({[@]Parameters.kIoperateMin}*{[@]Settings.Ioperate}, {[@]Parameters.kIresetMin}*{[@]Settings.Ireset})");
 			// The ramp starts at kIoperateMin*Ioperate and cannot be edited directly. Example:
 			// 0.8*5 gives 4.
-			ISCStart    = Parameters.AddNumericUnit(LibraryFactory.I.SCstart( _isActive: true), _new: RatingI, _new2: TransformerI, formula: "{[@]Parameters.kIoperateMin}*{[@]Settings.Ioperate}",  isImmutable: true);
+			ISCStart    = Parameters.AddNumericUnit(LibraryFactory.I.SCstart( isActive: true), rangeSource: RatingI, analogTransformer: TransformerI, derivedFormula: "{[@]Parameters.kIoperateMin}*{[@]Settings.Ioperate}",  stayActiveOnDerived: true);
 			// The ramp ends at kIoperateMax*Ioperate. Example: 1.2*5 gives 6.
-			ISCFinish   = Parameters.AddNumericUnit(LibraryFactory.I.SCfinish(_isActive: true), _new: RatingI, _new2: TransformerI, formula: "{[@]Parameters.kIoperateMax}*{[@]Settings.Ioperate}",  isImmutable: true);
+			ISCFinish   = Parameters.AddNumericUnit(LibraryFactory.I.SCfinish(isActive: true), rangeSource: RatingI, analogTransformer: TransformerI, derivedFormula: "{[@]Parameters.kIoperateMax}*{[@]Settings.Ioperate}",  stayActiveOnDerived: true);
 			// The step has no formula. It starts at 0.1 and is later passed to
 			// SetStepFromTolerance together with the start and finish values.
-			ISCStep     = Parameters.AddNumericUnit(LibraryFactory.I.SCstep(  _isActive: true, _default: 0.1), _new2: TransformerI);
+			ISCStep     = Parameters.AddNumericUnit(LibraryFactory.I.SCstep(  isActive: true, data: 0.1), analogTransformer: TransformerI);
 
 			Parameters.AddUnit(LibraryFactory.Wrapper.Numeric(
 				"WrapperISC",
@@ -169,11 +168,11 @@ namespace Ralvevel.Library.I.Tests
 		/// </summary>
 		protected override void FillTime()
 		{
-			TNL   = Parameters.AddNumericUnit(LibraryFactory.T.NL(   _isActive: true, _default: 1, _range: null), _new: RatingT, formula: "{[@]Parameters.TNL}");
+			TNL   = Parameters.AddNumericUnit(LibraryFactory.T.NL(   isActive: true, data: 1, range: null), rangeSource: RatingT, derivedFormula: "{[@]Parameters.TNL}");
 			// The short-circuit time gives the operate time a 20% margin plus 0.1. Example:
 			// Toperate=0.5 gives 0.7.
-			TSC   = Parameters.AddNumericUnit(LibraryFactory.T.SC(   _isActive: true, _default: 0, _range: null), _new: RatingT, formula: "1.2*{[@]Settings.Toperate}+0.1");
-			TPause = Parameters.AddNumericUnit(LibraryFactory.T.Pause(_isActive: true, _default: 1, _range: null), _new: RatingT, formula: "{[@]Parameters.TPause}");
+			TSC   = Parameters.AddNumericUnit(LibraryFactory.T.SC(   isActive: true, data: 0, range: null), rangeSource: RatingT, derivedFormula: "1.2*{[@]Settings.Toperate}+0.1");
+			TPause = Parameters.AddNumericUnit(LibraryFactory.T.Pause(isActive: true, data: 1, range: null), rangeSource: RatingT, derivedFormula: "{[@]Parameters.TPause}");
 
 			Parameters.AddUnit(LibraryFactory.Wrapper.Numeric(
 				"WrapperT",
@@ -198,10 +197,10 @@ namespace Ralvevel.Library.I.Tests
 		{
 			LibraryTestHelper.GetInterpretationMultiNumeric(this, out Setting, out Tolerance,
 				LibraryLocalization.I.Operate, 
-				Measure.Percent, _ratingKey:       "", 
-				_ratingEtalon: RatingI, _transformerEtalon: TransformerI,
-				_settingFormula: "{[@]Settings.Ioperate}",
-				_dFormula:       "{[@]Settings.dI}");
+				Measure.Percent, idPostfix:       "", 
+				rangeSource: RatingI, analogTransformer: TransformerI,
+				settingDerivedFormula: "{[@]Settings.Ioperate}",
+				toleranceDerivedFormula:       "{[@]Settings.dI}");
 
 			// This must follow the interpretation call, because Setting and Tolerance are only
 			// assigned through its out parameters.

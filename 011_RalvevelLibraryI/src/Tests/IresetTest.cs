@@ -1,11 +1,8 @@
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.Acacia;
 using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Services.Interpretations;
-using Ralvevel.Frameworks.Relay.Structure.Behaved;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
@@ -17,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using System.Linq;
 
 namespace Ralvevel.Library.I.Tests
 {
@@ -187,7 +185,7 @@ namespace Ralvevel.Library.I.Tests
             if (iresetResult.TryConvertToDouble(out iresSucess) && this.Parent != null)
             {
                 // The Nth IresetTest under a parent pairs with the Nth IoperateTest.
-                var testIOperate = this.Parent.GetByIndex<IoperateTest>(this.Parent.GetIndex<IresetTest>(this));
+                var testIOperate = this.Parent.OfType<IoperateTest>().ElementAtOrDefault(this.Parent.OfType<IresetTest>().ToList().IndexOf(this));
 
                 if (testIOperate != null)
                 {

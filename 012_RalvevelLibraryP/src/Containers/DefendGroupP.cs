@@ -3,11 +3,9 @@ namespace Ralvevel.Library.P.Containers
 	using System.ComponentModel;
 	using System.ComponentModel.Composition;
 	using Frameworks.Relay.Structure.Nodable;
-	using Frameworks.Relay.Structure.Nodable.Presets;
 	using Frameworks.Relay.Structure.Unitable.Containers.Basic;
 	using Frameworks.Relay.Structure.Unitable.Units;
 	using Frameworks.Relay.Structure.Unitable.Units.Basic;
-	using Logical;
 
 	[Export(typeof(Node))]
 	[Description("Group")]
@@ -32,6 +30,10 @@ namespace Ralvevel.Library.P.Containers
 		/// the last argument, which the plain defend passes as false.
 		/// </summary>
 		public DefendGroupP() : this("GroupP", null, null, true)
+		{ }
+
+		public DefendGroupP(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableDefends = null)
+			: base(id, description, descriptionExtended, isEditableDefends)
 		{ }
 
 		#endregion
@@ -73,7 +75,7 @@ namespace Ralvevel.Library.P.Containers
 		protected override void GenerateDefaultItems(bool setData)
 		{
 			// When defaults are generated, the group is filled with one DefendP.
-			UnitableContainer.GenerateDefault(Defends, true, setData, new[] { typeof(DefendP) });
+			GenerateDefault(Defends, true, setData, new[] { typeof(DefendP) });
 		}
 		#endregion
 

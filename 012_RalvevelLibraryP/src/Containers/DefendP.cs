@@ -4,13 +4,10 @@ namespace Ralvevel.Library.P.Containers
 	using System.ComponentModel.Composition;
 	using Frameworks.Relay.Numeric;
 	using Frameworks.Relay.Structure.Nodable;
-	using Frameworks.Relay.Structure.Nodable.Models.Controls;
 	using Frameworks.Relay.Structure.Nodable.Paths;
-	using Frameworks.Relay.Structure.Nodable.Presets;
 	using Frameworks.Relay.Structure.Unitable.Containers;
 	using Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 	using Frameworks.Relay.Structure.Unitable.Units.Basic;
-	using Logical;
 
 	[Description("Defend")]
 	[Category("P")]
@@ -55,6 +52,10 @@ namespace Ralvevel.Library.P.Containers
 		#region Constructors
 
 		public DefendP() : this(null, null, null, true)
+		{ }
+
+		public DefendP(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableTests = null)
+			: base(id, description, descriptionExtended, isEditableTests)
 		{ }
 
 		#endregion

@@ -3,9 +3,7 @@ using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using System.ComponentModel.Composition;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Library.Containers;
 using Ralvevel.Frameworks.Relay.Models.Schemes;
-using Ralvevel.Frameworks.Relay.Models.Projects;
 using Ralvevel.Library.P.Tests;
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
 

@@ -13,6 +13,8 @@ namespace Ralvevel.Library.P.Functions
     [Export(typeof(Function))]
     public sealed class FunctionPFaultConvert : Function<String>
     {
+        public FunctionPFaultConvert() : base("P.FaultConvert", LocalString.Create("Returns the fault type for the analog type", "Возвращает вид КЗ по типу аналоговой величины")) { }
+
         /// <summary>
         /// Maps the analog type to the fault key that becomes the Fault unit's derived value.
         /// </summary>

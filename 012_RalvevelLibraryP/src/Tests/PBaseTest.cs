@@ -1,9 +1,9 @@
 using System;
 using S=Ralvevel.Library.P.LibraryPFactory.Mode;
 using System.ComponentModel.Composition;
+using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Models.Enums;
-using Ralvevel.Frameworks.Relay.Models.Nodes;
-using Ralvevel.Frameworks.Relay.Models.Projects;
+using Ralvevel.Frameworks.Relay.Models.Schemes;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Library.P.Containers;
@@ -14,8 +14,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
 using Ralvevel.Frameworks.Relay.Xml;
 using System.Collections.Generic;
-using Ralvevel.Library.Results;
-using Ralvevel.Library.HitUnit.MainReleT;
 
 namespace Ralvevel.Library.P.Tests
 {
@@ -125,7 +123,7 @@ namespace Ralvevel.Library.P.Tests
             Fault.HiddenItems.DerivedFormula = null;
             upower.IsEditable.SetData(null);
             // The Setting and Tolerance lookups become null when those children are not IUnitable.
-            IsEditableSet(null, Freq, Fault, Parameters["Setting"] as IUnitable, Parameters["Tolerance"] as IUnitable);
+            UnitableHelper.SetIsEditable(null, Freq, Fault, Parameters["Setting"] as IUnitable, Parameters["Tolerance"] as IUnitable);
         }
     }
 }

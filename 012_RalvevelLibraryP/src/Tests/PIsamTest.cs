@@ -5,9 +5,7 @@ using Ralvevel.Frameworks.Relay.Numeric;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Enums;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Composite;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Tests;
 using System;
@@ -27,7 +25,7 @@ namespace Ralvevel.Library.P.Tests
         protected override void FillAnalog()
         {
             base.FillAnalog();
-            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), expressions: "{[@]Settings.Phi}");
+            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), derivedFormula: "{[@]Settings.Phi}");
             // This no-load current unit gets no expression, so it is left to manual entry.
             LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.NL(null, false), RatingI, TransformerI);
             // The self-start search sweeps current from 0 up to 1.2 times Inom. For example, Inom
@@ -40,11 +38,11 @@ namespace Ralvevel.Library.P.Tests
         }
         protected override void FillTime()
         {
-            var tNL = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, expressions: "{[@]Parameters.TNL}");
+            var tNL = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, derivedFormula: "{[@]Parameters.TNL}");
             // The short-circuit time is 1.2 times Toperate plus 0.1 s. For example, Toperate 0.5
             // gives 0.7 s.
-            var tSC = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(), RatingT, expressions: "1.2*{[@]Settings.Toperate} + 0.1");
-            var tPause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, expressions: "{[@]Parameters.TPause}");
+            var tSC = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(), RatingT, derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
+            var tPause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", tNL, tSC, tPause));
         }
         protected override void FillInterpretation()

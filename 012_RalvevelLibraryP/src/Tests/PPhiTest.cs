@@ -8,13 +8,11 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Mathematics;
 using Ralvevel.Frameworks.Relay.Xml;
 
 using Ralvevel.Frameworks.Relay.Models.Measures;
 
 using Ralvevel.Library.Tests;
-using Ralvevel.Library.Containers;
 
 namespace Ralvevel.Library.P.Tests
 {
@@ -67,10 +65,10 @@ namespace Ralvevel.Library.P.Tests
 			// test.
 			phi = LibraryHelper.AddNumericUnit(Parameters,
 			                     LibraryFactory.Phi.UI(),
-			                     valueDefinition: "{[@]Settings.Phi}", isEditable: true);
+			                     derivedFormula: "{[@]Settings.Phi}", isEditableFormula: "true");
 			phi_sector = LibraryHelper.AddNumericUnit(Parameters,
 			                            LibraryFactory.Phi.Sector(),
-			                            valueDefinition: "{[@]Settings.PhiSector}", isEditable: true);
+			                            derivedFormula: "{[@]Settings.PhiSector}", isEditableFormula: "true");
 			// Search step; FillTestDataConverter reads it back under the key "PhiStep", so its id
 			// must match.
 			LibraryHelper.AddNumericUnit(Parameters,
@@ -82,7 +80,7 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Isc = LibraryHelper.AddNumericUnit(Parameters,
 			                                 LibraryFactory.I.SC(),
 			                                 RatingI, TransformerI,
-			                                 valueDefinition: "{[@]Settings.Inom}", isEditable: true);
+			                                 derivedFormula: "{[@]Settings.Inom}", isEditableFormula: "true");
 			// Groups the no-load and fault currents as one wrapper; the voltage wrapper below
 			// reuses the id "WrapperT".
 			LibraryHelper.AddUnit(Parameters,
@@ -95,7 +93,7 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Usc = LibraryHelper.AddNumericUnit(Parameters,
 			                                 LibraryFactory.U.SC(),
 			                                 RatingU, TransformerU,
-			                                 valueDefinition: "{[@]Settings.Unom}", isEditable: true);
+			                                 derivedFormula: "{[@]Settings.Unom}", isEditableFormula: "true");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
 			                       Unl, Usc));
@@ -105,20 +103,20 @@ namespace Ralvevel.Library.P.Tests
 		protected override void FillTime()
 		{
 			NumericUnit Tnonload = LibraryHelper.AddNumericUnit(Parameters,
-			                                     LibraryFactory.T.NL(min: 1),
+			                                     LibraryFactory.T.NL(data: 1),
 			                                     RatingT,
-			                                     valueDefinition: "{[@]Parameters.TNL}");
+			                                     derivedFormula: "{[@]Parameters.TNL}");
 			// Fault time allows 20% margin plus 0.1 over the operate setting, e.g. Toperate 0.5
 			// gives 1.2*0.5 + 0.1 = 0.7.
 			NumericUnit Tsc = LibraryHelper.AddNumericUnit(Parameters,
 			                                LibraryFactory.T.SC(range: null),
 			                                RatingT,
-			                                valueDefinition: "1.2*{[@]Settings.Toperate} + 0.1");
+			                                derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
 			// Pause between shots comes from Parameters.TPause and is at least 1.
 			NumericUnit Tpause = LibraryHelper.AddNumericUnit(Parameters,
-			                                   LibraryFactory.T.Pause(min: 1),
+			                                   LibraryFactory.T.Pause(data: 1),
 			                                   RatingT,
-			                                   valueDefinition: "{[@]Parameters.TPause}");
+			                                   derivedFormula: "{[@]Parameters.TPause}");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
 			                       Tnonload, Tsc, Tpause));
@@ -133,18 +131,18 @@ namespace Ralvevel.Library.P.Tests
 				this,
 				LibraryLocalization.Phi.MCh,
 				Measure.Angle,
-				commentResult: "",
-				maxValue: null,
-				settingValueDefinition: "{[@]Settings.Phi}",
-				toleranceValueDefinition: "{[@]Settings.dPhi}");
+				idPostfix: "",
+				rangeSource: null,
+				settingDerivedFormula: "{[@]Settings.Phi}",
+				toleranceDerivedFormula: "{[@]Settings.dPhi}");
 			LibraryTestHelper.FillInterpretationMultiNumeric(
 				this,
 				LibraryLocalization.Phi.Sector,
 				Measure.Angle,
-				commentResult: "Width",
-				maxValue: null,
-				settingValueDefinition: "{[@]Settings.PhiSector}",
-				toleranceValueDefinition: "{[@]Settings.dPhi}");
+				idPostfix: "Width",
+				rangeSource: null,
+				settingDerivedFormula: "{[@]Settings.PhiSector}",
+				toleranceDerivedFormula: "{[@]Settings.dPhi}");
 			
 		}
 		#endregion

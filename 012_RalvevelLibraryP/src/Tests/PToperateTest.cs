@@ -6,13 +6,11 @@ using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Mathematics;
 using Ralvevel.Frameworks.Relay.Xml;
 
 using Ralvevel.Frameworks.Relay.Models.Measures;
 
 using Ralvevel.Library.Tests;
-using Ralvevel.Library.Containers;
 
 namespace Ralvevel.Library.P.Tests
 {
@@ -51,7 +49,7 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Isc = LibraryHelper.AddNumericUnit(Parameters,
 			                                 LibraryFactory.I.SC(),
 			                                 RatingI, TransformerI,
-			                                 valueDefinition: "{[@]Settings.Inom}", isEditable: true);
+			                                 derivedFormula: "{[@]Settings.Inom}", isEditableFormula: "true");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperI",
 			                       Inl, Isc));
@@ -62,7 +60,7 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Usc = LibraryHelper.AddNumericUnit(Parameters,
 			                                 LibraryFactory.U.SC(),
 			                                 RatingU, TransformerU,
-			                                 valueDefinition: "{[@]Settings.Unom}", isEditable: true);
+			                                 derivedFormula: "{[@]Settings.Unom}", isEditableFormula: "true");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
 			                       Unl, Usc));
@@ -72,12 +70,12 @@ namespace Ralvevel.Library.P.Tests
 			// side of the characteristic.
 			NumericUnit PhiNl = LibraryHelper.AddNumericUnit(Parameters,
 			                                   LibraryFactory.Phi.NL(),
-			                                   valueDefinition: "({[@]Settings.Phi} + 180)%360");
+			                                   derivedFormula: "({[@]Settings.Phi} + 180)%360");
 			// Fault angle equals the characteristic angle, so the fault state is applied on that
 			// angle.
 			NumericUnit PhiSc = LibraryHelper.AddNumericUnit(Parameters,
 			                                   LibraryFactory.Phi.SC(),
-			                                   valueDefinition: "{[@]Settings.Phi}");
+			                                   derivedFormula: "{[@]Settings.Phi}");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
 			                       PhiNl, PhiSc));
@@ -87,15 +85,15 @@ namespace Ralvevel.Library.P.Tests
 		protected override void FillTime()
 		{
 			NumericUnit Tnonload = LibraryHelper.AddNumericUnit(Parameters,
-			                                     LibraryFactory.T.NL(min: 1),
+			                                     LibraryFactory.T.NL(data: 1),
 			                                     RatingT,
-			                                     valueDefinition: "{[@]Parameters.TNL}");
+			                                     derivedFormula: "{[@]Parameters.TNL}");
 			// Fault time is 1.2 times the operate setting plus 0.1, e.g. Toperate 1.0 gives 1.3;
 			// this test adds no pause unit.
 			NumericUnit Tsc = LibraryHelper.AddNumericUnit(Parameters,
 			                                LibraryFactory.T.SC(range: null),
 			                                RatingT,
-			                                valueDefinition: "1.2*{[@]Settings.Toperate} + 0.1");
+			                                derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
 			                       Tnonload, Tsc));
@@ -108,10 +106,10 @@ namespace Ralvevel.Library.P.Tests
 			LibraryTestHelper.FillInterpretationMultiNumeric(
 				this,
 				LibraryLocalization.T.Operate, Measure.Time,
-				commentResult: "",
-				maxValue: RatingT,
-				settingValueDefinition: "{[@]Settings.Toperate}",
-				toleranceValueDefinition: "{[@]Settings.dT}");
+				idPostfix: "",
+				rangeSource: RatingT,
+				settingDerivedFormula: "{[@]Settings.Toperate}",
+				toleranceDerivedFormula: "{[@]Settings.dT}");
 		}
 		#endregion
 		

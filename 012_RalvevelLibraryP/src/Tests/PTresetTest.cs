@@ -7,13 +7,11 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
-using Ralvevel.Frameworks.Relay.Mathematics;
 using Ralvevel.Frameworks.Relay.Xml;
 
 using Ralvevel.Frameworks.Relay.Models.Measures;
 
 using Ralvevel.Library.Tests;
-using Ralvevel.Library.Containers;
 
 namespace Ralvevel.Library.P.Tests
 {
@@ -54,11 +52,11 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Isc = LibraryHelper.AddNumericUnit(Parameters,
 			                                 LibraryFactory.I.SC(),
 			                                 RatingI, TransformerI,
-			                                 valueDefinition: "{[@]Settings.Inom}", isEditable: true);
+			                                 derivedFormula: "{[@]Settings.Inom}", isEditableFormula: "true");
 			// Reset current and voltage take the factory defaults; only the fault values follow
 			// the nominal settings.
 			NumericUnit Ireset = LibraryHelper.AddNumericUnit(Parameters,
-			                                    LibraryFactory.I.Reset(fullName: LibraryLocalization.I.ResetFull),
+			                                    LibraryFactory.I.Reset(description: LibraryLocalization.I.ResetFull),
 			                                    RatingI, TransformerI);
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperI",
@@ -67,9 +65,9 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Usc = LibraryHelper.AddNumericUnit(Parameters,
 			                                 LibraryFactory.U.SC(),
 			                                 RatingU, TransformerU,
-			                                 valueDefinition: "{[@]Settings.Unom}", isEditable: true);
+			                                 derivedFormula: "{[@]Settings.Unom}", isEditableFormula: "true");
 			NumericUnit Ureset = LibraryHelper.AddNumericUnit(Parameters,
-			                                    LibraryFactory.U.Reset(fullName: LibraryLocalization.U.ResetFull),
+			                                    LibraryFactory.U.Reset(description: LibraryLocalization.U.ResetFull),
 			                                    RatingU, TransformerU);
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
@@ -77,11 +75,11 @@ namespace Ralvevel.Library.P.Tests
 			
 			phisc = LibraryHelper.AddNumericUnit(Parameters,
 			                                   LibraryFactory.Phi.SC(),
-			                                   valueDefinition: "{[@]Settings.Phi}");
+			                                   derivedFormula: "{[@]Settings.Phi}");
 			// Reset angle starts equal to the setting and is marked symmetrical in the factory.
 			phi_reset = LibraryHelper.AddNumericUnit(Parameters,
-			                                       LibraryFactory.Phi.Reset(fullName: LibraryLocalization.Phi.ResetFull, isSymmetrical: true),
-			                                   valueDefinition: "{[@]Settings.Phi}");
+			                                       LibraryFactory.Phi.Reset(description: LibraryLocalization.Phi.ResetFull),
+			                                   derivedFormula: "{[@]Settings.Phi}");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperPhi",
 			                                       phisc, phi_reset));
@@ -94,11 +92,12 @@ namespace Ralvevel.Library.P.Tests
 			NumericUnit Tsc = LibraryHelper.AddNumericUnit(Parameters,
 			                                LibraryFactory.T.SC(range: null),
 			                                RatingT,
-			                                valueDefinition: "1.2*{[@]Settings.Toperate} + 0.1");
+			                                derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
 			NumericUnit Treset = LibraryHelper.AddNumericUnit(Parameters,
-			                                    LibraryFactory.T.Reset(fullName: LibraryLocalization.T.ResetFull),
+			                                    LibraryFactory.T.Reset(description: LibraryLocalization.T.ResetFull),
 			                                RatingT,
-			                                valueDefinition: "1.2*{[@]Settings.Treset} + 0.1");
+			                                derivedFormula: "1.2*{[@]Settings.Treset} + 0.1");
+			LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperT",
 			                                       Tsc, Treset));
@@ -110,10 +109,10 @@ namespace Ralvevel.Library.P.Tests
 			LibraryTestHelper.FillInterpretationMultiNumeric(
 				this,
 				LibraryLocalization.T.Reset, Measure.Time,
-				commentResult: "",
-				maxValue: RatingT,
-				settingValueDefinition: "{[@]Settings.Treset}",
-				toleranceValueDefinition: "{[@]Settings.dT}");
+				idPostfix: "",
+				rangeSource: RatingT,
+				settingDerivedFormula: "{[@]Settings.Treset}",
+				toleranceDerivedFormula: "{[@]Settings.dT}");
 		}
 		#endregion
 		
@@ -146,8 +145,6 @@ namespace Ralvevel.Library.P.Tests
 			// reset for Treset.
 			data.Parameters.Add("Time@NoLoad", parameters["TSC"]);
 			data.Parameters.Add("Time@SC", parameters["Treset"]);
-			// This class adds no "TPause" unit, so the value must already be in parameters from
-			// elsewhere; otherwise the indexer throws KeyNotFoundException.
 			data.Parameters.Add("Time@Pause", parameters["TPause"]);
 		}
 		#endregion

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Structure.NumericItems;
-using Ralvevel.Frameworks.Relay.Structure.NumericItems.Test;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic.Intarfaces;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Tests;
@@ -50,12 +47,12 @@ namespace Ralvevel.Library.P.Tests
             base.FillAnalog();
 
             // The angle follows the Phi setting, and 70 is passed as the factory argument.
-            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(null, true, 70), formulaString: Settings.Phi.ToStringLink());
+            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(null, true, 70), derivedFormula: "{[@]Settings.Phi}");
             LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(null, false), RatingU, TransformerU);
             // The fault voltage ramps from 0 times Unom up to 1.2 times Unom, e.g. 0 to 120 for a
             // Unom of 100.
-            var uscstart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(), RatingU, TransformerU, null,"0*"+Settings.Unom.ToStringLink(),true);
-            var uscfinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(), RatingU, TransformerU, null, "1.2*"+Settings.Unom.ToStringLink(), true);
+            var uscstart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(), RatingU, TransformerU, null,"0*{[@]Settings.Unom}",true);
+            var uscfinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(), RatingU, TransformerU, null, "1.2*{[@]Settings.Unom}", true);
             var uscstep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstep(), RatingU, TransformerU);
             // The step is tied to the start and finish, so editing either bound affects the ramp.
             LibraryHelper.SetAsStep(uscstep, uscstart, uscfinish);
@@ -65,11 +62,11 @@ namespace Ralvevel.Library.P.Tests
         protected override void FillTime()
         {
             var tnl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(null, true, 1), this.RatingT,
-                formulaString: Parameters.TNL.ToStringLink());
+                derivedFormula: "{[@]Parameters.TNL}");
             var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(), RatingT,
-                formulaString: "1.2*" + Settings.Toperate.ToStringLink() + " + 0.1");
+                derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
             var tpause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT,
-                formulaString: Parameters.TPause.ToStringLink());
+                derivedFormula: "{[@]Parameters.TPause}");
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", tnl, tsc, tpause));
         }
 
@@ -77,12 +74,12 @@ namespace Ralvevel.Library.P.Tests
         {
             // The expected self-operation voltage is "0", with the dU setting used as the extra
             // check.
-            LibraryTestHelper.FillInterpretationMultiNumeric(this, LibraryLocalization.U.Sam, Frameworks.Relay.Models.Measures.Measure.U, "", RatingU, TransformerU, formulaString: "0", extCheckString: Settings.dU.ToStringLink());
+            LibraryTestHelper.FillInterpretationMultiNumeric(this, LibraryLocalization.U.Sam, Frameworks.Relay.Models.Measures.Measure.U, "", RatingU, TransformerU, settingDerivedFormula: "0", toleranceDerivedFormula: "{[@]Settings.dU}");
         }
 
         protected override void FillTestResults(XMLTestResults results)
         {
-            LibraryTestHelper.FillResultMultiNumeric(this, results, "UselfMove", ConvertFault, inside: false);
+            LibraryTestHelper.FillResultMultiNumeric(this, results, "UselfMove", ConvertFault, removeEmpty: false);
         }
 
         public override void SetPlainMode()

@@ -32,19 +32,19 @@ namespace Ralvevel.Library.P.Tests
         {
             base.FillAnalog();
 
-            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(isEditable: true), stringExpressions: "{[@]Settings.Phi}");
+            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(isActive: true), derivedFormula: "{[@]Settings.Phi}");
 
             // ISC must be added before USCstart and USCfinish, because their expressions divide by
             // it. A zero current makes both divisions undefined.
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(initialValue: 0), RatingI, TransformerI, stringExpressions: "{[@]Settings.Inom}", isEditable: true);
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(data: 0), RatingI, TransformerI, derivedFormula: "{[@]Settings.Inom}", isEditableFormula: "true");
 
             // Start voltage is 1.5 times the voltage that gives the operating power at the fixed
             // current, so the test begins above pickup. For example, Poperate 30 and ISC 5 give 9.
-            var UscStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(isEditable: true), RatingU, TransformerU, stringExpressions: "1.5*{[@]Settings.Poperate}/{[Parameters]ISC}", isEditable: true);
+            var UscStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(isActive: true), RatingU, TransformerU, derivedFormula: "1.5*{[@]Settings.Poperate}/{[Parameters]ISC}", isEditableFormula: "true");
             // Finish is 0.8 times the pickup voltage, so the sweep ends below it. With the same
             // numbers it gives 4.8.
-            var UscFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(isEditable: true), RatingU, TransformerU, stringExpressions: "0.8*{[@]Settings.Poperate}/{[Parameters]ISC}", isEditable: true);
-            var UscStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstep(initialValue: 0.1), RatingU, TransformerU, stringExpressions: null);
+            var UscFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(isActive: true), RatingU, TransformerU, derivedFormula: "0.8*{[@]Settings.Poperate}/{[Parameters]ISC}", isEditableFormula: "true");
+            var UscStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstep(data: 0.1), RatingU, TransformerU, derivedFormula: null);
             // The step is tied to start and finish only after all three exist, and the wrapper is
             // built from them last.
             LibraryHelper.SetAsStep(UscStep, UscStart, UscFinish);
@@ -55,8 +55,8 @@ namespace Ralvevel.Library.P.Tests
         {
             // The no-load time is 20% above the operate time plus 0.1. For example, Toperate 1
             // gives 1.3.
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(initialValue: 0), RatingT, stringExpressions: "1.2*{[@]Settings.Toperate} + 0.1");
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Keep(isEditable: true), RatingT, stringExpressions: null);
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(data: 0), RatingT, derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Keep(isActive: true), RatingT, derivedFormula: null);
         }
 
         protected override void FillInterpretation()
@@ -95,7 +95,7 @@ namespace Ralvevel.Library.P.Tests
         {
             base.SetPlainMode();
             // Phi is reset after the base call so that it stays editable in plain mode.
-            phi.SetPlainMode(isEditable: true);
+            phi.SetIsEditable(true);
         }
     }
 }

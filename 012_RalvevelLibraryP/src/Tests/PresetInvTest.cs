@@ -3,12 +3,11 @@ using System.Linq;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Structure.NumericItems;
+using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic.Intarfaces;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Tests;
@@ -18,7 +17,7 @@ namespace Ralvevel.Library.P.Tests
     /// <summary>
     /// Тестирование группы приема/возврата.
     /// </summary>
-    [System.ComponentModel.Description("PPhiTest")]
+    [System.ComponentModel.Description("PresetInvTest")]
     [System.ComponentModel.Category("P")]
     [System.ComponentModel.Composition.Export(typeof(Ralvevel.Frameworks.Relay.Structure.Nodable.Node))]
     public class PresetInvTest : PBaseTest
@@ -48,17 +47,17 @@ namespace Ralvevel.Library.P.Tests
         protected override void FillAnalog()
         {
             base.FillAnalog();
-            var inl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.NL(null, true), RatingI, TransformerI, null, Settings.Inom.ToStringLink(), true);
+            var inl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.NL(null, true), RatingI, TransformerI, null, "{[@]Settings.Inom}", true);
             var isc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(), RatingI, TransformerI);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperI", inl, isc));
 
-            var unl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(null, true), RatingU, TransformerU,null, Settings.Unom.ToStringLink(), true);
+            var unl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(null, true), RatingU, TransformerU,null, "{[@]Settings.Unom}", true);
             var usc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SC(), RatingU, TransformerU);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", unl, usc));
 
             // The no-load angle is the setting angle turned by 180 degrees and wrapped into
             // 0..360, e.g. a setting of 250 gives (250 + 180) % 360 = 70.
-            phinl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.NL(null, true), formulaString: "("+Settings.Phi.ToStringLink() + " + 180)%360");
+            phinl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.NL(null, true), derivedFormula: "({[@]Settings.Phi} + 180)%360");
             phisc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.SC());
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperPhi", phinl, phisc));
 
@@ -71,11 +70,11 @@ namespace Ralvevel.Library.P.Tests
             // Both the no-load and fault stages last 1.2 times the operate setting plus 0.1, e.g.
             // an operate setting of 0.5 gives 0.7.
             var tnl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(null, true, 1), this.RatingT,
-                formulaString: "1.2*" + Settings.Toperate.ToStringLink() + " + 0.1");
+                derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
             var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(), RatingT,
-                formulaString: "1.2*" + Settings.Toperate.ToStringLink() + " + 0.1");
+                derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
             var tpause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT,
-                formulaString: Parameters.TPause.ToStringLink());
+                derivedFormula: "{[@]Parameters.TPause}");
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", tnl, tsc, tpause));
         }
 

@@ -5,9 +5,7 @@ using Ralvevel.Frameworks.Relay.Numeric;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Enums;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Composite;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Tests;
 using System;
@@ -35,7 +33,7 @@ namespace Ralvevel.Library.P.Tests
         protected override void FillAnalog()
         {
             base.FillAnalog();
-            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), expressions: "{[@]Settings.Phi}");
+            phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), derivedFormula: "{[@]Settings.Phi}");
             // The two conditions are mirror images, so exactly one group of units is active for
             // the chosen search mode. test1 enables the current sweep and the fixed voltage, and
             // test2 enables the voltage sweep and the fixed current.
@@ -48,12 +46,12 @@ namespace Ralvevel.Library.P.Tests
             var ireset_step = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.ResetStep(), RatingI, TransformerI, test1);
             LibraryHelper.SetAsStep(ireset_step, ireset_start, ireset_finish);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperISC", ireset_start, ireset_finish, ireset_step));
-            var isc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(), RatingI, TransformerI, expressions: "{[@]Settings.Inom}", autoExpressions: true);
+            var isc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(), RatingI, TransformerI, derivedFormula: "{[@]Settings.Inom}", stayActiveOnDerived: true);
             var iresetsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.Reset(null, null, true, 5), RatingI, TransformerI, test2, "{[@]Settings.Inom}", true);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperI", isc, iresetsc));
             // USC depends on Ireset and the voltage bounds depend on ISC, so these expressions are
             // resolved against units by name and not in the order they are added.
-            var usc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SC(), RatingU, TransformerU, expressions: " 1.2*{[@]Settings.Poperate}/{[Parameters]Ireset}", autoExpressions: true);
+            var usc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SC(), RatingU, TransformerU, derivedFormula: " 1.2*{[@]Settings.Poperate}/{[Parameters]Ireset}", stayActiveOnDerived: true);
             var uresetsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.Reset(null, null, true, 5), RatingU, TransformerU, test1, "{[@]Settings.Unom}", true);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperU", usc, uresetsc));
             // These variables are reused for the voltage sweep, and the current units stay
@@ -68,15 +66,15 @@ namespace Ralvevel.Library.P.Tests
         {
             // The no-load time is 1.2 times the operate time plus 0.1 s, so the relay has time to
             // pick up before each step. For example, Toperate 1 gives 1.3 s.
-            var tSC = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(), RatingT, expressions: "1.2*{[@]Settings.Toperate} + 0.1");
-            var tStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Step(null, true, 0.05), RatingT, expressions: "1.2*{[@]Settings.Treset} + 0.1");
-            var tPause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, expressions: "{[@]Parameters.TPause}");
+            var tSC = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(), RatingT, derivedFormula: "1.2*{[@]Settings.Toperate} + 0.1");
+            var tStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Step(null, true, 0.05), RatingT, derivedFormula: "1.2*{[@]Settings.Treset} + 0.1");
+            var tPause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", tSC, tStep, tPause));
         }
         protected override void FillInterpretation()
         {
-            LibraryTestHelper.FillInterpretationMultiNumeric(this, LibraryLocalization.P.Reset, Measure.S, "S", RatingP, TransformerP, "{[@]Settings.Poperate}*{[@]Settings.Kreset}", "{[@]Settings.dP}");
-            LibraryTestHelper.FillInterpretationMultiNumeric(this, LibraryLocalization.Kr.Base, Measure.K, "K", new NumericRange(0.0, 2.0, 0.0001), null, "{[@]Settings.Kreset}", "{[@]Settings.dK}");
+            LibraryTestHelper.FillInterpretationMultiNumeric(this, LibraryLocalization.P.Reset, Measure.Watt, "S", RatingP, TransformerP, "{[@]Settings.Poperate}*{[@]Settings.Kreset}", "{[@]Settings.dP}");
+            LibraryTestHelper.FillInterpretationMultiNumeric(this, LibraryLocalization.Kr.Base, Measure.None, "K", new NumericRange(0.0, 2.0, 0.0001), null, "{[@]Settings.Kreset}", "{[@]Settings.dK}");
         }
         protected override void FillTestResults(XMLTestResults results)
         {

@@ -28,6 +28,10 @@ namespace Ralvevel.Library.U.Containers
             : this("GroupU", null, null, true)
         { }
 
+        public DefendGroupU(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableDefends = null)
+            : base(id, description, descriptionExtended, isEditableDefends)
+        { }
+
         #endregion
 
         protected override void FillTemplate()
@@ -64,7 +68,7 @@ namespace Ralvevel.Library.U.Containers
         protected override void GenerateDefaultItems(bool setData)
         {
             // Defaults are always of type DefendU, and setData is passed through unchanged.
-            Defends.GenerateDefault(true, setData, typeof(DefendU));
+            GenerateDefault(Defends, true, setData, typeof(DefendU));
         }
 
         protected override Type[] GetTestsType()

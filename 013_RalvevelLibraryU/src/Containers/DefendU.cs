@@ -32,6 +32,10 @@ namespace Ralvevel.Library.U.Containers
             : base(null, null, null, true)
         { }
 
+        public DefendU(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableTests = null)
+            : base(id, description, descriptionExtended, isEditableTests)
+        { }
+
         public EnumUnit AnalogLogic { get; private set; }
         public EnumUnit AnalogType { get; private set; }
 

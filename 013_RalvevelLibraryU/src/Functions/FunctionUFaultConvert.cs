@@ -11,6 +11,8 @@ namespace Ralvevel.Library.U.Functions
     /// </summary>
     [Export(typeof (Function))] public sealed class FunctionUFaultConvert : Function<string>
     {
+        public FunctionUFaultConvert() : base("U.FaultConvert", LocalString.Create("Returns the fault type for the analog type", "Возвращает вид КЗ по типу аналоговой величины")) { }
+
         protected override IOut EvaluateGeneric(string analogType)
         {
             switch (analogType)

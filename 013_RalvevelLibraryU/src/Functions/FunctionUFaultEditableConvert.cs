@@ -11,6 +11,8 @@ namespace Ralvevel.Library.U.Functions
     /// </summary>
     [Export(typeof (Function))] public sealed class FunctionUFaultEditableConvert : Function<string>
     {
+        public FunctionUFaultEditableConvert() : base("U.FaultEditableConvert", LocalString.Create("Returns whether the fault type can be chosen for the analog type", "Возвращает, можно ли выбрать вид КЗ для типа аналоговой величины")) { }
+
         protected override IOut EvaluateGeneric(string analogType)
         {
             switch (analogType)

@@ -11,6 +11,8 @@ namespace Ralvevel.Library.U.Functions
     /// </summary>
     [Export(typeof (Function))] public sealed class FunctionUFaultHiddenItemsConverter : Function<string>
     {
+        public FunctionUFaultHiddenItemsConverter() : base("U.FaultHiddenItemsConvert", LocalString.Create("Returns the fault types hidden for the analog type", "Возвращает виды КЗ, скрытые для типа аналоговой величины")) { }
+
         protected override IOut EvaluateGeneric(string analogType)
         {
             switch (analogType)

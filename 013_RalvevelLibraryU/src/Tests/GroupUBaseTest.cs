@@ -30,8 +30,8 @@ namespace Ralvevel.Library.U.Tests
         {
             // Frequency defaults to 50 and is linked to Settings.Freq, which DefendUPlainBase also
             // sets to 50. Phi starts at 0 and is linked to Parameters.Phi.
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.F.Base(isEditable: true, value: 50), RatingF, null, null, "{[@]Settings.Freq}");
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(isEditable: true, value: 0), null, null, null, "{[@]Parameters.Phi}");
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.F.Base(isActive: true, data: 50), RatingF, null, null, "{[@]Settings.Freq}");
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(isActive: true, data: 0), null, null, null, "{[@]Parameters.Phi}");
         }
 
         protected override string GetReleName()

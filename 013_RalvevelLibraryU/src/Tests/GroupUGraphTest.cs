@@ -1,15 +1,12 @@
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
-using Ralvevel.Frameworks.Relay.Extensions;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Schemes;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Parameters;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Complex;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Tests;
 using System.Collections.Generic;
@@ -115,7 +112,7 @@ namespace Ralvevel.Library.U.Tests
 		
 		protected override void FillOutContacts()
 		{
-			LibraryHelper.AddUnit(Parameters, new OutContactUnit("OutContact", isContactAF: true));
+			LibraryHelper.AddUnit(Parameters, new OutContactUnit("OutContact", isEditable: true));
 		}
 		
 		protected override void FillInterpretation()

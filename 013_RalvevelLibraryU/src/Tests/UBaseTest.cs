@@ -5,10 +5,7 @@ using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.TwoState;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.EventArgs.Extensions;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Complex;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Tests;
 using System;
@@ -83,7 +80,7 @@ namespace Ralvevel.Library.U.Tests
         {
             // A DC_Uab fault forces the contacts to '!1;0;0;0'. Otherwise they come from
             // Settings.InContacts.
-            _InContacts = LibraryHelper.AddUnit(Parameters, new InContactCollectionUnit("InContacts", isContactAF: true), null, @"{[Parameters]Fault}=='DC_Uab'? '!1;0;0;0' : {[@]Settings.InContacts}");
+            _InContacts = LibraryHelper.AddUnit(Parameters, new InContactCollectionUnit("InContacts", isEditable: true), null, @"{[Parameters]Fault}=='DC_Uab'? '!1;0;0;0' : {[@]Settings.InContacts}");
         }
 
         protected override string GetReleName()

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.Info;
 using Ralvevel.Frameworks.Relay.Models;
 using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Models.Measures;
@@ -14,10 +13,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Xml;
-using Ralvevel.Frameworks.Relay.Yaml;
-using Ralvevel.Library.Frameworks.Base.Properties;
-using Ralvevel.Library.Frameworks.Base.Tests;
-using Ralvevel.Library.Statistics;
 using Ralvevel.Library.Tests;
 
 namespace Ralvevel.Library.U.Tests
@@ -53,13 +48,13 @@ namespace Ralvevel.Library.U.Tests
             base.FillAnalog();
 
             //Параметры
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(min: 0), RatingU, TransformerU, derivedFormula: "{[@]Parameters.UNL}");
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(data: 0), RatingU, TransformerU, derivedFormula: "{[@]Parameters.UNL}");
 
             //Проверяемые параметры
-            _USCStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(min: 0), RatingU, TransformerU, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.9 : 1.1)*{[@]Settings.Uoperate}", isActive: true);
+            _USCStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(data: 0), RatingU, TransformerU, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.9 : 1.1)*{[@]Settings.Uoperate}", stayActiveOnDerived: true);
             // The start and finish of the sweep depend on the logic. With Uoperate = 100, Min
             // logic goes from 90 down to 50, and any other logic goes from 110 up to 150.
-            _USCFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(min: 0), RatingU, TransformerU, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.5 : 1.5)*{[@]Settings.Uoperate}", isActive: true);
+            _USCFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(data: 0), RatingU, TransformerU, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? 0.5 : 1.5)*{[@]Settings.Uoperate}", stayActiveOnDerived: true);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperUSC", _USCStart, _USCFinish));
             // This count is exported as the graph's Npoints.
             LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Common.StepCount("UStepCount", true, 10));
@@ -68,7 +63,7 @@ namespace Ralvevel.Library.U.Tests
         protected override void FillTime()
         {
             var tnl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, derivedFormula: "{[@]Parameters.TNL}");
-            var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(mult: 100), RatingT);
+            var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(data: 100), RatingT);
             var tpause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", tnl, tsc, tpause));
         }
@@ -76,7 +71,7 @@ namespace Ralvevel.Library.U.Tests
         protected override void FillInterpretation()
         {
             var characteristic = LibraryUFactory.Mode.Characteristic("SettingCharacteristic", false);
-            LibraryTestHelper.FillInterpretationMultiGraph(this, characteristic, "U", Measure.U, "T", Measure.t, "", derivedFormula: "{[@]Settings.Characteristic}", derivedFormulaXMin: "{[@]Settings.Uoperate}", derivedFormulaXMax: "{[@]Settings.Toperate}", derivedFormulaStep: "{[@]Settings.dTU}");
+            LibraryTestHelper.FillInterpretationMultiGraph(this, characteristic, "U", Measure.U, "T", Measure.t, "", characteristicDerivedFormula: "{[@]Settings.Characteristic}", settingXDerivedFormula: "{[@]Settings.Uoperate}", settingYDerivedFormula: "{[@]Settings.Toperate}", toleranceDerivedFormula: "{[@]Settings.dTU}");
             // The X range is bound to the start and finish units, in place of the XMin and XMax
             // formulas that the helper call sets. It must come after that call, which creates the
             // characteristic.

@@ -5,25 +5,17 @@ using System.ComponentModel.Composition;
 using System.Dynamic;
 using System.Linq;
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.Gsn3;
-using Ralvevel.Frameworks.Relay.Info;
 using Ralvevel.Frameworks.Relay.Models;
 using Ralvevel.Frameworks.Relay.Models.Enums;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Structure;
-using Ralvevel.Frameworks.Relay.Structure.Enums;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
-using Ralvevel.Frameworks.Relay.UnitModels.Analogs;
 using Ralvevel.Frameworks.Relay.Xml;
-using Ralvevel.Frameworks.Relay.Yaml;
-using Ralvevel.Library.Frameworks.Base.Properties;
-using Ralvevel.Library.Frameworks.Base.Tests;
-using Ralvevel.Library.Statistics;
 using Ralvevel.Library.Tests;
 
 namespace Ralvevel.Library.U.Tests
@@ -57,11 +49,11 @@ namespace Ralvevel.Library.U.Tests
             // Under Min logic, the no-load voltage is the larger of the two scaled settings. For
             // example, with kUoperateMin = 1.1, Uoperate = 50, kUresetMin = 1.05 and Ureset = 55,
             // it is max(55, 57.75) = 57.75. Under any other logic, it comes from Parameters.UNL.
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(min: 0), RatingU, TransformerU, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? Math.Max({[@]Parameters.kUoperateMin}*{[@]Settings.Uoperate}, {[@]Parameters.kUresetMin}*{[@]Settings.Ureset}) : {[@]Parameters.UNL})", isActive: true);
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.NL(data: 0), RatingU, TransformerU, derivedFormula: "({[@]Settings.AnalogLogic} == 'Min' ? Math.Max({[@]Parameters.kUoperateMin}*{[@]Settings.Uoperate}, {[@]Parameters.kUresetMin}*{[@]Settings.Ureset}) : {[@]Parameters.UNL})", stayActiveOnDerived: true);
             // The sweep bounds scale Uoperate by the min and max factors. With Uoperate = 50,
             // kUoperateMin = 0.9 and kUoperateMax = 1.1, it runs from 45 to 55.
-            _USCStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(min: 0), RatingU, TransformerU, derivedFormula: "{[@]Parameters.kUoperateMin}*{[@]Settings.Uoperate}", isActive: true);
-            _USCFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(min: 0), RatingU, TransformerU, derivedFormula: "{[@]Parameters.kUoperateMax}*{[@]Settings.Uoperate}", isActive: true);
+            _USCStart = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstart(data: 0), RatingU, TransformerU, derivedFormula: "{[@]Parameters.kUoperateMin}*{[@]Settings.Uoperate}", stayActiveOnDerived: true);
+            _USCFinish = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCfinish(data: 0), RatingU, TransformerU, derivedFormula: "{[@]Parameters.kUoperateMax}*{[@]Settings.Uoperate}", stayActiveOnDerived: true);
             _USCStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.U.SCstep(), RatingU, TransformerU);
             LibraryHelper.AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperUSC", _USCStart, _USCFinish, _USCStep));
         }
@@ -70,7 +62,7 @@ namespace Ralvevel.Library.U.Tests
         {
             var tnl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, derivedFormula: "{[@]Parameters.TNL}");
             // This is the default fault time. Treset = 0.5 gives 1.2 * 0.5 + 0.1 = 0.7.
-            var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(isEditable: true), RatingT, derivedFormula: "1.2*{[@]Settings.Treset}+0.1");
+            var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(isActive: true), RatingT, derivedFormula: "1.2*{[@]Settings.Treset}+0.1");
             var tpause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
             // The pause time is editable unless the algorithm is NoPause, in which case the flag
             // is null.

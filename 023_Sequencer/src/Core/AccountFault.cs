@@ -1,4 +1,5 @@
 using System;
+using ComplexThreePhaseSystem = QuaneDor.Sequencer.Core.ComplexThreePhaseSystem;
 
 namespace Sequencer.Core
 {

@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using QuaneDor.Info;
 using RetBase.Log;
 using Sequencer.Core;
+using ComplexThreePhaseSystem = QuaneDor.Sequencer.Core.ComplexThreePhaseSystem;
 
 namespace Sequencer.Model
 {

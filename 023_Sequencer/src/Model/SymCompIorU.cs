@@ -5,6 +5,7 @@ using System.Numerics;
 using System.Xml.Linq;
 using RetBase.Log;
 using Sequencer.Core;
+using ComplexThreePhaseSystem = QuaneDor.Sequencer.Core.ComplexThreePhaseSystem;
 
 namespace Sequencer.Model
 {

@@ -17,7 +17,7 @@ namespace Ralvevel.Library.Z
 		/// </summary>
 		static Dictionary<string, LocalString> _Category = new Dictionary<string, LocalString>()
 		{
-			{ "Z", LibraryLocalization.I.Group },
+			{ "Z", LocalString.Create("RZ", "РС") },
 		};
 		public override Dictionary<string, LocalString> Category
 		{ get { return _Category; } }
@@ -29,11 +29,11 @@ namespace Ralvevel.Library.Z
 
 			{ "Zoperate", LibraryLocalization.Z.OperateTest },
 			{ "ZPhiTest", LibraryLocalization.Z.PhiTest },
-			{ "ZTOperateTest", LibraryLocalization.Z.TOperateTest },
+			{ "ZToperateTest", LibraryLocalization.Z.TOperateTest },
 			{ "ZoffTest", LibraryLocalization.Z.offTest },
 			{ "ZItpTest", LibraryLocalization.Z.ItpTest },
 			{ "ZGraphTest", LibraryLocalization.Z.GraphTest },
-			{ "ZGraphSideLineTest", LibraryLocalization.Z.GraphSideLineTest },
+			{ "ZGraphFSideLine", LibraryLocalization.Z.GraphSideLineTest },
 			{ "ZEksTest", LibraryLocalization.Z.EksTest },
 
 		};

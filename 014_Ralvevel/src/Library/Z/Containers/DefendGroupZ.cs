@@ -2,26 +2,18 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Text.RegularExpressions;
 
-using Ralvevel.Annotations;
 using Ralvevel.Library;
 using Ralvevel.Library.Z.Tests;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Schemas;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
-using Ralvevel.Frameworks.Relay.Models.Logics;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Xrio;
-using Ralvevel.Frameworks.Relay.Models.Xrio.Comtrade;
-using Ralvevel.Frameworks.Relay.Models.FileManagers;
 using Ralvevel.Frameworks.Relay.Numeric;
-using Ralvevel.Frameworks.Relay.Models.Tacts;
-using Ralvevel.Frameworks.Relay.Models.Assemblies;
-using Ralvevel.Frameworks.Relay.Models.Modules;
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
 
 namespace Ralvevel.Library.Z.Containers

@@ -1,19 +1,17 @@
 using System;
 using System.IO;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Linq.Expressions;
 
 using Ralvevel.Frameworks.Relay;
-using Ralvevel.Frameworks.Relay.Logical;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
-using Ralvevel.Frameworks.Relay.Models.Areas.Serializers;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Models.Ranges;
 using Ralvevel.Library.Z.Containers;
 using Ralvevel.Frameworks.Relay.Models.Tolerances;
 using Ralvevel.Frameworks.Relay.Models.Xrio;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized;
-using Ralvevel.Frameworks.Relay.Models.Xrio.Contracts;
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
 
 namespace Ralvevel.Library.Z.Extensions
@@ -22,6 +20,7 @@ namespace Ralvevel.Library.Z.Extensions
 	/// Imports distance-protection zones from a parameter file into a DefendGroupZ, replacing any
 	/// zones it already holds.
 	/// </summary>
+	[Export(typeof(IStructureImportExtensionManager))]
 	public class ZImportExtensionManager : FileImportExtensionManager
 	{
 		protected override void ImportData(Node context, FileStream stream)

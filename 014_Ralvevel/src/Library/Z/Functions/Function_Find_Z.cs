@@ -1,12 +1,10 @@
 using System.Xml.Linq;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Formula.Functions;
-using Ralvevel.Frameworks.Relay.Logical;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using System;
 using Ralvevel.Frameworks.Relay.Formula;
 using System.ComponentModel.Composition;
-using Ret_FrameworkRelay;
 using Ralvevel.Frameworks.Relay.Models.Xrio;
 using System.Numerics;
 using System.Windows;
@@ -17,6 +15,8 @@ namespace Ralvevel.Library.Z.Functions
 	[Export(typeof(Function))]
 	public sealed class Function_Find_Z : Function<XrioData.Zone, double>
 	{
+		public Function_Find_Z() : base("Z.Find", LocalString.Create("Returns the reach of the zone along the angle", "Возвращает сопротивление срабатывания зоны по углу")) { }
+
 		/// <summary>
 		/// Returns the zone's reach along the given angle in degrees, the largest distance from the
 		/// origin where a ray hits the first figure's boundary; 0 if nothing is hit.
@@ -74,15 +74,16 @@ namespace Ralvevel.Library.Z.Functions
 					float MHOSHAPE_R = (item.Reach - item.Offset) / 2f;
 					Complex ZoneDM = Complex.FromPolarCoordinates(MHOSHAPE_R + item.Offset, item.Angle * (Math.PI / 180));
 
-					var inters = XrioFiguresManipulator.Intersections.RoundWithLine(MHOSHAPE_R, ZoneDM.Real, ZoneDM.Imaginary, R1.Imaginary, R1.Real, 0);
+					// The ray's line sin·x − cos·y = 0, written relative to the circle centre.
+					var inters = XrioFiguresManipulator.Intersections.RoundWithLine(MHOSHAPE_R, ZoneDM.Real, ZoneDM.Imaginary, R1.Imaginary, -R1.Real, R1.Imaginary * ZoneDM.Real - R1.Real * ZoneDM.Imaginary);
 
 
 					foreach (var rez in inters)
 					{
 						var pt = rez.Item1;
-						// Intersections come back relative to the circle centre, so the centre is
-						// added back before measuring the magnitude.
-						Complex resIntersection = new Complex(pt.X + ZoneDM.Real,rez.Item1.Y + ZoneDM.Imaginary);
+						// RoundWithLine has already moved the intersections back by the circle
+						// centre.
+						Complex resIntersection = new Complex(pt.X,rez.Item1.Y);
 						rz = Math.Max(resIntersection.Magnitude, rz);
 					}
 				}

@@ -1,15 +1,15 @@
 using System.ComponentModel.Composition;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Formula.Functions;
-using Ralvevel.Frameworks.Relay.Logical;
 using Ralvevel.Frameworks.Relay.Models.Xrio;
-using Ret_FrameworkRelay;
 
 namespace Ralvevel.Library.Z.Functions
 {
 	[Export(typeof(Function))]
 	public sealed class Function_Get_Param_Z : Function<XrioData.Zone,string>
 	{
+		public Function_Get_Param_Z() : base("Z.Get_Param", LocalString.Create("Returns a parameter of the zone figure", "Возвращает параметр фигуры зоны")) { }
+
 		/// <summary>
 		/// Maps a parameter name to a shape flag or a number from the first figure.
 		/// </summary>

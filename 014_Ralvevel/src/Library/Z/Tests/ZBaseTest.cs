@@ -4,7 +4,6 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Xml;
 using Ralvevel.Library.Z.Containers;
-using Ralvevel.Library.Z.Normative;
 using Ralvevel.Library.Tests;
 
 using System.Collections.Generic;

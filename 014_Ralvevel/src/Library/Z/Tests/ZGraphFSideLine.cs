@@ -3,7 +3,7 @@ namespace Ralvevel.Library.Z.Tests {
     using Ralvevel.Frameworks.Relay.Models.Graphs;
     using Ralvevel.Frameworks.Relay.Models.Measures;
     using Ralvevel.Frameworks.Relay.Models.Results;
-    using Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
+    using static Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
     using Ralvevel.Frameworks.Relay.Structure.Nodable;
     using Ralvevel.Frameworks.Relay.Structure.Unitable;
     using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
@@ -48,19 +48,19 @@ namespace Ralvevel.Library.Z.Tests {
         protected override void FillAnalog() {
             base.FillAnalog();
 
-            _Zf = _ZoneFormUnit = LibraryHelper.AddUnit<ZoneFormUnit>(Parameters, new ZoneFormUnit("ZoneForm", new LocalString("ZoneForm") { { "ru-RU", "Форма зоны" } }, null, true, new Zone()), formulaIn: "{[@]Settings.ZoneForm}");
-            _Ikz = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(), RatingI, TransformerI, formulaIn: "{[@]Parameters.ISC}");
+            _Zf = _ZoneFormUnit = LibraryHelper.AddUnit<ZoneFormUnit>(Parameters, new ZoneFormUnit("ZoneForm", new LocalString("ZoneForm") { { "ru-RU", "Форма зоны" } }, null, true, new Zone()), derivedFormula: "{[@]Settings.ZoneForm}");
+            _Ikz = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(), RatingI, TransformerI, derivedFormula: "{[@]Parameters.ISC}");
 
             LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Accuracy());
             LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.Accuracy());
         }
 
         protected override void FillTime() {
-            _Txx = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, formulaIn: "{[@]Parameters.TNL}");
+            _Txx = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, derivedFormula: "{[@]Parameters.TNL}");
             // Short-circuit time is derived from the relay operate time: for example an operate
             // time of 0.5 s gives 1.2*0.5+0.1 = 0.7 s.
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(null, true, 0d), RatingT, formulaIn: "1.2*{[@]Settings.Toperate}+0.1");
-            _Tp = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, formulaIn: "{[@]Parameters.TPause}");
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(null, true, 0d), RatingT, derivedFormula: "1.2*{[@]Settings.Toperate}+0.1");
+            _Tp = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
         }
 
         protected override void FillInterpretation() {

@@ -1,10 +1,9 @@
 namespace Ralvevel.Library.Z.Tests
 {
-    using Collections.ObjectModel;
     using Frameworks.Relay.Models.Graphs;
     using Frameworks.Relay.Models.Measures;
     using Frameworks.Relay.Models.Results;
-    using Frameworks.Relay.Models.Xrio.XrioData;
+    using static Frameworks.Relay.Models.Xrio.XrioData;
     using Frameworks.Relay.Structure.Nodable;
     using Frameworks.Relay.Structure.Unitable;
     using Frameworks.Relay.Structure.Unitable.Containers.Abstract;
@@ -58,7 +57,7 @@ namespace Ralvevel.Library.Z.Tests
 
             // The zone form is bound to Settings.ZoneForm. It is kept both as the typed
             // _ZoneFormUnit, which results read, and as _ZF, which plain mode uses.
-            this._ZF = this._ZoneFormUnit = this.Parameters.AddUnit(new ZoneFormUnit("ZoneForm", new LocalString("ZoneForm") {{"ru-RU", "Форма зоны"}}, null, true, new Zone()), formula : "{[@]Settings.ZoneForm}");
+            this._ZF = this._ZoneFormUnit = this.Parameters.AddUnit(new ZoneFormUnit("ZoneForm", new LocalString("ZoneForm") {{"ru-RU", "Форма зоны"}}, null, true, new Zone()), derivedFormula: "{[@]Settings.ZoneForm}");
 
             this._Ikz = this.Parameters.AddNumericUnit(LibraryFactory.I.SC(), this.RatingI, this.TransformerI, null, "{[@]Parameters.ISC}");
             this.Parameters.AddNumericUnit(LibraryFactory.Z.Accuracy());
@@ -66,11 +65,11 @@ namespace Ralvevel.Library.Z.Tests
         }
 
         protected override void FillTime() {
-            this._Txx = this.Parameters.AddNumericUnit(LibraryFactory.T.NL(), this.RatingT, formula : "{[@]Parameters.TNL}");
+            this._Txx = this.Parameters.AddNumericUnit(LibraryFactory.T.NL(), this.RatingT, derivedFormula: "{[@]Parameters.TNL}");
             // The short-circuit time follows the relay's operate time with a margin. For example,
             // a Toperate of 0.5 gives 1.2*0.5+0.1 = 0.7.
-            this.Parameters.AddNumericUnit(LibraryFactory.T.SC(), this.RatingT, formula : "1.2*{[@]Settings.Toperate}+0.1");
-            this._Tpause = this.Parameters.AddNumericUnit(LibraryFactory.T.Pause(), this.RatingT, formula : "{[@]Parameters.TPause}");
+            this.Parameters.AddNumericUnit(LibraryFactory.T.SC(), this.RatingT, derivedFormula: "1.2*{[@]Settings.Toperate}+0.1");
+            this._Tpause = this.Parameters.AddNumericUnit(LibraryFactory.T.Pause(), this.RatingT, derivedFormula: "{[@]Parameters.TPause}");
         }
 
         #endregion Parameters
@@ -88,8 +87,8 @@ namespace Ralvevel.Library.Z.Tests
             // A single result graph with R/X axes in ohms. The alternate descriptions below
             // relabel those axes as magnitude Z and angle Ψ, and Ψ is measured in degrees.
             this._GraphUnit = this.Results.AddUnit(new ResultMultiGraphUnit(("GraphZfromFi"), LibraryLocalization.Z.CharacteristicFromPoints,
-                                                                            xAlternateMagnitude : "R", xAlternateMeasure : Measure.Ohms,
-                                                                            yAlternateMagnitude : "X", yAlternateMeasure : Measure.Ohms));
+                                                                            descriptionX : "R", measureX : Measure.Ohms,
+                                                                            descriptionY : "X", measureY : Measure.Ohms));
             this._GraphUnit.XAlternateMeasureData.Description.Data = "Z";
             this._GraphUnit.YAlternateMeasureData.Description.Data = "Ψ";
             this._GraphUnit.XAlternateMeasureData.Type.Data = Measure.Ohms;

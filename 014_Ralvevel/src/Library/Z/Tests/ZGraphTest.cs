@@ -7,7 +7,7 @@ using System.Linq;
 using Ralvevel.Frameworks.Relay.Models.Graphs;
 using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Results;
-using Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
+using static Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
@@ -49,38 +49,38 @@ namespace Ralvevel.Library.Z.Tests
         {
             base.FillAnalog();
 
-            _Ikz = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(null, isEditable: true), RatingI, TransformerI, formula: "{[@]Parameters.ISC}");
+            _Ikz = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.I.SC(null, isActive: true), RatingI, TransformerI, derivedFormula: "{[@]Parameters.ISC}");
 
-            var z = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Operate(null, isEditable: true), RatingZ, TransformerZ, formula: "{[@]Settings.Zoperate}");
+            var z = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Operate(null, isActive: true), RatingZ, TransformerZ, derivedFormula: "{[@]Settings.Zoperate}");
             // When derived, the operate impedance is looked up on the zone shape at the setting
             // angle rather than copied from Settings.Zoperate.
             z.DerivedFormula = @"Z.Find({[@]Settings.ZoneForm},{[@]Settings.Phi})";
 
             // By default the sweep spans 30 degrees either side of the setting angle; for a
             // setting of 75 that is 45 to 105.
-            var phiBegin = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.Begin(null, isEditable: true), null, null, null, "{[@]Settings.Phi}-30", true);
-            var phiEnd = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.End(null, isEditable: true), null, null, null, "{[@]Settings.Phi}+30", true);
-            var phiStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.Step(null, isEditable: true));
+            var phiBegin = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.Begin(null, isActive: true), null, null, null, "{[@]Settings.Phi}-30", true);
+            var phiEnd = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.End(null, isActive: true), null, null, null, "{[@]Settings.Phi}+30", true);
+            var phiStep = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.Step(null, isActive: true));
             // The wrapper groups begin, end and step so they are edited and shown as one angle
             // range.
             _ = LibraryHelper.AddUnit(Parameters, new NumericWrapper("wrapper_phi", phiBegin, phiEnd, phiStep));
             LibraryHelper.SetAsStep(phiStep, phiBegin, phiEnd);
 
 
-            _Zf = _ZoneFormUnit = LibraryHelper.AddUnit(Parameters, new ZoneFormUnit("ZoneForm", new LocalString("ZoneForm") { { @"ru-RU", "Форма зоны" } }, null, true, new Zone()), formula: "{[@]Settings.ZoneForm}");
+            _Zf = _ZoneFormUnit = LibraryHelper.AddUnit(Parameters, new ZoneFormUnit("ZoneForm", new LocalString("ZoneForm") { { @"ru-RU", "Форма зоны" } }, null, true, new Zone()), derivedFormula: "{[@]Settings.ZoneForm}");
 
-            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Accuracy(null, isEditable: true));
+            LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Accuracy(null, isActive: true));
         }
 
 
 
         protected override void FillTime()
         {
-            _Txx = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(null, true), RatingT, formula: "{[@]Parameters.TNL}");
-            _Tkz = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(null, true), RatingT, formula: "{[@]Parameters.TSC}");
+            _Txx = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(null, true), RatingT, derivedFormula: "{[@]Parameters.TNL}");
+            _Tkz = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(null, true), RatingT, derivedFormula: "{[@]Parameters.TSC}");
             // The pause unit is created with 1 as its third argument, unlike the no-load and
             // short-circuit times.
-            _Tp = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(null, true, 1), RatingT, formula: "{[@]Parameters.TPause}");
+            _Tp = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(null, true, 1), RatingT, derivedFormula: "{[@]Parameters.TPause}");
         }
 
 
@@ -89,8 +89,8 @@ namespace Ralvevel.Library.Z.Tests
         {
             // Main axes plot R against X; the alternate axes show Z against the angle Ψ, set up
             // below.
-            _GraphUnit = LibraryHelper.AddUnit(Results, new ResultMultiGraphUnit("GraphZfromFi", new LocalString(@"Z = f(Ψ)"), isEditable: true,
-                xMeasure: "R", measureX: Measure.Resistance, yMeasure: "X", measureY: Measure.Resistance, xMeasureAlt: "R", altMeasureX: Measure.Resistance, yMeasureAlt: "X", altMeasureY: Measure.Resistance));
+            _GraphUnit = LibraryHelper.AddUnit(Results, new ResultMultiGraphUnit("GraphZfromFi", new LocalString(@"Z = f(Ψ)"), isActive: true,
+                descriptionX: "R", measureX: Measure.Resistance, descriptionY: "X", measureY: Measure.Resistance, reducedDescriptionX: "R", reducedMeasureX: Measure.Resistance, reducedDescriptionY: "X", reducedMeasureY: Measure.Resistance));
             _GraphUnit.XMeasureData.AnalogTransformer.SetFormula(TransformerZ);
             _GraphUnit.YMeasureData.AnalogTransformer.SetFormula(TransformerZ);
 

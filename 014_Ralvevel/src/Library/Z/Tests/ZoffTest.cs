@@ -11,7 +11,7 @@ namespace Ralvevel.Library.Z.Tests
     using Frameworks.Relay.Models.Graphs;
     using Frameworks.Relay.Models.Measures;
     using Frameworks.Relay.Models.Results;
-    using Frameworks.Relay.Models.Xrio.XrioData;
+    using static Frameworks.Relay.Models.Xrio.XrioData;
     using Frameworks.Relay.Structure.Nodable;
     using Frameworks.Relay.Structure.Nodable.Paths;
     using Frameworks.Relay.Structure.Unitable;
@@ -23,7 +23,6 @@ namespace Ralvevel.Library.Z.Tests
     using Frameworks.Relay.Structure.Unitable.Units.Specialized;
     using Frameworks.Relay.Xml;
 
-    using DalriRex.Widgets;
 
     /// <summary>
     /// Relay test that checks a polygonal zone's offset as a percentage of its operate impedance.
@@ -59,18 +58,18 @@ namespace Ralvevel.Library.Z.Tests
             base.FillAnalog();
             // Zoperate is read from the zone form. The offset result is divided by it, so a zero
             // value here would make the percentage infinite or NaN.
-            this.Parameters.AddNumericUnit(LibraryFactory.Z.Operate(), this.RatingI, this.TransformerI, formula: "Z.Get_Param({[@]Settings.ZoneForm},'Z')");
+            this.Parameters.AddNumericUnit(LibraryFactory.Z.Operate(), this.RatingI, this.TransformerI, derivedFormula: "Z.Get_Param({[@]Settings.ZoneForm},'Z')");
             this._Ikz = this.Parameters.AddNumericUnit(LibraryFactory.I.SC(), this.RatingI, this.TransformerI, null, "{[@]Parameters.ISC}");
             // The line angle is derived from the zone form's 'Ang' parameter and is exported as
             // @LineAngle.
-            this._Phi = this.Parameters.AddNumericUnit(LibraryFactory.Phi.UI(), formula: "Z.Get_Param({[@]Settings.ZoneForm},'Ang')", derivedValue: true);
+            this._Phi = this.Parameters.AddNumericUnit(LibraryFactory.Phi.UI(), derivedFormula: "Z.Get_Param({[@]Settings.ZoneForm},'Ang')", stayActiveOnDerived: true);
         }
 
         protected override void FillTime()
         {
-            this._Txx = this.Parameters.AddNumericUnit(LibraryFactory.T.NL(), this.RatingT, formula: "{[@]Parameters.TNL}");
-            this._Tkz = this.Parameters.AddNumericUnit(LibraryFactory.T.SC(), this.RatingT, formula: "{[@]Parameters.TSC}");
-            this._Tpause = this.Parameters.AddNumericUnit(LibraryFactory.T.Pause(), this.RatingT, formula: "{[@]Parameters.TPause}");
+            this._Txx = this.Parameters.AddNumericUnit(LibraryFactory.T.NL(), this.RatingT, derivedFormula: "{[@]Parameters.TNL}");
+            this._Tkz = this.Parameters.AddNumericUnit(LibraryFactory.T.SC(), this.RatingT, derivedFormula: "{[@]Parameters.TSC}");
+            this._Tpause = this.Parameters.AddNumericUnit(LibraryFactory.T.Pause(), this.RatingT, derivedFormula: "{[@]Parameters.TPause}");
         }
         #endregion
 
@@ -86,7 +85,7 @@ namespace Ralvevel.Library.Z.Tests
         {
             // The expected value is the zone's 'Off' parameter times 100, in percent, with
             // tolerance taken from Settings.dZoffs. For example, an Off of 0.1 gives 10 %.
-            this.FillInterpretationMultiNumeric(LibraryLocalization.Z.Offset, Measure.Percents, formula: "100*Z.Get_Param({[@]Settings.ZoneForm},'Off')", settingFormula: "{[@]Settings.dZoffs}");
+            this.FillInterpretationMultiNumeric(LibraryLocalization.Z.Offset, Measure.Percents, settingDerivedFormula: "100*Z.Get_Param({[@]Settings.ZoneForm},'Off')", toleranceDerivedFormula: "{[@]Settings.dZoffs}");
         }
 
         protected override void FillTestResults(XMLTestResults results)

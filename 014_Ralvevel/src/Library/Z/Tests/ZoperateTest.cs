@@ -10,7 +10,7 @@ namespace Ralvevel.Library.Z.Tests
     using Frameworks.Relay.Models.Graphs;
     using Frameworks.Relay.Models.Measures;
     using Frameworks.Relay.Models.Results;
-    using Frameworks.Relay.Models.Xrio.XrioData;
+    using static Frameworks.Relay.Models.Xrio.XrioData;
     using Frameworks.Relay.Structure.Nodable;
     using Frameworks.Relay.Structure.Nodable.Paths;
     using Frameworks.Relay.Structure.Unitable;
@@ -49,16 +49,16 @@ namespace Ralvevel.Library.Z.Tests
             // Phi is kept as a NumericUnit so that FillInterpretation can build a path to it.
             // FillAnalog must therefore run before FillInterpretation, or the path is built from
             // null.
-            this._Phi = Phi = this.Parameters.AddNumericUnit(LibraryFactory.Phi.UI(), formula: "{[@]Settings.Phi}");
+            this._Phi = Phi = this.Parameters.AddNumericUnit(LibraryFactory.Phi.UI(), derivedFormula: "{[@]Settings.Phi}");
             
             this.Parameters.AddNumericUnit(LibraryFactory.Z.Accuracy());
         }
 
         protected override void FillTime()
         {
-            this._Txx = this.Parameters.AddNumericUnit(LibraryFactory.T.NL(), this.RatingT, formula: "{[@]Parameters.TNL}");
-            this._Tkz = this.Parameters.AddNumericUnit(LibraryFactory.T.SC(), this.RatingT, formula: "{[@]Parameters.TSC}");
-            this._Tpause = this.Parameters.AddNumericUnit(LibraryFactory.T.Pause(), this.RatingT, formula: "{[@]Parameters.TPause}");
+            this._Txx = this.Parameters.AddNumericUnit(LibraryFactory.T.NL(), this.RatingT, derivedFormula: "{[@]Parameters.TNL}");
+            this._Tkz = this.Parameters.AddNumericUnit(LibraryFactory.T.SC(), this.RatingT, derivedFormula: "{[@]Parameters.TSC}");
+            this._Tpause = this.Parameters.AddNumericUnit(LibraryFactory.T.Pause(), this.RatingT, derivedFormula: "{[@]Parameters.TPause}");
         }
 
         #endregion
@@ -76,7 +76,7 @@ namespace Ralvevel.Library.Z.Tests
             NumericUnit zop;
             ToleranceUnit tolerance;
             this.GetInterpretationMultiNumeric(out zop, out tolerance, LibraryLocalization.Z.Operate, Measure.Ohms, "", this.RatingZ, 
-                this.TransformerZ, settingFormula: "{[@]Settings.dZ}");
+                this.TransformerZ, toleranceDerivedFormula: "{[@]Settings.dZ}");
             // The expected Zoperate is the point where the zone boundary crosses the angle held in
             // Phi. The path is relative to zop, so the formula keeps working wherever the units
             // sit in the tree.

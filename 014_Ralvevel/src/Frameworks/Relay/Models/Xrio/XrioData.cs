@@ -3,7 +3,6 @@ using Ralvevel.Frameworks.Relay.ComponentModel;
 using Ralvevel.Frameworks.Relay.Models.Tolerances;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using DalriRex.GraphView;
-using DranoVan.Windows.Base;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,7 +15,6 @@ using System.Xml.Linq;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using Ret_LibraryZ.ObjectsMethodeExpanders;
-using Ret_Library;
 
 namespace Ralvevel.Frameworks.Relay.Models.Xrio
 {

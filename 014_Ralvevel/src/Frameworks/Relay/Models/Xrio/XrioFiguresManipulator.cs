@@ -17,6 +17,7 @@ using Ralvevel.Library.Z.Functions;
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
 using Ralvevel.Frameworks.Relay.Models.Ranges;
 using Ralvevel.Library.Z.Models.Xrio.Geometry;
+using Ret_LibraryZ.ObjectsMethodeExpanders;
 
 namespace Ralvevel.Frameworks.Relay.Models.Xrio
 {
@@ -36,7 +37,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
 
             figure.myPathesCollection.setDisableUpdateCharts();
             Chart chartPoints = new Chart {
-                ChartType = Chart.Type.PointLine,
+                ChartType = SettingsModel.Type.Mixed,
                 Color = new SolidColorBrush(Colors.Green),
                 Name = "Характеристики поиска"
             };
@@ -65,7 +66,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             figure.myPathesCollection.setDisableUpdateCharts();
             if (figure.myPathesCollection.Count == 3) {
                 Chart chartPoints = new Chart {
-                    ChartType = Chart.Type.PointLine,
+                    ChartType = SettingsModel.Type.Mixed,
                     Color = new SolidColorBrush(Colors.Green),
                     Name = "Характеристики поиска"
                 };
@@ -117,7 +118,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 figure.myPathesCollection.setDisableUpdateCharts();
 
                 Chart chartMain = new Chart {
-                    ChartType = Chart.Type.PointLine,
+                    ChartType = SettingsModel.Type.Mixed,
                     Color = new SolidColorBrush(Colors.Gray),
                     CounturType = 0,
                     Name = "Контур многоугольника"
@@ -190,7 +191,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 }
                 if (!HaveArc)
                 {
-                    chartMain.ChartType = Chart.Type.Line;
+                    chartMain.ChartType = SettingsModel.Type.Lines;
                 }
 
                 // This runs as a second pass because a predecessor's IntersectionWithNextElem may
@@ -425,7 +426,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 figure.myPathesCollection.setDisableUpdateCharts();
 
                 Chart chartMain = new Chart {
-                    ChartType = Chart.Type.Line,
+                    ChartType = SettingsModel.Type.Lines,
                     Color = new SolidColorBrush(Colors.Gray),
                     CounturType = 0,
                     Name = "Контур окружности"
@@ -488,7 +489,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             figure.myPathesCollection.setDisableUpdateCharts();
 
             Chart chartMain = new Chart {
-                ChartType = Chart.Type.Line,
+                ChartType = SettingsModel.Type.Lines,
                 Color = new SolidColorBrush(Colors.Gray),
                 CounturType = 0,
                 Name = "Контур эллипса"
@@ -715,7 +716,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
 
                         Chart Inside = new Chart
                         {
-                            ChartType = Chart.Type.Line,
+                            ChartType = SettingsModel.Type.Lines,
                             CounturType = 1,
                             Name = "Внутренний контур",
                             Color = new SolidColorBrush(Colors.Black),
@@ -757,7 +758,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
 
                         Chart Outtside = new Chart
                         {
-                            ChartType = Chart.Type.Line,
+                            ChartType = SettingsModel.Type.Lines,
                             CounturType = 2,
                             FillPolyLine = new SolidColorBrush(Color.FromArgb(125, 125, 125, 125)),
                             Name = "Внешний контур",

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Collections.ObjectModel;
-using Ralvevel.Frameworks.Relay.Models.SerializableEntity;
 using System.IO;
 using System.Globalization;
 
@@ -125,10 +124,8 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
 
                 if (tempZones != null)
                 {
-                    // The list is sized by all ZONE elements, disabled ones included, so entries
-                    // past the enabled count stay null and only the first tempZones.Count slots
-                    // are filled.
-                    rioD.ZonesList = new XrioData.Zone[zonesFromXml.Count].ToList<XrioData.Zone>();
+                    // One slot per enabled zone; disabled ones are skipped.
+                    rioD.ZonesList = new XrioData.Zone[tempZones.Count].ToList<XrioData.Zone>();
                     rioD.Device = CurrentXml.XPathSelectElement("//RIO/DEVICE");
                     XElement trLineAngle = CurrentXml.XPathSelectElement("//RIO/DISTANCE/PROTECTEDOBJECT/LINEANGLE");
                     if (trLineAngle != null)
@@ -169,6 +166,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                             // several shape elements has later ones overwrite the name and shared
                             // fields of the same figure.
                             rioD.ZonesList[index1][0].NameOfFigure = "GENERICSHAPE";
+                            rioD.ZonesList[index1][0].ShapeMode = "GENERICSHAPE";
                             bool.TryParse(XrioReadFunctions.GetX_ElementValue((XElement)xml_gs.Element("AUTOCLOSE")), out rioD.ZonesList[index1][0].AutoClose);
                             bool.TryParse(XrioReadFunctions.GetX_ElementValue((XElement)xml_gs.Element("INVERT")), out rioD.ZonesList[index1][0].Invert);
                             List<XElement> linesFromXml = xml_gs.Elements("LINE").ToList<XElement>();
@@ -319,6 +317,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         if (xml_mho != null)
                         {
                             rioD.ZonesList[index1][0].NameOfFigure = "MHOSHAPE";
+                            rioD.ZonesList[index1][0].ShapeMode = "MHOSHAPE";
                             XrioData.Zone.Figure fig_mho = rioD.ZonesList[index1][0];
                             XElement BindXptr = xml_mho.Element("ANGLE");
                             if (BindXptr != null)
@@ -346,6 +345,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         if (xml_lens != null)
                         {
                             rioD.ZonesList[index1][0].NameOfFigure = "LENSTOMATOSHAPE";
+                            rioD.ZonesList[index1][0].ShapeMode = "LENSTOMATOSHAPE";
                             XrioData.Zone.Figure fig_lens = rioD.ZonesList[index1][0];
                             XElement BindXptr = xml_lens.Element("ANGLE");
                             if (BindXptr != null)

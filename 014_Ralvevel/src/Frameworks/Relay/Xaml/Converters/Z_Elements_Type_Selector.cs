@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
+using static Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
 
 
 namespace Ralvevel.Frameworks.Relay.Xaml.Converters {

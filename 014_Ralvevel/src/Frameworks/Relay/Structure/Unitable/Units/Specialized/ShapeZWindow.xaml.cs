@@ -16,8 +16,7 @@ using Ralvevel;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Collections;
 
-using DranoVan.Designer;
-using DranoVan.Windows.Base;
+using Ralvevel.Frameworks.Relay.ComponentModel;
 
 
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
@@ -25,14 +24,10 @@ using Ralvevel.Frameworks.Relay.Structure.Unitable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Extended.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Appliable;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Appliable.Abstract;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Commandable.Abstract;
 
 
-using Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
+using static Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
 
 
 using Ralvevel.Frameworks.Relay.Models;
@@ -81,7 +76,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
         public Charts _items1 = new Charts { isPolar = true, MaxPolar = 50 };
         public Chart m_Chart = new Chart
         {
-            ChartType = SettingsModel.Type.Line,
+            ChartType = SettingsModel.Type.Lines,
             Name = "Произвольный тест",
             Thickness = 3,
             Color = new SolidColorBrush(Colors.Red),
@@ -175,7 +170,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
         {
             Chart _chart = new Chart
             {
-                ChartType = SettingsModel.Type.Scatter,
+                ChartType = SettingsModel.Type.SingleDot,
                 Name = "Характеристика зоны",
                 Thickness = 1d,
                 Color = new SolidColorBrush(Colors.Black),

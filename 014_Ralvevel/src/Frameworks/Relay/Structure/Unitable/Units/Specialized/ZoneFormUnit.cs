@@ -1,9 +1,7 @@
 using Ralvevel;
-using Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
-using Ralvevel.Frameworks.Relay.Mvvm;
+using static Ralvevel.Frameworks.Relay.Models.Xrio.XrioData;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable;
-using Ralvevel.Frameworks.Relay.Structure.Unitable.JSonBase;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Properties;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Abstract;
 using System.ComponentModel.Composition;
@@ -77,8 +75,10 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
                 value.Zoperate = Zoperate.ValueOut.Data;
                 value.MeasureData = MeasureData;
                 // Switches the first figure to the generic shape type when the zone is first
-                // created, which assumes the zone has at least one figure.
-                value[0].ChangeZoneTypeCommand.Execute("GENERICSHAPE");// поменять тип на  генерик при первичном создании
+                // created (its figure has no elements yet), which assumes the zone has at least
+                // one figure; an imported or loaded zone keeps its shape.
+                if (value[0].ElemsList.Count == 0)
+                    value[0].ChangeZoneTypeCommand.Execute("GENERICSHAPE");// поменять тип на  генерик при первичном создании
             }
             
             // A null value passes straight to the base class without changes.
