@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -8,29 +9,36 @@ namespace NorteFen.Tests
     {
         /// <summary>
         /// The plugin creates the driver (the ZRetEx stand-in), reads its version and compares it
-        /// with ZRetEx.exe beside the assembly: the same version gives Driver_OK.
+        /// with ZRetEx.exe beside the assembly: the same version gives Driver_OK, a missing file Error.
         /// </summary>
         [Fact]
         public void ShellTileReportsDriverOkWhenVersionsMatch()
         {
-            // The plugin strips "file:///" from the CodeBase and appends "\ZRetEx.exe": on Linux that
-            // is a path relative to the root naming a file with a backslash in its name.
-            string folder = Path.GetDirectoryName(typeof(Plugin).Assembly.GetName().CodeBase.Replace("file:///", ""));
-            string server = "/" + folder + "\\ZRetEx.exe";
+            // The plugin strips "file:///" from the CodeBase and appends "\ZRetEx.exe": on Linux that is
+            // a path relative to the root naming a file with a backslash in its name. cp and rm make and
+            // remove that file by its literal name, which Mono's MONO_IOMAP would otherwise rewrite.
+            string server = "/" + Path.GetDirectoryName(typeof(Plugin).Assembly.GetName().CodeBase.Replace("file:///", "")) + "\\ZRetEx.exe";
             string cwd = Environment.CurrentDirectory;
-            File.Copy(typeof(ZRetEx.CZRetExDoc).Assembly.Location, server, true);
+            Run("cp", typeof(ZRetEx.CZRetExDoc).Assembly.Location, server);
             Environment.CurrentDirectory = "/";
             try
             {
                 Assert.Equal(ShellDriverStatusEnum.OK, new Plugin().DriverStatus);
-                File.Delete(server);
+                Run("rm", "-f", server);
                 Assert.Equal(ShellDriverStatusEnum.Error, new Plugin().DriverStatus);
             }
             finally
             {
                 Environment.CurrentDirectory = cwd;
-                File.Delete(server);
+                Run("rm", "-f", server);
             }
+        }
+
+        static void Run(string command, params string[] args)
+        {
+            var info = new ProcessStartInfo(command, "\"" + string.Join("\" \"", args) + "\"") { UseShellExecute = false };
+            using (var p = Process.Start(info))
+                p.WaitForExit();
         }
     }
 }
