@@ -14,6 +14,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Graphs
     /// characteristic the points are only shown (every record valid). The graph shows the
     /// characteristic and its tolerance band over the measured X range, and the points.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(GraphManagerCharacteristicTypeConverter))]
     public class GraphManagerCharacteristic : IGraphManager
     {
         private readonly IList<CharacteristicItemData> _Formula;
@@ -24,6 +25,9 @@ namespace Ralvevel.Frameworks.Relay.Models.Graphs
             _Formula = formula;
             _Tolerance = tolerance;
         }
+
+        public IList<CharacteristicItemData> Formula { get { return _Formula; } }
+        public Tolerance Tolerance { get { return _Tolerance; } }
 
         public void Parse(ref PointsContainer[] results, out PointsContainer[] deviations, out IList<GraphTableRecordGroup> baseTable, out IList<GraphTableRecordGroup> alternateTable)
         {

@@ -18,7 +18,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
     /// change to the effective value goes through OnValueOutChanged, which notifies listeners only
     /// when the value actually differs.
     /// </summary>
-    public class Item<T> : ValuableNode
+    public class Item<T> : ValuableNode, IItem
     {
         private string _DerivedFormula;
         

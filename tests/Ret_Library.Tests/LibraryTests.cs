@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using Ralvevel.Frameworks.Relay;
+using Ralvevel.Frameworks.Relay.Formula;
+using Ralvevel.Frameworks.Relay.Formula.Functions;
+using Ralvevel.Frameworks.Relay.Formula.Functions.Math;
+using Ralvevel.Frameworks.Relay.Models.Characteristics;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
+using Ralvevel.Library.F.Containers;
+using Ralvevel.Library.F.Tests;
+using Ralvevel.Library.I;
+using Ralvevel.Library.I.Functions;
+using Ralvevel.Library.P.Containers;
+using Ralvevel.Library.P.Functions;
+using Ralvevel.Library.U;
+using Ralvevel.Library.U.Functions;
+using Xunit;
+
+namespace Ret_Library.Tests
+{
+    public class LibraryTests
+    {
+        // The functions as the node factory collects them (MEF exports of Ret_*.dll), from a type
+        // catalog: Mono cannot scan the WPF framework assembly. Node formulas use it as the default.
+        static readonly FunctionFactory Functions = new FunctionFactory(new TypeCatalog(typeof(FunctionAbs), typeof(FunctionMax),
+            typeof(FunctionIFaultConvert), typeof(FunctionPFaultConvert), typeof(FunctionUFaultConvert),
+            typeof(FunctionUFaultEditableConvert), typeof(FunctionUFaultHiddenItemsConverter)));
+
+        static LibraryTests()
+        {
+            typeof(FunctionFactory).GetField("_Default", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, Functions);
+        }
+
+        static IOut Calc(string formula)
+        {
+            return FormulaEvaluator.Calculate(formula, null, Functions.Evaluate);
+        }
+
+        [Fact]
+        public void FaultFunctionsMapTheAnalogType()
+        {
+            Assert.Equal("I216A", Calc("I.FaultConvert('Inphase')").Data);
+            Assert.Equal("powerUabOutUcIc", Calc("P.FaultConvert('Phase')").Data);
+            Assert.Equal("U0", Calc("U.FaultConvert('U0Sum')").Data);
+            Assert.Equal(false, Calc("U.FaultEditableConvert('U2')").Data);
+            Assert.Equal("!U2", Calc("U.FaultHiddenItemsConvert('U2')").Data);
+            Assert.False(Calc("I.FaultConvert('X')").IsValid);
+        }
+
+        [Fact]
+        public void OperateTestRampsAroundTheDefendSetting()
+        {
+            var defend = new DefendF();
+            defend.GenerateDefault();
+            ((NumericUnit)defend.Settings["Foperate"]).Data = 49.0;
+            var test = new FoperateTest();
+            defend.Tests.Add(test);
+
+            var ramp = XElement.Parse(test.DebugInfo).Descendants("FreqOperate").Single();
+            // Analog logic 'Min': from 0.5 above the setting to 0.5 below it in ten steps.
+            Assert.Equal(49.5, double.Parse((string)ramp.Attribute("Init"), CultureInfo.InvariantCulture));
+            Assert.Equal(48.5, double.Parse((string)ramp.Attribute("Finish"), CultureInfo.InvariantCulture));
+            Assert.Equal(0.1, double.Parse((string)ramp.Attribute("Step"), CultureInfo.InvariantCulture), 6);
+        }
+
+        [Fact]
+        public void EveryTestOfADefendBuildsItsRequest()
+        {
+            foreach (var defend in new DefendContainer[] { new DefendF(), new DefendP() })
+            {
+                defend.GenerateDefault();
+                var types = defend.GetType().Assembly.GetTypes().Where(x => typeof(XMLBasedTest).IsAssignableFrom(x) && !x.IsAbstract);
+                foreach (var type in types)
+                {
+                    var test = (XMLBasedTest)System.Activator.CreateInstance(type);
+                    defend.Tests.Add(test);
+                    Assert.NotEmpty(XElement.Parse(test.DebugInfo).Descendants("Parameters").Elements());
+                }
+            }
+        }
+
+        [Fact]
+        public void CharacteristicsGiveTheTripTime()
+        {
+            // At ten times the operate current the IEC curves give the time setting T.
+            Assert.Equal(1.0, TripTime(LibraryICharacteristic.Items, "IECRI", "I", 2, 20), 3);
+            Assert.Equal(1.0, TripTime(LibraryICharacteristic.Items, "IECStandartInverse", "I", 2, 20), 2);
+            Assert.Equal(2.0, TripTime(LibraryUCharacteristic.Items, "ANSI_27", "U", 100, 50), 6);
+            Assert.Equal(1.0, TripTime(LibraryUCharacteristic.Items, "ANSI_59N", "U", 100, 200), 6);
+        }
+
+        // As CharacteristicUnit reduces a curve: its constants take the operate value and T = 1.
+        static double TripTime(CharacteristicItem[] items, string id, string constant, double setting, double x)
+        {
+            var curve = CharacteristicHelper.Reduce(items.Single(i => i.Id == id).Items, setting,
+                new Dictionary<string, object> { { constant, setting }, { "T", 1.0 } });
+            CharacteristicItemData piece;
+            return CharacteristicHelper.GetY(curve, x, out piece);
+        }
+    }
+}
