@@ -298,7 +298,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
         return (ResultSequencerBase) null;
       XAttribute xattribute = xmlValue.Attribute((XName) "State");
       // A missing State attribute means Empty. Any present value must convert to ResultState.
-      return new ResultSequencerBase(xattribute == null ? ResultState.Empty : ConvertionHelper.ConvertTo<ResultState>((object) xattribute, false, (CultureInfo) null), (LocalString) null, (LocalString) null);
+      return new ResultSequencerBase(xattribute == null ? ResultState.Empty : ConvertionHelper.ConvertTo<ResultState>((object) xattribute.Value, false, (CultureInfo) null), (LocalString) null, (LocalString) null);
     }
 
     public override XElement ConvertGenericToXml(ResultSequencerBase result)
