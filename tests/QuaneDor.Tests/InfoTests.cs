@@ -38,18 +38,24 @@ namespace QuaneDor.Tests
         public void XmlSaveLoadRoundTrip()
         {
             var info = NewInfo(RetomTypeEnum.Retom62, 2345);
+            var second = new Retom { Type = RetomTypeEnum.Retom51, RetomSN = 150 };
+            info.WorkingRetoms.Add(second);
+            second.ResetVirtualAnalogOutputsToDefault(DefaultVirtualOutputConfigEnum.Phase3, DefaultVirtualOutputConfigEnum.Phase3, info);
             info.VirtualAnalogOutputChanels[0].Magnitude.Value = 1.5;
             var xml = info.XSerialize();
 
             var loaded = new Info.Info();
             loaded.FromXElementWithValue(xml);
 
-            var retom = loaded.WorkingRetoms.Single();
+            Assert.Equal(2, loaded.WorkingRetoms.Count);
+            var retom = loaded.WorkingRetoms[0];
             Assert.Equal(RetomTypeEnum.Retom62, retom.Type);
             Assert.Equal(2345, retom.RetomSN);
             Assert.Equal(info.WorkingRetoms[0].GUID, retom.GUID);
-            Assert.Equal(info.VirtualAnalogOutputChanels.Select(x => x.Name), loaded.VirtualAnalogOutputChanels.Select(x => x.Name));
-            Assert.Single(loaded.VirtualAnalogOutputGroups);
+            Assert.Equal(150, loaded.WorkingRetoms[1].RetomSN);
+            Assert.Equal(12, info.VirtualAnalogOutputChanels.Count);
+            Assert.Equal(info.VirtualAnalogOutputChanels.Select(x => x.GUID), loaded.VirtualAnalogOutputChanels.Select(x => x.GUID));
+            Assert.Equal(2, loaded.VirtualAnalogOutputGroups.Count);
             Assert.Single(loaded.VirtualAuxDCChanels);
             var ia = (VirtualAnalogOutputInfo)loaded.VirtualAnalogOutputChanels[0];
             Assert.Same(retom.RetomAnalogOutputChanels[0], ia.Single());
