@@ -73,44 +73,53 @@ namespace NorteFen
         {
             get
             {
-                // Culture name selects both the resource folder and the dictionary file, e.g.
-                // "ru-RU" gives Resources/ru-RU/LocalizationDictionary.ru-RU.xaml.
-                string culture = _culture.ToString();
-
-                string applicationName = this.ApplicationAssembly.GetName().Name;
-                string result = string.Empty;
-                ResourceDictionary r = new ResourceDictionary();
-                try
-                {
-                    // Throws when no dictionary exists for the culture; the catch below then
-                    // leaves the result empty.
-                    r.Source = new Uri(applicationName + ";component/Resources/" + culture + "/LocalizationDictionary." + culture + ".xaml", UriKind.Relative);
-
-                    // A missing key gives null here, which the fallback below handles the same way
-                    // as a load failure.
-                    result = r["Message_" + _driverStatusString] as string;
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex.Message);
-                }
-                if (string.IsNullOrEmpty(result))
-                {
-                    // Falls back to the raw status key so the shell always shows something
-                    // readable.
-                    result = _driverStatusString;
-                }
-                // Placeholders are filled after the lookup, so they work in both the localized
-                // text and the fallback.
-                result = result.Replace("%VERSION%", _zretexVersion);
-                result = result.Replace("%FILE_VERSION%", _fileVersion);
-                return result;
+                return StatusMessage(_driverStatusString, _zretexVersion, _fileVersion, _culture, this.ApplicationAssembly);
             }
             private set
             {
                 _driverStatusString = value;
             }
 
+        }
+
+        /// <summary>
+        /// Text of a status key ("Message_" + key) in the program's dictionary for the culture, with
+        /// the versions filled in; the driver check window shows it as the shell tile does.
+        /// </summary>
+        internal static string StatusMessage(string status, string version, string fileVersion, System.Globalization.CultureInfo cultureInfo, Assembly applicationAssembly)
+        {
+            // Culture name selects both the resource folder and the dictionary file, e.g.
+            // "ru-RU" gives Resources/ru-RU/LocalizationDictionary.ru-RU.xaml.
+            string culture = cultureInfo.ToString();
+
+            string applicationName = applicationAssembly.GetName().Name;
+            string result = string.Empty;
+            ResourceDictionary r = new ResourceDictionary();
+            try
+            {
+                // Throws when no dictionary exists for the culture; the catch below then
+                // leaves the result empty.
+                r.Source = new Uri(applicationName + ";component/Resources/" + culture + "/LocalizationDictionary." + culture + ".xaml", UriKind.Relative);
+
+                // A missing key gives null here, which the fallback below handles the same way
+                // as a load failure.
+                result = r["Message_" + status] as string;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            if (string.IsNullOrEmpty(result))
+            {
+                // Falls back to the raw status key so the shell always shows something
+                // readable.
+                result = status;
+            }
+            // Placeholders are filled after the lookup, so they work in both the localized
+            // text and the fallback.
+            result = result.Replace("%VERSION%", version);
+            result = result.Replace("%FILE_VERSION%", fileVersion);
+            return result;
         }
         /// <summary>
         /// Same lookup as DriverStatusString but with the "ToolTip_" key prefix; both must stay in

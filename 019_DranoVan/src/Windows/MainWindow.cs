@@ -37,6 +37,13 @@ namespace DranoVan.Windows
             {
                 Source = new Uri("/DranoVan;component/Resources/ru-RU/LocalizationDictionary.ru-RU.xaml", UriKind.Relative)
             });
+            // The program's own strings (window title, captions, messages), switched with the
+            // language like the framework's.
+            if (Assembly != typeof(MainWindow).Assembly)
+                Resources.MergedDictionaries.Add(new SharedResourceDictionary
+                {
+                    Source = new Uri("/" + Assembly.GetName().Name + ";component/Resources/ru-RU/LocalizationDictionary.ru-RU.xaml", UriKind.Relative)
+                });
 
             Type vmType = FindViewModelType();
             if (vmType != null)

@@ -12,6 +12,7 @@ using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using RetBase.Log;
 using RetBase.NotifyPropertyChanged;
+using RetBase.Programms;
 using RetBase.Threading;
 using RetBase.Tools;
 using DranoVan.RetomConfig.View;
@@ -187,6 +188,10 @@ namespace DranoVan.Windows
                 // it to the program joined to it).
                 _retomInfo.Client = _pool;
             }
+            // The devices are this program's to start once it has joined the shell, or when it
+            // serves itself.
+            if (!_pool.IsClient || _pool.IsConnected)
+                CanStart = true;
 
             foreach (MessageServer server in _servers)
             {
@@ -216,8 +221,22 @@ namespace DranoVan.Windows
                 };
                 server.SetAdvancedModeAction = (isAdvanced, sender) => Invoke(() => IsAdvancedMode = isAdvanced);
                 server.GetAdvancedModeFunction = () => IsAdvancedMode;
-                server.ServerBusy += uid => OnServerBusy(uid);
-                server.ServerFree += uid => OnServerFree(uid);
+                // Devices taken by another program can't be started from here until they are
+                // released; the program that took them is told too and keeps them.
+                server.ServerBusy += uid => { CanStart = uid == ProgrammUID; OnServerBusy(uid); };
+                server.ServerFree += uid => { CanStart = true; OnServerFree(uid); };
+            }
+        }
+
+        /// <summary>
+        /// UID of this program, which it greets the shell with.
+        /// </summary>
+        private static int ProgrammUID
+        {
+            get
+            {
+                ApplicationPluginConstants.ProgrammType type;
+                return MessageServer.GetProgrammUID(out type);
             }
         }
 

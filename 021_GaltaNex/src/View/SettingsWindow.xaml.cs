@@ -15,6 +15,11 @@ namespace GaltaNex.View
 
         internal SettingsWindow(MainWindowViewModel shell)
         {
+            // The shell's own strings, switched to the current language like the main window's.
+            Resources.MergedDictionaries.Add(new DranoVan.Windows.SharedResourceDictionary
+            {
+                Source = new Uri("/GaltaNex;component/Resources/ru-RU/LocalizationDictionary.ru-RU.xaml", UriKind.Relative)
+            });
             new LocalizationClass(Resources).LoadLanguage();
             InitializeComponent();
             _viewModel = new SettingsWindowViewModel { Parent = this };

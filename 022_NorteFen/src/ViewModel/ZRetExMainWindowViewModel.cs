@@ -185,8 +185,8 @@ namespace NorteFen.ViewModel
         /// </summary>
         public string Message
         {
-            // Returns the status key, not localized text; localization is left to the view.
-            get { return _driverStatusString; }
+            // The status's text in the program's dictionary, as the shell tile shows it.
+            get { return ShellDriverPlugin.StatusMessage(_driverStatusString, _zretexVersion, _fileVersion, CultureInfo.CurrentCulture, Assembly.GetAssembly(GetType())); }
         }
         /// <summary>
         /// команда для установки и обновление

@@ -178,7 +178,7 @@ namespace RetBase.Threading.PipePool
         /// <summary>
         /// UID и тип программы берутся из метаданных экспорта IApplicationPlugin запущенной сборки
         /// </summary>
-        static int GetProgrammUID(out ApplicationPluginConstants.ProgrammType type)
+        public static int GetProgrammUID(out ApplicationPluginConstants.ProgrammType type)
         {
             type = ApplicationPluginConstants.ProgrammType.Undefined;
             int uid = -1;
