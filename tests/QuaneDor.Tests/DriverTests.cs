@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Xml.Linq;
@@ -79,6 +81,46 @@ namespace QuaneDor.Tests
             }
             Assert.True(info.IsMaster);
             Assert.Contains("Retom62", shell.Config.ToString());
+        }
+
+        [Fact]
+        public void ManualBankContactSwitchesAfterItsTOn()
+        {
+            var info = new Info.Info();
+            var retom = new Retom { Type = RetomTypeEnum.Retom62, RetomSN = 6000 + Environment.TickCount % 1000 };
+            retom.Communication.NET_IPAddress = IPAddress.Loopback;
+            retom.Sequencer = new Banks(false);
+            var bank = new Bank(0, 0.5);
+            // 017's condition form: output 1 on 0.2 s and off 0.4 s after the bank start
+            var condition = new OutContactCondition(0, 1) { TOn = 0.2, TOff = 0.4 };
+            condition.ListOutContacts.Add(new OutContact(0, 0, true));
+            bank.OutContactsConditions.Conditions.Add(condition);
+            retom.Sequencer.BanksList.Add(bank);
+            info.WorkingRetoms.Add(retom);
+            info.Client = new ShellLink();
+            try
+            {
+                string run = null;
+                var stopped = new ManualResetEventSlim();
+                var done = new AutoResetEvent(false);
+                retom.Driver.EventResult += (s, e) => { if (e.Result.StartsWith("<Root")) run = e.Result; };
+                retom.Driver.StopEvent += (s, e) => stopped.Set();
+                Assert.True(info.RetomCommands.ConnectCommand(c => done.Set()));
+                Assert.True(done.WaitOne(5000));
+                Assert.True(info.RetomCommands.PowerOnCommand(c => done.Set()));
+                Assert.True(done.WaitOne(5000));
+
+                Assert.True(info.RetomCommands.SendBanksManualCommand(c => done.Set()));
+                Assert.True(stopped.Wait(5000));
+                var outputs = XElement.Parse(run).Descendants("Event").Where(e => (int)e.Attribute("Type") == 1)
+                    .Select(e => (string)e.Attribute("Status") + "@" + Math.Round(double.Parse((string)e.Attribute("Time"), CultureInfo.InvariantCulture), 6).ToString(CultureInfo.InvariantCulture));
+                Assert.Equal(new[] { "1@0.2", "0@0.4" }, outputs);
+            }
+            finally
+            {
+                info.Client = null;
+                retom.DriverDisconnect();
+            }
         }
 
         [Fact]

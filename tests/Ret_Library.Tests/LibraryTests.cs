@@ -2,14 +2,22 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
+using QuaneDor.Driver;
+using QuaneDor.Info;
+using QuaneDor.Info.Base;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.Formula;
 using Ralvevel.Frameworks.Relay.Formula.Functions;
 using Ralvevel.Frameworks.Relay.Formula.Functions.Math;
 using Ralvevel.Frameworks.Relay.Models.Characteristics;
+using Ralvevel.Frameworks.Relay.Models.Results;
+using Ralvevel.Frameworks.Relay.Structure.Nodable;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results;
 using Ralvevel.Library.F.Containers;
 using Ralvevel.Library.F.Tests;
 using Ralvevel.Library.I;
@@ -65,6 +73,35 @@ namespace Ret_Library.Tests
             Assert.Equal(49.5, double.Parse((string)ramp.Attribute("Init"), CultureInfo.InvariantCulture));
             Assert.Equal(48.5, double.Parse((string)ramp.Attribute("Finish"), CultureInfo.InvariantCulture));
             Assert.Equal(0.1, double.Parse((string)ramp.Attribute("Step"), CultureInfo.InvariantCulture), 6);
+        }
+
+        [Theory]
+        [InlineData("49.005", true)]
+        [InlineData("49.3", false)]
+        public void OperateTestRunsOnTheDevice(string relayOperate, bool ok)
+        {
+            // The relay on the stand-in's inputs operates at relayOperate Hz; the tolerance is 0.01 Hz.
+            System.Environment.SetEnvironmentVariable(ZRetEx.CZRetExDoc.RelayOperateSetting, relayOperate);
+            var defend = new DefendF();
+            defend.GenerateDefault();
+            ((NumericUnit)defend.Settings["Foperate"]).Data = 49.0;
+            var test = new FoperateTest();
+            defend.Tests.Add(test);
+            using (var driver = new RetomDriver(new Retom { Type = RetomTypeEnum.Retom62 }))
+            {
+                driver.Connect(new RetomDriver.sRetomAddress { IPAddress = "127.0.0.1", TypeRetom = 62, TypeConnect = 2 });
+                driver.PowerOn();
+                var finished = new ManualResetEventSlim();
+                var evaluator = new TestEvaluator(driver, new ITestContainer[] { test });
+                evaluator.Finish += (s, e) => finished.Set();
+                evaluator.Start();
+                Assert.True(finished.Wait(10000));
+            }
+
+            var result = (ResultMultiNumeric)test.Results.GetChild<ResultMultiNumericUnit>("Result").ValueOut.Data;
+            Assert.Equal(ok ? ResultState.OK : ResultState.NotOK, result.ResultState);
+            // the first step of the ramp 49.5 -> 48.5 at or past the relay's operate value
+            Assert.Equal(ok ? 49.0 : 49.3, result.Items.Values.Single().Measurment, 6);
         }
 
         [Fact]

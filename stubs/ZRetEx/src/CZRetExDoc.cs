@@ -4,7 +4,9 @@
 // switched per bank by its contact conditions and read back on the inputs (outputs wired to
 // inputs), the events of a run (bank switches, contact changes, stop) reported through
 // EventResult, a loaded sequence program reported ready through EventSynhro_Master_Slave_Ready,
-// and an ADC record written as a COMTRADE file from the analog values of the running bank.
+// an ADC record written as a COMTRADE file from the analog values of the running bank, and relay
+// tests (OutRetomTestObject) run against a relay on its inputs that operates at the value of the
+// environment variable ZRETEX_RELAY_OPERATE.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,6 +50,9 @@ namespace ZRetEx
         private int _retomSN;
         private byte _syncMode;
         private const int ContactsCount = 64;   // 64 inputs wired one to one to 64 outputs
+        /// <summary>Environment variable: the value of a relay test's ramped quantity at which the
+        /// relay on the inputs operates (invariant number); unset, the relay never operates.</summary>
+        public const string RelayOperateSetting = "ZRETEX_RELAY_OPERATE";
 
         public void CreateRetomDriver() { _created = true; }
 
@@ -150,13 +155,61 @@ namespace ZRetEx
 
         public int OutRetomSequenceBanksStartProgram() { return StartBanks(_programmedBanks); }
 
+        /// <summary>
+        /// A relay test (the request of 007's XMLTestConverter): every ramp of root/relay/Parameters/zone
+        /// (an element with Init, Finish and Step) is run for each fault switched on in the zone's
+        /// Fault element, and the value at which the input saw the relay operate is answered as
+        /// root/Results/relay/zone/fault/ramp (empty when it never did). "BeginTest" and
+        /// "FinishTest" open and close a run of tests.
+        /// </summary>
         public int OutRetomTestObject(string xml, out string answer)
         {
             answer = string.Empty;
-            if (!_power) return 0;
-            var banks = ParseBanks(xml);
-            answer = new XElement("Result", new XAttribute("Banks", banks == null ? 0 : banks.Count)).ToString();
-            return StartBanks(banks);
+            if (!_power || string.IsNullOrEmpty(xml)) return 0;
+            if (xml == "BeginTest" || xml == "FinishTest") return 1;
+            XElement request;
+            try { request = XElement.Parse(xml); }
+            catch (System.Xml.XmlException) { return 0; }
+            double? operate = null;
+            double value;
+            if (double.TryParse(Environment.GetEnvironmentVariable(RelayOperateSetting), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                operate = value;
+            var results = new XElement("Results");
+            foreach (var relay in request.Elements())
+            {
+                var relayResults = new XElement(relay.Name);
+                foreach (var zone in relay.Elements("Parameters").Elements())
+                {
+                    var ramps = zone.Elements().Where(r => r.Attribute("Init") != null && r.Attribute("Finish") != null && r.Attribute("Step") != null).ToList();
+                    var faults = zone.Elements("Fault").Attributes().Where(f => f.Name.LocalName.StartsWith("Fault") && f.Value == "ON");
+                    var zoneResults = new XElement(zone.Name, faults.Select(f => new XElement(f.Name, ramps.Select(r => new XElement(r.Name, RunRamp(r, operate))))));
+                    if (zoneResults.HasElements) relayResults.Add(zoneResults);
+                }
+                if (relayResults.HasElements) results.Add(relayResults);
+            }
+            answer = new XElement("root", results).ToString();
+            return 1;
+        }
+
+        /// <summary>
+        /// The outputs step the ramped quantity from Init towards Finish by Step; the relay wired to
+        /// the input operates once the quantity has crossed (or reached) its operate value. Gives the
+        /// step's value, or "" when the ramp never crosses it.
+        /// </summary>
+        private static string RunRamp(XElement ramp, double? operate)
+        {
+            var ic = CultureInfo.InvariantCulture;
+            double init = double.Parse((string)ramp.Attribute("Init"), ic);
+            double finish = double.Parse((string)ramp.Attribute("Finish"), ic);
+            double step = Math.Abs(double.Parse((string)ramp.Attribute("Step"), ic));
+            int steps = step > 0 ? (int)Math.Floor(Math.Abs(finish - init) / step + 1e-9) : 0;
+            for (int k = 0; k <= steps && operate.HasValue; k++)
+            {
+                double output = Math.Round(init + Math.Sign(finish - init) * k * step, 9);
+                if ((init - operate.Value) * (output - operate.Value) <= 0)
+                    return output.ToString("R", ic);
+            }
+            return string.Empty;
         }
 
         public int StopProcess()
@@ -325,22 +378,24 @@ namespace ZRetEx
 
         /// <summary>
         /// A bank starts with its outputs open. Each enabled contact condition closes its enabled
-        /// outputs Delay after the process start (type 0), after the bank start (1, 4), or after its
-        /// inputs, which read the outputs back, are met: any of them (2) or all of them (3).
+        /// outputs Delay (023) or TOn (017) after the process start (type 0), after the bank start
+        /// (1, 4), or after its inputs, which read the outputs back, are met: any of them (2) or all
+        /// of them (3). With 017's TOff after TOn they open again at TOff from the same start.
         /// </summary>
         private void RunContacts(XElement bank, double bankStart, double time, System.Diagnostics.Stopwatch clock, List<XElement> events)
         {
             var pending = bank.Descendants("OutContactsCondition").Where(IsEnabled).ToList();
             var due = new Dictionary<XElement, double>();
+            var open = new Dictionary<XElement, double>();
             double t = 0;
             ulong mask = 0;
             SetContacts(mask, bankStart, events);
-            while (pending.Count > 0)
+            while (pending.Count > 0 || open.Count > 0)
             {
                 foreach (var cond in pending.Where(c => !due.ContainsKey(c)))
                 {
                     int type = (int?)cond.Attribute("Type") ?? 1;
-                    double delay = ParseDouble((string)cond.Attribute("Delay"));
+                    double delay = ParseDouble((string)(cond.Attribute("Delay") ?? cond.Attribute("TOn")));
                     ulong inputs = Mask(cond, "Inputs");
                     if (type == 0) due[cond] = Math.Max(t, delay - bankStart);
                     else if (type == 2 && (mask & inputs) != 0) due[cond] = t + delay;
@@ -348,13 +403,20 @@ namespace ZRetEx
                     else if (type != 2 && type != 3) due[cond] = t + delay;
                 }
                 var waiting = pending.Where(due.ContainsKey).ToList();
-                if (waiting.Count == 0) return;
-                t = waiting.Min(c => due[c]);
+                if (waiting.Count == 0 && open.Count == 0) return;
+                t = waiting.Select(c => due[c]).Concat(open.Values).Min();
                 if (t >= time || !WaitUntil(clock, bankStart + t)) return;
+                foreach (var cond in open.Keys.Where(c => open[c] <= t).ToList())
+                {
+                    mask &= ~Mask(cond, "Outputs");
+                    open.Remove(cond);
+                }
                 foreach (var cond in waiting.Where(c => due[c] <= t))
                 {
                     mask |= Mask(cond, "Outputs");
                     pending.Remove(cond);
+                    double on = ParseDouble((string)cond.Attribute("TOn")), off = ParseDouble((string)cond.Attribute("TOff"));
+                    if (off > on) open[cond] = due[cond] + off - on;
                 }
                 SetContacts(mask, bankStart + t, events);
             }
