@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Basic;
+using Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic;
 using Ralvevel.Frameworks.Relay.Xml;
+using Ralvevel.Library.F.Containers;
 using Xunit;
 
 namespace Ret_FrameworkRelay.Tests
@@ -20,14 +22,41 @@ namespace Ret_FrameworkRelay.Tests
                 ExportAndImport(mode);
         }
 
+        [Fact]
+        public void SettingValueSurvivesExportAndImport()
+        {
+            FormulaTests.UseTestFunctions();
+            foreach (var mode in new[] { XSerializableMode.User, XSerializableMode.System })
+            {
+                var defend = new DefendF();
+                defend.GenerateDefault();
+                // The manager keeps its container in constructor mode for System files only.
+                defend.Mode.IsConstructor = mode == XSerializableMode.System;
+                ((NumericUnit)defend.Settings["Foperate"]).Data = 49.0;
+
+                var foperate = (NumericUnit)((DefendF)RoundTrip(defend, mode)).Settings["Foperate"];
+                Assert.Equal(49.0, foperate.Data);
+                Assert.Equal(49.0, foperate.ValueOut.Data);
+            }
+        }
+
         static void ExportAndImport(XSerializableMode mode)
         {
             var group = new CommonContainer();
             group.GenerateDefault();
             group.Description = "Group A";
 
+            var imported = RoundTrip(group, mode);
+
+            Assert.IsType<CommonContainer>(imported);
+            Assert.Equal("Group A", imported.Description);
+            Assert.Equal(group.EnumerateChildNodes().Select(x => x.Id), imported.EnumerateChildNodes().Select(x => x.Id));
+        }
+
+        static Node RoundTrip(Node node, XSerializableMode mode)
+        {
             var file = Path.Combine(Path.GetTempPath(), "ret007_" + mode + ".dra");
-            using (var data = group.PackStream(mode, isLazy: true))
+            using (var data = node.PackStream(mode, isLazy: true))
             using (var stream = File.Create(file))
             {
                 data.Position = 0;
@@ -38,10 +67,7 @@ namespace Ret_FrameworkRelay.Tests
             using (var stream = File.OpenRead(file))
                 imported = stream.UnpackStream(mode, true, false);
             File.Delete(file);
-
-            Assert.IsType<CommonContainer>(imported);
-            Assert.Equal("Group A", imported.Description);
-            Assert.Equal(group.EnumerateChildNodes().Select(x => x.Id), imported.EnumerateChildNodes().Select(x => x.Id));
+            return imported;
         }
     }
 }

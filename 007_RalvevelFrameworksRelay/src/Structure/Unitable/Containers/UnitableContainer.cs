@@ -563,6 +563,12 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
             var designer = element.Element("Designer");
             if (designer != null)
             { this.Designer.SetXml(designer, mode); }
+
+            // User-mode XML loads into the user values, which a root left in constructor mode would
+            // hide behind the constructor values; the root takes the mode it was read in, as
+            // UnitableContainerManager sets it.
+            if (this.Parent == null)
+            { this.Mode.IsConstructor = mode == XSerializableMode.System; }
         }
 
         /// <summary>
