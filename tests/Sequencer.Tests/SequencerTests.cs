@@ -48,6 +48,8 @@ namespace Sequencer.Tests
             Retom retom;
             Info info = NewInfo(out retom);
             Seq seq = NewSeq(info);
+            seq.Ramping.StepsCount = 4;
+            seq.Ramping.StopBank.Time = 1.5;
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dseq");
             try
             {
@@ -71,6 +73,10 @@ namespace Sequencer.Tests
                 Assert.Equal(5, loaded.Banks.BanksList[1].AnalogValues.FaultValues.FaultsList[0].FaultI.Amp, 6);
                 Assert.True(loaded.Banks.BanksList[1].AnalogValues == seq.Banks.BanksList[1].AnalogValues);
                 Assert.Equal(6, loadedInfo.VirtualAnalogOutputChanels.Count);
+                // the ramping settings come back
+                Assert.Equal(4, loaded.Ramping.StepsCount);
+                Assert.Equal(1.5, loaded.Ramping.StopBank.Time, 6);
+                Assert.True(loaded.Ramping == seq.Ramping);
             }
             finally
             {

@@ -97,6 +97,7 @@ namespace Sequencer.Model
                         new XElement("Process", new object[]{
                             ProcParams.GetXElement,
                             Banks.GetXElement,
+                            Ramping.GetXElement,
                             TimeAssessts.GetXElement,
                         })
                         );

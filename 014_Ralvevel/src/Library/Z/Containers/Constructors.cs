@@ -1,4 +1,5 @@
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
+using Ralvevel.Library.Z.Extensions;
 
 namespace Ralvevel.Library.Z.Containers
 {
@@ -6,7 +7,11 @@ namespace Ralvevel.Library.Z.Containers
     {
         public DefendGroupZ(string id, LocalString description = null, LocalString descriptionExtended = null, bool? isEditableDefends = null)
             : base(id, description, descriptionExtended, isEditableDefends)
-        { }
+        {
+            // The group's zones are imported from an XRIO file by the exported import manager,
+            // found by its type name among NodeFactory.ImportManagers.
+            ImportManagerNamespace = typeof(ZImportExtensionManager).FullName;
+        }
     }
 
     public partial class DefendZ
