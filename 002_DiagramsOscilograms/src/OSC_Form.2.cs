@@ -257,6 +257,7 @@ namespace DiagramsOscilograms
 			if (openFileDialog1.ShowDialog() == DialogResult.OK && openFileDialog1.FileName.Length > 0)
 			{
 				LoadPotokFile(openFileDialog1.FileName, gd, true, null);
+				LastFileX.SaveLastDir(openFileDialog1.FileName);
 				SetNRegions(true, true, false);
 				PotokInterfacePanel.Refresh();
 				RefreshDrawPanel();

@@ -137,6 +137,8 @@ namespace GooseConfig
         /// </summary>
         private void AddFromExport(TreeView ExportTree)
         {
+            // в выгрузке каждый повтор кадра; блок - один на издателя
+            HashSet<string> publishers = new HashSet<string>();
             foreach (TreeNode packet in ExportTree.Nodes)
             {
                 TreeNode goose = packet.Nodes["goose"];
@@ -157,6 +159,8 @@ namespace GooseConfig
                     VlanId = "0",
                     Priority = "4"
                 };
+                if (!publishers.Add(string.Join("|", val.IEDname, val.Datasetname, val.ApplicationId, val.MacAddress)))
+                    continue;
                 if (packet.Nodes["vlan"] != null)
                 {
                     // "VLan: ID=5 Priority=4 CFI=False"

@@ -64,6 +64,38 @@ namespace DiagramsOscilograms.Tests
         }
 
         [Fact]
+        public void SvStreamMenu_DialogOpensOnTheFileLoadedLast()
+        {
+            var dialog = Field<OpenFileDialog>("openFileDialog1");
+            dialog.InitialDirectory = dir;   // Mono's dialog starts in the folder it last used, maybe gone
+            var form = (Form)typeof(CommonDialog).GetField("form", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            // LastFileX keeps its file in the startup folder, here the test host's: point it at the test folder
+            var last = typeof(OSC_Form).Assembly.GetType("DiagramsOscilograms.LastFileX").GetField("filename", BindingFlags.Static | BindingFlags.NonPublic);
+            object kept = last.GetValue(null);
+            last.SetValue(null, Path.Combine(dir, "LastFile"));
+            string file = Inputs.SvStream(dir), shown = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                if (!form.Visible) return;
+                timer.Stop();
+                shown = dialog.FileName;
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = file;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+            };
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    timer.Start();
+                    Call("загрузитьSVФайлПотокаToolStripMenuItem_Click", null, EventArgs.Empty);
+                }
+            }
+            finally { last.SetValue(null, kept); }
+            Assert.Equal(file, shown);
+        }
+
+        [Fact]
         public void GooseContactsFile_GivesOneSeriesPerContactBit()
         {
             Call("ContactsLoad", Inputs.GooseContacts(dir), null);

@@ -13,7 +13,7 @@ public class GooseConfigTests : IDisposable
     readonly GooseConfigForm form = new GooseConfigForm(new XElement("ds"), "RET_00012", true);
     readonly TreeView tree;
 
-    /// <summary>Takes both publishers from a capture, as the capture button does after the viewer's export.</summary>
+    /// <summary>Takes both publishers from a capture, publisher 1 in two frames, as the capture button does after the viewer's export.</summary>
     public GooseConfigTests()
     {
         Directory.CreateDirectory(dir);
@@ -26,6 +26,7 @@ public class GooseConfigTests : IDisposable
             var list = F<CheckedListBox>(view, "GooseListView");
             list.SetItemChecked(0, true);
             list.SetItemChecked(1, true);
+            list.SetItemChecked(2, true);
             Call(view, "ExportButton_Click", null, EventArgs.Empty);
             Call(form, "AddFromExport", view.ExportTree);
         }

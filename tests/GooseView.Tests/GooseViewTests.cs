@@ -44,6 +44,18 @@ public class GooseViewTests : IDisposable
     }
 
     [Fact]
+    public void UtcTimeReadsFractionAndQualityOctet()
+    {
+        // 13.09.2020 22:13:20, fraction 0x4CCCCD = .3 s, quality 0x2A: ClockNotSynchronized, accuracy 10
+        var t = new ASN.UtcTime(new byte[] { 0x5F, 0x5E, 0x99, 0x80, 0x4C, 0xCC, 0xCD, 0x2A }, 0);
+        Assert.Equal(new DateTime(2020, 9, 13, 22, 13, 20, 300), t.Time);
+        Assert.False(t.ClockFailure);
+        Assert.True(t.ClockNotSync);
+        Assert.False(t.LeapSecondsKnown);
+        Assert.Equal(10, t.Accuracy);
+    }
+
+    [Fact]
     public void ListsGoosePacketsAndShowsDetails()
     {
         using (var form = Open(pcap))

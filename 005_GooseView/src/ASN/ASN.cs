@@ -756,7 +756,7 @@ namespace ASN
         {
             get
             {
-                return ((_value & 0x01) != 0);
+                return ((_value & 0x80) != 0);
             }
         }
 
@@ -764,7 +764,7 @@ namespace ASN
         {
             get
             {
-                return ((_value & 0x02) != 0);
+                return ((_value & 0x40) != 0);
             }
         }
 
@@ -772,7 +772,7 @@ namespace ASN
         {
             get
             {
-                return ((_value & 0x04) != 0);
+                return ((_value & 0x20) != 0);
             }
         }
 
@@ -780,9 +780,9 @@ namespace ASN
         {
             get
             {
-                if ((_value & 0x00F8) == 0)
+                if ((_value & 0x1F) == 0)
                     return 0x18;
-                return (byte)((_value >> 3) & 0x1F);
+                return (byte)(_value & 0x1F);
             }
         }
 
@@ -790,7 +790,7 @@ namespace ASN
         {
             get
             {
-                return ((int)(_value >> 8) & 0x00ffffff) >> (24 - Accuracy);
+                return (int)(_value >> 8) & 0x00ffffff;
             }
         }
 
@@ -798,7 +798,7 @@ namespace ASN
         {
             get
             {
-                return (Seconds * 10000000L + ( (long) Math.Round((double)Fractions / Math.Pow(2.0, Accuracy) * 10000000, 0)));
+                return (Seconds * 10000000L + ( (long) Math.Round((double)Fractions / Math.Pow(2.0, 24) * 10000000, 0)));
             }
         }
 
