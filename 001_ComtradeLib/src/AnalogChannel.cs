@@ -42,7 +42,7 @@ namespace ComtradeLib
             get
             {
                 // Reading ChannelInfo changes Config.A, so that the largest loaded |Y| scales to
-                // 32700. If all Y are zero, the division gives infinity.
+                // 32700. If all Y are zero, A becomes zero.
                 ResetChannelFactor();
                 return Config.ToString();                
             }
@@ -59,7 +59,7 @@ namespace ComtradeLib
         {
             if (Data != null && Data.Count > 0)
             {
-                Config.A = (float)(32700) / Math.Max(Math.Abs(Data.Min(p => p.Y)), Math.Abs(Data.Max(p => p.Y)));
+                Config.A = Math.Max(Math.Abs(Data.Min(p => p.Y)), Math.Abs(Data.Max(p => p.Y))) / (float)(32700);
             }
         }
 
