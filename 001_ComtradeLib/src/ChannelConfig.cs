@@ -134,7 +134,8 @@ namespace ComtradeLib {
             try {
                 // Six decimals at most, with the invariant culture, so the written configuration
                 // stays parseable by the constructor above.
-                string a = A.ToString("#0.######", CultureInfo.InvariantCulture);
+                // Primary-referenced channels are written with A as it stood before the rescale on parsing.
+                string a = (IsSecondary ? A : A * Primary / Secondary).ToString("#0.######", CultureInfo.InvariantCulture);
                 string b = B.ToString("#0.######", CultureInfo.InvariantCulture);
                 string skew = Skew.ToString("#0.######", CultureInfo.InvariantCulture);
                 string primary = Primary.ToString("#0.######", CultureInfo.InvariantCulture);
