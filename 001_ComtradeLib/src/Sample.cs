@@ -253,11 +253,11 @@ namespace ComtradeLib {
         // Значения бинарных каналов
         private bool LoadBinaryChannels(byte[] buff) {
             try {
-                // BitArray yields every bit of the buffer, so the list holds a multiple of 16
-                // entries and may be longer than the configured binary channel count.
+                // BitArray yields every bit of the buffer, padding included, so only the
+                // configured binary channel count is taken from it.
                 BitArray ba = new BitArray(buff);
                 binaryValues = new List<bool>();
-                for (int i = 0; i < ba.Length; i++) {
+                for (int i = 0; i < _cfg.BinaryChannelsNum; i++) {
                     binaryValues.Add(ba[i]);
                 }
                 return true;
