@@ -143,6 +143,7 @@ namespace ComtradeLib
             else
                 BinaryChannelsNum = 0;
 
+            TotalChannelsNum = AnalogChannelsNum + BinaryChannelsNum;
             _sw.WriteLine(String.Format("{0:d0},{1:d0}A,{2:d0}D", TotalChannelsNum, AnalogChannelsNum, BinaryChannelsNum));
         }
 
@@ -192,9 +193,8 @@ namespace ComtradeLib
         private void LoadLineFreqInformation()
         {
             _strIndex++;
-            // The dot is swapped for a comma before Double.Parse under the current culture, so
-            // this parse relies on a comma-decimal culture.
-            LineFreq = Double.Parse(_line = _sr.ReadLine().Replace('.', ','));
+            // A comma is swapped for a dot before Double.Parse under the invariant culture.
+            LineFreq = Double.Parse(_line = _sr.ReadLine().Replace(',', '.'), CultureInfo.InvariantCulture);
         }
         
         private void StoreLineFreqInformation()
@@ -283,8 +283,9 @@ namespace ComtradeLib
         }
 
         /// <summary>
-        /// Parses "date,hh:mm:ss.fff". Revisions after 1998 use month/day/four-digit year; older
-        /// ones use day/month/two-digit year plus 1900. Any parse failure gives the current time.
+        /// Parses "date,hh:mm:ss.fff". Revisions after 1998 give day/month/four-digit year (the
+        /// DateTime arguments are in that order); older ones give month/day/year, where a two-digit
+        /// year gets 1900 added. Any parse failure gives the current time.
         /// </summary>
         private DateTime DT(String line)
         {
@@ -305,11 +306,11 @@ namespace ComtradeLib
                 {
                     D = Int32.Parse(dtDate[0]);
                     M = Int32.Parse(dtDate[1]);
-                    y = 1900 + Int32.Parse(dtDate[2]);
+                    y = Int32.Parse(dtDate[2]);
+                    y = y < 100 ? 1900 + y : y;
                 }
-                // The fraction is built with a comma, so it also relies on a comma-decimal
-                // culture.
-                ms = (int)(Double.Parse("0," + dtSecs[1]) * 1000);
+                // The fraction is built with a dot and parsed under the invariant culture.
+                ms = (int)(Double.Parse("0." + dtSecs[1], CultureInfo.InvariantCulture) * 1000);
                 return new DateTime(y, D, M, Int32.Parse(dtTime[0]), Int32.Parse(dtTime[1]), Int32.Parse(dtSecs[0]), ms);
             }
             catch (Exception)
@@ -330,9 +331,8 @@ namespace ComtradeLib
         {
             try
             {
-                // Writes day/month/year. Load reads this field order as month/day for revisions
-                // after 1998.
-                return string.Format("{0:d}/{1:d}/{2:d4},{3:d2}:{4:d2}:{5:d2}.{6:d3}", dt.Day, dt.Month, dt.Year, dt.Hour, dt.Minute, dt.Second, dt.Millisecond);
+                // Writes day/month/year after 1998 and month/day/year before, as Load reads them.
+                return string.Format("{0:d}/{1:d}/{2:d4},{3:d2}:{4:d2}:{5:d2}.{6:d3}", Revision > 1998 ? dt.Day : dt.Month, Revision > 1998 ? dt.Month : dt.Day, dt.Year, dt.Hour, dt.Minute, dt.Second, dt.Millisecond);
             }
             catch
             {
@@ -371,7 +371,7 @@ namespace ComtradeLib
             {
                 _strIndex++;
                 Double value;
-                TimeMult = Double.TryParse(_line = _sr.ReadLine().Replace('.', ','), out value) ? value : 1.0;
+                TimeMult = Double.TryParse(_line = _sr.ReadLine().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 1.0;
             }
         }
 
@@ -452,14 +452,16 @@ namespace ComtradeLib
 
         /// <summary>
         /// Writes the sections in the same order Load reads them. The analog and binary counts are
-        /// taken from the lists, but TotalChannelsNum is written unchanged.
+        /// taken from the lists, and TotalChannelsNum is written as their sum.
         /// </summary>
         public Boolean Store(String fileName, Boolean asAscii = true)
         {
             try
             {
                 IsAscii = asAscii;
-                _sw = new StreamWriter(fileName);
+                // UTF-8 with a byte order mark, which the reader in Load detects ahead of the
+                // guessed code page, so text beyond ASCII reads back as written.
+                _sw = new StreamWriter(fileName, false, Encoding.UTF8);
                 _strIndex = 0;
                 StoreSubstationData();
                 StoreCounOfChannels();
