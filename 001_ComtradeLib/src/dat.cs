@@ -103,7 +103,7 @@ namespace ComtradeLib
                     return false;
                 }
 
-                _br = new BinaryReader(File.Open(fileName, FileMode.Open));
+                _br = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 return true;
             }
             catch
@@ -235,14 +235,14 @@ namespace ComtradeLib
 
         /// <summary>
         /// Needs a configuration and returns false without one. On success ProcessTime is the time
-        /// of the last loaded sample, so an empty sample list throws from Last().
+        /// of the last loaded sample, or 0 when no sample was loaded.
         /// </summary>
         public Boolean Load(String fileName)
         {
             if (_cfg != null)
             {
                 Boolean ok = _cfg.IsAscii ? LoadAscii(fileName) : LoadBinary(fileName);
-                ProcessTime = ok ? _listData.Last().Time : 0;
+                ProcessTime = (ok && _listData.Count > 0) ? _listData.Last().Time : 0;
                 return ok;
             }
             return false;
