@@ -53,9 +53,9 @@ namespace DiagramsOscilograms
             decimal Sum = 0;
             double startCalculating = Index - PointsCount + 1;
             double finishCalculating = Index;
-            // Near the end of the list the window is pinned so that finishCalculating+1 in the
+            // Near the end of the list the window is pinned so that finishCalculating in the
             // running-sum step never reaches past the last square.
-            if (finishCalculating >= QuadsList.Count - 1)
+            if (finishCalculating > QuadsList.Count - 1)
             {
                 finishCalculating = QuadsList.Count - 2;
                 startCalculating = finishCalculating - PointsCount;
@@ -70,9 +70,9 @@ namespace DiagramsOscilograms
             {
                 // Once a full window has been summed, each later window is derived from the
                 // previous one: the square that leaves at startCalculating-1 is subtracted and the
-                // square that enters at finishCalculating+1 is added. Example with a window of 4:
+                // square that enters at finishCalculating is added. Example with a window of 4:
                 // sum over 3..6 becomes sum over 4..7 by removing Quads[3] and adding Quads[7].
-                Sum = LastQuadSum + (decimal)(-QuadsList[(int)startCalculating - 1] + QuadsList[(int)(finishCalculating + 1)]);
+                Sum = LastQuadSum + (decimal)(-QuadsList[(int)startCalculating - 1] + QuadsList[(int)finishCalculating]);
             }
             else
             {
