@@ -96,13 +96,13 @@ namespace DiagramsOscilograms
                 List<XElement> EnabledBanksList = xel.Elements("Bank").Where(el => Boolean.Parse(el.Attribute("Enabled").Value) == true).ToList();
 
                 BanksList = EnabledBanksList;
+                GraphBanksList.Clear();
 
                 for (int i = 0; i < BanksList.Count; i++)
                 {
                     GRaphicsBank gb = new GRaphicsBank();
                     gb.XAttsParams = BanksList[i];
-                    // Graphic banks are appended without clearing, so calling this again adds
-                    // duplicates next to the old entries.
+                    // Graphic banks are rebuilt from the cleared list, one per XML bank.
                     GraphBanksList.Add(gb);
                 }
             }
