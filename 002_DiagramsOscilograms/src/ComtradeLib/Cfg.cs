@@ -155,7 +155,7 @@ namespace ComtradeLib
 
         /// <summary>
         /// Channel counts come from the list sizes, and a null or empty list writes 0.
-        /// TotalChannelsNum is written as it stands.
+        /// TotalChannelsNum is set to their sum.
         /// </summary>
         private void StoreCounOfChannels()
         {
@@ -177,6 +177,7 @@ namespace ComtradeLib
                 this.BinaryChannelsNum = 0;
             }
 
+            this.TotalChannelsNum = this.AnalogChannelsNum + this.BinaryChannelsNum;
             _sw.WriteLine(String.Format("{0:d0},{1:d0}A,{2:d0}D", TotalChannelsNum, AnalogChannelsNum, BinaryChannelsNum));
         }
 
@@ -244,13 +245,12 @@ namespace ComtradeLib
         }
 
         /// <summary>
-        /// Points are turned into commas before parsing with the current culture, so this parse
-        /// expects a comma as decimal separator.
+        /// Commas are turned into points before parsing with the invariant culture.
         /// </summary>
         private void LoadLineFreqInformation()
         {
             _strIndex++;
-            this.LineFreq = double.Parse(_line = _sr.ReadLine().Replace('.', ','));
+            this.LineFreq = double.Parse(_line = _sr.ReadLine().Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -375,9 +375,9 @@ namespace ComtradeLib
                     day = int.Parse(Date[1]);
                     year = 1900 + int.Parse(Date[2]);
                 }
-                // The fraction is parsed with the current culture's comma separator and truncated
+                // The fraction is parsed with the invariant culture's point separator and truncated
                 // to milliseconds, e.g. "123456" gives 123.
-                int ms = (int)(double.Parse("0," + ssMs[1]) * 1000);
+                int ms = (int)(double.Parse("0." + ssMs[1], System.Globalization.CultureInfo.InvariantCulture) * 1000);
                 return new DateTime(
                         year,
                         month,
@@ -404,14 +404,18 @@ namespace ComtradeLib
         }
 
         /// <summary>
-        /// Always writes day first, with a four-digit year and three-digit milliseconds, whatever
-        /// Revision says.
+        /// Revisions above 1998 write day first with a four-digit year; older ones write month
+        /// first with the year less 1900, as DT(string) reads them. Milliseconds take three digits.
         /// </summary>
         private string DT(DateTime dt)
         {
             try
             {
-                return String.Format("{0:d}/{1:d}/{2:d4},{3:d2}:{4:d2}:{5:d2}.{6:d3}", dt.Day, dt.Month, dt.Year, dt.Hour, dt.Minute, dt.Second, dt.Millisecond);
+                if (Revision > 1998)
+                {
+                    return String.Format("{0:d}/{1:d}/{2:d4},{3:d2}:{4:d2}:{5:d2}.{6:d3}", dt.Day, dt.Month, dt.Year, dt.Hour, dt.Minute, dt.Second, dt.Millisecond);
+                }
+                return String.Format("{0:d}/{1:d}/{2:d2},{3:d2}:{4:d2}:{5:d2}.{6:d3}", dt.Month, dt.Day, dt.Year - 1900, dt.Hour, dt.Minute, dt.Second, dt.Millisecond);
             }
             catch
             {
@@ -457,7 +461,7 @@ namespace ComtradeLib
             {
                 _strIndex++;
                 double tm;
-                this.TimeMult = double.TryParse(_line = _sr.ReadLine().Replace('.', ','), out tm) ? tm : 1;
+                this.TimeMult = double.TryParse(_line = _sr.ReadLine().Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out tm) ? tm : 1;
             }
         }
 
@@ -554,9 +558,9 @@ namespace ComtradeLib
             {
                 this.IsAscii = asAscii;
 
-                // This writer uses UTF-8, so text beyond ASCII reads back as written only when
-                // that encoding is passed to Load.
-                _sw = new StreamWriter(fileName);
+                // This writer uses UTF-8 with a byte order mark, which the reader in Load detects
+                // ahead of the guessed code page, so text beyond ASCII reads back as written.
+                _sw = new StreamWriter(fileName, false, Encoding.UTF8);
 
                 _strIndex = 0;
                 StoreSubstationData();
