@@ -64,9 +64,10 @@ namespace DiagramsOscilograms
                     {
                         bRd = new BinContReader();
                         bRd.reader = new System.IO.BinaryReader(System.IO.File.Open(inFileName,
-                            System.IO.FileMode.Open));
+                            System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
                         lenghtFile = bRd.reader.BaseStream.Length;
                         bRd.ByteMas = bRd.reader.ReadBytes((int)bRd.reader.BaseStream.Length);//читаем весь файл
+                        bRd.reader.Close();
                         return true;
                     }
                     catch(Exception)
@@ -85,6 +86,7 @@ namespace DiagramsOscilograms
                             bRd = new BinContReader();
                         }
                         lenghtFile = ByteMasLocal.Length;
+                        bRd.counter = 0;
 
 
                         bRd.ByteMas = new byte[ByteMasLocal.Length];
