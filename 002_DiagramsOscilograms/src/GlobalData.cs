@@ -39,6 +39,7 @@ namespace DiagramsOscilograms
             {
                 // Whole decimal order of |d|, truncated toward zero. For example, 0.001 gives 3,
                 // 0.05 gives 1, and 250 gives 2.
+                if (d == 0) return 2;
                 return (int)(Math.Abs((Math.Log(Math.Abs(d), 10))));
             }
             catch
@@ -54,6 +55,7 @@ namespace DiagramsOscilograms
             try
             {
                 // Same rule as the grid version, kept separate for marker labels.
+                if (d == 0) return 2;
                 return (int)(Math.Abs((Math.Log(Math.Abs(d), 10))));
             }
             catch
