@@ -278,9 +278,9 @@ namespace DiagramsOscilograms
                             // drawn stay empty.
                             ListVizualPotoks[i].SignalsRectangles = (new Rectangle[ListDataPotoks[i].Signals.Count]).ToList();
                             // The relative Y stored earlier is turned into a panel position by
-                            // adding DownOy. This runs on every draw, so rect must have been
-                            // recomputed earlier in the same pass.
-                            ListVizualPotoks[i].rect = new Rectangle(new Point(ListVizualPotoks[i].rect.X, (int)(ListVizualPotoks[i].rect.Y + DownOy)), ListVizualPotoks[i].rect.Size);
+                            // adding DownOy. Streams not laid out above start from a relative
+                            // Y of 0.
+                            ListVizualPotoks[i].rect = new Rectangle(new Point(ListVizualPotoks[i].rect.X, (int)((ListDataPotoks[i].PotokusTypus == Potok.StructurePotok.PotokType.signal ? ListVizualPotoks[i].rect.Y : 0) + DownOy)), ListVizualPotoks[i].rect.Size);
                             gd.GI.SignalsGraphics.DrawRectangle(new Pen(ListVizualPotoks[i].RamkaColor, (float)ListVizualPotoks[i].RamkaWidth), ListVizualPotoks[i].rect);
                             for (int SigIndex = 0; SigIndex < ListDataPotoks[i].Signals.Count; SigIndex++)
                             {
@@ -413,6 +413,7 @@ namespace DiagramsOscilograms
                 // Count per row here is width / tile size, the same rule as in CalcAndDrawRamka,
                 // so the grid rows match the frame.
                 int ContSqrCountInRow = ContsRectangle.Width / GI.RazmerKvadratikov; // количество контактов в строке
+                if (ContSqrCountInRow < 1) ContSqrCountInRow = 1;
                 foreach (Potok.StructurePotok.Signal Signal in Signals)
                 {
                     // IndexOf finds the first equal entry; a signal that appears twice in the list
@@ -817,14 +818,16 @@ namespace DiagramsOscilograms
                                     s = s.Remove(0, 4);
                                 if (s.Length > 4)
                                     s = s.First().ToString() + s[1] + "_" + s[s.Length - 2] + s.Last();
-                                // The clip is set to each cell and not reset afterwards, so later
-                                // drawing on this Graphics stays clipped to the last cell.
+                                // The clip is set to each cell and the previous clip is restored
+                                // after the cell is drawn.
+                                Region PrevClip = GI.ContactsGraphics.Clip;
                                 GI.ContactsGraphics.SetClip(TVectOS);
                                 GI.ContactsGraphics.DrawString(s, DefaultFont, new SolidBrush(Color.Black), TVectOS);
                                 GI.ContactsGraphics.DrawRectangle(new Pen(Color.Black, 2), TVectOS);
                                 RealSignalIndex++;
                                 Rectangle GalochkaRect = new Rectangle(TVectOS.Left + TVectOS.Width / 2, TVectOS.Top + TVectOS.Height / 2, TVectOS.Width / 2, TVectOS.Height / 2);
                                 if (ListVizualPotok.CheckStateSignals[i+IndexOffset]) DrawGalochka(GalochkaRect, GI.ContactsGraphics); else DrawKrestik(GalochkaRect, GI.ContactsGraphics);
+                                GI.ContactsGraphics.Clip = PrevClip;
                             }
                     }
                     double temp = AreaRect.Bottom;//какие-то похуи сделать отступ 5 пикселей
