@@ -74,11 +74,11 @@ namespace DiagramsOscilograms
                     // the first or last recorded point is used instead.
                     if (ind == 0)
                     {
-                        resList.Add(CurSig.RealPoints.First());
+                        resList.Insert(0, CurSig.RealPoints.First());
                     }
                     else
                     {
-                        resList.Add(new PointF((float)startCoint, CurSig.RealPoints[ind].Y));
+                        resList.Insert(0, new PointF((float)startCoint, CurSig.RealPoints[ind].Y));
                     }
                        
                     if (ind2 == 0)
@@ -386,7 +386,7 @@ namespace DiagramsOscilograms
             GraphicsPath gp = new GraphicsPath();
             if (signal.PointsOnPanel.Count > 0)
             {
-                if (signal.SignalTypeView == StructurePotok.Signal.TypeView.Line)
+                if (signal.SignalTypeView == StructurePotok.Signal.TypeView.Line && signal.PointsOnPanel.Count > 1)
                 {
                     GOSC.CurrentGraphics.DrawLines(new Pen(signal.color, signal.width), signal.PointsOnPanel.ToArray());
                 }
