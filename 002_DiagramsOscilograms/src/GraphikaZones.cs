@@ -155,7 +155,7 @@ namespace DiagramsOscilograms
                     double Rad = Math.Sqrt(Math.Pow(PointsList[1].X - PointsList[0].X, 2) + Math.Pow(PointsList[1].Y - PointsList[0].Y, 2));
                     for (double Angle = 0; Angle < 360; Angle += AngleStep)
                     {
-                        var NumVar = Complex.FromPolarCoordinates(Rad, Angle);
+                        var NumVar = Complex.FromPolarCoordinates(Rad, Angle * Math.PI / 180.0);
                         StructOb.SignalsSeriesList[SeriesIndex].AlRealPoints.Add(new PointF(P1.X + (float)NumVar.Real, P1.Y + (float)NumVar.Imaginary));
                     }
                 }
@@ -2821,7 +2821,8 @@ namespace DiagramsOscilograms
                                             // larger value already found.
                                             for (int a = 0; a < GZ.StructOb.SignalsSeriesList[NumVar].ChanList.Count; a++)
                                             {
-                                                Timeval += (float)GZ.StructOb.SignalsSeriesList[NumVar].ChanList[a].GarmonicsList.First().Time;
+                                                var TimeChan = GZ.StructOb.SignalsSeriesList[NumVar].ChanList[a];
+                                                Timeval += (float)(TimeChan.Freq != -1 ? TimeChan.Time : TimeChan.GarmonicsList.First().Time);
                                             }
 
                                             CoordR = Timeval;
