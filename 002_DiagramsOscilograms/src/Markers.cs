@@ -202,7 +202,8 @@ namespace DiagramsOscilograms
 
 
 			//Отобразить линии
-			CurrentGraphics.DrawPolygon(new Pen(Color.DarkKhaki, 1), ListOfPoints.ToArray());
+			if (ListOfPoints.Count > 1)
+				CurrentGraphics.DrawPolygon(new Pen(Color.DarkKhaki, 1), ListOfPoints.ToArray());
 
 			for (int i = 0; i < ListOfPoints.Count - 1; i++)
 			{
@@ -433,8 +434,8 @@ namespace DiagramsOscilograms
 			{
 				Marker CurMark = ParaMarkers[Ind][Jnd];
 				// (Jnd + 1) % 2 assumes a pair holds exactly two markers; e.g. Jnd 1 gives partner
-				// 0.
-				Marker PartnerMark = ParaMarkers[Ind][(Jnd + 1) % 2];
+				// 0. A lone marker stands as its own partner.
+				Marker PartnerMark = ParaMarkers[Ind].Count > 1 ? ParaMarkers[Ind][(Jnd + 1) % 2] : CurMark;
 
 				float RectWidth = CurMark.PixRect.Width / 2;
 				float RectHeight = CurMark.PixRect.Height / 2;
