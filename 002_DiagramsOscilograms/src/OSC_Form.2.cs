@@ -160,7 +160,7 @@ namespace DiagramsOscilograms
 					continue;
 				}
 				bool found = false;
-				for (int signalIndex = 0; signalIndex > SignalsList.Count; signalIndex++)
+				for (int signalIndex = 0; signalIndex < SignalsList.Count; signalIndex++)
 				{
 					if (GZ.StructOb.SignalsSeriesList[seriesIndex].SIgnalsIdInPotok == signalIndex)
 					{
@@ -177,7 +177,7 @@ namespace DiagramsOscilograms
 					seriesIndex--;
 				}
 			}
-			List<bool> unmatched = matched.Where((bool a) => !a).ToList();
+			List<bool> unmatched = matched.ToList();
 			for (int signalIndex = 0; signalIndex < unmatched.Count; signalIndex++)
 			{
 				if (!unmatched[signalIndex])
