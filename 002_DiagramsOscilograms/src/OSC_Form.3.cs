@@ -454,11 +454,10 @@ namespace DiagramsOscilograms
             {
                 RegionsList.Clear();
             }
-            // Signal i always writes region i. If the list was not cleared, the Add calls still
-            // append regions beyond the count.
+            // Signal i always writes region i; a region is added only where none exists yet.
             for (int i = 0; i < ch1.Count; i++)
             {
-                RegionsList.Add(new SetkaRegion(this));
+                if (RegionsList.Count <= i) { RegionsList.Add(new SetkaRegion(this)); }
                 RegionsList[i].RegionDataT = RegionDataType.Signals;
                 ch1[i].RectangleIndex = i;
                 RegionsList[i].ArchiveRectangle = Plot.MaxMinCoordsCalc(GZ, i, GraphikDataType.Simple, "none", "none", Yravno, default,AutoZoomCheck.Checked);
@@ -467,11 +466,11 @@ namespace DiagramsOscilograms
             // All contact series share one region placed after the signal regions.
             if (ch2.Count > 0)
             {
-                RegionsList.Add(new SetkaRegion(this));
-                RegionsList.Last().RegionDataT = RegionDataType.Contacts;
+                if (RegionsList.Count <= ch1.Count) { RegionsList.Add(new SetkaRegion(this)); }
+                RegionsList[ch1.Count].RegionDataT = RegionDataType.Contacts;
                 for (int i = 0; i < ch2.Count; i++)
                 {
-                    ch2[i].RectangleIndex = RegionsList.Count - 1;
+                    ch2[i].RectangleIndex = ch1.Count;
                 }
             }
             // At least one region always exists, so later code can index region 0.
@@ -520,7 +519,7 @@ namespace DiagramsOscilograms
                                         {
                                             RegionsList[0].MaxMinCoordsInRegion = Plot.MaxMinCoordsCalc(GZ, -1, GraphikDataType.Simple, "none", "none", FromYravno, default, AutoZoomCheck.Checked);
                                         }
-                                        RegionsList[0].ArchiveRectangle = RegionsList.Last().MaxMinCoordsInRegion;
+                                        RegionsList[0].ArchiveRectangle = RegionsList[0].MaxMinCoordsInRegion;
                                         if (!CanXravno)
                                         {
                                             RegionsList[0].ArchiveRectangle = new RectangleF(new PointF(prevArchivrect.X, RegionsList[0].ArchiveRectangle.Y),
@@ -528,7 +527,7 @@ namespace DiagramsOscilograms
 
 
                                         }
-                                        RegionsList.Last().RegionDataT = RegionDataType.Signals;
+                                        RegionsList[0].RegionDataT = RegionDataType.Signals;
                                     }
                                     if (i == 1)
                                     {
@@ -537,7 +536,7 @@ namespace DiagramsOscilograms
                                         {
                                             RegionsList[1].MaxMinCoordsInRegion = Plot.MaxMinCoordsCalc(GZ, -1, GraphikDataType.Simple, "none", "none", FromYravno, default, AutoZoomCheck.Checked);
                                         }
-                                        RegionsList[1].ArchiveRectangle = RegionsList.Last().MaxMinCoordsInRegion;
+                                        RegionsList[1].ArchiveRectangle = RegionsList[1].MaxMinCoordsInRegion;
                                         RegionsList[1].RegionDataT = RegionDataType.Signals;
                                     }
                                     if (i == 2)
@@ -624,6 +623,7 @@ namespace DiagramsOscilograms
                     case GraphikDataType.Spektr:
                         {
                             GZ.StructOb.SetkaStructObject.KolPoGoriz = 1;
+                            RegionsList.Clear();
                             int ind = 0;
                             for (int i = 0; i < GZ.StructOb.SignalsSeriesList.Count; i++)
                             {
