@@ -155,7 +155,7 @@ namespace DiagramsOscilograms
             if (GI != null)
                 GI.SignalsScroll.polzunok.PolzunokActive = false;
 
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left && GI != null)
             {
                 InterfaceScrollMooving(e.Location, PotokInterfacePanel, GI.SignalsScroll);
             }
@@ -188,14 +188,16 @@ namespace DiagramsOscilograms
             if (new RectangleF(EnterPoint, new SizeF(1, 1)).IntersectsWith(scrollitem.ScrollOnPanelLocation) | scrollitem.polzunok.PolzunokActive)
             {
                 scrollitem.polzunok.PolzunokActive = true;
-                // rb is the lowest position the thumb's top can reach.
-                float rb = scrollitem.ScrollOnPanelLocation.Bottom - scrollitem.polzunok.PolzunokOnPanelLOcation.Height;
+                // rb is the farthest offset from the track top that the thumb's top can reach.
+                float rb = scrollitem.ScrollOnPanelLocation.Bottom - scrollitem.polzunok.PolzunokOnPanelLOcation.Height - scrollitem.ScrollOnPanelLocation.Top;
                 if (EnterPoint.Y < 0)
                     EnterPoint.Y = 0;
                 double curval = EnterPoint.Y - scrollitem.ScrollOnPanelLocation.Top;
+                if (curval < 0)
+                    curval = 0;
                 // ScrollValue is a fraction from 0 to 1. Past rb it is clamped to 1. For example,
                 // rb = 200 and a cursor 50 pixels below the track top give 0.25.
-                scrollitem.ScrollValue = (curval > rb) ? rb / rb : curval / rb;
+                scrollitem.ScrollValue = (curval >= rb) ? 1 : curval / rb;
 
             }
         }
@@ -360,10 +362,10 @@ namespace DiagramsOscilograms
             string thisCurType = "1";
             // "in" is tested before "out", so a file name containing both counts as inputs. A name
             // with neither defaults to "1" (outputs).
-            if (FileName.ToLower().Contains("in"))
+            if (System.IO.Path.GetFileName(FileName).ToLower().Contains("in"))
                 thisCurType = "0";
             else
-            if (FileName.ToLower().Contains("out"))
+            if (System.IO.Path.GetFileName(FileName).ToLower().Contains("out"))
                 thisCurType = "1";
 
             for (int j = 0; j < CList.Count; j++)
@@ -379,7 +381,7 @@ namespace DiagramsOscilograms
                 else
                     CList[j].CurType = thisCurType + "virtual";
             }
-            if (FileName.ToLower().Contains("in"))
+            if (System.IO.Path.GetFileName(FileName).ToLower().Contains("in"))
             {
                 // For an input file with exactly 66 contacts, the last two are moved to the front.
                 // InsertRange shifts the originals to 66 and 67, which RemoveRange then drops.
@@ -479,8 +481,8 @@ namespace DiagramsOscilograms
 
                     Contacts.GooseContactsForPredVersion.ContactToImpulsView(ref sig.RealPoints);
 
-                    SigList.Last().OptRealPoints = sig.RealPoints;
-                    SigList.Last().OptToShow = istrue;
+                    sig.OptRealPoints = sig.RealPoints;
+                    sig.OptToShow = istrue;
 
                     ContsCounter++;
                 }
@@ -635,13 +637,13 @@ namespace DiagramsOscilograms
                     {
                         if (k + 1 < PotoksList[Potokindex].Signals[i].RealPoints.Count)
                         {
-                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X < StartDelTime)
+                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X <= StartDelTime)
                                 if (PotoksList[Potokindex].Signals[i].RealPoints[k + 1].X > StartDelTime)
                                 {
                                     indstart = k + 1;
 
                                 }
-                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X < EndDelTime)
+                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X <= EndDelTime)
                                 if (PotoksList[Potokindex].Signals[i].RealPoints[k + 1].X > EndDelTime)
                                 {
                                     indend = k + 1;
@@ -651,13 +653,13 @@ namespace DiagramsOscilograms
                         }
                         else
                         {
-                            // At the last point, an index is set only if both bounds lie beyond
-                            // all points. That index is the last point itself.
-                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X < StartDelTime)
+                            // At the last point, an index is set only if a bound lies at or
+                            // beyond the last point. That index is the last point itself.
+                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X <= StartDelTime)
                             {
                                 indstart = k;
                             }
-                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X < EndDelTime)
+                            if (PotoksList[Potokindex].Signals[i].RealPoints[k].X <= EndDelTime)
                             {
                                 indend = k;
                             }
