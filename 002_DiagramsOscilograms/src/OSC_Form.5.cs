@@ -22,9 +22,10 @@ namespace DiagramsOscilograms
         /// <param name="SerList">Список добавляемых результатов</param>
         public void AddDeistvValues(ref List<GraphikaZones.Structures.Series> SerList)
         {
-            // The mutex is released only on the normal path. An exception inside the loop leaves
-            // it held.
+            // The mutex is held while the list is built and is released on every exit path.
             MO.WaitOne();
+            try
+            {
             int cnt = SerList.Count;
             List<GraphikaZones.Structures.Series> Addable = new List<GraphikaZones.Structures.Series>();
             for (int i = 0; i < cnt; ++i)
@@ -96,7 +97,11 @@ namespace DiagramsOscilograms
             // The new series are appended after the loop, so the loop count cnt covers only the
             // original signals.
             SerList.AddRange(Addable);
-            MO.ReleaseMutex();
+            }
+            finally
+            {
+                MO.ReleaseMutex();
+            }
         }
 
         /// <summary>
