@@ -56,6 +56,7 @@ namespace DiagramsOscilograms
                 if (indexOfPotok == -1)//если данного потока нет то создаем его
                 {
                     PotoksList.Add(new StructurePotok());
+                    PotoksList.Last().PotokName = "bank";
                     ListVizualPotok.Add(new InterfacePotok());
                     ListVizualPotok.Last().PotokName = "bank";
                     PotoksList.Last().PotokusTypus=StructurePotok.PotokType.signal;
@@ -335,7 +336,7 @@ namespace DiagramsOscilograms
             foreach (Series S in SeriesToComtrade)
             {
                 // Both bounds start at 0, so the exported time range always includes 0.
-                globalFirst = Math.Min(globalLast, S.AlRealPoints.First().X);
+                globalFirst = Math.Min(globalFirst, S.AlRealPoints.First().X);
             }
 
             List<Series> OutList = new List<Series>();
@@ -360,10 +361,9 @@ namespace DiagramsOscilograms
                     OutList.Last().ChanList.Add(ch);
                 }
             }
-            // The range form is reused; if it was disposed, Show throws and a new one is built
-            // from the current data.
-            if (cr == null)
-                cr = new f_ComtradeRange(OutList, globalLast, globalFirst, this);
+            // A new range form is built from the current data, replacing any earlier one.
+            if (cr != null) cr.Dispose();
+            cr = new f_ComtradeRange(OutList, globalLast, globalFirst, this);
             try {
                 cr.Show();
             }
