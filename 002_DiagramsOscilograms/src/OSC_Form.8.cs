@@ -562,7 +562,7 @@ namespace DiagramsOscilograms
                 if (SelectedInterfacePotok != -1)
                 {
                     // Stream index, panel index and series PotokId are assumed to line up. Series
-                    // of later streams keep their old PotokId after the removal, so they no longer
+                    // of later streams have their PotokId shifted down after the removal, so they
                     // match the shifted panels. Exceptions here are swallowed.
                     PotoksList.RemoveAt(SelectedInterfacePotok);
                     ListVizualPotok.RemoveAt(SelectedInterfacePotok);
@@ -572,6 +572,10 @@ namespace DiagramsOscilograms
                         {
                             GZ.StructOb.SignalsSeriesList.RemoveAt(i);
                             i--;
+                        }
+                        else if (GZ.StructOb.SignalsSeriesList[i].PotokId > SelectedInterfacePotok)
+                        {
+                            GZ.StructOb.SignalsSeriesList[i].PotokId--;
                         }
                     }
                 }
