@@ -241,7 +241,7 @@ namespace DiagramsOscilograms.PacketAnaliz
             
             try
             {
-                // A failing transform is ignored and the polygon is drawn with whatever transform
+                // A failing transform is ignored and the curve is drawn with whatever transform
                 // is already current.
                 g.MultiplyTransform(Matrica);
             }
@@ -249,7 +249,7 @@ namespace DiagramsOscilograms.PacketAnaliz
             {
             }
 
-            g.DrawPolygon(GraphikaPen, Points);
+            g.DrawLines(GraphikaPen, Points);
             
            
 
