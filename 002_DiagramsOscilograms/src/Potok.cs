@@ -49,6 +49,7 @@ namespace DiagramsOscilograms
                     br = new BinaryReader(File.OpenRead(FileName), Encoding.Default); //Создаем входной binary-поток
                     ByteMas = br.ReadBytes((int)br.BaseStream.Length);
                     f.gd.ErrorsLog.Add("файл " + FileName + " " + br.BaseStream.Length + " байт");
+                    br.Close();
                 }
                 catch
                 {
