@@ -98,20 +98,21 @@ namespace DiagramsOscilograms
                     dr.Cells[1].Value = ((DataGridViewComboBoxCell)dr.Cells[1]).Items[0];
 
 
-                    dataGridView1.Rows.Add(dr);
+                    dr.Tag = i;
+                    int r = dataGridView1.Rows.Add(dr);
 
-                    dataGridView1[0, i].Value = StructOb.SignalsSeriesList[i].name;
-                    dataGridView1[2, i].Style.BackColor = StructOb.SignalsSeriesList[i].cvet;
+                    dataGridView1[0, r].Value = StructOb.SignalsSeriesList[i].name;
+                    dataGridView1[2, r].Style.BackColor = StructOb.SignalsSeriesList[i].cvet;
                     // The selection colour is 90% of the background, truncated. For example,
                     // (255,100,50) gives (229,90,45), so a selected colour cell still shows its
                     // hue.
-                    dataGridView1[2, i].Style.SelectionBackColor = Color.FromArgb(
-                        (int)(dataGridView1[2, i].Style.BackColor.R * 0.9),
-                        (int)(dataGridView1[2, i].Style.BackColor.G * 0.9),
-                        (int)(dataGridView1[2, i].Style.BackColor.B * 0.9));
+                    dataGridView1[2, r].Style.SelectionBackColor = Color.FromArgb(
+                        (int)(dataGridView1[2, r].Style.BackColor.R * 0.9),
+                        (int)(dataGridView1[2, r].Style.BackColor.G * 0.9),
+                        (int)(dataGridView1[2, r].Style.BackColor.B * 0.9));
                     // The hidden column keeps PotokId, which is read back on save to find the
                     // signal's stream.
-                    dataGridView1[4, i].Value = StructOb.SignalsSeriesList[i].PotokId;
+                    dataGridView1[4, r].Value = StructOb.SignalsSeriesList[i].PotokId;
                 }
             }
         }
@@ -168,11 +169,12 @@ namespace DiagramsOscilograms
                 try
                 {
                     int k = SSL[Convert.ToInt16(dataGridView1[4, i].Value.ToString())];
-                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].name = dataGridView1[0, i].Value.ToString();
-                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].IUtype = dataGridView1[1, i].Value.ToString();
-                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].cvet = dataGridView1[2, i].Style.BackColor;
+                    int n = (int)dataGridView1.Rows[i].Tag;
+                    gfmf.GZ.StructOb.SignalsSeriesList[n].name = dataGridView1[0, i].Value.ToString();
+                    gfmf.GZ.StructOb.SignalsSeriesList[n].IUtype = dataGridView1[1, i].Value.ToString();
+                    gfmf.GZ.StructOb.SignalsSeriesList[n].cvet = dataGridView1[2, i].Style.BackColor;
 
-                    gfmf.GZ.StructOb.SignalsSeriesList[i + k].Phase = dataGridView1[3, i].Value.ToString();
+                    gfmf.GZ.StructOb.SignalsSeriesList[n].Phase = dataGridView1[3, i].Value.ToString();
                 }
                 catch (Exception)
                 {
@@ -188,22 +190,24 @@ namespace DiagramsOscilograms
         private void dataGridView1_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
 
-            if (e.ColumnIndex == 2)
+            if (e.ColumnIndex == 2 && e.RowIndex >= 0)
             {
                 if (colorDialog1.ShowDialog() == DialogResult.OK)
                 {
                     dataGridView1[e.ColumnIndex, e.RowIndex].Style.BackColor = colorDialog1.Color;
                     // The colour goes into the signal list at once, before Готово is pressed, so
                     // the chart can be recoloured right away.
-                    gfmf.GZ.StructOb.SignalsSeriesList[e.RowIndex].cvet = dataGridView1[2, e.RowIndex].Style.BackColor;
+                    int n = (int)dataGridView1.Rows[e.RowIndex].Tag;
+                    gfmf.GZ.StructOb.SignalsSeriesList[n].cvet = dataGridView1[2, e.RowIndex].Style.BackColor;
                     //выясняем номер переданного сигнала, его номер в этом потоке, и номер потока, передаем информацию о всем этом дальше
-                    int RowIndex = gfmf.GZ.StructOb.SignalsSeriesList[e.RowIndex].PotokId;
-                    int ColIndex = e.RowIndex;
-                    for (int f = e.RowIndex; f > -1; f--)
+                    int RowIndex = gfmf.GZ.StructOb.SignalsSeriesList[n].PotokId;
+                    int ColIndex = n;
+                    for (int f = n; f > -1; f--)
                     {
-                        if (gfmf.GZ.StructOb.SignalsSeriesList[e.RowIndex].PotokId != RowIndex)
+                        if (gfmf.GZ.StructOb.SignalsSeriesList[f].PotokId != RowIndex)
                         {
                             ColIndex -= f + 1;
+                            break;
                         }
                     }
                     // ColIndex is never passed on as negative.
