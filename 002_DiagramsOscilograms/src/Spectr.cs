@@ -506,8 +506,8 @@ namespace DiagramsOscilograms
             {
                 double max = 0;
                 // Converts the frequency range to bin indexes by scaling with delta·(N+1). A
-                // SpectrBigStep below 1 casts to 0 and the loop never ends.
-                for (int k = (int)(gd.SpectrAreaStart * delta * (N + 1)); k <= gd.SpectrAreaEnd * delta * (N + 1); k += (int)gd.SpectrBigStep)
+                // SpectrBigStep below 1 is taken as a step of one bin.
+                for (int k = (int)(gd.SpectrAreaStart * delta * (N + 1)); k <= gd.SpectrAreaEnd * delta * (N + 1); k += Math.Max(1, (int)gd.SpectrBigStep))
                 {
                     harmonics.Add(new Harmonica(k, PointsList, spectral));
                     if (max < harmonics.Last().A) max = harmonics.Last().A;
