@@ -124,7 +124,7 @@ namespace DiagramsOscilograms
             string NameFile = client.Headers["filename"];
             // Cancelled downloads are dropped silently; d.Result throws if the download ended with
             // an error.
-            if (!d.Cancelled)
+            if (!d.Cancelled && d.Error == null)
             {
                 // Names containing "cont" go to the cont converter, everything else to the file
                 // converter; the tick prefix is digits only, so it cannot cause a match.
