@@ -31,13 +31,8 @@ namespace DiagramsOscilograms
         public string ComtradeFileName { get { return (string)GetValue(ComtradeFileNameProperty); } set { SetValue(ComtradeFileNameProperty, value); } }
 
 
-        /// <summary>
-        /// The property is typed as a single Tuple, but the registration declares
-        /// List&lt;Tuple&lt;double, string&gt;&gt; and the change handler casts to that list, so a
-        /// value set through this wrapper does not match the registered type.
-        /// </summary>
         [XmlSerializable]
-        public Tuple<double, string> CoordLabels { get { return (Tuple<double, string>)GetValue(CoordLabelsProperty); } set { SetValue(CoordLabelsProperty, value); } }
+        public List<Tuple<double, string>> CoordLabels { get { return (List<Tuple<double, string>>)GetValue(CoordLabelsProperty); } set { SetValue(CoordLabelsProperty, value); } }
         /// <summary>
         /// System.Drawing.Rectangle holds integer coordinates.
         /// </summary>
