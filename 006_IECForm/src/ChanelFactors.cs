@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace IECForm
 {
@@ -27,8 +28,8 @@ namespace IECForm
 		{
 			var s = val.Split(cstSplitter);
 			decimal val1;
-			K = decimal.TryParse(s[0].Replace('.', ','), out val1) ? val1 : 1;
-			B = decimal.TryParse(s[1].Replace('.', ','), out val1) ? val1 : 0;
+			K = decimal.TryParse(s[0].Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out val1) ? val1 : 1;
+			B = decimal.TryParse(s[1].Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out val1) ? val1 : 0;
 		}
 
 		public override string ToString()
