@@ -104,6 +104,7 @@ namespace IECForm
               }
           }
             InitTable();
+            OnEnabledChanged(checkEnable, EventArgs.Empty);
           }
           catch { }
     }
