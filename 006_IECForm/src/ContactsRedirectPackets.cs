@@ -57,8 +57,7 @@ namespace IECForm
                 if (elInput == null)
                     return false;
 
-                // Returns false when the input has no outputs, and the caller treats that as a
-                // failure.
+                // Returns false when the input has no outputs, and the caller skips that input.
                 return AddInContPacket(new ContactInput(elInput), ref stk);
             }
             catch
@@ -128,15 +127,15 @@ namespace IECForm
                 Stack<byte> stk = new Stack<byte>();
 
 
-                // Unlike the default packet, one input without outputs makes the whole method
-                // return false. If no Input elements match, it returns true with a record count of
+                // As in the default packet, an input without outputs is skipped. If no Input
+                // elements match, it returns true with a record count of
                 // 0.
                 foreach (XElement input in rootXElement.XPathSelectElements("RetomConfig/IO/Contacts/Inputs/Group/Inputs/Input").Reverse())
                 {
                     if (AddInContPacket(input, ref stk))
                         countInputsXId++;
                     else
-                        return false;
+                        continue;
                 }
 
                 stk.Push(countInputsXId);
