@@ -162,6 +162,7 @@ namespace IECForm
             m_byPortNum = val.m_byPortNum;
             m_strIEDname = val.m_strIEDname;
             m_strLDevice = val.m_strLDevice;
+            m_boEnableMac = val.m_boEnableMac;
             m_strMacAdress = val.m_strMacAdress;
             m_boEnableAppId = val.m_boEnableAppId;
             m_uiAppId = val.m_uiAppId;
@@ -328,6 +329,8 @@ namespace IECForm
             if (((GooseIn)obj).m_boEnable != m_boEnable)
                 return false;
             if (((GooseIn)obj).m_byPortNum != m_byPortNum)
+                return false;
+            if (((GooseIn)obj).m_boEnableMac != m_boEnableMac)
                 return false;
             if (((GooseIn)obj).m_boEnableAppId != m_boEnableAppId)
                 return false;
