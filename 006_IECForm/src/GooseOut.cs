@@ -546,13 +546,13 @@ namespace IECForm
         // переопределение логической операции равно
         public static bool operator ==(GooseOut val1, GooseOut val2)
         {
-            // val1 must not be null, because the comparison calls Equals on it.
-            return val1.Equals(val2);
+            // Either side may be null; two nulls compare equal.
+            return object.Equals(val1, val2);
         }
         // переопределение логической операции не равно
         public static bool operator !=(GooseOut val1, GooseOut val2)
         {
-            return !val1.Equals(val2);
+            return !object.Equals(val1, val2);
         }
         /// <summary>
         /// флаг, разрешающий работу Goose - передатчика
