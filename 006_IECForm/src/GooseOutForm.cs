@@ -253,17 +253,16 @@ namespace IECForm
                             // moves one place down; otherwise the two swap.
                             if (m_nPredSeqComboPos == 0) nContSel = nContSel + 1; else nContSel = m_nPredSeqComboPos;
                         }
-                        if (nQualitySel == nUTCSel) nUTCSel = m_nPredSeqComboPos;
+                        if (nQualitySel == nUTCSel) nUTCSel = (m_nPredSeqComboPos == 0) ? EnabledSeqComboCount : m_nPredSeqComboPos;
                     }
                     else
                     {
-                        // Quality was switched off. Other positions shift up by one to close the
+                        // Quality was switched off. Positions after it shift up by one to close the
                         // gap, unless quality sat in the last slot (3), where nothing follows it.
                         if (m_nPredSeqComboPos == 3) break;
-                        // State never goes below position 1, and UTC never goes below 0, so it
-                        // does not turn into "x" by accident.
-                        nContSel = (nContSel - 1 > 1) ? (nContSel - 1) : 1;
-                        nUTCSel = (nUTCSel - 1 > 0) ? (nUTCSel - 1) : 0;
+                        // Only positions after the freed slot move, so none turns into "x".
+                        nContSel = (nContSel > m_nPredSeqComboPos) ? (nContSel - 1) : nContSel;
+                        nUTCSel = (nUTCSel > m_nPredSeqComboPos) ? (nUTCSel - 1) : nUTCSel;
                     }
                     break;
                 case 2:
@@ -273,13 +272,13 @@ namespace IECForm
                         {
                             if (m_nPredSeqComboPos == 0) nContSel = nContSel + 1; else nContSel = m_nPredSeqComboPos;
                         }
-                        if (nUTCSel == nQualitySel) nQualitySel = m_nPredSeqComboPos;
+                        if (nUTCSel == nQualitySel) nQualitySel = (m_nPredSeqComboPos == 0) ? EnabledSeqComboCount : m_nPredSeqComboPos;
                     }
                     else
                     {
                         if (m_nPredSeqComboPos == 3) break;
-                        nContSel = (nContSel - 1 > 1) ? (nContSel - 1) : 1;
-                        nQualitySel = (nQualitySel - 1 > 0) ? (nQualitySel - 1) : 0;
+                        nContSel = (nContSel > m_nPredSeqComboPos) ? (nContSel - 1) : nContSel;
+                        nQualitySel = (nQualitySel > m_nPredSeqComboPos) ? (nQualitySel - 1) : nQualitySel;
                     }
                     break;
             }
