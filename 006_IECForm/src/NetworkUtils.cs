@@ -36,7 +36,8 @@ namespace IECForm
                 // BitConverter keeps the address bytes in network order on a little-endian
                 // machine, which is the order SendARP expects; source 0 lets the system choose the
                 // interface. Only IPv4 addresses fit the four bytes read here.
-                SendARP(BitConverter.ToInt32(ipAddress.GetAddressBytes(), 0), 0, bMacAddr, ref nPhyAddrLen);
+                if (SendARP(BitConverter.ToInt32(ipAddress.GetAddressBytes(), 0), 0, bMacAddr, ref nPhyAddrLen) != 0)
+                    return PhysicalAddress.None;
                 return new PhysicalAddress(bMacAddr);
             }
             catch
