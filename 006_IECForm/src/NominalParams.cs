@@ -114,12 +114,12 @@ namespace IECForm
         /// </summary>
         public void SetDefaultValues()
         {
-            // 577375E-4M is 57.7375 and 1732E-3M is 1.732.
+            // 577375E-1M is 57737.5, 577375E-4M is 57.7375 and 1732E-3M is 1.732.
             UseForAll = true;
             Freq = 50;
             PriUll = 100E+3M;
             SecUll = 100;
-            PriUln = 577375;
+            PriUln = 577375E-1M;
             SecUln = 577375E-4M;
             PriInom = 1E+3M;
             SecInom = 1;
