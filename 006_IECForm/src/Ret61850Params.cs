@@ -125,9 +125,9 @@ namespace IECForm
                         case 0xF7: NapatechStatus = arr[0]; break;
                         case 0xF8:
                             byte ie = 0;
-                            // Only a block whose first byte is nonzero is parsed. Otherwise both
+                            // Only a non-empty block is parsed. Otherwise both
                             // lists stay empty and InterFaces is not set.
-                            if (arr[ie] > 0)
+                            if (arr.Length > 0)
                             {
                                 do
                                 {
