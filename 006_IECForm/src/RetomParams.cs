@@ -151,7 +151,7 @@ namespace IECForm
         //Конструктор копированя
         public RetomParams(RetomParams val)
         {
-            // ParamsType is not copied. The list copies throw if the source lists are null, and
+            // ParamsType is not copied. Null source lists stay null in the copy, and
             // FromOldRules never sets them.
             Number = val.Number;
             Version = val.Version;
@@ -159,16 +159,16 @@ namespace IECForm
             DeviceMAC = val.DeviceMAC; CompMAC = val.CompMAC;
             DeviceStatus = val.DeviceStatus;
             NapatechStatus = val.NapatechStatus;
-            EthInterfaces = new List<byte>(val.EthInterfaces);
-            BridgeInterfaces = new List<byte>(val.BridgeInterfaces);
+            EthInterfaces = val.EthInterfaces == null ? null : new List<byte>(val.EthInterfaces);
+            BridgeInterfaces = val.BridgeInterfaces == null ? null : new List<byte>(val.BridgeInterfaces);
             InterFaces = val.InterFaces;
             IsAssotiation = val.IsAssotiation;
             Status = val.Status;
             Time = val.Time;
         }
         /// <summary>
-        /// Compares neither the interface lists nor ParamsType. A null DeviceMAC or CompMAC on the
-        /// argument throws, and the catch returns false.
+        /// Compares neither the interface lists nor ParamsType. A null DeviceMAC or CompMAC
+        /// compares equal only to a null one.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -179,8 +179,8 @@ namespace IECForm
                 if (((RetomParams)obj).Number != Number) return false;
                 if (((RetomParams)obj).Version != Version) return false;
                 if (((RetomParams)obj).SynchStatus != SynchStatus) return false;
-                if (!((RetomParams)obj).DeviceMAC.Equals(DeviceMAC)) return false;
-                if (!((RetomParams)obj).CompMAC.Equals(CompMAC)) return false;
+                if (!object.Equals(((RetomParams)obj).DeviceMAC, DeviceMAC)) return false;
+                if (!object.Equals(((RetomParams)obj).CompMAC, CompMAC)) return false;
                 if (((RetomParams)obj).DeviceStatus != DeviceStatus) return false;
                 if (((RetomParams)obj).NapatechStatus != NapatechStatus) return false;
                 if (((RetomParams)obj).InterFaces != InterFaces) return false;
