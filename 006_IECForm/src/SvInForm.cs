@@ -72,8 +72,8 @@ namespace IECForm
         /// </summary>
         private void GetValues()
         {
-            // This writes straight into the caller's object, so the caller sees the edits even
-            // when the dialog result is Cancel.
+            // This writes straight into the caller's object; OnCancel puts the saved values back
+            // when the edits are discarded.
             m_svVal.m_strId = textBoxSvId.Text;
             // The MAC is stored in upper case with '-' separators whatever the control returns,
             // e.g. "0c:cd:01" becomes "0C-CD-01".
@@ -158,6 +158,11 @@ namespace IECForm
             switch (MessageBox.Show("Вы хотите сохранить изменения?", "Внимание!", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation))
             {
                 case DialogResult.No:
+                    m_svVal.m_strId = m_saveSvVal.m_strId;
+                    m_svVal.m_strDstMac = m_saveSvVal.m_strDstMac;
+                    m_svVal.KI = m_saveSvVal.KI;
+                    m_svVal.KU = m_saveSvVal.KU;
+                    m_svVal.m_iBaseVector = m_saveSvVal.m_iBaseVector;
                     DialogResult = DialogResult.Cancel;
                     OnFormClosing(this, new FormClosingEventArgs(CloseReason.UserClosing, false));
                     break;
