@@ -269,8 +269,13 @@ namespace IECForm
 
                 foreach (XElement elBank in elBanks)
                 {
+                    int nDepth = stk.Count;
                     if (!GetBankPacket(elBank, elDepemdsSV, elSvCB, ref stk))
+                    {
+                        while (stk.Count > nDepth)
+                            stk.Pop();
                         continue;
+                    }
 
                     // In the array, 241 comes before each bank's time field.
                     stk.Push((byte)241);
@@ -320,8 +325,15 @@ namespace IECForm
                         if (elSvCB == null)
                             continue;
 
+                        int nDepth = stk.Count;
                         if(GetStreamDataArray(elGroup, elDependsSv, elSvCB, ref stk))
                             cGroupsCount++;
+                        else
+                        {
+                            while (stk.Count > nDepth)
+                                stk.Pop();
+                            continue;
+                        }
                         
                         // In the array, 240 comes before each stream's MAC. cGroupsCount counts
                         // streams that encoded successfully, not groups.
