@@ -38,6 +38,7 @@ namespace IECForm
             if (thread == null)
             {
                 // The first Start creates and starts the thread; later calls only resume it.
+                boEndThread = false;
                 thread = new Thread(DoWork);
                 thread.Start();
                 // Busy-waits until the thread is running, so Start returns with the worker live.
