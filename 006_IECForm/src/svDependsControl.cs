@@ -64,8 +64,7 @@ namespace IECForm
         private System.ComponentModel.IContainer components = null;
 
         /// <summary>
-        /// Any exception during construction is swallowed, leaving a partly built control whose
-        /// arrays may be null or incomplete.
+        /// Any exception during construction is passed on to the caller.
         /// </summary>
         public SVDependsControl(AnalogGroups grps, int grIndex, int svIndex, bool boShowLeftHeader = false)
         {
@@ -140,7 +139,7 @@ namespace IECForm
             }
             catch 
             {
-               
+                throw;
             }
         }
 
