@@ -219,19 +219,24 @@ namespace Ralvevel.Frameworks.Relay.Collections.ObjectModel
         }
 
         /// <summary>
-        /// Always returns true, and runs validation and raises events even when the item is absent;
-        /// in that case IndexOf gives -1 and that index goes into the Remove event.
+        /// Returns false without validation or events when the item is absent; otherwise removes
+        /// it and returns true.
         /// </summary>
         public bool Remove(T item)
         {
             var oldItems = new[] { item };
             var newItems = NotifyCollection<T>.EmptyItems;
 
-            ItemsChanging(oldItems, newItems);
-
             // The index is read before removal because the Remove event needs the item's former
             // position.
             int index = this.content.IndexOf(item);
+            if (index < 0)
+            {
+                return false;
+            }
+
+            ItemsChanging(oldItems, newItems);
+
             this.content.Remove(item);
 
             OnItemsChanged(oldItems, newItems);
@@ -694,8 +699,14 @@ namespace Ralvevel.Frameworks.Relay.Collections.ObjectModel
         protected bool InvokeMuteAction(Action action)
         {
             _MuteEvent = true;
-            action();
-            _MuteEvent = false;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                _MuteEvent = false;
+            }
 
             return _MuteInvoke;
         }
