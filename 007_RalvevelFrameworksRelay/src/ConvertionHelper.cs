@@ -204,16 +204,16 @@ namespace Ralvevel.Frameworks.Relay
         }
 
                                                                                     /// <summary>
-                                                                                    /// Shared cache of converters per type; the
-                                                                                    /// dictionary has no locking, so concurrent first
-                                                                                    /// lookups from several threads are not coordinated.
+                                                                                    /// Shared cache of converters per type; access to the
+                                                                                    /// dictionary is locked, so concurrent first
+                                                                                    /// lookups from several threads are coordinated.
                                                                                     /// </summary>
                                                                                     private static    Dictionary<Type, TypeConverter> converters = new Dictionary<Type, TypeConverter>();
         /// <summary>
         /// TypeDescriptor.GetConverter is called once per type; later calls return the cached
         /// instance.
         /// </summary>
-        public static   TypeConverter GetTypeConverter(this Type type)              { TypeConverter result; if(!converters.TryGetValue(type, out result)){ result = TypeDescriptor.GetConverter(type); converters[type] = result; } return result; }
+        public static   TypeConverter GetTypeConverter(this Type type)              { TypeConverter result; lock(converters){ if(!converters.TryGetValue(type, out result)){ result = TypeDescriptor.GetConverter(type); converters[type] = result; } } return result; }
 
 
         /// <summary>
