@@ -41,11 +41,11 @@ namespace Ralvevel.Frameworks.Relay.Formula.Values
 		private static Object ParseValue(String expression)
 		{
 			Decimal decimalResult;
-			if (Decimal.TryParse(expression, NumberStyles.Number, ProjectCulture.Invariant, out decimalResult))
+			if (Decimal.TryParse(expression, NumberStyles.Number | NumberStyles.AllowExponent, ProjectCulture.Invariant, out decimalResult))
 				return decimalResult;
 			Double doubleResult;
 			// The text was already matched as a number, so the result of this call is not checked.
-			Double.TryParse(expression, NumberStyles.Number, ProjectCulture.Invariant, out doubleResult);
+			Double.TryParse(expression, NumberStyles.Number | NumberStyles.AllowExponent, ProjectCulture.Invariant, out doubleResult);
 			return doubleResult;
 		}
 		private static NumberFormatInfo Format = ProjectCulture.Invariant.NumberFormat;
