@@ -56,10 +56,16 @@ namespace Ralvevel.Frameworks.Relay.Globalization
         {
             CultureInfo cached = _Current;
             _Current = culture;
-            action();
-            // Not in a finally block, so an exception from the action leaves the temporary culture
-            // in place.
-            _Current = cached;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                // In a finally block, so an exception from the action still restores the previous
+                // culture.
+                _Current = cached;
+            }
         }
 
         private static void OnCurrentChanged(CultureInfo culture)
