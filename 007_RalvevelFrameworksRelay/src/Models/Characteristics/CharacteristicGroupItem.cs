@@ -112,8 +112,8 @@ namespace Ralvevel.Frameworks.Relay.Models.Characteristics
         public override int GetHashCode() 
         {
             // Hashes the container alone, which stays consistent with Equals; a null container
-            // throws here.
-            return _Container.GetHashCode();
+            // hashes to zero.
+            return _Container == null ? 0 : _Container.GetHashCode();
         }
         #endregion //EQUALS/HASH
     }
