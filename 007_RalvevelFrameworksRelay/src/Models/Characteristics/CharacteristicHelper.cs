@@ -287,9 +287,9 @@ namespace Ralvevel.Frameworks.Relay.Models.Characteristics
                         // switches at x=3 and x=7 give [3,7].
                         Range rangeSource = Range.Normal(double.IsNaN(targetX) ? double.NegativeInfinity : targetX, x);
 
-                        // The outgoing tolerance is mapped onto the XValue of the incoming
-                        // characteristic, not its own.
-                        Tolerance item = ToleranceHelper.TransformDiapason(targetCurrent.Characteristic.Tolerance.ValueOut.Data, target.Characteristic.XValue.ValueOut.Data);
+                        // The outgoing tolerance is mapped onto the XValue of the outgoing
+                        // characteristic itself.
+                        Tolerance item = ToleranceHelper.TransformDiapason(targetCurrent.Characteristic.Tolerance.ValueOut.Data, targetCurrent.Characteristic.XValue.ValueOut.Data);
                         int l = item.Count;
                         for (int i = 0; i < l; i++)
                         {
