@@ -164,12 +164,12 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
             }
         }
         /// <summary>
-        /// Slots left null by a failed parse are skipped. This relies on pointResults having been
-        /// created, which happens only when there was at least one value.
+        /// Slots left null by a failed parse are skipped. When pointResults was never created,
+        /// which happens when there were no values, only the brush is stored.
         /// </summary>
         public void SetMedia(System.Windows.Media.Brush brush)
         {
-            var count = pointResults.Length;
+            var count = pointResults?.Length ?? 0;
             for (var index = 0; index < count; index++)
             {
                 var result = pointResults[index];
