@@ -17,8 +17,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
         #region Constructors
 
         /// <summary>
-        /// The parameterless form leaves Setting null; UpdateLocalization then relies on Setting
-        /// being set.
+        /// The parameterless form leaves Setting null; UpdateLocalization then skips Setting.
         /// </summary>
         public ResultMultiString() : base()
         { }
@@ -55,7 +54,10 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
         public override void UpdateLocalization()
         {
             base.UpdateLocalization();
-            Setting.UpdateLocalization();
+            if (Setting != null)
+            {
+                Setting.UpdateLocalization();
+            }
         }
     }
 }
