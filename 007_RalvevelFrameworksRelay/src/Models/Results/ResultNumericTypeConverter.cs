@@ -76,11 +76,13 @@ namespace Ralvevel.Frameworks.Relay.Models.Results
                         foreach (XElement item in values.Elements())
                         {
                             LocalString localItem;
-                            // Child elements named Value are kept as raw strings, and other names
-                            // are tried as LocalString. The doubles written by ToXml therefore
-                            // come back as text.
+                            double numericItem;
+                            // Child elements named Value are read as doubles when they parse and
+                            // otherwise kept as raw strings; other names are tried as LocalString.
                             if (item.Name.LocalName != "Value" && LocalString.TryConvertFromXElement(item, out localItem, false))
                                 valuesList.Add(localItem);
+                            else if (item.Name.LocalName == "Value" && ConvertionHelper.TryConvertToDouble(item.Value, out numericItem))
+                                valuesList.Add(numericItem);
                             else
                                 valuesList.Add(item.Value);
                         }
