@@ -91,9 +91,10 @@ namespace Ralvevel.Frameworks.Relay
 
 		public override int GetHashCode()
 		{
-			// Hashes the formatted text; Equals must keep equal errors producing equal
-			// descriptions.
-			return Description.GetHashCode();
+			// Hashes the type and inner chain, which Equals always compares.
+			int hash = _Type.GetHashCode();
+			if (_InnerError != null) hash = hash * 31 + _InnerError.GetHashCode();
+			return hash;
 		}
 
 		public override string ToString()
