@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Ralvevel.Frameworks.Relay;
 using Ralvevel.Frameworks.Relay.ComponentModel;
 using Ralvevel.Frameworks.Relay.Models;
@@ -11,13 +12,13 @@ namespace Ralvevel
         #region Methods
 
         /// <summary>
-        /// Loads a function by export name from a fixed file path using a delegate type built for
+        /// Loads a function by export name from a library in the application directory using a delegate type built for
         /// int, then invokes it with no arguments.
         /// </summary>
         public void SomeMethod()
         {
             Type t = AssemblyHelper.CreateDelegateType(typeof(int));
-            Delegate d = AssemblyHelper.LoadFunction("C:\\Temp\\Rt_Algoritms.dll", "AddNumbers", t);
+            Delegate d = AssemblyHelper.LoadFunction(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Rt_Algoritms.dll"), "AddNumbers", t);
             d.DynamicInvoke();
         }
         #endregion
