@@ -17,7 +17,7 @@ namespace Ralvevel
         public static String GetAttachedResourceDictionaryPath(IViewExtensionManager source)
         {
             Type type = source.GetType();
-            return "pack://application:,,,/" + type.Assembly.FullName + ";component/ViewManagers/" + type.Name + ".xaml";
+            return "pack://application:,,,/" + type.Assembly.GetName().Name + ";component/ViewManagers/" + type.Name + ".xaml";
         }
         public Node Context
         {
