@@ -1325,22 +1325,23 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         {
             // A node without its own DerivedParentType inherits the derived parent of the nearest
             // ancestor that has a type set.
+            Node derivedParent = null;
             if (this._DerivedParentType == EmptyNodeType)
             {
                 Node derivedParentSource = GetDerivedParentSource();
                 if (derivedParentSource == null)
                 {
-                    this._DerivedParent = null;
+                    derivedParent = null;
                 }
                 else
                 {
-                    this._DerivedParent = derivedParentSource._DerivedParent;
+                    derivedParent = derivedParentSource._DerivedParent;
                 }
             }
             // For a node with its own type, null is passed down.
             // OnHierarchicalDerivedParentCurrentChanged then resolves that type and replaces the
             // value for the subtree.
-            this.OnHierarchicalParametersChangedImpl(null, this._DerivedParentType == EmptyNodeType ? this.GetDerivedParentSourceParent() : null, @partial);
+            this.OnHierarchicalParametersChangedImpl(null, this._DerivedParentType == EmptyNodeType ? derivedParent : null, @partial);
         }
 
         /// <summary>
@@ -1738,7 +1739,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
             // View manager data is applied to whatever manager is active at this point. In System
             // mode that is the one restored from the ViewManager attribute just above.
             XElement viewManagerDataElement = element.Element("ViewManagerData");
-            if (viewManagerDataElement != null)
+            if (viewManagerDataElement != null && node.ViewManager != null)
             {
                 if (!XSerializableHelper.IsRepairMode)
                 {
