@@ -12,12 +12,6 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable.Paths
     public class ItemFormula : IFormulaEvaluator, IValueOut, IClosable
     {
         /// <summary>
-        /// Static, so concurrent calculations on different contexts share this field and can
-        /// overwrite each other.
-        /// </summary>
-        private static Node FormulaExpressionContext;
-
-        /// <summary>
         /// Evaluate the formula & Get the calculated IOut.
         /// </summary>
         /// <param name="context">The node context for evaluation of the given formula.</param>
@@ -25,10 +19,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable.Paths
         /// <returns>evaluated IOut.</returns>
         public static IOut CalculateFormula(Node context, string formula)
         {
-            // Must be set before calling the evaluator because FormulaExpressionPathParser reads
-            // it.
-            FormulaExpressionContext = context;
-            return FormulaEvaluator.Calculate(formula, FormulaExpressionPathParser, NodeFactory.Function.Evaluate);
+            // Paths resolve against this call's own context.
+            return FormulaEvaluator.Calculate(formula, path => ItemPath.GetValueOut(context, path), NodeFactory.Function.Evaluate);
         }
         /// <summary>
         /// separate the given formula in terms of node path.
@@ -38,12 +30,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable.Paths
         /// <returns>The splitted items by node path & path part.</returns>
         public static List<Out<DataExpression>> GetFormulaExpression(Node context, string formula)
         {
-            FormulaExpressionContext = context;
-            return FormulaEvaluator.Separate(formula, FormulaExpressionPathParser, NodeFactory.Function.Evaluate);
-        }
-        private static IOut FormulaExpressionPathParser(string path)
-        {
-            return ItemPath.GetValueOut(FormulaExpressionContext, path);
+            return FormulaEvaluator.Separate(formula, path => ItemPath.GetValueOut(context, path), NodeFactory.Function.Evaluate);
         }
 
         public ItemFormula(Node context, string formula)
