@@ -256,7 +256,12 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable.Paths
             // A child-side event leaves the context part as it is, so only the children part is
             // resolved again.
             if (!fromChild)
-                UpdateChildrenListeners(contextPartExpression.Target, contextPartExpression.Update(_Context, _ContextPath));
+            {
+                Node previousContextPartTarget = contextPartExpression.Target;
+                Node contextPartTarget = contextPartExpression.Update(_Context, _ContextPath);
+                if (_TargetCache == null)
+                    UpdateChildrenListeners(previousContextPartTarget, contextPartTarget);
+            }
             Node previousCommonContext = _TargetCache;
             Node commonContext = _TargetCache = childrenPartExpression.Update(contextPartExpression.Target, _ChildrenPath);
             
