@@ -363,10 +363,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
                     }
                 }
             }
-            // Returns the shared child scheme if all agree, the first child's scheme if they
-            // differ (the value saved when flag turned true), or the input when there are no
-            // qualifying children.
-            return schemeCurrent;
+            // Returns the shared child scheme if all agree, the input if they differ, or the
+            // input when there are no qualifying children.
+            return flag == null ? scheme : schemeCurrent;
         }
 
         private void Scheme_ValueOutChanged(object sender, ValueOutArgs e)
