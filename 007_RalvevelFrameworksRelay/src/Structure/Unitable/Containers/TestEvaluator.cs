@@ -117,23 +117,37 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
                 // Taken before the enumerator advances, so begin actions can compare the old and
                 // new test, and Finish receives the last test run.
                 var prevtest = _CurrentTest;
-                if (!IsStopped && _TestEnumerator.MoveNext())
+                var finishing = false;
+                try
                 {
-                    _CurrentTest = _TestEnumerator.Current;
-                    _CurrentData = _CurrentTest.GetTestData();
-                    _CurrentCount = _CurrentTest.GetTestCount();
-                    _CurrentResults = new Object[_CurrentCount];
-                    // The -1 start makes the first OnDataReady(null) store nothing and move to
-                    // index 0. With a count of 3, Execute runs three times and the results fill
-                    // slots 0 to 2.
-                    _CurrentIndex = -1;
-                    OnBeginTest(prevtest, _CurrentTest);
-                    OnDataReady(null);
+                    if (!IsStopped && _TestEnumerator.MoveNext())
+                    {
+                        _CurrentTest = _TestEnumerator.Current;
+                        _CurrentData = _CurrentTest.GetTestData();
+                        _CurrentCount = _CurrentTest.GetTestCount();
+                        _CurrentResults = new Object[_CurrentCount];
+                        // The -1 start makes the first OnDataReady(null) store nothing and move to
+                        // index 0. With a count of 3, Execute runs three times and the results fill
+                        // slots 0 to 2.
+                        _CurrentIndex = -1;
+                        OnBeginTest(prevtest, _CurrentTest);
+                        OnDataReady(null);
+                    }
+                    else
+                    {
+                        finishing = true;
+                        _CurrentTest = null;
+                        OnFinish(prevtest);
+                    }
                 }
-                else
+                catch
                 {
-                    _CurrentTest = null;
-                    OnFinish(prevtest);
+                    if (!finishing)
+                    {
+                        _CurrentTest = null;
+                        OnFinish(prevtest);
+                    }
+                    throw;
                 }
             });
         }
@@ -141,22 +155,31 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
         {
             new TaskFactory(_Sheduler).StartNew(() =>
             {
-                if (_CurrentIndex >= 0)
+                try
                 {
-                    _CurrentResults[_CurrentIndex] = result;
+                    if (_CurrentIndex >= 0)
+                    {
+                        _CurrentResults[_CurrentIndex] = result;
+                    }
+                    _CurrentIndex++;
+                    // After a stop, the remaining result slots stay null but are still handed to
+                    // SetTestData. The next OnRunTest then finishes the run.
+                    if (_CurrentIndex < _CurrentCount && !IsStopped)
+                    {
+                        _TestEnumerator.Current.Execute(_Driver, _CurrentData, OnDataReady);
+                    }
+                    else
+                    {
+                        _TestEnumerator.Current.SetTestData(_CurrentResults);
+                        OnFinishTest(_TestEnumerator.Current);
+                        OnRunTest();
+                    }
                 }
-                _CurrentIndex++;
-                // After a stop, the remaining result slots stay null but are still handed to
-                // SetTestData. The next OnRunTest then finishes the run.
-                if (_CurrentIndex < _CurrentCount && !IsStopped)
+                catch
                 {
-                    _TestEnumerator.Current.Execute(_Driver, _CurrentData, OnDataReady);
-                }
-                else
-                {
-                    _TestEnumerator.Current.SetTestData(_CurrentResults);
-                    OnFinishTest(_TestEnumerator.Current);
+                    Stop();
                     OnRunTest();
+                    throw;
                 }
             });
         }
