@@ -7,7 +7,13 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Markup
 {
     public abstract class UnitableMarkupBlockGenerator : NotificationBaseStructure
     {
-        private RichFormatedText _Block = new RichFormatedText();
+        private RichFormatedText _Block;
+
+        protected UnitableMarkupBlockGenerator()
+        {
+            StructureHelper.SetValue(ref _Block, Block_StructureChanged, new RichFormatedText(), null);
+        }
+
         public RichFormatedText Block
         {
             get { return _Block; }
