@@ -139,7 +139,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable
 
         /// <summary>
         /// Runs the action with the given constructor mode and no lock parent, so IsLocked is false
-        /// while it runs. Both are restored afterwards. If the action throws, neither is restored.
+        /// while it runs. Both are restored afterwards, also when the action throws.
         /// </summary>
         public void Evaluate(bool isConstructor, Action action)
         {
@@ -147,9 +147,15 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable
             var lkParent = _LockParent;
             _LockParent = null;
             SetIsConstructor(isConstructor, true);
-            action();
-            _LockParent = lkParent;
-            SetIsConstructor(oldIsConstructor, true);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                _LockParent = lkParent;
+                SetIsConstructor(oldIsConstructor, true);
+            }
         }
 
         #endregion
@@ -159,7 +165,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable
 
         /// <summary>
         /// Walks up while the parent is still an IUnitable and keeps the topmost unit as the lock
-        /// parent. It is computed once; a later reparent does not recompute it.
+        /// parent. It is recomputed whenever the unit itself is reparented; the children keep
+        /// theirs, so the parts a block was built with stay locked under it.
         /// </summary>
         private void SetLockParent()
         {
@@ -273,6 +280,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable
         {
             IUnitable unitable = e.NewParent as IUnitable;
             UnitableManagerObject manager = unitable == null ? null : unitable.Mode;
+            _LockParent = null;
+            SetLockParent();
             // With no unit parent, the unit keeps its own constructor mode, forced so lock and
             // user instance state are recalculated.
             SetIsConstructor(manager == null ? this.IsConstructor : manager.IsConstructor, true);
@@ -284,7 +293,6 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable
                 // Takes the parent's stored flag, not its effective value, so the flag survives
                 // while extended logic is off.
                 SetIsPrimaryValue(manager._IsPrimaryValue);
-                SetLockParent();
             }
         }
         #endregion
