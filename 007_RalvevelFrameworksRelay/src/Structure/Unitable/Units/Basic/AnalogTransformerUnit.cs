@@ -35,6 +35,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
         {
             // Must run before the subscription so the initial state matches the current mode even
             // if it never changes.
+            _IsActivePrevious = IsActive;
             SetEditableLogic();
             Mode.IsExtendedValueLogicChanged += Mode_IsExtendedValueLogicChanged;
         }
