@@ -219,6 +219,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
                     {
                         // Every characteristic protection is watched, even a non-matching one, so
                         // that changing its logic or type later can bring it into the set.
+                        item.AnalogLogic.ValueOutChanged -= TargetItemFilteredProperty_ValueOutChanged;
+                        item.AnalogType.ValueOutChanged -= TargetItemFilteredProperty_ValueOutChanged;
                         item.AnalogLogic.ValueOutChanged += TargetItemFilteredProperty_ValueOutChanged;
                         item.AnalogType.ValueOutChanged += TargetItemFilteredProperty_ValueOutChanged;
                         // An item matches only when both its values are valid and their ids equal
