@@ -359,7 +359,7 @@ public class CharacteristicUnit : GraphUnit<CharacteristicItem>
         bool max = this.MaxLogic.ValueOut.Data;
         // No range is drawn while the selected curve's IsMax differs from the MaxLogic setting, so
         // a curve filtered out by the logic leaves the graph empty.
-        if (max == ValueOut.Data.IsMax)
+        if (ValueOut.Data != null && max == ValueOut.Data.IsMax)
         {
             double xMin = this.XMin.ValueOut.Data;
             double xMax = this.XMax.ValueOut.Data;
@@ -663,12 +663,12 @@ public class CharacteristicUnit : GraphUnit<CharacteristicItem>
 
         // After the logic flips, a stored selection with the wrong min/max kind is replaced by the
         // first curve of the new kind.
-        if (!this.CharacteristicLimiterFiltred.Any(x => x.Id == this._ConstructorValue.Data.Id))
+        if (!this.CharacteristicLimiterFiltred.Any(x => x.Id == this._ConstructorValue.Data?.Id))
         {
             this._ConstructorValue.Data = this.CharacteristicLimiterFiltred.FirstOrDefault();
         }
 
-        if (!this.CharacteristicLimiterFiltred.Any(x => x.Id == userData.Id))
+        if (userData != null && !this.CharacteristicLimiterFiltred.Any(x => x.Id == userData.Id))
         {
             this._UserValue.Data = this.CharacteristicLimiterFiltred.FirstOrDefault();
         }
