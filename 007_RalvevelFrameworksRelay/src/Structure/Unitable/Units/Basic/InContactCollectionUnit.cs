@@ -69,7 +69,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
         }
 
         /// <summary>
-        /// Unlike OutContactUnit, a contact equal to MaxNumber is kept. With MaxNumber 4, contacts
+        /// As in OutContactUnit, a contact equal to MaxNumber is kept. With MaxNumber 4, contacts
         /// 2, 5 and 4 become 2 and 4, and a range error of 1 to 4 is reported.
         /// </summary>
         protected override IOut<InContactCollection> GetCoercedValue(IOut<InContactCollection> valueOut)

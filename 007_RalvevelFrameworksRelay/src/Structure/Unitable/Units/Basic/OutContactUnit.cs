@@ -80,9 +80,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
 
         protected override IOut<OutContact> GetCoercedValue(IOut<OutContact> valueOut)
         {
-            // The contact must be below MaxNumber: with MaxNumber 8, contact 8 is rejected. It is
+            // The contact must not exceed MaxNumber: with MaxNumber 8, contact 9 is rejected. It is
             // replaced by an empty contact and a range error of 1 to MaxNumber.
-            if (_MaxNumber != int.MaxValue && (valueOut.Data.Number >= _MaxNumber))
+            if (_MaxNumber != int.MaxValue && (valueOut.Data.Number > _MaxNumber))
                 valueOut = new Out<OutContact>(new OutContact(), new NumericRangeError(1, _MaxNumber, 1));
 
             return base.GetCoercedValue(valueOut);
