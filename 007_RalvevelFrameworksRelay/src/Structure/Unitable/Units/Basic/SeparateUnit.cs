@@ -155,10 +155,11 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
                 var parentIndexSibling = parent.IndexOf(this) + 1;
 
                 int index;
+                var siblingsIndex = 0;
                 for (index = parentIndexSibling; index < parentCount; index++)
                 {
                     var node = parent[index] as IUnit;
-                    // Nodes that are not IUnit are skipped, but they still count toward the
+                    // Nodes that are not IUnit are skipped and do not count toward the
                     // position.
                     if (node == null)
                         continue;
@@ -173,7 +174,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
                         if (!isChanged)
                         {
                             var siblingsCount = _SiblingItems.Count;
-                            var siblingsPosition = index - parentIndexSibling;
+                            var siblingsPosition = siblingsIndex;
 
                             if (siblingsPosition >= siblingsCount || node != _SiblingItems[siblingsPosition])
                             {
@@ -188,13 +189,15 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
 
                         if (isChanged)
                             AddSiblingItem(node);
+
+                        siblingsIndex++;
                     }
                 }
 
-                // Number of slots scanned. Anything still listed past this count lies beyond the
+                // Number of units scanned. Anything still listed past this count lies beyond the
                 // group and is removed below. With no parent it stays 0, so every sibling is
                 // removed.
-                parentIndex = index - parentIndexSibling;
+                parentIndex = siblingsIndex;
             }
 
             for (int i = _SiblingItems.Count - 1; i >= parentIndex; i--)
