@@ -39,7 +39,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results
         {
             // Chart data is refreshed before the base runs, so the base localization pass sees the
             // current charts.
-            SetChartsData(ValueOut.Data.ChartsData);
+            if (ValueOut.Data != null)
+                SetChartsData(ValueOut.Data.ChartsData);
             base.UpdateLocalization();
         }
 
@@ -49,7 +50,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results
         /// </summary>
         protected override void OnScaleChanged()
         {
-            ValueOut.Data.UpdateGraph(XReducedMeasureData.FactorAbsolute, YReducedMeasureData.FactorAbsolute);
+            ValueOut.Data?.UpdateGraph(XReducedMeasureData.FactorAbsolute, YReducedMeasureData.FactorAbsolute);
         }
 
         /// <summary>
