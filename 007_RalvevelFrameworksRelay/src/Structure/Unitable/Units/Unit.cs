@@ -354,10 +354,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units
             {
                 if (_ConstructorValue.Source == SourceEnum.Formula)
                 {
-                    // With constructor = true the user data is replaced from the constructor
-                    // formula data, not the constructor data written to the constructor value
-                    // itself.
-                    _UserValue.Data = _ConstructorValue.GetClonedFormulaData();
+                    // With constructor = true the constructor data is replaced from the
+                    // constructor formula data.
+                    _ConstructorValue.Data = _ConstructorValue.GetClonedFormulaData();
                 }
             }
             else
