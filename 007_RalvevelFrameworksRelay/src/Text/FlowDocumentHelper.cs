@@ -88,7 +88,7 @@ namespace Ralvevel.Frameworks.Relay.Text
                 var end = doc.ContentEnd.GetNextInsertionPosition(LogicalDirection.Backward);
                 // Equal positions mean there is nothing selectable in the content, so the save is
                 // skipped.
-                if (start.CompareTo(end) != 0)
+                if (start != null && end != null && start.CompareTo(end) != 0)
                 {
                     using (MemoryStream ms = new MemoryStream()) {
                         new TextRange(doc.ContentStart, doc.ContentEnd).Save(ms, DataFormats.Rtf);
@@ -174,7 +174,11 @@ namespace Ralvevel.Frameworks.Relay.Text
                         if (maxrows < crow)
                         {
                             maxrows = crow;
-                            rowg.Rows.Add(new TableRow());
+                            var newRow = new TableRow();
+                            int prevCols = tab.Columns.Count - cola.Length - (i > 0 && spacing > 0 ? 1 : 0);
+                            if (prevCols > 0)
+                                newRow.Cells.Add(Create.HiddenCell("", prevCols));
+                            rowg.Rows.Add(newRow);
                         }
 
                         var row = rowg.Rows[crow - 1];
