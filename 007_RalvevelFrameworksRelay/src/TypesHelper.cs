@@ -79,7 +79,8 @@ namespace Ralvevel.Frameworks.Relay
             // string,int becomes Dictionary_String_Int32.
             if (type.IsGenericType)
             {
-                returnString = returnString.Remove(returnString.IndexOf('`'))
+                var arityIndex = returnString.IndexOf('`');
+                returnString = (arityIndex >= 0 ? returnString.Remove(arityIndex) : returnString)
                 + "_"
                 + String.Join("_", type.GetGenericArguments().Select(x => x.Name));
             }
