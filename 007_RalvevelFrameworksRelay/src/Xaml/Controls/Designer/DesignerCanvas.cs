@@ -21,7 +21,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
             set => SetValue(GridStepProperty, value);
         }
 
-        public static readonly DependencyProperty GridStepProperty = DependencyProperty.Register("GridStep", typeof(double), typeof(DesignerItem), new FrameworkPropertyMetadata(10.0));
+        public static readonly DependencyProperty GridStepProperty = DependencyProperty.Register("GridStep", typeof(double), typeof(DesignerCanvas), new FrameworkPropertyMetadata(10.0));
 
         public Thickness GridPadding
         {
@@ -29,7 +29,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
             set => SetValue(GridPaddingProperty, value);
         }
 
-        public static readonly DependencyProperty GridPaddingProperty = DependencyProperty.Register("GridPadding", typeof(Thickness), typeof(DesignerItem), new FrameworkPropertyMetadata(new Thickness(10.0)));
+        public static readonly DependencyProperty GridPaddingProperty = DependencyProperty.Register("GridPadding", typeof(Thickness), typeof(DesignerCanvas), new FrameworkPropertyMetadata(new Thickness(10.0)));
 
         public bool DataCollapsed
         {
@@ -37,7 +37,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
             set => SetValue(DataCollapsedProperty, value);
         }
 
-        public static readonly DependencyProperty DataCollapsedProperty = DependencyProperty.Register("DataCollapsed", typeof(bool), typeof(DesignerItem), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty DataCollapsedProperty = DependencyProperty.Register("DataCollapsed", typeof(bool), typeof(DesignerCanvas), new FrameworkPropertyMetadata(false));
 
         static DesignerCanvas()
         {
@@ -228,7 +228,10 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
                     // alone.
                     designerItem.IsSelected = !designerItem.IsSelected;
                     if (SelectedItems.Any())
+                    {
+                        SetHierarchySelection(designerItem, true);
                         designerItem.IsHierarchySelected = designerItem.IsSelected;
+                    }
                     else
                         SetHierarchySelection(designerItem, false);
                 }
