@@ -780,6 +780,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
             this.DataContextChanged += DesignerConnectionCanvas_DataContextChanged;
             this.LayoutUpdated += DesignerConnectionCanvas_LayoutUpdated;
             this.Unloaded += DesignerConnectionCanvas_Unloaded;
+            this.Loaded += DesignerConnectionCanvas_Loaded;
             this.UpdateConnection();
         }
         void UpdateConnection()
@@ -946,10 +947,30 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
             ConnectionCanvases.Remove(this);
             if(this._ConnectionRoot != null)
             {
+                _ConnectionRoot.SizeChanged -= ConnectionRoot_SizeChanged;
                 UnregisterRootItem(_ConnectionRoot, this);
+                _ConnectionRoot = null;
+            }
+            if (_TargetCanvas != null)
+            {
+                _TargetCanvas.AbsolutePositionChanged -= TargetCanvas_AbsolutePositionChanged;
+                _TargetCanvas = null;
+            }
+            if (_ConnectionData != null)
+            {
+                _ConnectionData.PropertyChanged -= ConnectionData_PropertyChanged;
             }
             this.DataContextChanged -= DesignerConnectionCanvas_DataContextChanged;
             this.LayoutUpdated -= DesignerConnectionCanvas_LayoutUpdated;
+        }
+        void DesignerConnectionCanvas_Loaded(object sender, RoutedEventArgs e)
+        {
+            ConnectionCanvases.Add(this);
+            this.DataContextChanged -= DesignerConnectionCanvas_DataContextChanged;
+            this.DataContextChanged += DesignerConnectionCanvas_DataContextChanged;
+            this.LayoutUpdated -= DesignerConnectionCanvas_LayoutUpdated;
+            this.LayoutUpdated += DesignerConnectionCanvas_LayoutUpdated;
+            this.UpdateConnection();
         }
         void DesignerConnectionCanvas_LayoutUpdated(object sender, EventArgs e)
         {
