@@ -20,8 +20,8 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
         public static readonly DependencyProperty IsHierarchySelectedProperty = DependencyProperty.Register(nameof(IsHierarchySelected), typeof(bool), typeof(DesignerItem), new FrameworkPropertyMetadata(false));
         public static readonly DependencyProperty HierarchySelectionProperty = DependencyProperty.Register(nameof(HierarchySelection), typeof(DesignerItem[]), typeof(DesignerItem), new FrameworkPropertyMetadata(new DesignerItem[0]));
         public static readonly DependencyProperty HierarchySelectionTypeProperty = DependencyProperty.Register(nameof(HierarchySelectionType), typeof(Type), typeof(DesignerItem), new FrameworkPropertyMetadata(typeof(object)));
-        public static readonly DependencyProperty LeftProperty = DependencyProperty.Register(nameof(Left), typeof(double), typeof(DesignerItem), new FrameworkPropertyMetadata(5.0d));
-        public static readonly DependencyProperty TopProperty = DependencyProperty.Register(nameof(Top), typeof(double), typeof(DesignerItem), new FrameworkPropertyMetadata(5.0d));
+        public static readonly DependencyProperty LeftProperty = DependencyProperty.Register(nameof(Left), typeof(double), typeof(DesignerItem), new FrameworkPropertyMetadata(double.NaN));
+        public static readonly DependencyProperty TopProperty = DependencyProperty.Register(nameof(Top), typeof(double), typeof(DesignerItem), new FrameworkPropertyMetadata(double.NaN));
 
         #endregion
 
