@@ -31,10 +31,10 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
         public static string GetAttachedDictionary(FrameworkElement element) => element.GetValue(AttachedDictionaryProperty) as string;
         public static void SetAttachedDictionary(FrameworkElement element, string dictionaryPath) => element.SetValue(AttachedDictionaryProperty, dictionaryPath);
 
-        public static readonly DependencyProperty InputBindingsProperty = DependencyProperty.RegisterAttached("InputBindings", typeof(InputBindingCollection), typeof(EnchancedAttach), new FrameworkPropertyMetadata(new InputBindingCollection(), (sender, e) =>
+        public static readonly DependencyProperty InputBindingsProperty = DependencyProperty.RegisterAttached("InputBindings", typeof(InputBindingCollection), typeof(EnchancedAttach), new FrameworkPropertyMetadata(null, (sender, e) =>
         {
-            // Setting null keeps the element's current bindings.
-            if (!(sender is UIElement element) || e.NewValue == null) return;
+            // Setting null or the element's own collection keeps the element's current bindings.
+            if (!(sender is UIElement element) || e.NewValue == null || e.NewValue == element.InputBindings) return;
             // This replaces the bindings rather than merging them, so bindings declared directly
             // on the element are lost. Items are copied at assignment time, and later additions to
             // the assigned collection are not applied.
@@ -42,7 +42,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
             element.InputBindings.AddRange((InputBindingCollection)e.NewValue);
         }));
 
-        public static InputBindingCollection GetInputBindings(UIElement element) => (InputBindingCollection)element.GetValue(InputBindingsProperty);
+        public static InputBindingCollection GetInputBindings(UIElement element) => (InputBindingCollection)element.GetValue(InputBindingsProperty) ?? element.InputBindings;
         public static void SetInputBindings(UIElement element, InputBindingCollection inputBindings) => element.SetValue(InputBindingsProperty, inputBindings);
     }
 
