@@ -22,9 +22,9 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            // Runs even when CanExecute would be false; the paste handler reads SelectedItem as a
+            // Runs only when CanExecute is true; the paste handler reads SelectedItem as a
             // Function.
-            PasteCommand.Execute(null);
+            if (PasteCommand.CanExecute(null)) PasteCommand.Execute(null);
             if (IsWindowClosed)
             {
                 var window = Window.GetWindow(this);
@@ -71,7 +71,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
         }
         private bool CanPasteCommandEval()
         {
-            return PasteTarget != null && SelectedItem != null;
+            return PasteTarget != null && SelectedItem is Function;
         }
     }
 }
