@@ -307,7 +307,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
                                                 // Graph and extended results lay out their own
                                                 // headers, so the shared header is printed only for
                                                 // the other result kinds.
-                                                if (!(t.Results.FirstResult is IResultGraphUnit) && !(t.Results.FirstResult is IResultExtendedUnit))
+                                                if (t.Results.FirstResult != null && !(t.Results.FirstResult is IResultGraphUnit) && !(t.Results.FirstResult is IResultExtendedUnit))
                                                 {
                                                     InsertBlockFromMarkup(section, t.Results.FirstResult.MarkupTemplateManager.Template.Block[UnitableMarkupEnum.Header].GetDisplayData());
                                                 }
