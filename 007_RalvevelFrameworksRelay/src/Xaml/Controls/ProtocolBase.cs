@@ -51,7 +51,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
         {
             PrintDialog dlg = new PrintDialog();
 
-            if(dlg.ShowDialog() == true)
+            if(dlg.ShowDialog() == true && Document != null)
             {
                 // This prints the Document built by the last Refresh, so nothing prints until the
                 // report has been opened.
@@ -222,7 +222,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
             vm.InitialDirectory = AssemblyHelper.GetDirectoryDoc();
             vm.CheckFileExists = false;
 
-            if(WindowService.Show(vm) == true)
+            if(WindowService.Show(vm) == true && Document != null)
             {
                 TextRange doc = new TextRange(Document.ContentStart, Document.ContentEnd); 
 
