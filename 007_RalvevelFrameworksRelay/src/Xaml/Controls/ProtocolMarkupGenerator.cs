@@ -865,6 +865,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
 
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
             encoder.Save(stream);
+            stream.Position = 0;
 
             Image image = new Image() { Source = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad) };
             image.Width = image.Source.Width;
