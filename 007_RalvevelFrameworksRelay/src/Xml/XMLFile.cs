@@ -1,3 +1,4 @@
+using System.IO;
 using System.Xml.Linq;
 
 namespace Ralvevel.Frameworks.Relay.Xml
@@ -18,9 +19,9 @@ namespace Ralvevel.Frameworks.Relay.Xml
         public void Open(string name)
         {
             Name = name;
-            // A null result falls back to an empty root element, so Content is never null after
+            // A missing file falls back to an empty root element, so Content is never null after
             // Open.
-            Content = EvaluationHelper.TryGet(() => XElement.Load(Name)) ?? new XElement("root");
+            Content = File.Exists(Name) ? XElement.Load(Name) : new XElement("root");
         }
         public void Save()
         {
