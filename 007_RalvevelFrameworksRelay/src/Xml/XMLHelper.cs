@@ -218,9 +218,9 @@ namespace Ralvevel.Frameworks.Relay.Xml
       }
       XMLPath xmlPath = new XMLPath(path);
       XElement elementToElement = element.NavigateToElement(xmlPath.Elements, force);
-      // Without force, a missing element yields null and the attribute lookup is then called on
-      // null.
-      return xmlPath.Attribute != null ? (XObject) elementToElement.NavigateToAttribute(xmlPath.Attribute, force) : (XObject) elementToElement;
+      // Without force, a missing element yields null, which is returned without an attribute
+      // lookup.
+      return xmlPath.Attribute != null && elementToElement != null ? (XObject) elementToElement.NavigateToAttribute(xmlPath.Attribute, force) : (XObject) elementToElement;
     }
 
     private static XElement NavigateToElement(
