@@ -1260,11 +1260,10 @@ namespace Ralvevel.Library
             public static NumericUnit Nom(string id = null, bool isActive = true,
                 double data = 0, double dmax = 0)
             {
-                // Neither data nor dmax has any effect on the stored value: the literal 5 is
-                // always passed. dmax only sets the upper end of the range, and its default of 0
-                // gives a range from 0 to 0.
+                // The stored value is data. dmax only sets the upper end of the range, and its
+                // default of 0 gives a range from 0 to 0.
                 return new NumericUnit(id ?? "Inom",
-                    LibraryLocalization.I.Nom, LibraryLocalization.I.NomExt, Measure.Current, isActive, 5, new NumericRange(0, dmax, 0));
+                    LibraryLocalization.I.Nom, LibraryLocalization.I.NomExt, Measure.Current, isActive, data, new NumericRange(0, dmax, 0));
             }
 
             /// <summary>
@@ -1278,10 +1277,10 @@ namespace Ralvevel.Library
             public static NumericUnit Sam(string id = null, bool isActive = true,
                 double data = 0, double dmax = 0)
             {
-                // As in Nom, the stored value is always the literal 5, and dmax only sets the
+                // As in Nom, the stored value is data, and dmax only sets the
                 // upper end of the range.
                 return new NumericUnit(id ?? "Isam",
-                    LibraryLocalization.I.Sam, LibraryLocalization.I.SamExt, Measure.Current, isActive, 5, new NumericRange(0, dmax, 0));
+                    LibraryLocalization.I.Sam, LibraryLocalization.I.SamExt, Measure.Current, isActive, data, new NumericRange(0, dmax, 0));
             }
         }
 
@@ -1629,10 +1628,10 @@ namespace Ralvevel.Library
             public static NumericUnit Nom(string id = null, bool isActive = true,
                 double data = 0, double dmax = 0)
             {
-                // The stored value is always the literal 100, whatever data is. dmax sets only the
+                // The stored value is data. dmax sets only the
                 // upper end of the range, and its default of 0 gives a range from 0 to 0.
                 return new NumericUnit(id ?? "Unom", LibraryLocalization.U.Nom,
-                    LibraryLocalization.U.NomExt, Measure.Voltage, isActive, 100, new NumericRange(0, dmax, 0));
+                    LibraryLocalization.U.NomExt, Measure.Voltage, isActive, data, new NumericRange(0, dmax, 0));
             }
 
             /// <summary>
