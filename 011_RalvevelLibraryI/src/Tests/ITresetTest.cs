@@ -86,10 +86,10 @@ namespace Ralvevel.Library.I.Tests
             base.FillTestDataConverter(data, parameters, results);
 
             data.Parameters.Add("Treset@CheckTest", "ON");
-            // Init reads the ISC field and Finish reads the INL field, since keys come from the
+            // Init reads the INL field and Finish reads the ISC field, since keys come from the
             // factories used above.
-            data.Parameters.Add("Treset@Init", parameters["Ireset"]);
-            data.Parameters.Add("Treset@Finish", parameters["ISC"]);
+            data.Parameters.Add("Treset@Init", parameters["ISC"]);
+            data.Parameters.Add("Treset@Finish", parameters["Ireset"]);
             data.Parameters.Add("Treset@TimeNoLoad", parameters["TSC"]);
             data.Parameters.Add("Treset@TimeSC", parameters["Treset"]);
         }
