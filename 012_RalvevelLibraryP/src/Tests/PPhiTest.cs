@@ -82,7 +82,7 @@ namespace Ralvevel.Library.P.Tests
 			                                 RatingI, TransformerI,
 			                                 derivedFormula: "{[@]Settings.Inom}", isEditableFormula: "true");
 			// Groups the no-load and fault currents as one wrapper; the voltage wrapper below
-			// reuses the id "WrapperT".
+			// uses its own id "WrapperU".
 			LibraryHelper.AddUnit(Parameters,
 			        LibraryFactory.Wrapper.Numeric("WrapperI",
 			                       Inl, Isc));
@@ -95,7 +95,7 @@ namespace Ralvevel.Library.P.Tests
 			                                 RatingU, TransformerU,
 			                                 derivedFormula: "{[@]Settings.Unom}", isEditableFormula: "true");
 			LibraryHelper.AddUnit(Parameters,
-			        LibraryFactory.Wrapper.Numeric("WrapperT",
+			        LibraryFactory.Wrapper.Numeric("WrapperU",
 			                       Unl, Usc));
 		}
 		#endregion
