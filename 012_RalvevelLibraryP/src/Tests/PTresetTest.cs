@@ -70,7 +70,7 @@ namespace Ralvevel.Library.P.Tests
 			                                    LibraryFactory.U.Reset(description: LibraryLocalization.U.ResetFull),
 			                                    RatingU, TransformerU);
 			LibraryHelper.AddUnit(Parameters,
-			        LibraryFactory.Wrapper.Numeric("WrapperT",
+			        LibraryFactory.Wrapper.Numeric("WrapperU",
 			                                       Usc, Ureset));
 			
 			phisc = LibraryHelper.AddNumericUnit(Parameters,
