@@ -1242,6 +1242,11 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
 
                         ElemsList.Insert(i, addedElem);
 
+                        if (myPathesCollection.Count > 0 && i < myPathesCollection.First().Count)
+                        {
+                            myPathesCollection.First().Insert(i, new PointEx());
+                        }
+
                         Element.LinesRecalc(addedElem);                      
                     }
                 }
@@ -1286,6 +1291,14 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         int ind = ThisElem.ParentFigure.ElemsList.IndexOf(ThisElem);
 
                         ElemsList.Remove((Element)parameter);
+
+                        if (ThisElem.PredElement != null) ThisElem.PredElement.NextElement = ThisElem.NextElement;
+                        if (ThisElem.NextElement != null) ThisElem.NextElement.PredElement = ThisElem.PredElement;
+
+                        if (ind >= 0 && myPathesCollection.Count > 0 && ind < myPathesCollection.First().Count)
+                        {
+                            myPathesCollection.First().RemoveAt(ind);
+                        }
 
                         if (ind == ElemsList.Count)
                         {
