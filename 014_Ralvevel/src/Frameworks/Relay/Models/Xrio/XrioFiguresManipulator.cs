@@ -808,7 +808,10 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 FirstElementsInter= OptimizeValues(FirstElementsInter);
 
                 List<double> SecondElementsInter = new List<double>();
-                SecondElementsInter.AddRange(GetAngsFromElemsInter(element.PredElement, element));
+                // Phases are taken about this arc's centre, so an arc neighbour is intersected from
+                // this arc's side.
+                SecondElementsInter.AddRange(element.PredElement.ElemType == XrioData.Zone.Figure.Element.Type.Arc
+                    ? ArcWithArc(element, element.PredElement) : GetAngsFromElemsInter(element.PredElement, element));
                 SecondElementsInter = OptimizeValues(SecondElementsInter);
                 
                 Tuple<double, double> optAngles = OptimizeArcs(SecondElementsInter, FirstElementsInter, element.StartAngle, element.EndAngle);
@@ -1008,14 +1011,14 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             {
                 Complex c = Complex.FromPolarCoordinates(1, LineElemNext.Angle * Math.PI / 180);
                 // Writes the neighbour line as a·x + b·y + c = 0 relative to the arc centre, with
-                // normal (sin θ, cos θ), so the circle can be intersected as one centred at the
+                // normal (sin θ, −cos θ), so the circle can be intersected as one centred at the
                 // origin.
                 double x2 =
-                (LineElemNext.RefPointR - ArcElem.RefPointR) * c.Imaginary + (LineElemNext.RefPointX - ArcElem.RefPointX) * c.Real;
+                (LineElemNext.RefPointR - ArcElem.RefPointR) * c.Imaginary - (LineElemNext.RefPointX - ArcElem.RefPointX) * c.Real;
                 
                 List<double> ArcAngles = new List<double>();
 
-                List<Tuple<Point, double>> res = ArcWithLine(ArcElem.Radius, ArcElem.RefPointR, ArcElem.RefPointX, c.Imaginary, c.Real, -x2);
+                List<Tuple<Point, double>> res = ArcWithLine(ArcElem.Radius, ArcElem.RefPointR, ArcElem.RefPointX, c.Imaginary, -c.Real, -x2);
                 Point pfirst = new Point();
                 Point psecond = new Point();
                 // With two hits, the line's next corner takes the first point and its behind
@@ -1078,8 +1081,8 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                     double y5before = y3 + y * (x2 - x1) / x;
 
                     // Identical phases are stored once, so a tangent contact yields one angle.
-                    Complex cbefore = Complex.FromPolarCoordinates(x4before, y4before);
-                    Complex c1before = Complex.FromPolarCoordinates(x5before, y5before);
+                    Complex cbefore = new Complex(x4before - x1, y4before - y1);
+                    Complex c1before = new Complex(x5before - x1, y5before - y1);
                     ArcAngles.Add(cbefore.Phase); 
                     if (cbefore.Phase != c1before.Phase)
                     {
@@ -1141,7 +1144,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             }
             static public double GetAngleFromPointOnRound(double x, double y)
             {
-                Complex c = Complex.FromPolarCoordinates(x, y);
+                Complex c = new Complex(x, y);
                 return c.Phase;
             }
         }
