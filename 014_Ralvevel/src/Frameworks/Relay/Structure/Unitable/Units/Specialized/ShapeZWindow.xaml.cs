@@ -351,16 +351,16 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
             // Accepts either '.' or ',' as the decimal mark by switching it to the one the current
             // culture uses.
             String temp = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            String text = textBox.Text;
+            String text = textBox.Text.Trim();
             Double number = 0;
             if (temp == ",")
                 text = text.Replace('.', ',');
             else if (temp == ".")
                 text = text.Replace(',', '.');
             textBox.Text = text;
-            // AllowDecimalPoint alone rejects signs, so a negative angle or magnitude fails here
-            // and the cell is reset to 0.
-            if (!double.TryParse(text, NumberStyles.AllowDecimalPoint, Thread.CurrentThread.CurrentCulture, out number))
+            // Surrounding spaces are trimmed and a leading sign is accepted; any other text fails
+            // here and the cell is reset to 0.
+            if (!double.TryParse(text, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, Thread.CurrentThread.CurrentCulture, out number))
             {
                 MessageBox.Show("Введите числовое значение");
                 textBox.Text = "0";
