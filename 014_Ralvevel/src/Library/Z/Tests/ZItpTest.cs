@@ -45,7 +45,7 @@ protected override void FillAnalog()
     base.FillAnalog();
 
     var phi = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Phi.UI(), null, null, null, "{[@]Settings.Phi}");
-    var zItp = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Operate(), RatingI, TransformerI);
+    var zItp = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.Z.Operate(), RatingZ, TransformerZ);
     // The operate impedance is found on the zone form at the angle held by phi; the node path is
     // built from zItp to phi, so phi must be added first.
     zItp.DerivedFormula = "Z.Find({[@]Settings.ZoneForm},{" + NodePath.GetPath(zItp, phi) + "})";
