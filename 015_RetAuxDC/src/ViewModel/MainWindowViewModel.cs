@@ -188,13 +188,15 @@ namespace RetAuxDC.ViewModel {
                         item.IsEnabled = true;
                     }
 
-                    // Unlike the event and command paths, this does not check that Client is
+                    // As on the event and command paths, this checks that Client is
                     // non-null and connected.
-                    _retomInfo.Client.SetRetomConfig(
-                        new XElement("RetomInfo",
-                            new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                            new XAttribute("WithValue", true.ToString()),
-                            new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
+                    if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
+                        _retomInfo.Client.SetRetomConfig(
+                            new XElement("RetomInfo",
+                                new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
+                                new XAttribute("WithValue", true.ToString()),
+                                new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
+                    }
 
                     _retomInfo.RetomCommands.SendAuxDCSettingsCommand();
                 }
@@ -214,11 +216,13 @@ namespace RetAuxDC.ViewModel {
                 item.IsEnabled = false;
             }
 
-            _retomInfo.Client.SetRetomConfig(
-                new XElement("RetomInfo",
-                    new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                    new XAttribute("WithValue", true.ToString()),
-                    new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
+            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
+                _retomInfo.Client.SetRetomConfig(
+                    new XElement("RetomInfo",
+                        new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
+                        new XAttribute("WithValue", true.ToString()),
+                        new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
+            }
 
             _retomInfo.RetomCommands.SendAuxDCSettingsCommand();
 
