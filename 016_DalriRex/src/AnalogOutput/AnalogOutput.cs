@@ -269,9 +269,9 @@ namespace DalriRex.AnalogOutput
             if (analogOutput == null) return;
             // A group is chosen only when none is selected, and then it is the last one in the
             // list. An existing selection is kept even if the new list lacks it. An empty list
-            // makes Last() throw.
+            // leaves the selection empty.
             if (analogOutput.SelectedGroup == null && analogOutput.GroupList != null)
-                analogOutput.SelectedGroup = analogOutput.GroupList.Last();
+                analogOutput.SelectedGroup = analogOutput.GroupList.LastOrDefault();
         }
         
         private static void OnIsReadOnlyPropertyChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
