@@ -59,9 +59,8 @@ namespace DalriRex.AnalogOutput.Base
                 return true;
             }
             var taskCompliteEvent = new AutoResetEvent(false);
-            // clientHandle is set only on the task thread; a caller that waits always gets null.
-            clientHandle = null;
-            QueueUserTask(task, ats=> { ts(ats); taskCompliteEvent.Set(); });
+            // clientHandle is set on both paths, so a caller that waits can still track the task.
+            clientHandle = QueueUserTask(task, ats=> { ts(ats); taskCompliteEvent.Set(); });
             return taskCompliteEvent.WaitOne(millisecondsTimeout);
         }
 
