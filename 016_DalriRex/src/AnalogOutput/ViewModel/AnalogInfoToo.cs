@@ -159,7 +159,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                     IChanel.Angle = n.Phase;
                                     break;
                                 case QuaneDor.Info.Base.SourceTypeEnum.Voltage:
-                                    if (UChanel.Amp != 0)
+                                    if (Amp != 0)
                                     {
                                         n = Complex.FromPolarCoordinates(UChanel.Amp, UChanel.Angle) / Complex.FromPolarCoordinates(Amp, value);
                                     }
@@ -467,7 +467,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             break;
                         case QuaneDor.Info.Base.SourceTypeEnum.Voltage:
                             Complex n2 = Complex.FromPolarCoordinates(UChanel.Amp, UChanel.Angle) / Complex.FromPolarCoordinates(IChanel.Amp, IChanel.Angle);
-                            Amp = n2.Magnitude;
+                            Amp = double.IsNaN(n2.Magnitude) ? 0 : n2.Magnitude;
                             Angle = double.IsNaN(n2.Phase) ? 0 : n2.Phase;
                             break;
                     }
@@ -509,7 +509,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             break;
                         case QuaneDor.Info.Base.SourceTypeEnum.Voltage:
                             Complex n2 = Complex.FromPolarCoordinates(UChanel.Amp, UChanel.Angle) / Complex.FromPolarCoordinates(IChanel.Amp, IChanel.Angle);
-                            Amp = n2.Magnitude;
+                            Amp = double.IsNaN(n2.Magnitude) ? 0 : n2.Magnitude;
                             Angle = double.IsNaN(n2.Phase) ? 0 : n2.Phase;
                             break;
                     }
