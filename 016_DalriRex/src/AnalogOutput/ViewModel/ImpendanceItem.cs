@@ -390,6 +390,13 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// Список элементов, способных задать напряжения для задоного короткого замыкания.
         /// </summary>
         IList<AnalogItem> _voltage_list;
+        /// <summary>
+        /// Обработчики событий каналов тока и напряжения.
+        /// </summary>
+        private PropertyChangedEventHandler _current_magnitude_handler;
+        private PropertyChangedEventHandler _current_phase_handler;
+        private PropertyChangedEventHandler _voltage_magnitude_handler;
+        private PropertyChangedEventHandler _voltage_phase_handler;
 
         /// <summary>
         /// Конструктор.
@@ -427,7 +434,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             _imaginary.Max = 1000;
 
             _k0_magnitude = new ImpendanceAnalogData(this);
-            // K0 magnitude may be negative. A value of 1 with phase 0 is then refused by the phase
+            // K0 magnitude may be negative. A K0 that makes 1+K0 zero is refused by the phase
             // veto.
             _k0_magnitude.Min = -99;
             _k0_magnitude.Max = 99;
@@ -447,6 +454,16 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// <param name="chanels">Список каналов.</param>
         public ImpendanceItem(IEnumerable<IAnalogChanel> chanels)
             : this()
+        {
+            _chanels = chanels;
+            SetAnalogCanels(chanels);
+        }
+
+        /// <summary>
+        /// Задает новый список каналов.
+        /// </summary>
+        /// <param name="chanels">Список каналов.</param>
+        internal void SetChanels(IEnumerable<IAnalogChanel> chanels)
         {
             _chanels = chanels;
             SetAnalogCanels(chanels);
@@ -483,19 +500,18 @@ namespace DalriRex.AnalogOutput.ViewModel
         private void SetAnalogCanels(IEnumerable<IAnalogChanel> chanels)
         {
             #region Отписываемся от предыдущих каналов, если они были.
-            // These removals create new lambdas, which are not equal to the ones added, so the
-            // earlier handlers stay attached to the disposed items.
+            // The handlers stored at subscription are removed before the items are disposed.
             if (_current != null)
             {
-                (_current.Magnitude as INotifyPropertyChanged).PropertyChanged -= (s, e) => CurrentItemMagnitude_PropertyChanged(e);
-                (_current.Phase as INotifyPropertyChanged).PropertyChanged -= (s, e) => CurrentItemPhase_PropertyChanged(e);
+                (_current.Magnitude as INotifyPropertyChanged).PropertyChanged -= _current_magnitude_handler;
+                (_current.Phase as INotifyPropertyChanged).PropertyChanged -= _current_phase_handler;
                 _current.Dispose();
                 _current = null;
             }
             if (_voltage != null)
             {
-                (_voltage.Magnitude as INotifyPropertyChanged).PropertyChanged -= (s, e) => VoltageItemMagnitude_PropertyChanged(e);
-                (_voltage.Phase as INotifyPropertyChanged).PropertyChanged -= (s, e) => VoltageItemPhase_PropertyChanged(e);
+                (_voltage.Magnitude as INotifyPropertyChanged).PropertyChanged -= _voltage_magnitude_handler;
+                (_voltage.Phase as INotifyPropertyChanged).PropertyChanged -= _voltage_phase_handler;
                 _voltage.Dispose();
                 _voltage = null;
             }
@@ -600,13 +616,17 @@ namespace DalriRex.AnalogOutput.ViewModel
             #region Подписываемся на каналы, от которых будут зависить параметры нагрузки.
             if (_current != null)
             {
-                (_current.Magnitude as INotifyPropertyChanged).PropertyChanged += (s, e) => CurrentItemMagnitude_PropertyChanged(e);
-                (_current.Phase as INotifyPropertyChanged).PropertyChanged += (s, e) => CurrentItemPhase_PropertyChanged(e);
+                _current_magnitude_handler = (s, e) => CurrentItemMagnitude_PropertyChanged(e);
+                _current_phase_handler = (s, e) => CurrentItemPhase_PropertyChanged(e);
+                (_current.Magnitude as INotifyPropertyChanged).PropertyChanged += _current_magnitude_handler;
+                (_current.Phase as INotifyPropertyChanged).PropertyChanged += _current_phase_handler;
             }
             if (_voltage != null)
             {
-                (_voltage.Magnitude as INotifyPropertyChanged).PropertyChanged += (s, e) => VoltageItemMagnitude_PropertyChanged(e);
-                (_voltage.Phase as INotifyPropertyChanged).PropertyChanged += (s, e) => VoltageItemPhase_PropertyChanged(e);
+                _voltage_magnitude_handler = (s, e) => VoltageItemMagnitude_PropertyChanged(e);
+                _voltage_phase_handler = (s, e) => VoltageItemPhase_PropertyChanged(e);
+                (_voltage.Magnitude as INotifyPropertyChanged).PropertyChanged += _voltage_magnitude_handler;
+                (_voltage.Phase as INotifyPropertyChanged).PropertyChanged += _voltage_phase_handler;
             }
             #endregion
 
@@ -1145,7 +1165,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             break;
                     }
                     // A NaN current, for example from a zero impedance divisor, rejects the
-                    // change. This NaN check is present only here, not in the phase veto.
+                    // change. The phase veto makes the same NaN check.
                     if (double.IsNaN(current.Magnitude))
                     {
                         e.Cancel = true;
@@ -1261,6 +1281,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                         case ShortCircuitEnum.ABC:
                             current = voltage / (impendance);
                             break;
+                    }
+                    if (double.IsNaN(current.Magnitude))
+                    {
+                        e.Cancel = true;
                     }
                     if ((current.Magnitude - GlobalConstants.epsilon) > (Current.Magnitude as IHardwareAnalogData).Max)
                     {
@@ -1491,9 +1515,9 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// <param name="e">Аргумент.</param>
         internal void OnK0PhaseValueChanging(AnalogData sender, AnalogData.AnalogDataEventArgs e)
         {
-            // Rejected with a message when the candidate K0 equals exactly 1∠0 using the current
-            // K0 phase. The equality is exact, so nearby values pass.
-            if (Complex.FromPolarCoordinates(e.NewValue, K0Phase.Value) == Complex.One)
+            // Rejected with a message when the candidate K0, using the current K0 magnitude,
+            // makes 1+K0 zero.
+            if ((Complex.One + Complex.FromPolarCoordinates(K0Magnitude.Value, e.NewValue)).Magnitude < GlobalConstants.epsilon)
             {
                 DranoVan.Windows.Core.MessageBox.Show("Недопустимое значение коэффициента Ko.", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                 e.Cancel = true;
@@ -1507,8 +1531,12 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// <param name="e">Аргумент.</param>
         internal void OnK0PhaseValueChanged(AnalogData sender, AnalogData.AnalogDataEventArgs e)
         {
-            // There is no null check on _current here. The constructor sets the K0 phase before
+            // It stops early when no channel is bound, as the constructor sets the K0 phase before
             // SetAnalogCanels binds the channels.
+            if (_current == null || _voltage == null)
+            {
+                return;
+            }
             WaitQueueUserTask(new RetBase.Threading.UserTask(() =>
             {
                 switch (_type_of_control)
@@ -1613,9 +1641,9 @@ namespace DalriRex.AnalogOutput.ViewModel
                 current = GetCurrent(_short_circuit, impendance, Complex.FromPolarCoordinates(Voltage.Magnitude.Value, Voltage.Phase.Value));
                 _current.Magnitude.Value = current.Magnitude;
                 _current.Phase.Value = current.Phase;
+                voltage = Complex.FromPolarCoordinates(Voltage.Magnitude.Value, Voltage.Phase.Value);
             }
-            // This line runs on the clamped path as well. It writes the unclamped voltage
-            // magnitude over the maximum that was just set.
+            // On the clamped path this line writes the clamped voltage magnitude again.
             _voltage.Magnitude.Value = voltage.Magnitude;
             // The voltage channel phase is not overwritten here. Instead the phase difference
             // between the current voltage phase and the computed one is moved onto the current.
@@ -1631,7 +1659,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 _current.Phase.Value = Complex.FromPolarCoordinates(1, _current.Phase.Value + phase_diff).Phase;
                 voltage = GetVoltage(short_circuit, impendance, Complex.FromPolarCoordinates(Current.Magnitude.Value, Current.Phase.Value));
                 if (Math.Abs(_voltage.Magnitude.Value) > GlobalConstants.epsilon && voltage.Magnitude > GlobalConstants.epsilon &&
-                    Math.Abs(_voltage.Phase.Value - voltage.Phase) > GlobalConstants.epsilon)
+                    Math.Abs(Complex.FromPolarCoordinates(1, _voltage.Phase.Value - voltage.Phase).Phase) > GlobalConstants.epsilon)
                 {
                     // Consistency check after the phase correction: if both the stored and the
                     // recomputed voltage are non-zero but their phases still differ by more than
@@ -1665,9 +1693,9 @@ namespace DalriRex.AnalogOutput.ViewModel
                 voltage = GetVoltage(_short_circuit, impendance, Complex.FromPolarCoordinates(Current.Magnitude.Value, Current.Phase.Value));
                 _voltage.Magnitude.Value = voltage.Magnitude;
                 _voltage.Phase.Value = voltage.Phase;
+                current = Complex.FromPolarCoordinates(Current.Magnitude.Value, Current.Phase.Value);
             }
-            // This line runs on the clamped path too, and writes the unclamped current over the
-            // clamped value.
+            // On the clamped path these lines write the clamped current again.
             _current.Magnitude.Value = current.Magnitude;
             _current.Phase.Value = current.Phase;
         }
