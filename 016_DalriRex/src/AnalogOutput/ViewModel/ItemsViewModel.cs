@@ -195,6 +195,9 @@ namespace DalriRex.AnalogOutput.ViewModel
 					if (_itemsSource is INotifyCollectionChanged)
 						((INotifyCollectionChanged)_itemsSource).CollectionChanged += new NotifyCollectionChangedEventHandler(ItemsViewModel_CollectionChanged);
 
+					if (_analogChanels != null)
+						AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+
 					// AnalogItems is rebuilt only after it has been assigned once. While it is
 					// still null it stays null.
 					if (_analogItems != null)
@@ -334,10 +337,11 @@ namespace DalriRex.AnalogOutput.ViewModel
 							ShortCircuit = ShortCircuitEnum.AN;
 						}
 
-						// An item that already exists keeps the channels it was created with and
-						// is not rebuilt for the new channel list.
+						// An item that already exists is bound to the new channel list.
 						if (_impendanceItem == null)
 							_impendanceItem = new ImpendanceItem(AnalogChanels);
+						else
+							_impendanceItem.SetChanels(AnalogChanels);
 
 						_impendanceItem.ShortCircuit = ShortCircuit;
 					}
@@ -351,6 +355,8 @@ namespace DalriRex.AnalogOutput.ViewModel
 
 						if (_powerItem == null)
 							_powerItem = new PowerItem(AnalogChanels);
+						else
+							_powerItem.SetChanels(AnalogChanels);
 						_powerItem.ShortCircuit = ShortCircuit;
 					}
 
@@ -490,13 +496,12 @@ namespace DalriRex.AnalogOutput.ViewModel
 					 || x.SourceType == SourceTypeEnum.PowerPhaseCorrection)
 					{
 
-						// Calls Intersect on each ItemsSource without a null check, so a
-						// registered group with no ItemsSource throws here.
+						// A group with no ItemsSource counts as sharing no channel.
 						return
 							(
-							!powers.Any(p => p.ItemsSource.Intersect(x.ItemsSource).Count() > 0)
+							!powers.Any(p => p.ItemsSource != null && x.ItemsSource != null && p.ItemsSource.Intersect(x.ItemsSource).Count() > 0)
 							&&
-							!impendances.Any(i => i.ItemsSource.Intersect(x.ItemsSource).Count() > 0)
+							!impendances.Any(i => i.ItemsSource != null && x.ItemsSource != null && i.ItemsSource.Intersect(x.ItemsSource).Count() > 0)
 							);
 					}
 

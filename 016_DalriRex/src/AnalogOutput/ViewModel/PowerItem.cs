@@ -136,6 +136,16 @@ namespace DalriRex.AnalogOutput.ViewModel
             SetAnalogCanels(chanels);
         }
 
+        /// <summary>
+        /// Задает новый список каналов.
+        /// </summary>
+        /// <param name="chanels">Список каналов.</param>
+        internal void SetChanels(IEnumerable<IAnalogChanel> chanels)
+        {
+            _chanels = chanels;
+            SetAnalogCanels(chanels);
+        }
+
         #region Свойства
         public ShortCircuitEnum ShortCircuit
         {
