@@ -504,12 +504,13 @@ namespace DalriRex.AnalogOutput
                 Tuple<IAnalogChanel, SourceTypeEnum, IAnalogData, double,object, string, double> p2 = parameter as Tuple<IAnalogChanel, SourceTypeEnum, IAnalogData, double,object, string, double>;
                 if (p2 != null)
                 {
+                    // The kind is set first, so the measure value lands in the new kind's slot.
+                    SelectedGroup.SourceType = p2.Item2;
                     SelectedGroup.MeasureString = p2.Item6;
                     SelectedGroup.MeasureItemsSource = p2.Item5;
                     SelectedGroup.MeasureValue = p2.Item4;
 
                     SelectedGroup.Data = p2.Item3;
-                    SelectedGroup.SourceType = p2.Item2;
                     SelectedGroup.AnalogChanel = p2.Item1;
                     // The step goes to the field that matches the value kind. Amplitude-like kinds
                     // share StepAmp. For any other source type, none of the step fields changes.

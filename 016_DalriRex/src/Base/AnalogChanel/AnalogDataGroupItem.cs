@@ -62,6 +62,27 @@ namespace DalriRex.Base.AnalogChanel
 				{
 					_sourceType = value;
 					RaisePropertyChanged("SourceType");
+					switch (value)
+					{
+						case SourceTypeEnum.Current:
+							MeasureValue = _current_MeasureValue;
+							break;
+						case SourceTypeEnum.Voltage:
+							MeasureValue = _voltage_MeasureValue;
+							break;
+						case SourceTypeEnum.Phase:
+							MeasureValue = _phase_MeasureValue;
+							break;
+						case SourceTypeEnum.Freq:
+							MeasureValue = _freq_MeasureValue;
+							break;
+						case SourceTypeEnum.Power:
+							MeasureValue = _power_MeasureValue;
+							break;
+						case SourceTypeEnum.Impedance:
+							MeasureValue = _impendance_MeasureValue;
+							break;
+					}
 				}
 			}
 		}
