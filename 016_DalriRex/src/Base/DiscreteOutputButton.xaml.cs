@@ -56,7 +56,7 @@ namespace DalriRex.Base
 
         [Description("Состояние выхода")]
         public static readonly DependencyProperty IsClosedProperty = DependencyProperty.Register("IsClosed",
-            typeof(bool), typeof(DiscreteOutputButton), new System.Windows.FrameworkPropertyMetadata(true,
+            typeof(bool), typeof(DiscreteOutputButton), new System.Windows.FrameworkPropertyMetadata(false,
                     new PropertyChangedCallback(OnIsClosedPropertyChange)));
 
         public bool IsClosed
