@@ -290,10 +290,12 @@ namespace DalriRex.GraphView
 
 			if (((string)value).Trim() == "") return null;
 
-			// Dots become commas before parsing in the current culture, so "3.5" and "3,5" both
-			// parse where the comma is the decimal mark; text that is not a number throws
+			// Where the current culture's decimal mark is a comma, dots become commas before
+			// parsing, so "3.5" and "3,5" both parse there; text that is not a number throws
 			// FormatException.
-			return double.Parse(((string)value).Replace('.', ','));
+			string s = (string)value;
+			if (System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ",") s = s.Replace('.', ',');
+			return double.Parse(s);
 		}
 	}
 }
