@@ -45,6 +45,7 @@ namespace DalriRex.GraphView
         public void RemoveElement(int pos)
         {
             _objectChildrenList.RemoveAt(pos);
+            drawingVisual = new DrawingVisual();
             _drawingContext = drawingVisual.RenderOpen();
         }
 
