@@ -80,14 +80,14 @@ namespace DalriRex.GraphView
 
         public DrawingSeries(GraphViewModel viewModel, Chart chart, SettingsModel setting, bool polarGraph, bool isGradus)
         {
+            _objectChildrenList = new System.Windows.Media.VisualCollection(this);
+            this.chart = chart;
             if (setting == null)
             {
                 return;
             }
 
-            _objectChildrenList = new System.Windows.Media.VisualCollection(this);
             _viewModel = viewModel;
-            this.chart = chart;
             this.isGradus = isGradus;
             this.polarGraph = polarGraph;
 
@@ -194,7 +194,7 @@ namespace DalriRex.GraphView
 
                     if (!refresh)
                     {
-                        return;
+                        continue;
                     }
 
                     Dispatcher.Invoke(
@@ -312,9 +312,11 @@ namespace DalriRex.GraphView
                 // The figure is neither filled nor closed, so a brush passed to DrawGeometry does
                 // not fill it.
                 context.BeginFigure(new Point(x1, y1), false, false);
-                // isLargeArc is always true and the direction always clockwise, so WPF draws the
-                // arc longer than half an ellipse between the two points.
-                context.ArcTo(new Point(x2, y2), new System.Windows.Size(rx, ry), 0, true, swipeDirection, true, false);
+                // The direction is always clockwise; isLargeArc is set when the clockwise span from
+                // start to end exceeds half an ellipse.
+                var spanRadians = sweepRadians - startRadians;
+                spanRadians -= Math.Floor(spanRadians / (2 * Math.PI)) * 2 * Math.PI;
+                context.ArcTo(new Point(x2, y2), new System.Windows.Size(rx, ry), 0, spanRadians > Math.PI, swipeDirection, true, false);
             }
 
             return new GeometryDrawing { Geometry = streamGeometry };
@@ -453,13 +455,13 @@ namespace DalriRex.GraphView
         /// </summary>
         public void DrawChartGraph(ReadOnlyCollection<PointEx> list, bool isCoverArea, SolidColorBrush polyline_brush, Chart chart)
         {
+            this.isCoverArea = isCoverArea;
             double element_thickness;
             DoubleCollection element_dash_array;
 
             SolidColorBrush brush;
 
-            // A polyline and a cover area each clear every visual first, since their outline is
-            // redrawn whole.
+            // A polyline clears every visual first, since its outline is redrawn whole.
             if (chart.ChartType == SettingsModel.Type.PolyLine && !isCoverArea)
             {
                 element_thickness = setting.Thickness;
@@ -478,7 +480,6 @@ namespace DalriRex.GraphView
                 element_thickness = 1;
                 element_dash_array = setting.DashArray;
                 brush = _coverAreaChartFillBrush;
-                ClearDrawingVisual();
             }
 
 
@@ -867,7 +868,7 @@ namespace DalriRex.GraphView
 
 
                 // если выбран сегмент, то выделяем его
-                if (chart.Active_point != -1 && chart.Active_point < chart.Count - 1)
+                if (!isCoverArea && chart.Active_point != -1 && chart.Active_point < list.Count - 1)
                 {
                     brush = (SolidColorBrush)((FrameworkElement)_viewModel._parent).Resources["ActiveColor"];
                     SetDrawingContext(brush, 0);
@@ -885,12 +886,15 @@ namespace DalriRex.GraphView
         }
 
         /// <summary>
-        /// Clears every visual, then draws the whole closed outline as a single visual. A fill is
+        /// Clears every visual, except for a cover area, then draws the whole closed outline as a single visual. A fill is
         /// passed only when CounturType is not -1, and DrawPolyLine keeps it only for 2.
         /// </summary>
         public void DrawChartPolyLine(ReadOnlyCollection<PointEx> list, SolidColorBrush brush)
         {
-            ClearDrawingVisual();
+            if (!isCoverArea)
+            {
+                ClearDrawingVisual();
+            }
             var element_thickness = setting.Thickness;
             var element_dash_array = setting.DashArray;
             if (setting.ChartType == SettingsModel.Type.PolyLine || isCoverArea)
@@ -973,9 +977,9 @@ namespace DalriRex.GraphView
             {
                 Monitor.Enter(_syncLock, ref gotLock);
 
-                if (((Chart)sender).CoverArea != null)
+                if (chart.CoverArea != null)
                 {
-                    CoverArea = ((Chart)sender).CoverArea.ToList();
+                    CoverArea = chart.CoverArea.ToList();
                     _coverAreaChartType = chart.CoverArea.ChartType;
                     _coverAreaChartStyle = chart.CoverArea.DashStyle;
                     _coverAreaChartColor = chart.CoverArea.Color;
