@@ -169,7 +169,7 @@ namespace DalriRex.GraphView
 
         /// <summary>
         /// Subscribes to the new collection's update notice and copies its EnableUpdateCharts flag.
-        /// The new value is cast without a null check.
+        /// A null value subscribes nothing.
         /// </summary>
         private static void OnItemsPropertyChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -181,8 +181,11 @@ namespace DalriRex.GraphView
                 return;
 
             Charts charts = (Charts)e.NewValue;
-            charts.OnUpdateCharts += _view1.charts_OnUpdateCharts;
-            _view1.EnableDrawChart = charts.EnableUpdateCharts;
+            if (charts != null)
+            {
+                charts.OnUpdateCharts += _view1.charts_OnUpdateCharts;
+                _view1.EnableDrawChart = charts.EnableUpdateCharts;
+            }
             if (!_view1.IsVisible)
                 return;
 
