@@ -63,5 +63,17 @@ namespace DalriRex.GraphView
 			return _list.GetEnumerator();
 		}
 
+		int ICollection<Chart>.Count { get { return _list.Count; } }
+
+		void ICollection<Chart>.Clear()
+		{
+			_list.Clear();
+		}
+
+		void IList<Chart>.RemoveAt(int index)
+		{
+			_list.RemoveAt(index);
+		}
+
     }
 }
