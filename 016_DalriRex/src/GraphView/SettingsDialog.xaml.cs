@@ -229,7 +229,7 @@ namespace DalriRex.GraphView
 
         private void cbStyle_Loaded(object sender, RoutedEventArgs e)
         {
-            int j = 0;
+            int j = (int)((ComboBox)sender).Tag;
             foreach (ComboBoxItem combobIt in ((ComboBox)sender).Items)
             {
                 var c = (Canvas)combobIt.Content;
@@ -292,8 +292,9 @@ namespace DalriRex.GraphView
             // opens showing the current font.
             System.Drawing.Font ft = new System.Drawing.Font((System.Drawing.FontFamily)this._parent.Resources["AxisFontFamily"],
                                                  (float)this._parent.Resources["AxisFontSize"],
-                                                 (System.Drawing.FontStyle)this._parent.Resources["AxisFontStyle"]);
-            ft = new System.Drawing.Font(ft, (System.Drawing.FontStyle)this._parent.Resources["AxisFontStyle"]);
+                                                 AxisDrawingFontStyle());
+            ft = new System.Drawing.Font(ft, AxisDrawingFontStyle());
+            fD.Font = ft;
 
             fD.Color = (System.Drawing.Color)this._parent.Resources["AxisForeground"];
 
@@ -307,6 +308,20 @@ namespace DalriRex.GraphView
                 _parent.Resources["AxisFontStyle"] = fD.Font.Italic ? FontStyles.Italic : FontStyles.Normal;
                 _parent.Resources["AxisForeground"] = fD.Color;
             }
+        }
+
+        private System.Drawing.FontStyle AxisDrawingFontStyle()
+        {
+            object style = this._parent.Resources["AxisFontStyle"];
+            if (style is System.Drawing.FontStyle)
+                return (System.Drawing.FontStyle)style;
+            object weight = this._parent.Resources["AxisFontWeight"];
+            System.Drawing.FontStyle result = System.Drawing.FontStyle.Regular;
+            if (style is FontStyle && (FontStyle)style != FontStyles.Normal)
+                result |= System.Drawing.FontStyle.Italic;
+            if (weight is FontWeight && (FontWeight)weight == FontWeights.Bold)
+                result |= System.Drawing.FontStyle.Bold;
+            return result;
         }
 
         /// <summary>
