@@ -33,8 +33,8 @@ namespace DalriRex.GraphView
             {
                 _viewModel = new DataDialogModel(_parent, index_in_charts);
             }
-            // Items is null-checked only in the polar branch; the Cartesian branch reads it
-            // directly.
+            // Items is null-checked in both branches; a null Items gives the Cartesian captions
+            // "X" and "Y".
             if (_parent.Items != null && _parent.Items.isPolar)
             {
                 // A non-empty Cartesian label switches the polar captions to the polar labels;
@@ -44,8 +44,8 @@ namespace DalriRex.GraphView
             }
             else
             {
-                _viewModel.TextX = _parent.Items.DenotationX != null && _parent.Items.DenotationX.Trim().Length != 0 ? _parent.Items.DenotationX : "X";
-                _viewModel.TextY = _parent.Items.DenotationY != null && _parent.Items.DenotationY.Trim().Length != 0 ? _parent.Items.DenotationY : "Y";
+                _viewModel.TextX = _parent.Items != null && _parent.Items.DenotationX != null && _parent.Items.DenotationX.Trim().Length != 0 ? _parent.Items.DenotationX : "X";
+                _viewModel.TextY = _parent.Items != null && _parent.Items.DenotationY != null && _parent.Items.DenotationY.Trim().Length != 0 ? _parent.Items.DenotationY : "Y";
             }
 
             _viewModel.GraphName = chartname;
