@@ -34,7 +34,7 @@ namespace DalriRex.GraphView
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             double val;
-            // In polar mode only the first field is parsed and checked, and only against maxPolar.
+            // In polar mode the first field is checked against maxPolar; the second only needs to be a number.
             if (isPolar)
             {
                 if (double.TryParse(nameValueX.Text.Trim(), out val))
@@ -48,6 +48,12 @@ namespace DalriRex.GraphView
                     }
                 }
                 else
+                {
+                    MessageBox.Show("Введенный текст должен быть числом");
+                    return;
+                }
+
+                if (!double.TryParse(nameValueY.Text.Trim(), out val))
                 {
                     MessageBox.Show("Введенный текст должен быть числом");
                     return;
