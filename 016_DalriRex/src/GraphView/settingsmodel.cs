@@ -391,9 +391,8 @@ namespace DalriRex.GraphView
         /// </summary>
         public void setDashComboItem(ComboBoxItem dashComboItem)
         {
-            // Returns at once unless an item was already set earlier, for example by
-            // setDashComboItem2.
-            if (_dashComboItem == null)
+            // Returns at once when no item is given.
+            if (dashComboItem == null)
                 return;
             _dashComboItem = dashComboItem;
             Canvas c = (Canvas)_dashComboItem.Content;
