@@ -114,15 +114,14 @@ namespace DalriRex.GraphView
                 result = val * 1000;
             if (max < 0.001 && max >= 0.000001)
                 result = val * 1000000;
-            // Nano and giga use the same factor, 1e6, as micro and mega.
             if (max < 0.000001 && max >= 0.000000001)
-                result = val * 1000000;
+                result = val * 1000000000;
             if (max >= 1000 && max < 1000000)
                 result = val / 1000;
             if (max >= 1000000 && max < 1000000000)
                 result = val / 1000000;
             if (max >= 1000000000)
-                result = val / 1000000;
+                result = val / 1000000000;
             return result;
         }
         /// <summary>
@@ -143,13 +142,13 @@ namespace DalriRex.GraphView
             if (max < 0.001 && max >= 0.000001)
                 result = val / 1000000;
             if (max < 0.000001 && max >= 0.000000001)
-                result = val / 1000000;
+                result = val / 1000000000;
             if (max >= 1000 && max < 1000000)
                 result = val * 1000;
             if (max >= 1000000 && max < 1000000000)
                 result = val * 1000000;
             if (max >= 1000000000)
-                result = val * 1000000;
+                result = val * 1000000000;
             return result;
         }
         public class Measure
@@ -197,11 +196,11 @@ namespace DalriRex.GraphView
             }
             if (max < 0.000001 && max >= 0.000000001)
             {
-                // The prefix says nano but degree and factor are those of micro; giga below is the
-                // same with mega.
+                // The prefix, degree and factor are those of nano; giga below uses its own degree
+                // and factor as well.
                 s = "н";
-                degree = -6;
-                result = val * 1000000;
+                degree = -9;
+                result = val * 1000000000;
             }
             if (max >= 1000 && max < 1000000)
             {
@@ -218,8 +217,8 @@ namespace DalriRex.GraphView
             if (max >= 1000000000)
             {
                 s = "Г";
-                degree = 6;
-                result = val / 1000000;
+                degree = 9;
+                result = val / 1000000000;
             }
             return new Measure(s, degree, result*fc);
         }
