@@ -57,8 +57,7 @@ namespace DalriRex.VectorView
         }
 
         /// <summary>
-        /// The old collection is read through Items, which here already returns the new value, so
-        /// the unsubscribe targets the new collection and the old one keeps its handler. The
+        /// The handler is removed from the old collection taken from the change arguments. The
         /// subscribe that follows then attaches the handler to the new collection once.
         /// </summary>
         private static void OnAnalogItemsPropertyChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -67,8 +66,8 @@ namespace DalriRex.VectorView
             if (vectorView == null)
                 return;
 
-            if(vectorView.Items != null && vectorView.Items is INotifyCollectionChanged) 
-                (vectorView.Items as INotifyCollectionChanged).CollectionChanged -= vectorView.VirtualAnalogChanels_PropertyCollectionChanged;
+            if(e.OldValue != null && e.OldValue is INotifyCollectionChanged) 
+                (e.OldValue as INotifyCollectionChanged).CollectionChanged -= vectorView.VirtualAnalogChanels_PropertyCollectionChanged;
 
 
             if (e.NewValue != null && e.NewValue is INotifyCollectionChanged)
