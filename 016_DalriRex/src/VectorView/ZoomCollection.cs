@@ -125,7 +125,7 @@ namespace DalriRex.VectorView
         /// <summary>
         /// A manually set value snaps up to the nearest step, and its archive value is restored
         /// first. Otherwise the next step is returned. The last step stays where it is, and a value
-        /// off the list, or equal to the first step, is handled by GetZoomByValue.
+        /// off the list is handled by GetZoomByValue.
         /// </summary>
         public Zoom NextElementFor(Zoom value)
         {
@@ -135,7 +135,7 @@ namespace DalriRex.VectorView
                 value.retriveVal();
                 return GetZoomByValue(te);
             }
-            int i = 0;
+            int i = -1;
             int j = 0;
             foreach (Zoom zoom in List)
             {
@@ -143,7 +143,7 @@ namespace DalriRex.VectorView
                     i = j;
                 j++;
             }
-            if (i == 0)
+            if (i == -1)
             {
                 return GetZoomByValue(value.Value);
             }else if (i == COUNT_LIST-1)
