@@ -18,9 +18,9 @@ namespace QuaneDor.Driver {
 		public DigitalInputEventArg(short nGroup, UInt64 iQuery) {
 			Group = nGroup;
 			InputList = new Dictionary<int, bool>();
-			// The loop runs 65 times (0 through 64) and C# masks a long shift count to six bits,
-			// so entry 64 repeats bit 0; for iQuery = 5, keys 0, 2 and 64 are true.
-			for(int i = 0; i <= 64; i++)
+			// The loop runs 64 times (0 through 63), one entry per bit of iQuery;
+			// for iQuery = 5, keys 0 and 2 are true.
+			for(int i = 0; i < 64; i++)
 				InputList.Add(i, ((1L << i) & (long)iQuery) != 0);
 		}
 
