@@ -18,9 +18,8 @@ namespace QuaneDor.Driver {
 		public DigitalOutputEventArg(short nGroup, UInt64 iQuery) {
 			Group = nGroup;
 			OutputList = new Dictionary<int, bool>();
-			// Runs 0 through 64; shift counts are masked to six bits, so key 64 carries the same
-			// state as key 0.
-			for(int i = 0; i <= 64; i++)
+			// Runs 0 through 63, one key per bit of the query value.
+			for(int i = 0; i < 64; i++)
 				OutputList.Add(i, ((1L << i) & (long)iQuery) != 0);
 		}
 
