@@ -316,10 +316,10 @@ namespace QuaneDor.Driver {
 							subreader.MoveToContent();
 							subreader.Read();
 							do {
-								if (reader.NodeType == XmlNodeType.Element)
+								if (subreader.NodeType == XmlNodeType.Element)
 									ParseXmlElement(subreader);
 								else
-									reader.Read();
+									subreader.Read();
 								if (subreader.NodeType == XmlNodeType.EndElement && subreader.LocalName.ToLower().Equals("outputs"))
 									break;
 							} while (subreader.NodeType != XmlNodeType.None);
