@@ -286,6 +286,19 @@ namespace QuaneDor.Driver
 
                     }
                     break;
+                case "PointsByPeriod":
+                    {
+                        if (!reader.IsEmptyElement)
+                        {
+                            PointsByPeriod = XmlConvert.ToByte(reader.ReadElementContentAsString());
+                        }
+                        else
+                        {
+                            reader.Read();
+                        }
+
+                    }
+                    break;
                 case "FullComtradeFileName":
                     {
                         // Text fields have no empty-element branch; ReadElementContentAsString
@@ -338,6 +351,7 @@ namespace QuaneDor.Driver
             writer.WriteElementString("RangeOfADC2", XmlConvert.ToString(RangeOfADC2));
             writer.WriteElementString("LatchTime", XmlConvert.ToString(LatchTime));
             writer.WriteElementString("UpdateTime", XmlConvert.ToString(UpdateTime));
+            writer.WriteElementString("PointsByPeriod", XmlConvert.ToString(PointsByPeriod));
 
             // CDATA keeps path characters intact without escaping.
             writer.WriteStartElement("FullComtradeFileName");
