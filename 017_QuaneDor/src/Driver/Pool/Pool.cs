@@ -12,10 +12,10 @@ namespace QuaneDor.Driver.Pool
     public abstract class Pool<T>
     {
         /// <summary>
-        /// Static, so every pool of every type shares this one semaphore and pushes are serialized
-        /// across all of them.
+        /// One semaphore per pool instance, so pushes are serialized
+        /// within this pool.
         /// </summary>
-        static Semaphore _pool = new Semaphore(1,1);
+        readonly Semaphore _pool = new Semaphore(1,1);
 
         readonly ConcurrentQueue<PoolSlot<T>> _storage;
         readonly int _maxCapacity;
@@ -125,8 +125,8 @@ namespace QuaneDor.Driver.Pool
             if (slot.GetStatus(this))  // it's already free - no need to push it back again
                 throw new InvalidOperationException("Specified object is already in the pool");
 
-            // This takes the next slot from the queue, which is not necessarily the one passed in.
-            TryPop(out slot);
+            // Returns the passed slot to the queue, waiting for room if needed.
+            WaitPush(slot);
         }
 
         /// <summary>
