@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 using QuaneDor.Info;
 namespace QuaneDor.Driver
@@ -42,7 +43,7 @@ namespace QuaneDor.Driver
             // back in the same two parts.
             XElement elem = base.ToXElement();
 
-            elem.Add(new XAttribute("Time", Time.ToString()),
+            elem.Add(new XAttribute("Time", Time.ToString("R", CultureInfo.InvariantCulture)),
                      new XAttribute("IsStarted", IsStarted.ToString())
                      );
 
@@ -60,10 +61,11 @@ namespace QuaneDor.Driver
             attr = elem.Attribute("Time");
             if (attr != null)
             {
-                // Time is written with the current culture, so a file saved under a comma-decimal
-                // culture parses back only under a matching culture. A failed parse keeps the
+                // Time is written with the invariant culture; older files written with the current
+                // culture are still read under a matching culture. A failed parse keeps the
                 // previous Time.
-                if (double.TryParse(attr.Value, out time))
+                if (double.TryParse(attr.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out time)
+                    || double.TryParse(attr.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out time))
                 { Time = time; }
             }
 
