@@ -289,7 +289,7 @@ namespace QuaneDor.Info
 
                                 if (m_pSystemOscillator != null)
                                 {
-                                    m_pSystemOscillator.RetomChanelsList.Remove(this);
+                                    m_pSystemOscillator.RetomChanelsList.Add(this);
                                 }
 
                                 if (Parent != null)
