@@ -55,10 +55,10 @@ namespace QuaneDor.Info.Base
         [System.ComponentModel.Description("ExternVoltage")]
         ExternVoltage = 0x0020,
         /// <summary>
-        /// Its description reads "ExternVoltage", the same as the flag above, so a description
-        /// lookup cannot tell the two apart.
+        /// Its description reads "Shutdown", distinct from the flag above, so a description
+        /// lookup can tell the two apart.
         /// </summary>
-        [System.ComponentModel.Description("ExternVoltage")]
+        [System.ComponentModel.Description("Shutdown")]
         Shutdown = 0x0040
     }
 }
