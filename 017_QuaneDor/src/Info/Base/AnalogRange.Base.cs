@@ -38,24 +38,39 @@ namespace QuaneDor.Info.Base
         /// </summary>
         public virtual void ReadXml(XmlReader reader)
         {
-            reader.ReadStartElement("MinValue");
+            reader.MoveToContent();
             if (!reader.IsEmptyElement)
             {
-                MinValue = reader.ReadElementContentAsDouble();
+                reader.ReadStartElement("MinValue");
+                MinValue = reader.ReadContentAsDouble();
+                reader.ReadEndElement();
             }
-            reader.ReadEndElement();
-            reader.ReadStartElement("MaxValue");
+            else
+            {
+                reader.ReadStartElement("MinValue");
+            }
+            reader.MoveToContent();
             if (!reader.IsEmptyElement)
             {
-                MaxValue = reader.ReadElementContentAsDouble();
+                reader.ReadStartElement("MaxValue");
+                MaxValue = reader.ReadContentAsDouble();
+                reader.ReadEndElement();
             }
-            reader.ReadEndElement();
-            reader.ReadStartElement("StepValue");
+            else
+            {
+                reader.ReadStartElement("MaxValue");
+            }
+            reader.MoveToContent();
             if (!reader.IsEmptyElement)
             {
-                StepValue = reader.ReadElementContentAsDouble();
+                reader.ReadStartElement("StepValue");
+                StepValue = reader.ReadContentAsDouble();
+                reader.ReadEndElement();
             }
-            reader.ReadEndElement();
+            else
+            {
+                reader.ReadStartElement("StepValue");
+            }
         }
 
         /// <summary>
