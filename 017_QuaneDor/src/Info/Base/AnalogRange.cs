@@ -93,8 +93,10 @@ namespace QuaneDor.Info.Base
                 Logging.LogWriteException(exGui);
             }
 
+            reader.ReadStartElement();
+
             reader.ReadStartElement("IsDC");
-            IsDC = reader.ReadElementContentAsBoolean();
+            IsDC = reader.ReadContentAsBoolean();
             reader.ReadEndElement();
 
             // Magnitude, Phase and Freq must already be set; their own ReadXml fills them in
@@ -109,6 +111,8 @@ namespace QuaneDor.Info.Base
 
             reader.ReadStartElement("Freq");
             Freq.ReadXml(reader);
+            reader.ReadEndElement();
+
             reader.ReadEndElement();
         }
         
