@@ -221,8 +221,10 @@ namespace QuaneDor.Info.Base
             if (m_pChilds == null)
                 throw new Exception(String.Format("Невозможно удалить элемент {0} в коллекцию, коллекция не создана.", item.ToString()));
             // The index is taken before removal so the notification reports the old position; a
-            // missing item is reported with index -1 and the notification is still raised.
+            // missing item is left untouched and false is returned.
             int index = m_pChilds.IndexOf(item);
+            if (index < 0)
+                return false;
             bool returnVal = m_pChilds.Remove(item);
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
             if (item is ChildNode)
@@ -233,12 +235,11 @@ namespace QuaneDor.Info.Base
         [System.Runtime.InteropServices.DispIdAttribute(-4)]
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            // Without a collection the node itself serves as the enumerator, and its MoveNext
-            // returns false at once.
+            // Without a collection an empty enumerator is returned.
             if (m_pChilds != null)
                 return m_pChilds.GetEnumerator();
             else
-                return this;
+                return Enumerable.Empty<T>().GetEnumerator();
         }
 
         System.Collections.Generic.IEnumerator<T> IEnumerable<T>.GetEnumerator()
@@ -246,7 +247,7 @@ namespace QuaneDor.Info.Base
             if (m_pChilds != null)
                 return m_pChilds.GetEnumerator();
             else
-                return this;
+                return Enumerable.Empty<T>().GetEnumerator();
         }
 
         #endregion
@@ -257,8 +258,7 @@ namespace QuaneDor.Info.Base
 
         T IEnumerator<T>.Current { get { return this[index]; } }
         /// <summary>
-        /// A single shared position is used by this enumerator, so two enumerations of a childless
-        /// node at once share it.
+        /// A single shared position is used when the node itself serves as the enumerator.
         /// </summary>
         int index = -1;
         public bool MoveNext()
@@ -375,8 +375,8 @@ namespace QuaneDor.Info.Base
         #region IAddRemoveRange
 
         /// <summary>
-        /// Items not of type T are skipped. Unlike Add, no parent is set and no parent check is
-        /// done; failures in handlers are swallowed.
+        /// Items not of type T are skipped. As in Add, node items get this node as parent and one
+        /// that already has a parent throws; failures in handlers are swallowed.
         /// </summary>
         public void AddRange(System.Collections.IEnumerable collection)
         {
@@ -384,9 +384,16 @@ namespace QuaneDor.Info.Base
             foreach (object item in collection)
             {
                 if (item is T) {
+                    if (item is ChildNode && (item as ChildNode).Parent != null)
+                        throw new Exception(String.Format("Невозможно установить элемент {0}: Элемент уже имеет другого родителя", item.ToString()));
                     addlist.Add((T) item);
-                    m_pChilds.Add((T) item);
                 }
+            }
+            foreach (T item in addlist)
+            {
+                m_pChilds.Add(item);
+                if (item is ChildNode)
+                    (item as ChildNode).Parent = this;
             }
             if (addlist.Count == 0)
                 return;
@@ -412,11 +419,11 @@ namespace QuaneDor.Info.Base
             // earlier.
             if (collection == null || removeList.Count() == 0)
                 return;
-            // Items are removed in reverse order of the list; parents of removed nodes are not
-            // cleared.
+            // Items are removed in reverse order of the list; removed nodes lose their parent.
             for (int i = removeList.Count() - 1; i >= 0; i--)
             {
-                m_pChilds.Remove(removeList[i]);
+                if (m_pChilds.Remove(removeList[i]) && removeList[i] is ChildNode)
+                    (removeList[i] as ChildNode).Parent = null;
             }
 
             if (removeList.Count == 0)
