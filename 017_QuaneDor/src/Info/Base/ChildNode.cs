@@ -104,7 +104,7 @@ namespace QuaneDor.Info.Base
             while (!isEmpty && reader.NodeType != System.Xml.XmlNodeType.None);
 
             // Consumes the closing tag so the caller's reader sits on the next sibling.
-            if (reader.NodeType == XmlNodeType.EndElement)
+            if (!isEmpty && reader.NodeType == XmlNodeType.EndElement)
                 reader.Read();
         }
 
@@ -349,7 +349,7 @@ namespace QuaneDor.Info.Base
             XElement xml;
             using (MemoryStream ms = new MemoryStream())
             {
-                XmlSerializer sz = XmlSerializer.FromTypes(new Type[] { this.GetType() })[0];
+                XmlSerializer sz = new XmlSerializer(this.GetType());
                 sz.Serialize(ms, this);
                 ms.Position = 0;
                 using (XmlReader reader = XmlReader.Create(ms))
