@@ -299,7 +299,7 @@ namespace QuaneDor.Info.Base
       if (this.Count > 0 && retom != null)
       {
         if (this.Any(x => x is Tout
-          && ((Tout)x).ParentRetom.Equals(retom.GUID)))
+          && ((Tout)x).ParentRetom != null && ((Tout)x).ParentRetom.GUID.Equals(retom.GUID)))
           outList.Add((Tout)this);
         else
           foreach (var item in this)
