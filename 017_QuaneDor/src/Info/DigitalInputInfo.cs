@@ -494,6 +494,14 @@ namespace QuaneDor.Info
                     // propagation to the parent group.
                     m_dTime = reader.ReadElementContentAsDouble();
                     return;
+                // Кол-во срабатываний (используется при Tst=5)
+                case "TriggerCount":
+                    m_iTriggerCount = reader.ReadElementContentAsInt();
+                    return;
+                // Состояние канала
+                case "Value":
+                    m_bValue = reader.ReadElementContentAsBoolean();
+                    return;
                 // Триггер (когда Tst=5 и Time != 0)
                 case "Trigger":                    
                     // If the text is not a valid name, TryParse sets the field to the default
