@@ -612,10 +612,10 @@ namespace QuaneDor.Info.Extensions
 									// Each set takes the oscillator at index groupCount - 1, so
 									// set 1 uses oscillator 0 and set 2 uses oscillator 1. If the
 									// list is too short, it falls back to oscillator 0. An empty
-									// list would still fail on index 0.
+									// list leaves the oscillator unassigned.
 									if (chanel.ParentRetom.SystemOscillatorList.Count > groupCount - 1)
 										chanel.SystemOscillator = chanel.ParentRetom.SystemOscillatorList[groupCount - 1];
-									else
+									else if (chanel.ParentRetom.SystemOscillatorList.Count > 0)
 										chanel.SystemOscillator = chanel.ParentRetom.SystemOscillatorList[0];
 								}
 
@@ -1155,7 +1155,7 @@ namespace QuaneDor.Info.Extensions
 								{
 									if (chanel.ParentRetom.SystemOscillatorList.Count > groupCount - 1)
 										chanel.SystemOscillator = chanel.ParentRetom.SystemOscillatorList[groupCount - 1];
-									else
+									else if (chanel.ParentRetom.SystemOscillatorList.Count > 0)
 										chanel.SystemOscillator = chanel.ParentRetom.SystemOscillatorList[0];
 								}
 
