@@ -254,10 +254,16 @@ namespace QuaneDor.Info.Extensions
 					case RetomTypeEnum.Retom52:
 					case RetomTypeEnum.Retom54:
 						return DefaultVirtualOutputConfigEnum.Phase3;
-					default:
-						// Phase3_Phase3 is the default for all other types, including Retom61850,
-						// whose current list does not contain it.
+					case RetomTypeEnum.Retom71:
+					case RetomTypeEnum.Retom61:
+					case RetomTypeEnum.Retom62:
+					// Retom61850 too, although its current list does not contain it: only
+					// Phase3_Phase3 builds virtual outputs over its repeated output sets.
+					case RetomTypeEnum.Retom61850:
 						return DefaultVirtualOutputConfigEnum.Phase3_Phase3;
+					default:
+						// Other types offer only Castom.
+						return DefaultVirtualOutputConfigEnum.Castom;
 				}
 			}
 			else
@@ -286,9 +292,15 @@ namespace QuaneDor.Info.Extensions
 						// Retom54 differs from Retom51/52 only here: its voltage default is
 						// Phase3_1n while its current default stays Phase3.
 						return DefaultVirtualOutputConfigEnum.Phase3_1n;
-					default:
-						// Retom61850 gets Phase3_Phase3 here although its voltage list lacks it.
+					case RetomTypeEnum.Retom71:
+					case RetomTypeEnum.Retom61:
+					case RetomTypeEnum.Retom62:
+					// Retom61850 gets Phase3_Phase3 here although its voltage list lacks it.
+					case RetomTypeEnum.Retom61850:
 						return DefaultVirtualOutputConfigEnum.Phase3_Phase3;
+					default:
+						// Other types offer only Castom.
+						return DefaultVirtualOutputConfigEnum.Castom;
 				}
 			}
 			else
