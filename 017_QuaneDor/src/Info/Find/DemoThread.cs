@@ -290,7 +290,8 @@ namespace QuaneDor.Info.Find
 						// Small random delay so replies arrive after the broadcast is sent rather
 						// than synchronously.
 						Thread.Sleep(random.Next(1, 10));
-						if (this._asyncFindAction != null)
+						Action<IPEndPoint, IPEndPoint, string> asyncFindAction = this._asyncFindAction;
+						if (asyncFindAction != null)
 						{
 							// Only network devices answer broadcasts; each reply comes from port
 							// 27300 of the device's address.
@@ -299,7 +300,7 @@ namespace QuaneDor.Info.Find
 								where x.Interface == RetomFind.FindInterfacesEnum.Network
 								select x)
 							{
-								this._asyncFindAction(ipLocalEndPoint, new IPEndPoint(current.IPaddress, 27300), current.ToString());
+								asyncFindAction(ipLocalEndPoint, new IPEndPoint(current.IPaddress, 27300), current.ToString());
 							}
 						}
 					}
