@@ -154,6 +154,11 @@ namespace QuaneDor.Info.Find
         private static List<Thread> _listenerThreads = new List<Thread>();
 
         /// <summary>
+        /// The running listener was started by a search, not by the caller of StartFind.
+        /// </summary>
+        private static bool _findListener = false;
+
+        /// <summary>
         /// Начать поиск реТОМ-ов в сети.
         /// </summary>
         public static void StartFind(FindInterfacesEnum interfaces = FindInterfacesEnum.Network, int count = 5, int packets = 1)
@@ -169,7 +174,8 @@ namespace QuaneDor.Info.Find
                 _usb_finder_thread = null;
                 _net_finder_thread = null;
             }
-            bool listener = false;
+            bool listener = false, superseded = false;
+            Thread netFinder = null;
             // Cleared before the new search so a StopFind from the previous run does not end this
             // one at once.
             _stopFind.Reset();
@@ -183,7 +189,7 @@ namespace QuaneDor.Info.Find
             AutoResetEvent searchComplite = new AutoResetEvent(false);
 
             #region Поиск реТОМ-ов на порту USB
-            _usb_finder_thread = new Thread(
+            Thread usbFinder = _usb_finder_thread = new Thread(
                 new ThreadStart(() =>
                 {
                     String entryes;
@@ -275,13 +281,13 @@ namespace QuaneDor.Info.Find
 
             if ((interfaces & FindInterfacesEnum.USB) > 0)
             {
-                _usb_finder_thread.Start();
+                usbFinder.Start();
                 // Second completion path: once the thread ends, including by abort before it could
                 // signal, the event is set so the final WaitAll cannot hang.
                 ThreadPool.QueueUserWorkItem((param) =>
                     {
-                        if (_usb_finder_thread != null)
-                            _usb_finder_thread.Join();
+                        if (usbFinder != null)
+                            usbFinder.Join();
                         if (usbSearchComplite != null)
                             usbSearchComplite.Set();
                     });
@@ -295,10 +301,10 @@ namespace QuaneDor.Info.Find
             {
                 // Remember whether a listener was already running. Only a listener started by this
                 // call is stopped at the end, so a caller's own listener survives.
-                listener = IsListener;
-                if (!listener)
-                    StartListener();
-                _net_finder_thread = new Thread(new ThreadStart(() =>
+                listener = IsListener && !_findListener;
+                if (!IsListener)
+                    _findListener = StartListener();
+                netFinder = _net_finder_thread = new Thread(new ThreadStart(() =>
                     {
                         // Broadcast (FindAddress) to the port units listen on. Replies come back to
                         // listenPort on each local address, where the listener threads receive
@@ -338,11 +344,11 @@ namespace QuaneDor.Info.Find
                             }
                         }
                     }));
-                _net_finder_thread.Start();
+                netFinder.Start();
                 ThreadPool.QueueUserWorkItem((param) =>
                     {
-                        if (_net_finder_thread != null)
-                            _net_finder_thread.Join();
+                        if (netFinder != null)
+                            netFinder.Join();
                         if (netSearchComplite != null)
                             netSearchComplite.Set();
                     });
@@ -367,33 +373,37 @@ namespace QuaneDor.Info.Find
                 {
                     if ((interfaces & FindInterfacesEnum.USB) > 0)
                     {
-                        // Both finder fields are non-null here because they were assigned above
+                        // Both finder locals are non-null here because they were assigned above
                         // for every selected interface.
-                        _usb_finder_thread.Abort();
+                        usbFinder.Abort();
                         usbSearchComplite.Set();
                     }
                     if ((interfaces & FindInterfacesEnum.Network) > 0)
                     {
-                        _net_finder_thread.Abort();
+                        netFinder.Abort();
                         netSearchComplite.Set();
                     }
                 }
                 else
                 {
-                    _usb_finder_thread = null;
-                    _net_finder_thread = null;
+                    superseded = Interlocked.CompareExchange(ref _usb_finder_thread, null, usbFinder) != usbFinder;
+                    Interlocked.CompareExchange(ref _net_finder_thread, null, netFinder);
                     // After the last broadcast, waits up to one more second for late replies to
                     // reach the listener before completion is announced. StopFind cuts this short.
                     _stopFind.WaitOne(1000);
                     // The completion event fires only on normal completion, never after a stop.
-                    if (RetomFindCompliteEvent != null)
+                    if (!superseded && RetomFindCompliteEvent != null)
                         RetomFindCompliteEvent(Info.RetomInfo, new EventArgs());
                 }
-                if (listener)
+                // A newer search that took over this one also takes over a listener started here.
+                if ((interfaces & FindInterfacesEnum.Network) > 0 && !listener && !superseded)
+                {
                     StopListener();
+                    _findListener = false;
+                }
             }
-            _usb_finder_thread = null;
-            _net_finder_thread = null;
+            Interlocked.CompareExchange(ref _usb_finder_thread, null, usbFinder);
+            Interlocked.CompareExchange(ref _net_finder_thread, null, netFinder);
         }
 
         /// <summary>
@@ -566,8 +576,10 @@ namespace QuaneDor.Info.Find
                 retom.Communication.NET_IPAddress.AddressFamily,
                 SocketType.Stream,
                 ProtocolType.Tcp);
-            // Blocking TCP connect to the association service. A failure throws to the caller with
-            // the socket left open.
+            try
+            {
+            // Blocking TCP connect to the association service. A failure throws to the caller and
+            // the socket is closed.
             sender.Connect(remoteRetomIPEndPoint);
 
             //Таймаут на отмену ассоциации, если вдруг Привязка не пришла.
@@ -672,6 +684,11 @@ namespace QuaneDor.Info.Find
                 }
             }
             return true;
+            }
+            finally
+            {
+                sender.Close();
+            }
         }
 
         /// <summary>
