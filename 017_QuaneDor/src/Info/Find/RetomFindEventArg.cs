@@ -169,20 +169,20 @@ namespace QuaneDor.Info.Find
         #region IXmlSerializable Members
 
         /// <summary>
-        /// Every value is written as an attribute of the current element. ToString on the IP
-        /// properties and on Retom_USB_Identity requires them to be non-null. An object built by
+        /// Every value is written as an attribute of the current element. Null IP properties and a
+        /// null Retom_USB_Identity are written as empty values. An object built by
         /// the USB constructor has null IP properties, and one built by the network constructor has
         /// a null Retom_USB_Identity.
         /// </summary>
         public virtual void WriteXml(XmlWriter writer)
         {
             //атрибуты
-            writer.WriteAttributeString("RetomIP", this.RetomIP.ToString());
-            writer.WriteAttributeString("RetomNetMask", this.RetomNetMask.ToString());
-            writer.WriteAttributeString("RetomGateWay", this.RetomGateWay.ToString());
-            writer.WriteAttributeString("ClientIP", this.ClientIP.ToString());
-            writer.WriteAttributeString("ClientNetMask", this.ClientNetMask.ToString());
-            writer.WriteAttributeString("ClientGateWay", this.ClientGateWay.ToString());
+            writer.WriteAttributeString("RetomIP", Convert.ToString(this.RetomIP));
+            writer.WriteAttributeString("RetomNetMask", Convert.ToString(this.RetomNetMask));
+            writer.WriteAttributeString("RetomGateWay", Convert.ToString(this.RetomGateWay));
+            writer.WriteAttributeString("ClientIP", Convert.ToString(this.ClientIP));
+            writer.WriteAttributeString("ClientNetMask", Convert.ToString(this.ClientNetMask));
+            writer.WriteAttributeString("ClientGateWay", Convert.ToString(this.ClientGateWay));
             writer.WriteAttributeString("RetomHW", this.RetomHW);
             writer.WriteAttributeString("ClientInterfaceHW", this.ClientInterfaceHW);
             writer.WriteAttributeString("AssociatedHW", this.AssociatedHW);
@@ -192,7 +192,7 @@ namespace QuaneDor.Info.Find
             // XmlConvert gives a culture-independent number, which is what XmlConvert.ToInt32
             // reads back.
             writer.WriteAttributeString("RetomSN", XmlConvert.ToString(this.RetomSN));
-            writer.WriteAttributeString("Retom_USB_Identity", this.Retom_USB_Identity.ToString());
+            writer.WriteAttributeString("Retom_USB_Identity", this.Retom_USB_Identity);
             writer.WriteAttributeString("RetomType", this.RetomType.ToString());
             writer.WriteAttributeString("ConnectType", this.ConnectType.ToString());
 
@@ -209,6 +209,16 @@ namespace QuaneDor.Info.Find
             string endTag = reader.LocalName;
             // An empty element has no closing tag, so the loop must not wait for one.
             bool isEmptyElement = reader.IsEmptyElement;
+            // Values written by WriteXml as attributes are read first.
+            if (reader.MoveToFirstAttribute())
+            {
+                do
+                {
+                    ParseXmlAttribute(reader.LocalName, reader.Value);
+                }
+                while (reader.MoveToNextAttribute());
+                reader.MoveToElement();
+            }
             // Each child element is handed to ParseXmlElement, which advances the reader itself.
             // Other nodes are skipped one at a time. The loop also stops at end of input (NodeType
             // None), so a truncated document cannot make it spin.
@@ -234,7 +244,7 @@ namespace QuaneDor.Info.Find
         /// <summary>
         /// Each known child element sets one property. An empty element resets the property to a
         /// fixed value: null, -1 for RetomSN, Auto for RetomType, and NET for ConnectType. Unknown
-        /// element names fall through to the final Read.
+        /// element names are passed over with a single Read.
         /// </summary>
         protected virtual void ParseXmlElement(XmlReader reader)
         {
@@ -295,8 +305,32 @@ namespace QuaneDor.Info.Find
                     this.ConnectType = (ConnectTypeEnum)Enum.Parse(typeof(ConnectTypeEnum),
                                                 reader.ReadElementContentAsString());
                     break;
+                default:
+                    reader.Read(); break;
             }
-            reader.Read();
+        }
+
+        private void ParseXmlAttribute(string name, string value)
+        {
+            switch (name)
+            {
+                case "RetomIP": this.RetomIP = string.IsNullOrEmpty(value) ? null : IPAddress.Parse(value); break;
+                case "RetomNetMask": this.RetomNetMask = string.IsNullOrEmpty(value) ? null : IPAddress.Parse(value); break;
+                case "RetomGateWay": this.RetomGateWay = string.IsNullOrEmpty(value) ? null : IPAddress.Parse(value); break;
+                case "ClientIP": this.ClientIP = string.IsNullOrEmpty(value) ? null : IPAddress.Parse(value); break;
+                case "ClientNetMask": this.ClientNetMask = string.IsNullOrEmpty(value) ? null : IPAddress.Parse(value); break;
+                case "ClientGateWay": this.ClientGateWay = string.IsNullOrEmpty(value) ? null : IPAddress.Parse(value); break;
+                case "RetomHW": this.RetomHW = value; break;
+                case "ClientInterfaceHW": this.ClientInterfaceHW = value; break;
+                case "AssociatedHW": this.AssociatedHW = value; break;
+                case "Status": this.Status = value; break;
+                case "RetomID": this.RetomID = value; break;
+                case "RetomFW": this.RetomFW = value; break;
+                case "RetomSN": this.RetomSN = XmlConvert.ToInt32(value); break;
+                case "Retom_USB_Identity": this.Retom_USB_Identity = value; break;
+                case "RetomType": this.RetomType = (RetomTypeEnum)Enum.Parse(typeof(RetomTypeEnum), value); break;
+                case "ConnectType": this.ConnectType = (ConnectTypeEnum)Enum.Parse(typeof(ConnectTypeEnum), value); break;
+            }
         }
 
         public virtual System.Xml.Schema.XmlSchema GetSchema()
