@@ -1251,8 +1251,8 @@ namespace QuaneDor.Info.RetomCommands
             foreach (var retom in this._retomInfo.WorkingRetoms)
             {
                 IDriver driver = retom.Driver;
-                bool workWithoutFaults = false;
-                bool allowOverload = retom.IsWorkWithoutFaults;
+                bool workWithoutFaults = retom.IsWorkWithoutFaults;
+                bool allowOverload = retom.IsAllowOverload;
 
                 Action postCommmand = null;
 
