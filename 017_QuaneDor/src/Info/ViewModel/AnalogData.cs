@@ -116,7 +116,7 @@ namespace QuaneDor.Info.ViewModel
                         var e = new AnalogDataEvent()
                         {
                             AnalogData = this,
-                            OldValue = _value,
+                            OldValue = args.OldValue,
                             IsValid = true,
                         };
                         ValueChangeEvent(this, e);
