@@ -532,6 +532,7 @@ namespace QuaneDor.Info.ViewModel
             ComPort_BaudRate = source.ComPort_BaudRate;
             ComPort_Parity = source.ComPort_Parity;
             ComPort_DataBits = source.ComPort_DataBits;
+            ComPort_StopBits = source.ComPort_StopBits;
             USB_Identify = source.USB_Identify;
         }
 
@@ -748,7 +749,7 @@ namespace QuaneDor.Info.ViewModel
         /// combined or unknown type returns "{Communication}". A null address formats as empty
         /// text.
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             switch (this.ConnectionType)
             {
