@@ -4,6 +4,7 @@ namespace QuaneDor.Info.ViewModel
     using QuaneDor.Info.Base;
     using RetBase.Log;
     using System;
+    using System.Globalization;
     using System.Xml;
 
     /// <summary>
@@ -123,7 +124,9 @@ namespace QuaneDor.Info.ViewModel
                 var httr = Double.NaN;
                 foreach (var chanel in obj.ChildChanels)
                 {
-                    // Unlike HardMin, null children are not skipped here.
+                    // As in HardMin, null children are skipped here.
+                    if (chanel == null)
+                        continue;
                     IAnalogData gntgth = null;
                     if (Parent.Magnitude == this)
                     {
@@ -232,7 +235,10 @@ namespace QuaneDor.Info.ViewModel
                 var dcstr = reader["Ratio"];
                 if (!String.IsNullOrEmpty(dcstr))
                 {
-                    _ratio = Convert.ToDouble(dcstr);
+                    double parsed;
+                    _ratio = Double.TryParse(dcstr, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed)
+                        ? parsed
+                        : Convert.ToDouble(dcstr);
                 }
             }
             catch (Exception ec)
@@ -264,7 +270,7 @@ namespace QuaneDor.Info.ViewModel
         public override void WriteXml(XmlWriter writer)
         {
             // Attributes must be written before the base writes any child content.
-            writer.WriteAttributeString("Ratio", Convert.ToString(this.Ratio));
+            writer.WriteAttributeString("Ratio", Convert.ToString(this.Ratio, CultureInfo.InvariantCulture));
 
             base.WriteXml(writer);
         }
