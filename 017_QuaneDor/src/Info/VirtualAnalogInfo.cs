@@ -331,8 +331,8 @@ namespace QuaneDor.Info
                     {
                         IAnalogInfo analog = child;
 
-                        // In series every child gets the full magnitude, not a share.
-                        analog.Magnitude.Value = _magnitude.Value / _magnitude.Ratio;
+                        // In series the magnitude is split evenly between the children.
+                        analog.Magnitude.Value = _magnitude.Value / _childs.Count / _magnitude.Ratio;
                         analog.Freq.Value = _freq.Value / _freq.Ratio;
                     }
 
@@ -357,9 +357,9 @@ namespace QuaneDor.Info
                     {
                         IAnalogInfo analog = child;
 
-                        // In parallel the magnitude is split evenly: 12 across 3 children with
-                        // Ratio 1 gives 4 each.
-                        analog.Magnitude.Value = _magnitude.Value / _childs.Count / _magnitude.Ratio;
+                        // In parallel every child carries the same magnitude: 12 across 3 children
+                        // with Ratio 1 gives 12 each.
+                        analog.Magnitude.Value = _magnitude.Value / _magnitude.Ratio;
                         analog.Phase.Value = _phase.Value / _phase.Ratio;
                         analog.Freq.Value = _freq.Value / _freq.Ratio;
                     }
@@ -603,7 +603,7 @@ namespace QuaneDor.Info
 
                                 // In parallel the group value is taken only once every child
                                 // matches this one, so a half-done push does not overwrite it.
-                                if (Math.Abs(analog.Magnitude.Value - data.Value * _magnitude.Ratio) > 0.000000001)
+                                if (Math.Abs(analog.Magnitude.Value - data.Value) > 0.000000001)
                                     return;
                             }
 
