@@ -319,7 +319,7 @@ namespace QuaneDor.Info
                                 var virtual_group = this.Parent as VirtualAnalogOutputInfo;
                                 if (virtual_group != null && virtual_group.VirtualType != VirtualTypeEnum.Global && virtual_group.VirtualType != VirtualTypeEnum.None)
                                 {
-                                    foreach (VirtualAnalogOutputInfo group in virtual_group.Where<IAnalogInfo>(x => !(x == this)))
+                                    foreach (VirtualAnalogOutputInfo group in virtual_group.Where<IAnalogInfo>(x => !(x == this)).OfType<VirtualAnalogOutputInfo>())
                                     {
                                         if (group != null)
                                         {
