@@ -104,7 +104,10 @@ namespace QuaneDor.Loging
                        new XElement("Message", message));
             // The element is added to the live tree, and bindings to XML or Doc see the change
             // after the notifications below.
-            _tmpRootElement.Add(elem);
+            lock (_lock)
+            {
+                _tmpRootElement.Add(elem);
+            }
 #pragma warning disable 4014
             RaisePropertyChanged("XML");
 #pragma warning restore 4014
