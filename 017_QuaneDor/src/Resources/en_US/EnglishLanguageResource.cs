@@ -457,9 +457,8 @@ namespace QuaneDor.Resources.en_US
         }
         public string Logging_Driver_ADC_Event
         {
-            // Uses four arguments: {2} for ADC data and {3} for oscilloscope data. The Russian
-            // version uses only {2}.
-            get { return "* Событие {0} [ {1} ] Данные АЦП: '{2}'; Осциллограф: '{3}'"; }
+            // Uses three arguments: {2} for ADC data, as in the Russian version.
+            get { return "* Событие {0} [ {1} ] Данные АЦП: '{2}'"; }
         }
         public string Logging_Driver_Avary_Event
         {
