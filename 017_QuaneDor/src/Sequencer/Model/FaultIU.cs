@@ -1,5 +1,6 @@
 using QuaneDor.Sequencer.Core;
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace QuaneDor.Sequencer.Model
@@ -99,8 +100,8 @@ namespace QuaneDor.Sequencer.Model
                 {
                     XElement el = new XElement("FaultIU", new XAttribute("ChannelType", ChannelType.ToString()),
                                                           new XAttribute("Type", Type.ToString()),
-                                                          new XAttribute("Amp", Amp.ToString()),
-                                                          new XAttribute("Angle", Angle.ToString()));
+                                                          new XAttribute("Amp", Amp.ToString(CultureInfo.InvariantCulture)),
+                                                          new XAttribute("Angle", Angle.ToString(CultureInfo.InvariantCulture)));
                     return el;
                 }
                 catch (Exception ex)
@@ -133,9 +134,9 @@ namespace QuaneDor.Sequencer.Model
                 attr = el.Attribute("Type");
                 Type = attr != null && Int32.TryParse(attr.Value, out Tint) ? Tint : 0;
                 attr = el.Attribute("Amp");
-                Amp = attr != null && Double.TryParse(attr.Value, out Tdouble) ? Tdouble : 0;
+                Amp = attr != null && (Double.TryParse(attr.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out Tdouble) || Double.TryParse(attr.Value, out Tdouble)) ? Tdouble : 0;
                 attr = el.Attribute("Angle");
-                Angle = attr != null && Double.TryParse(attr.Value, out Tdouble) ? Tdouble : 0;
+                Angle = attr != null && (Double.TryParse(attr.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out Tdouble) || Double.TryParse(attr.Value, out Tdouble)) ? Tdouble : 0;
                 return true;
             }
             catch (Exception ex)
