@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -130,7 +131,7 @@ namespace QuaneDor.Sequencer.Model
         if (attr != null && int.TryParse(attr.Value, out nVal))
           NextBankIndexType = nVal;
         attr = el.Attribute("Delay");
-        if (attr != null && double.TryParse(attr.Value, out dVal))
+        if (attr != null && double.TryParse(attr.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dVal))
           Delay = dVal;
         // Time conditions ignore stored contacts on load, even though GetXElement always writes
         // them.
