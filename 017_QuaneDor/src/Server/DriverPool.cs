@@ -411,6 +411,14 @@ namespace QuaneDor.Server
                                     this.SendQuery(res);
                                 });
                                 break;
+                            case DriverCommandsEnum.ListOfOldSpecialDlls:
+                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                {
+                                    XElement res = new XElement("Results");
+                                    ListOfOldSpecialDllsCommandResive(xchild, res);
+                                    this.SendQuery(res);
+                                });
+                                break;
                             case DriverCommandsEnum.RunSpecialOldDll:
                                 ThreadPool.QueueUserWorkItem((object param0) =>
                                 {
@@ -1306,7 +1314,7 @@ namespace QuaneDor.Server
                 xroot.Add(new XElement("Result",
                         new XAttribute("Command", DriverCommandsEnum.ListOfOldSpecialDlls), //response command
                         new XAttribute("Result", "1"),
-                        new XText(res)));
+                        new XText(res ?? String.Empty)));
                 return;
             }
             xroot.Add(new XElement("Result",
@@ -1428,7 +1436,7 @@ namespace QuaneDor.Server
             xroot.Add(new XElement("Result",
                                     new XAttribute("Command", DriverCommandsEnum.GetRetomFirmwareVersion),
                                     new XAttribute("Result", "1"),
-                                    new XText(ret.ToString())));
+                                    new XText(ret != null ? ret.ToString() : String.Empty)));
         }
         
         public virtual string UpdateRetomFirmware()
