@@ -38,10 +38,10 @@ namespace QuaneDor.Special
 
             using (var rdr = XmlReader.Create(new StringReader(answerString)))
             {
-                // ReadStartElement steps past the root, so the loop below only sees its
+                // MoveToContent stops on the root, so the loop below only sees its
                 // descendants.
                 rdr.MoveToElement();
-                rdr.ReadStartElement();
+                rdr.MoveToContent();
                 while (rdr.Read())
                 {
                     switch (rdr.NodeType)
