@@ -60,6 +60,7 @@ namespace QuaneDor.Threading
                 _runningThread = new Thread(new ThreadStart(RunThread));
             if (_runningThread == null)
                 return false;
+            _stopedEvent.Reset();
             _runningThread.Start();
             return true;
         }
@@ -97,7 +98,7 @@ namespace QuaneDor.Threading
         }
         public virtual void StopProcess()
         {
-            if (!IsRunning || _runningThread == null)
+            if ((!IsRunning && !IsSuspended) || _runningThread == null)
                 return;
             lock (this)
                 _signal = SignalEnum.Stop;
@@ -114,6 +115,7 @@ namespace QuaneDor.Threading
             else
                 StopCommand.Invoke(this);
             IsRunning = false;
+            IsSuspended = false;
         }
         private void RunThread()
         {
@@ -142,6 +144,7 @@ namespace QuaneDor.Threading
             SignalEnum intSignal = SignalEnum.None;
             if (!_signalEvent.WaitOne(milleseconds))
                 intSignal = SignalEnum.TimeOut;
+            else
             lock (this)
             {
                 intSignal = _signal;
