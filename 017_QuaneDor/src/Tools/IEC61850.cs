@@ -14,7 +14,8 @@ namespace QuaneDor.Tools
     public static class IEC61850
     {
         /// <summary>
-        /// Created once, on the first call made with a null info, and kept for all later calls.
+        /// Created once, on the first call made with a null info or the first call that falls
+        /// back to it, and kept for all later calls.
         /// </summary>
         static ZRetEx.CZRetExDoc _zretex;
         public static void SV_GOOSE_61850_Window_Show(IInfo info)
@@ -42,7 +43,12 @@ namespace QuaneDor.Tools
                     }
                 }
             }
-            else _zretex.SV_GOOSE_61850_Window_Show();
+            if (_zretex == null)
+            {
+                _zretex = new ZRetEx.CZRetExDoc();
+                _zretex.CreateRetomDriver();
+            }
+            _zretex.SV_GOOSE_61850_Window_Show();
 
 
         }
