@@ -216,7 +216,10 @@ namespace RetFinderService
                                         status.OldIsAssociated = status.IsAssocciated;
                                         item.Server.IsSendResult = true;
                                         status.IsCompliteTest = false;
-                                        _retom_results[item.Retom.GUID] = status;
+                                        lock (_retom_results)
+                                        {
+                                            _retom_results[item.Retom.GUID] = status;
+                                        }
                                     }
                                 });
                             }
@@ -245,7 +248,10 @@ namespace RetFinderService
                                     status.OldRetomStatus = item.Retom.Communication.NET_RetomFindStatus;
                                     status.IsSendResult = true;
                                     item.Server.IsSendResult = true;
-                                    _retom_results[item.Retom.GUID] = status;
+                                    lock (_retom_results)
+                                    {
+                                        _retom_results[item.Retom.GUID] = status;
+                                    }
                                 }
                             });
                         }                    
@@ -272,7 +278,7 @@ namespace RetFinderService
             lock (_retom_ip_address_dictionary)
             {
                 var keys = _retom_ip_address_dictionary.Keys;
-                if (!keys.Any(x => x.RetomSN == e.RetomSN && x.RetomType == e.RetomType && e.ConnectType == ConnectTypeEnum.TcpIp))
+                if (e.ConnectType == ConnectTypeEnum.TcpIp && !keys.Any(x => x.RetomSN == e.RetomSN && x.RetomType == e.RetomType))
                 {
                     _retom_ip_address_dictionary.Add(new RETOM_GUID() { RetomSN = e.RetomSN, RetomType = e.RetomType }, e.RetomIP);
                 }
@@ -299,15 +305,15 @@ namespace RetFinderService
                             status.IsStatusChanged = true;
                             status.IsReciveQuery = true;
                         }
+                        // Association is true when the device's associated MAC equals the client
+                        // interface MAC, ignoring case. It is null for an empty or all-zero MAC and
+                        // false for any other MAC.
+                        bool? isAssocciated = false;
                         if (String.IsNullOrEmpty(e.AssociatedHW))
                         {
-                            continue;
+                            isAssocciated = null;
                         }
-                        // Association is true when the device's associated MAC equals the client
-                        // interface MAC, ignoring case. It is null for the all-zero MAC and false
-                        // for any other MAC.
-                        bool? isAssocciated = false;
-                        if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
+                        else if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
                         {
                             isAssocciated = true;
                         }
@@ -317,7 +323,7 @@ namespace RetFinderService
                         }
                         // While SetAssocciateFlag is set, only a positive match may overwrite the
                         // stored association; false and null replies leave it as it was.
-                        if (!status.SetAssocciateFlag)
+                        if (!String.IsNullOrEmpty(e.AssociatedHW) && !status.SetAssocciateFlag)
                         {
                             status.IsAssocciated = isAssocciated;
                             if (isAssocciated == true && item.Retom.Communication.IsAssociated != isAssocciated)
@@ -462,7 +468,11 @@ namespace RetFinderService
                         retom.RetomSN = e.RetomSN;
                         retom.Communication.ConnectionType = e.ConnectType;
                         bool? isAssocciated = false;
-                        if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
+                        if (String.IsNullOrEmpty(e.AssociatedHW))
+                        {
+                            isAssocciated = null;
+                        }
+                        else if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
                         {
                             isAssocciated = true;
                         }
@@ -527,13 +537,16 @@ namespace RetFinderService
                 {
                     item.Server.CheckAccessRetomState = RetomFindPoolServer.CheckAccessRetomStateEnum.Running;
                     ((Communication)item.Retom.Communication).NET_RetomFindStatus = RetomStatusEnum.StopSearch;
-                    if (_retom_results.Keys.Contains(item.Retom.GUID))
+                    lock (_retom_results)
                     {
-                        var s = _retom_results[item.Retom.GUID];
-                        s.IsReciveQuery = false;
-                        s.IsAssocciated = null;
-                        s.SetAssocciateFlag = false;
-                        _retom_results[item.Retom.GUID] = s;
+                        if (_retom_results.Keys.Contains(item.Retom.GUID))
+                        {
+                            var s = _retom_results[item.Retom.GUID];
+                            s.IsReciveQuery = false;
+                            s.IsAssocciated = null;
+                            s.SetAssocciateFlag = false;
+                            _retom_results[item.Retom.GUID] = s;
+                        }
                     }
                 }
                 // A USB device in the check list, or any search client, makes the round search the
