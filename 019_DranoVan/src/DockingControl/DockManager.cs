@@ -103,6 +103,7 @@ namespace DranoVan.DockingControl
 
       DockType = DockTypeEnum.Column;
       DockingWindowDrop += new EventHandler(RetDockingGrid_DockingWindowDrop);
+      DockingWindowDrag += new EventHandler(RetDockingGrid_DockingWindowDrag);
       DockingWindowDragMove += new DockingEventsHandler(RetDockingGrid_DockingWindowDragMove);
 
       this.AllowDrop = true;
@@ -695,7 +696,7 @@ namespace DranoVan.DockingControl
 
               var readsubtree = subreader.ReadSubtree();
               readsubtree.MoveToContent();
-              var newItem = RetXmlReader.Load(reader.ReadSubtree()) as Window;
+              var newItem = RetXmlReader.Load(readsubtree) as Window;
 
               if( newItem != null )
               {
