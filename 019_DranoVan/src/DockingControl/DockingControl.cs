@@ -255,6 +255,7 @@ namespace DranoVan.DockingControl
         {
 
             FrameworkElement dockTitle = (this.GetTemplateChild("DockTitleName") as FrameworkElement);
+            dockTitle.TouchEnter -= dockTitle_TouchEnter;
             dockTitle.TouchEnter += dockTitle_TouchEnter;
         }
         private void dockTitle_TouchEnter(object sender, TouchEventArgs e)
@@ -262,6 +263,7 @@ namespace DranoVan.DockingControl
             FrameworkElement dockTitle = (this.GetTemplateChild("DockTitleName") as FrameworkElement);
             // Drops any armed mouse-move handler, so one gesture does not report two drags.
             dockTitle.PreviewMouseMove -= dockTitle_PreviewMouseMove;
+            dockTitle.TouchEnter -= dockTitle_TouchEnter;
             if (this.ParentGrid != null)
                 this.ParentGrid.OnDockingWindowDrag(this);
         }
