@@ -43,7 +43,7 @@ namespace DranoVan.DockingControl
                     m_pType = value;
                     // tName reads from m_pType, so this assignment finds no change and raises
                     // nothing.
-                    tName  = value.AssemblyQualifiedName;
+                    tName  = value != null ? value.AssemblyQualifiedName : null;
                     RaisePropertyChanged("Type");
                 }
             }
