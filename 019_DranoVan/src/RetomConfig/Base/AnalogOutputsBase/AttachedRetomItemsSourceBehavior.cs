@@ -48,9 +48,9 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase {
             IEnumerable<IAnalogInfo> enumerable = e.NewValue as IEnumerable<IAnalogInfo>;
             if (enumerable == null) return;
             var keyValue = (IAnalogInfo)enumerable;
-            // Only the first control bound to a group is recorded.
-            if (keyValue != null && !_dictionary.Keys.Contains(keyValue)) {
-                _dictionary.Add(keyValue, itemsControl);
+            // Only the latest control bound to a group is recorded.
+            if (keyValue != null) {
+                _dictionary[keyValue] = itemsControl;
             }
 
 
