@@ -34,11 +34,6 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
         {
             _command = new RelayCommand((param) => DoCommand(param));
 
-            // Any change to the grouping mode on either side re-runs InitDataContext, so the
-            // enabled state follows the new mode.
-            RetomAnalogGroupingExtension.CurrentGroupChangedEvent += (s, e) => RetomAnalogGroupingExtension_CurrentGroupChangedEvent(e);
-            RetomAnalogGroupingExtension.VoltageGroupChangedEvent += (s, e) => RetomAnalogGroupingExtension_VoltageGroupChangedEvent(e);
-
             
         }
 
@@ -52,11 +47,26 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
             InitDataContext(base.AssociatedObject.DataContext);
         }
 
+        private void OnCurrentGroupChanged(object sender, RetomAnalogGroupingEventArg e)
+        {
+            RetomAnalogGroupingExtension_CurrentGroupChangedEvent(e);
+        }
+
+        private void OnVoltageGroupChanged(object sender, RetomAnalogGroupingEventArg e)
+        {
+            RetomAnalogGroupingExtension_VoltageGroupChangedEvent(e);
+        }
+
         protected override void OnAttached()
         {
             // ToggleButton flips IsChecked before it runs the command, so DoCommand sees the state
             // the click produced.
             base.AssociatedObject.Command = _command;
+
+            // Any change to the grouping mode on either side re-runs InitDataContext, so the
+            // enabled state follows the new mode.
+            RetomAnalogGroupingExtension.CurrentGroupChangedEvent += OnCurrentGroupChanged;
+            RetomAnalogGroupingExtension.VoltageGroupChangedEvent += OnVoltageGroupChanged;
             base.AssociatedObject.DataContextChanged += (sender, e) => { InitDataContext(e.NewValue); };
             InitDataContext(base.AssociatedObject.DataContext);
 
@@ -72,10 +82,18 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
         protected override void OnDetaching()
         {
             base.AssociatedObject.DataContextChanged -= (s,e)=>AssociatedObject_DataContextChanged(e);
+            RetomAnalogGroupingExtension.CurrentGroupChangedEvent -= OnCurrentGroupChanged;
+            RetomAnalogGroupingExtension.VoltageGroupChangedEvent -= OnVoltageGroupChanged;
         }
 
         private void InitDataContext(object value)
         {
+            if (_virtualAnalogChanel != null)
+            {
+                _virtualAnalogChanel.CollectionChanged -= _virtualAnalogChanel_CollectionChanged;
+                _virtualAnalogChanel.PropertyChanged -= _virtualAnalogChanel_PropertyChanged;
+            }
+
             // Item1 is the virtual group and Item2 the physical channel. Any other DataContext
             // clears both fields, which sends DoCommand down its fallback branch.
             if (value is Tuple<object, object>)
@@ -201,12 +219,8 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase
         {
             if (_virtualAnalogChanel != null && _retomAnalogChanel != null)
             {
-                // The checked state is synced only while this group is the channel's parent. After
-                // the channel moves to another group, this handler leaves the box as it was.
-                if (ReferenceEquals(_virtualAnalogChanel, _retomAnalogChanel.Parent))
-                {
-                    base.AssociatedObject.IsChecked = _virtualAnalogChanel.Contains(_retomAnalogChanel);
-                }
+                // The checked state follows whether this group still holds the channel.
+                base.AssociatedObject.IsChecked = _virtualAnalogChanel.Contains(_retomAnalogChanel);
 
                 // An empty group drops its source type, so the next channel of any type can join.
                 if (_virtualAnalogChanel.Count == 0)

@@ -44,6 +44,8 @@ namespace DranoVan.RetomConfig.Base.DigitalInput
 
         private void InitDataContext(object value)
         {
+            if (_virtualDiscreteInput != null)
+                _virtualDiscreteInput.CollectionChanged -= _virtualDiscreteInput_CollectionChanged;
             if (value is Tuple<object, object, object>)
             {
                 Tuple<object, object, object> repeater = (Tuple<object, object, object>)value;
