@@ -76,9 +76,8 @@ namespace DranoVan.RetomConfig.Base.DigitalInput
 
         void _virtualDiscreteInput_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Refreshes only while this virtual input is still the device input's parent, compared
-            // by reference here.
-            if (_virtualDiscreteInput != null && _retomDiscreteInput != null && _virtualDiscreteInput == _retomDiscreteInput.Parent)
+            // Refreshes from whether this virtual input still holds the device input.
+            if (_virtualDiscreteInput != null && _retomDiscreteInput != null)
             {
                 AssociatedObject.IsChecked = _virtualDiscreteInput.Contains(_retomDiscreteInput);
             }
