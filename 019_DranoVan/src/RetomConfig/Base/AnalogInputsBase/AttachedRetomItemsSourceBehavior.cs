@@ -53,10 +53,10 @@ namespace DranoVan.RetomConfig.Base.AnalogInputsBase {
             IEnumerable<IAnalogInfo> enumerable = e.NewValue as IEnumerable<IAnalogInfo>;
             if (enumerable == null) return;
             var keyValue = (IAnalogInfo)enumerable;
-            // Only the first control bound to a group is kept; binding the same group to a second
-            // control does not replace it.
-            if (keyValue != null && !_dictionary.Keys.Contains(keyValue)) {
-                _dictionary.Add(keyValue, itemsControl);
+            // Only the latest control bound to a group is kept; binding the same group to a second
+            // control replaces the first.
+            if (keyValue != null) {
+                _dictionary[keyValue] = itemsControl;
             }
             
 

@@ -26,8 +26,8 @@ namespace DranoVan.RetomConfig.Base.AnalogInputsBase {
 
         protected override void OnAttached() {
             this.AssociatedObject.Command = _command;
-            // The DataContext is read again on every change, but handlers attached on earlier
-            // contexts are never removed.
+            // The DataContext is read again on every change; handlers attached on the earlier
+            // context are removed first.
             this.AssociatedObject.DataContextChanged += (sender, e) => this.InitDataContext(e.NewValue);
             InitDataContext(this.AssociatedObject.DataContext);
 
@@ -35,6 +35,10 @@ namespace DranoVan.RetomConfig.Base.AnalogInputsBase {
         }
 
         private void InitDataContext(object value) {
+            if (_virtualAnalogChanel != null) {
+                _virtualAnalogChanel.CollectionChanged -= _virtualAnalogChanel_CollectionChanged;
+                _virtualAnalogChanel.PropertyChanged -= _virtualAnalogChanel_PropertyChanged;
+            }
             if (value is Tuple<Object, Object, Object>) {
                 var dataContext = (Tuple<Object, Object, object>)value;
                 _virtualAnalogChanel = dataContext.Item1 as AnalogInfo;
@@ -64,9 +68,8 @@ namespace DranoVan.RetomConfig.Base.AnalogInputsBase {
         }
 
         void _virtualAnalogChanel_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
-            // Only updated while this virtual channel is still the parent; if the channel moved to
-            // another virtual channel, the box keeps its last state.
-            if (_virtualAnalogChanel != null && _retomAnalogChanel != null && (object)_virtualAnalogChanel == (object)_retomAnalogChanel.Parent) {
+            // Refreshes from whether this virtual channel still holds the channel.
+            if (_virtualAnalogChanel != null && _retomAnalogChanel != null) {
                 this.AssociatedObject.IsChecked = _virtualAnalogChanel.Contains(_retomAnalogChanel);
             }
         }

@@ -44,6 +44,8 @@ namespace DranoVan.RetomConfig.Base.DigitalOutput
 
         private void InitDataContext(object value)
         {
+            if (_virtualDiscreteOutput != null)
+                _virtualDiscreteOutput.CollectionChanged -= _virtualDiscreteOutput_CollectionChanged;
             if (value is Tuple<object, object, object>)
             {
                 Tuple<object, object, object> repeater = (Tuple<object, object, object>)value;
@@ -74,9 +76,8 @@ namespace DranoVan.RetomConfig.Base.DigitalOutput
 
         void _virtualDiscreteOutput_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Refreshes only while this virtual output is still the device output's parent,
-            // compared by reference here.
-            if (_virtualDiscreteOutput != null && _retomDiscreteOutput != null && _virtualDiscreteOutput == _retomDiscreteOutput.Parent)
+            // Refreshes from whether this virtual output still holds the device output.
+            if (_virtualDiscreteOutput != null && _retomDiscreteOutput != null)
             {
                 AssociatedObject.IsChecked = _virtualDiscreteOutput.Contains(_retomDiscreteOutput);
             }
