@@ -182,6 +182,34 @@ namespace DiagramsOscilograms.Tests
         }
 
         [Fact]
+        public void RmsCurve_IsTheRootMeanSquareOfTheWindowEndingAtEachPoint()
+        {
+            var ramp = Enumerable.Range(0, 10).Select(i => new PointF(i, i)).ToList();
+            var rms = AlgorithmMethodes.CalcGraphikOfDeistvValues(ramp, 4, false, 1);
+            for (int i = 3; i < 10; i++)
+                Assert.Equal(Math.Sqrt(Enumerable.Range(i - 3, 4).Sum(k => k * k) / 4.0), rms[i].Y, 3);
+        }
+
+        [Fact]
+        public void DeletePoints_EndingOnAPointRemovesUpToIt()
+        {
+            LoadSv();
+            var points = osc.PotoksList[0].Signals[0].RealPoints;
+            osc.DelPointsByTime((points[5].X + points[6].X) / 2, points[10].X, 0, osc.PotoksList[0].Signals[0].signalname);
+            Assert.Equal(195, points.Count);
+            Assert.Equal(0.00025f * 11, points[6].X, 6);
+        }
+
+        [Fact]
+        public void SplitAllSignals_TwiceKeepsOneRegionPerSignal()
+        {
+            LoadSv();
+            osc.SplashSignalsChanged(true);
+            osc.SplashSignalsChanged(true);
+            Assert.Equal(8, osc.RegionsList.Count);
+        }
+
+        [Fact]
         public void MarkerAndZoom_AddMarkerAndNarrowTheView()
         {
             LoadSv();
