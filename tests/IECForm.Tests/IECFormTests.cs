@@ -245,6 +245,27 @@ public class IECFormTests : IDisposable
     }
 
     [Fact]
+    public void SendBanks_LeavesOutBankWithUnreadableTime()
+    {
+        var form = OpenForm();
+        string file = Path.Combine(dir, "banks.xml");
+        Func<string[], byte[]> send = times =>
+        {
+            new XElement("SVBanks", new XElement("Group", new XAttribute("Num", 0),
+                times.Select((t, i) => new XElement("Bank", new XAttribute("Num", i + 1), new XAttribute("Time", t),
+                    new XElement("Output", new XAttribute("Num", 0), new XAttribute("Ampl", "5"), new XAttribute("Phase", "0")))))).Save(file);
+            device.Rules.Remove(0x0A41);
+            form.SendBanks(file);
+            Pump(() => device.Rules.ContainsKey(0x0A41));
+            return device.Rules[0x0A41];
+        };
+        byte[] one = send(new[] { "2" });
+        // второй банк с нечитаемым временем пропускается целиком: пакет тот же, что с одним банком
+        Assert.Equal(one, send(new[] { "2", "x" }));
+        form.Close();
+    }
+
+    [Fact]
     public void StartStop_ShowsIncomingSvAndWritesLog()
     {
         var form = OpenForm();
