@@ -163,6 +163,33 @@ namespace RetFinderService.Tests
             }
         }
 
+        /// <summary>
+        /// A reply without an associated MAC: the search still lists the device and the access
+        /// check still marks it found
+        /// </summary>
+        [Fact]
+        public void DeviceWithoutAssociatedMacIsFound()
+        {
+            _fixture.Device.AssociatedMAC = "";
+            bool complite;
+            Assert.Contains(Search(out complite), x => x.RetomSN == 3001);
+            var retom = NewRetom();
+            Retom result = null;
+            var received = new ManualResetEvent(false);
+            Client.OnCheckAccessRetomResultCommandResive = x => { if (x.GUID == retom.GUID) { result = x; received.Set(); } };
+            try
+            {
+                Assert.True(Client.StartCheckAccessRetom(retom));
+                Assert.True(received.WaitOne(15000));
+                Assert.Equal(RetomStatusEnum.Querying, result.Communication.NET_RetomFindStatus);
+            }
+            finally
+            {
+                Client.StopCheckAccessRetom(retom);
+                Client.OnCheckAccessRetomResultCommandResive = null;
+            }
+        }
+
         [Fact]
         public void PingReportsDeviceReachable()
         {
