@@ -104,6 +104,33 @@ namespace Ret_Library.Tests
             Assert.Equal(ok ? 49.0 : 49.3, result.Items.Values.Single().Measurment, 6);
         }
 
+        class FailingOperateTest : FoperateTest
+        {
+            public override void Execute(IDriver driver, object data, System.Action<object> onDataReady)
+            {
+                throw new System.InvalidOperationException();
+            }
+        }
+
+        [Fact]
+        public void ARunWhoseTestStepThrowsStillFinishes()
+        {
+            var defend = new DefendF();
+            defend.GenerateDefault();
+            var test = new FailingOperateTest();
+            defend.Tests.Add(test);
+            using (var driver = new RetomDriver(new Retom { Type = RetomTypeEnum.Retom62 }))
+            {
+                driver.Connect(new RetomDriver.sRetomAddress { IPAddress = "127.0.0.1", TypeRetom = 62, TypeConnect = 2 });
+                driver.PowerOn();
+                var finished = new ManualResetEventSlim();
+                var evaluator = new TestEvaluator(driver, new ITestContainer[] { test });
+                evaluator.Finish += (s, e) => finished.Set();
+                evaluator.Start();
+                Assert.True(finished.Wait(10000));
+            }
+        }
+
         [Fact]
         public void EveryTestOfADefendBuildsItsRequest()
         {
