@@ -58,7 +58,7 @@ namespace Ralvevel.Library.Z.Tests
             base.FillAnalog();
             // Zoperate is read from the zone form. The offset result is divided by it, so a zero
             // value here would make the percentage infinite or NaN.
-            this.Parameters.AddNumericUnit(LibraryFactory.Z.Operate(), this.RatingI, this.TransformerI, derivedFormula: "Z.Get_Param({[@]Settings.ZoneForm},'Z')");
+            this.Parameters.AddNumericUnit(LibraryFactory.Z.Operate(), this.RatingZ, this.TransformerZ, derivedFormula: "Z.Get_Param({[@]Settings.ZoneForm},'Z')");
             this._Ikz = this.Parameters.AddNumericUnit(LibraryFactory.I.SC(), this.RatingI, this.TransformerI, null, "{[@]Parameters.ISC}");
             // The line angle is derived from the zone form's 'Ang' parameter and is exported as
             // @LineAngle.
