@@ -67,5 +67,19 @@ namespace Ret_LibraryZ.Tests
             // A line that misses the circle gives nothing.
             Assert.Empty(XrioFiguresManipulator.Intersections.RoundWithLine(5, 0, 5, 1, 0, -6));
         }
+
+        [Fact]
+        public void ArcTrimAnglesAreThePhasesOfTheCrossingsAboutTheArcCentre()
+        {
+            // The same circle and line: the crossings lie straight below and above the centre.
+            var phases = XrioFiguresManipulator.Intersections.RoundWithLine(5, 0, 5, 1, 0, 0).Select(x => x.Item2).OrderBy(x => x).ToList();
+            Assert.Equal(-System.Math.PI / 2, phases[0], 6);
+            Assert.Equal(System.Math.PI / 2, phases[1], 6);
+            // Two circles of radius 5 centred at (0, 0) and (6, 0) cross at (3, -4) and (3, 4).
+            var angles = XrioFiguresManipulator.Intersections.ArcWithArc(5, 0, 0, 5, 6, 0).OrderBy(x => x).ToList();
+            Assert.Equal(2, angles.Count);
+            Assert.Equal(-System.Math.Atan2(4, 3), angles[0], 6);
+            Assert.Equal(System.Math.Atan2(4, 3), angles[1], 6);
+        }
     }
 }
