@@ -589,12 +589,27 @@ namespace QuaneDor.Info
                         }
                     }
                     break;
+                case "TriggerCount":
+                    TriggerCount = reader.ReadElementContentAsInt();
+                    break;
+                case "Value":
+                    {
+                        // The field is set directly, so loading neither counts a trigger nor
+                        // recomputes the combined channel.
+                        bool value = reader.ReadElementContentAsBoolean();
+                        if (m_bValue != value)
+                        {
+                            m_bValue = value;
+                            RaisePropertyChanged("Value");
+                        }
+                    }
+                    break;
                 case "Trigger":
                     // An unknown or empty text leaves trigger at its default, so bad data resets
                     // the field rather than failing.
                     DigitalOutputTriggerEnum trigger = DigitalOutputTriggerEnum.None;
                     // Fields are assigned directly, bypassing the setters. Loading therefore does
-                    // not copy values to the parent or touch Value or TriggerCount.
+                    // not copy values to the parent.
                     Enum.TryParse(reader.ReadElementContentAsString(), out trigger);
                     if (m_eTriger != trigger)
                     {
@@ -669,8 +684,7 @@ namespace QuaneDor.Info
 
                     break;
                 default:
-                    // Names not listed here, such as Value and TriggerCount, go to the base
-                    // parser.
+                    // Names not listed here go to the base parser.
                     base.ParseXmlElement(reader);
                     break;
 
