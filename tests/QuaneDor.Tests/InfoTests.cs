@@ -62,6 +62,39 @@ namespace QuaneDor.Tests
             Assert.Equal(1.5, ia.Magnitude.Value);
         }
 
+        [Fact]
+        public void LoadedChannelListedInItsOscillator()
+        {
+            var info = NewInfo(RetomTypeEnum.Retom62, 2347);
+
+            var loaded = new Info.Info();
+            loaded.FromXElementWithValue(info.XSerialize());
+
+            var ia = loaded.WorkingRetoms[0].RetomAnalogOutputChanels[0];
+            Assert.NotNull(ia.SystemOscillator);
+            Assert.Contains(ia, ia.SystemOscillator.RetomChanelsList);
+        }
+
+        [Fact]
+        public void DigitalStateSaveLoadRoundTrip()
+        {
+            var info = NewInfo(RetomTypeEnum.Retom62, 2346);
+            var retom = info.WorkingRetoms[0];
+            // switching on counts one trigger
+            retom.RetomDigitalInputs[0].Value = true;
+            retom.RetomDigitalOutputs[0].Value = true;
+
+            var loaded = new Info.Info();
+            loaded.FromXElementWithValue(info.XSerialize());
+
+            var input = loaded.WorkingRetoms[0].RetomDigitalInputs[0];
+            Assert.True(input.Value);
+            Assert.Equal(1, input.TriggerCount);
+            var output = loaded.WorkingRetoms[0].RetomDigitalOutputs[0];
+            Assert.True(output.Value);
+            Assert.Equal(1, output.TriggerCount);
+        }
+
         [Theory]
         [InlineData(RetomTypeEnum.Retom51, 2999, 3000)]
         [InlineData(RetomTypeEnum.Retom52, 3000, 2999)]
