@@ -139,13 +139,7 @@ namespace RetAuxDC.ViewModel {
                             //По всем ретомам нужно установить значения
                             foreach (IAnalogInfo item in i) {
                                 Retom parentRetom = item.ParentRetom;
-                                if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
-                                    _retomInfo.Client.SetRetomConfig(
-                                        new XElement("RetomInfo",
-                                            new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                                            new XAttribute("WithValue", true.ToString()),
-                                            new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
-                                }
+                                SendAuxDCChanelsToClient();
 
                                 // The hardware is set only for an enabled channel; a disabled one
                                 // is left to the server message above.
@@ -157,13 +151,7 @@ namespace RetAuxDC.ViewModel {
                         else {
                             Retom parentRetom = i.ParentRetom;
 
-                            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
-                                _retomInfo.Client.SetRetomConfig(
-                                    new XElement("RetomInfo",
-                                        new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                                        new XAttribute("WithValue", true.ToString()),
-                                        new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
-                            }
+                            SendAuxDCChanelsToClient();
 
                             if (i.IsEnabled.GetValueOrDefault() && parentRetom.Driver.IsConnected) {
                                 parentRetom.Driver.SetAuxDCSettings(i.IsEnabled.GetValueOrDefault(), i.Magnitude.Value);
@@ -171,6 +159,19 @@ namespace RetAuxDC.ViewModel {
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Sends the aux DC channels to the server when the client is there and connected.
+        /// </summary>
+        private void SendAuxDCChanelsToClient() {
+            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
+                _retomInfo.Client.SetRetomConfig(
+                    new XElement("RetomInfo",
+                        new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
+                        new XAttribute("WithValue", true.ToString()),
+                        new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
             }
         }
 
@@ -188,15 +189,7 @@ namespace RetAuxDC.ViewModel {
                         item.IsEnabled = true;
                     }
 
-                    // As on the event and command paths, this checks that Client is
-                    // non-null and connected.
-                    if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
-                        _retomInfo.Client.SetRetomConfig(
-                            new XElement("RetomInfo",
-                                new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                                new XAttribute("WithValue", true.ToString()),
-                                new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
-                    }
+                    SendAuxDCChanelsToClient();
 
                     _retomInfo.RetomCommands.SendAuxDCSettingsCommand();
                 }
@@ -216,13 +209,7 @@ namespace RetAuxDC.ViewModel {
                 item.IsEnabled = false;
             }
 
-            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
-                _retomInfo.Client.SetRetomConfig(
-                    new XElement("RetomInfo",
-                        new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                        new XAttribute("WithValue", true.ToString()),
-                        new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
-            }
+            SendAuxDCChanelsToClient();
 
             _retomInfo.RetomCommands.SendAuxDCSettingsCommand();
 
@@ -306,13 +293,7 @@ namespace RetAuxDC.ViewModel {
                 return;
             }
 
-            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected) {
-                _retomInfo.Client.SetRetomConfig(
-                    new XElement("RetomInfo",
-                        new XAttribute("InfoChangeType", InfoChangeEventEnum.Settings.ToString()),
-                        new XAttribute("WithValue", true.ToString()),
-                        new XElement("AuxDCChanels", _retomInfo.VirtualAuxDCChanels.Where(ichanel => ichanel != null).Select(ichanel => ichanel.Serialize()))));
-            }
+            SendAuxDCChanelsToClient();
 
             // SetAuxDCSettings is only called to apply an enabled channel; Magnitude.Value throws
             // if the magnitude has no value.
