@@ -38,39 +38,26 @@ namespace QuaneDor.Info.Base
         /// </summary>
         public virtual void ReadXml(XmlReader reader)
         {
+            MinValue = ReadValue(reader, "MinValue", MinValue);
+            MaxValue = ReadValue(reader, "MaxValue", MaxValue);
+            StepValue = ReadValue(reader, "StepValue", StepValue);
+        }
+
+        /// <summary>
+        /// Reads one element's value, or gives back the value held when the element is empty.
+        /// </summary>
+        private static double ReadValue(XmlReader reader, string name, double value)
+        {
             reader.MoveToContent();
-            if (!reader.IsEmptyElement)
+            bool isEmpty = reader.IsEmptyElement;
+            reader.ReadStartElement(name);
+            if (isEmpty)
             {
-                reader.ReadStartElement("MinValue");
-                MinValue = reader.ReadContentAsDouble();
-                reader.ReadEndElement();
+                return value;
             }
-            else
-            {
-                reader.ReadStartElement("MinValue");
-            }
-            reader.MoveToContent();
-            if (!reader.IsEmptyElement)
-            {
-                reader.ReadStartElement("MaxValue");
-                MaxValue = reader.ReadContentAsDouble();
-                reader.ReadEndElement();
-            }
-            else
-            {
-                reader.ReadStartElement("MaxValue");
-            }
-            reader.MoveToContent();
-            if (!reader.IsEmptyElement)
-            {
-                reader.ReadStartElement("StepValue");
-                StepValue = reader.ReadContentAsDouble();
-                reader.ReadEndElement();
-            }
-            else
-            {
-                reader.ReadStartElement("StepValue");
-            }
+            value = reader.ReadContentAsDouble();
+            reader.ReadEndElement();
+            return value;
         }
 
         /// <summary>
