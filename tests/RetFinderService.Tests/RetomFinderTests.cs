@@ -76,6 +76,26 @@ namespace RetFinderService.Tests
             return retom;
         }
 
+        /// <summary>Runs the access check of a new device entry and gives back its result.</summary>
+        private Retom CheckAccess()
+        {
+            var retom = NewRetom();
+            Retom result = null;
+            var received = new ManualResetEvent(false);
+            Client.OnCheckAccessRetomResultCommandResive = x => { if (x.GUID == retom.GUID) { result = x; received.Set(); } };
+            try
+            {
+                Assert.True(Client.StartCheckAccessRetom(retom));
+                Assert.True(received.WaitOne(15000));
+                return result;
+            }
+            finally
+            {
+                Client.StopCheckAccessRetom(retom);
+                Client.OnCheckAccessRetomResultCommandResive = null;
+            }
+        }
+
         /// <summary>
         /// One search request: the devices found and whether SearchComplite came within 15 s
         /// </summary>
@@ -145,22 +165,9 @@ namespace RetFinderService.Tests
         public void CheckAccessReportsDeviceAssociation(bool? associated)
         {
             _fixture.Device.AssociatedMAC = associated == true ? ClientMAC() : "00:00:00:00:00:00";
-            var retom = NewRetom();
-            Retom result = null;
-            var received = new ManualResetEvent(false);
-            Client.OnCheckAccessRetomResultCommandResive = x => { if (x.GUID == retom.GUID) { result = x; received.Set(); } };
-            try
-            {
-                Assert.True(Client.StartCheckAccessRetom(retom));
-                Assert.True(received.WaitOne(15000));
-                Assert.Equal(associated, result.Communication.IsAssociated);
-                Assert.Equal(RetomStatusEnum.Querying, result.Communication.NET_RetomFindStatus);
-            }
-            finally
-            {
-                Client.StopCheckAccessRetom(retom);
-                Client.OnCheckAccessRetomResultCommandResive = null;
-            }
+            var result = CheckAccess();
+            Assert.Equal(associated, result.Communication.IsAssociated);
+            Assert.Equal(RetomStatusEnum.Querying, result.Communication.NET_RetomFindStatus);
         }
 
         /// <summary>
@@ -173,21 +180,8 @@ namespace RetFinderService.Tests
             _fixture.Device.AssociatedMAC = "";
             bool complite;
             Assert.Contains(Search(out complite), x => x.RetomSN == 3001);
-            var retom = NewRetom();
-            Retom result = null;
-            var received = new ManualResetEvent(false);
-            Client.OnCheckAccessRetomResultCommandResive = x => { if (x.GUID == retom.GUID) { result = x; received.Set(); } };
-            try
-            {
-                Assert.True(Client.StartCheckAccessRetom(retom));
-                Assert.True(received.WaitOne(15000));
-                Assert.Equal(RetomStatusEnum.Querying, result.Communication.NET_RetomFindStatus);
-            }
-            finally
-            {
-                Client.StopCheckAccessRetom(retom);
-                Client.OnCheckAccessRetomResultCommandResive = null;
-            }
+            var result = CheckAccess();
+            Assert.Equal(RetomStatusEnum.Querying, result.Communication.NET_RetomFindStatus);
         }
 
         [Fact]

@@ -87,6 +87,17 @@ namespace Ret_Library.Tests
             ((NumericUnit)defend.Settings["Foperate"]).Data = 49.0;
             var test = new FoperateTest();
             defend.Tests.Add(test);
+            RunOnStandIn(test);
+
+            var result = (ResultMultiNumeric)test.Results.GetChild<ResultMultiNumericUnit>("Result").ValueOut.Data;
+            Assert.Equal(ok ? ResultState.OK : ResultState.NotOK, result.ResultState);
+            // the first step of the ramp 49.5 -> 48.5 at or past the relay's operate value
+            Assert.Equal(ok ? 49.0 : 49.3, result.Items.Values.Single().Measurment, 6);
+        }
+
+        /// <summary>Runs the test on the ZRetEx stand-in and waits for the run to finish.</summary>
+        static void RunOnStandIn(ITestContainer test)
+        {
             using (var driver = new RetomDriver(new Retom { Type = RetomTypeEnum.Retom62 }))
             {
                 driver.Connect(new RetomDriver.sRetomAddress { IPAddress = "127.0.0.1", TypeRetom = 62, TypeConnect = 2 });
@@ -97,11 +108,6 @@ namespace Ret_Library.Tests
                 evaluator.Start();
                 Assert.True(finished.Wait(10000));
             }
-
-            var result = (ResultMultiNumeric)test.Results.GetChild<ResultMultiNumericUnit>("Result").ValueOut.Data;
-            Assert.Equal(ok ? ResultState.OK : ResultState.NotOK, result.ResultState);
-            // the first step of the ramp 49.5 -> 48.5 at or past the relay's operate value
-            Assert.Equal(ok ? 49.0 : 49.3, result.Items.Values.Single().Measurment, 6);
         }
 
         class FailingOperateTest : FoperateTest
@@ -119,16 +125,7 @@ namespace Ret_Library.Tests
             defend.GenerateDefault();
             var test = new FailingOperateTest();
             defend.Tests.Add(test);
-            using (var driver = new RetomDriver(new Retom { Type = RetomTypeEnum.Retom62 }))
-            {
-                driver.Connect(new RetomDriver.sRetomAddress { IPAddress = "127.0.0.1", TypeRetom = 62, TypeConnect = 2 });
-                driver.PowerOn();
-                var finished = new ManualResetEventSlim();
-                var evaluator = new TestEvaluator(driver, new ITestContainer[] { test });
-                evaluator.Finish += (s, e) => finished.Set();
-                evaluator.Start();
-                Assert.True(finished.Wait(10000));
-            }
+            RunOnStandIn(test);
         }
 
         [Fact]
