@@ -1325,23 +1325,10 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         {
             // A node without its own DerivedParentType inherits the derived parent of the nearest
             // ancestor that has a type set.
-            Node derivedParent = null;
-            if (this._DerivedParentType == EmptyNodeType)
-            {
-                Node derivedParentSource = GetDerivedParentSource();
-                if (derivedParentSource == null)
-                {
-                    derivedParent = null;
-                }
-                else
-                {
-                    derivedParent = derivedParentSource._DerivedParent;
-                }
-            }
             // For a node with its own type, null is passed down.
             // OnHierarchicalDerivedParentCurrentChanged then resolves that type and replaces the
             // value for the subtree.
-            this.OnHierarchicalParametersChangedImpl(null, this._DerivedParentType == EmptyNodeType ? derivedParent : null, @partial);
+            this.OnHierarchicalParametersChangedImpl(null, this._DerivedParentType == EmptyNodeType ? this.GetDerivedParentSourceParent() : null, @partial);
         }
 
         /// <summary>
