@@ -455,8 +455,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         public ImpendanceItem(IEnumerable<IAnalogChanel> chanels)
             : this()
         {
-            _chanels = chanels;
-            SetAnalogCanels(chanels);
+            SetChanels(chanels);
         }
 
         /// <summary>

@@ -132,8 +132,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         public PowerItem(IEnumerable<IAnalogChanel> chanels)
             : this()
         {
-            _chanels = chanels;
-            SetAnalogCanels(chanels);
+            SetChanels(chanels);
         }
 
         /// <summary>
