@@ -272,6 +272,23 @@ namespace RetFinderService
             }
         }
 
+        /// <summary>
+        /// Association is true when the device's associated MAC equals the client interface MAC,
+        /// ignoring case. It is null for an empty or all-zero MAC and false for any other MAC.
+        /// </summary>
+        private static bool? GetAssocciated(RetomFindEventArg e)
+        {
+            if (String.IsNullOrEmpty(e.AssociatedHW))
+            {
+                return null;
+            }
+            if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
+            {
+                return true;
+            }
+            return e.AssociatedHW.Equals("00:00:00:00:00:00") ? (bool?)null : false;
+        }
+
         private void RetomFind_RetomFindEvent(object sender, RetomFindEventArg e)
         {
             bool isSameSubNet = _last_retom_ip_address_dictionary.Values.Where(x => x != null && x.Equals(e.RetomIP)).Count() > 1;
@@ -305,22 +322,7 @@ namespace RetFinderService
                             status.IsStatusChanged = true;
                             status.IsReciveQuery = true;
                         }
-                        // Association is true when the device's associated MAC equals the client
-                        // interface MAC, ignoring case. It is null for an empty or all-zero MAC and
-                        // false for any other MAC.
-                        bool? isAssocciated = false;
-                        if (String.IsNullOrEmpty(e.AssociatedHW))
-                        {
-                            isAssocciated = null;
-                        }
-                        else if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
-                        {
-                            isAssocciated = true;
-                        }
-                        else if (e.AssociatedHW.Equals("00:00:00:00:00:00"))
-                        {
-                            isAssocciated = null;
-                        }
+                        bool? isAssocciated = GetAssocciated(e);
                         // While SetAssocciateFlag is set, only a positive match may overwrite the
                         // stored association; false and null replies leave it as it was.
                         if (!String.IsNullOrEmpty(e.AssociatedHW) && !status.SetAssocciateFlag)
@@ -467,19 +469,7 @@ namespace RetFinderService
                         retom.Type = e.RetomType;
                         retom.RetomSN = e.RetomSN;
                         retom.Communication.ConnectionType = e.ConnectType;
-                        bool? isAssocciated = false;
-                        if (String.IsNullOrEmpty(e.AssociatedHW))
-                        {
-                            isAssocciated = null;
-                        }
-                        else if (e.AssociatedHW.ToLower().Equals(e.ClientInterfaceHW.ToLower()))
-                        {
-                            isAssocciated = true;
-                        }
-                        else if (e.AssociatedHW.Equals("00:00:00:00:00:00"))
-                        {
-                            isAssocciated = null;
-                        }
+                        bool? isAssocciated = GetAssocciated(e);
                         retom.Communication.ConnectionType = e.ConnectType;
                         retom.Communication.NET_IPAddress = e.RetomIP;
                         retom.Communication.NET_Netmask = e.RetomNetMask;
