@@ -110,8 +110,7 @@ namespace DiagramsOscilograms
                         (int)(dataGridView1[2, r].Style.BackColor.R * 0.9),
                         (int)(dataGridView1[2, r].Style.BackColor.G * 0.9),
                         (int)(dataGridView1[2, r].Style.BackColor.B * 0.9));
-                    // The hidden column keeps PotokId, which is read back on save to find the
-                    // signal's stream.
+                    // The hidden column keeps PotokId.
                     dataGridView1[4, r].Value = StructOb.SignalsSeriesList[i].PotokId;
                 }
             }
@@ -138,37 +137,13 @@ namespace DiagramsOscilograms
 
         private void SetComplete(object sender, EventArgs e)
         {
-            Dictionary<int, int> SSL = new Dictionary<int, int>();
-
-            // SSL maps each PotokId to the list index of its first signal. Later signals with the
-            // same id are not added.
-            for (int i = 0; i < gfmf.GZ.StructOb.SignalsSeriesList.Count; i++)
-            {
-                bool contains = false;
-                for (int k = 0; k < SSL.Count; k++)
-                {
-                    if (SSL.ContainsKey(gfmf.GZ.StructOb.SignalsSeriesList[i].PotokId))
-                    {
-                       contains = true;
-                    }
-                }
-                if (SSL.Count == 0 || !contains)
-                {                    
-                    SSL.Add(gfmf.GZ.StructOb.SignalsSeriesList[i].PotokId, i);
-                }
-            }
-
-
-
-
             for (int i = 0; i < dataGridView1.RowCount; i++)
             {
-                // If a row has an unknown id, a null cell or an index outside the list, the
-                // exception ends that row. Fields already assigned stay written, and the other
-                // rows are still saved.
+                // Each row's Tag is the index of its signal in the list. If a row has no Tag or a
+                // null cell, the exception ends that row. Fields already assigned stay written,
+                // and the other rows are still saved.
                 try
                 {
-                    int k = SSL[Convert.ToInt16(dataGridView1[4, i].Value.ToString())];
                     int n = (int)dataGridView1.Rows[i].Tag;
                     gfmf.GZ.StructOb.SignalsSeriesList[n].name = dataGridView1[0, i].Value.ToString();
                     gfmf.GZ.StructOb.SignalsSeriesList[n].IUtype = dataGridView1[1, i].Value.ToString();
