@@ -177,10 +177,9 @@ namespace DiagramsOscilograms
 					seriesIndex--;
 				}
 			}
-			List<bool> unmatched = matched.ToList();
-			for (int signalIndex = 0; signalIndex < unmatched.Count; signalIndex++)
+			for (int signalIndex = 0; signalIndex < matched.Count; signalIndex++)
 			{
-				if (!unmatched[signalIndex])
+				if (!matched[signalIndex])
 				{
 					GZ.StructOb.SignalsSeriesList.Add(SignalsList[signalIndex]);
 				}

@@ -360,12 +360,14 @@ namespace DiagramsOscilograms
             ContsClass.BinaryTxtTransform(ref CList, gd, ByteMas);
 
             string thisCurType = "1";
+            // Only the file name is tested, not the folders above it.
+            string shortName = System.IO.Path.GetFileName(FileName).ToLower();
             // "in" is tested before "out", so a file name containing both counts as inputs. A name
             // with neither defaults to "1" (outputs).
-            if (System.IO.Path.GetFileName(FileName).ToLower().Contains("in"))
+            if (shortName.Contains("in"))
                 thisCurType = "0";
             else
-            if (System.IO.Path.GetFileName(FileName).ToLower().Contains("out"))
+            if (shortName.Contains("out"))
                 thisCurType = "1";
 
             for (int j = 0; j < CList.Count; j++)
@@ -381,7 +383,7 @@ namespace DiagramsOscilograms
                 else
                     CList[j].CurType = thisCurType + "virtual";
             }
-            if (System.IO.Path.GetFileName(FileName).ToLower().Contains("in"))
+            if (shortName.Contains("in"))
             {
                 // For an input file with exactly 66 contacts, the last two are moved to the front.
                 // InsertRange shifts the originals to 66 and 67, which RemoveRange then drops.
