@@ -31,7 +31,8 @@ namespace DranoVan.RetomConfig.Converters.AnalogOutputsConverters
                 children
                 .Select(x => x.ParentRetom)
                 .Where(x => history.Add(x.GUID))
-                .Select(x => new Tuple<Retom, IList<IAnalogInfo>>(x, children.Where(p => p.ParentRetom.GUID.Equals(x.GUID)).ToList()));
+                .Select(x => new Tuple<Retom, IList<IAnalogInfo>>(x, children.Where(p => p.ParentRetom.GUID.Equals(x.GUID)).ToList()))
+                .ToList();
 
             return result;
         }
