@@ -40,9 +40,9 @@ namespace DranoVan.RetomConfig.Converters
             var index = 0;
             foreach (var item in listValue)
             {
-                // Object == compares references. Boxed numbers never match, and equal but distinct
-                // strings do not match either.
-                if (item==values[1])
+                // Object.Equals compares values, so boxed numbers and equal but distinct
+                // strings match as well.
+                if (Equals(item, values[1]))
                 {
                     return index;
                 }
