@@ -87,8 +87,8 @@ namespace DranoVan.RetomConfig.ViewModel
 
         void IsGroupBinaryInputsChange()
         {
-            // Nothing to group or reset without at least one working device.
-            if (_retominfomodel.WorkingRetoms.Count < 1)
+            // Nothing to group or reset without an info model or at least one working device.
+            if (_retominfomodel == null || _retominfomodel.WorkingRetoms.Count < 1)
                 return;
             QuaneDor.Info.Retom _master = null;
             // The master device is used only when master-slave sync is on and a master is set;
