@@ -77,8 +77,8 @@ namespace DranoVan.RetomConfig.ViewModel
                             else
                                 _isSwitchONCheckedCommand = true;
                         }
-                        // An unmatched parameter or a missing parent device returns before the
-                        // flag is cleared, which keeps later switch requests blocked.
+                        // An unmatched parameter or a missing parent device clears the flag
+                        // before returning, so later switch requests are not blocked.
                         this.DoSwitchONCheckedCommand(param);
                     }, param =>
                     {
@@ -92,12 +92,18 @@ namespace DranoVan.RetomConfig.ViewModel
         {
             var _parameter = parameter as AnalogOutputInfo;
             if (_parameter == null)
+            {
+                _isSwitchONCheckedCommand = false;
                 return;
+            }
             #region Действия не контролируемые на уровне Model
 
             var _parentRetom = _parameter.ParentRetom;
             if (_parentRetom == null)
+            {
+                _isSwitchONCheckedCommand = false;
                 return;
+            }
             #endregion Действия не контролируемые на уровне Model
             ChangeRetomAuxSettings(_parentRetom);
         }
