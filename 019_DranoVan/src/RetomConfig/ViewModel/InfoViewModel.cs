@@ -28,6 +28,12 @@ namespace DranoVan.RetomConfig.ViewModel
 					// this class sets the flag back to false.
 					IsChanged = true;
 					RaisePropertyChanged("Model");
+					RaisePropertyChanged("VirtualAnalogOutputChanels");
+					RaisePropertyChanged("VirtualAnalogInputChanels");
+					RaisePropertyChanged("VirtualDigitalInputs");
+					RaisePropertyChanged("VirtualDigitalOutputs");
+					RaisePropertyChanged("VirtualAuxDCChanels");
+					RaisePropertyChanged("WorkingRetoms");
 				}
 			}
 		}
