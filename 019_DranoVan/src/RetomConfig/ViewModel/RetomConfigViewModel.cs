@@ -84,6 +84,7 @@ namespace DranoVan.RetomConfig.ViewModel
             _copuOfInfoModel.InfoChangeEvent += (sender, e) =>
             {
                 if (ValueAttribute.LoadValue) return;
+                _infoChangeEventEnum |= e.InfoChangeType;
                 Invoke(() => { IsInfoChanged = true; });
             };
         }
@@ -375,22 +376,42 @@ namespace DranoVan.RetomConfig.ViewModel
             // The file may have been removed after it was picked in the dialog.
             if (!File.Exists(_filePath)) return;
 
-            XDocument doc = XDocument.Load(_filePath);
+            XDocument doc;
+            try
+            {
+                doc = XDocument.Load(_filePath);
+            }
+            catch (Exception ex)
+            {
+                Logging.LogWriteLine(ex.Message, Logging.LogLevelEnum.Error);
+                return;
+            }
             // Matches a RetomsSettings element directly under the root, whatever the root is
             // named.
             XElement settings = doc.XPathSelectElement("/*/RetomsSettings");
 
             if (settings == null) return;
 
-            // These flags tell the change handlers that the events come from loading, so the copy
-            // is not marked dirty.
+            // These flags tell the change handlers that the events come from loading; the copy is
+            // marked dirty once, after the load succeeds.
             ValueAttribute.LoadValue = true;
             IsLoadData = true;
-            // Only the first child node is read; Save writes the serialized model there as the
-            // only child.
-            _copuOfInfoModel.FromXElement(settings.FirstNode as XElement);
-            IsLoadData = false;
-            ValueAttribute.LoadValue = false;
+            try
+            {
+                // Only the first child node is read; Save writes the serialized model there as the
+                // only child.
+                _copuOfInfoModel.FromXElement(settings.FirstNode as XElement);
+                IsInfoChanged = true;
+            }
+            catch (Exception ex)
+            {
+                Logging.LogWriteLine(ex.Message, Logging.LogLevelEnum.Error);
+            }
+            finally
+            {
+                IsLoadData = false;
+                ValueAttribute.LoadValue = false;
+            }
             // The copy is the same object, refilled in place, so the setter would not raise this
             // change.
             RaisePropertyChanged("CopyOfInfoModel"); 
@@ -449,7 +470,15 @@ namespace DranoVan.RetomConfig.ViewModel
             }
             else
             {
-                doc = XDocument.Load(_filePath);
+                try
+                {
+                    doc = XDocument.Load(_filePath);
+                }
+                catch (Exception ex)
+                {
+                    Logging.LogWriteLine(ex.Message, Logging.LogLevelEnum.Error);
+                    return;
+                }
             }
 
             XElement settings = doc.XPathSelectElement("/*/RetomsSettings");
@@ -565,6 +594,7 @@ namespace DranoVan.RetomConfig.ViewModel
                 }
                 // This path leaves the dialog open.
                 _isInfoChanged = false;
+                _infoChangeEventEnum = 0;
             }
             else if (_retomInfo.IsRunning || IsReadOnly)
             {
@@ -683,13 +713,24 @@ namespace DranoVan.RetomConfig.ViewModel
 
                         if (_isInfoChanged && !IsReadOnly && !_retomInfo.IsRunning)
                         {
-                            // Applies the copy to the live model. This branch does not send
-                            // anything through the client.
+                            // Applies the copy to the live model and sends the live configuration
+                            // when a client is connected.
                             XElement xmlConfig = this._copuOfInfoModel.XSerialize();
                             xmlConfig.Add(new XAttribute("InfoChangeType", _infoChangeEventEnum));
                             _retomInfo.FromXElementWithValue(xmlConfig);
                             if (Parent != null)
                                 Parent.XMLConfig = xmlConfig;
+                            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected)
+                            {
+                                try
+                                {
+                                    _retomInfo.Client.SetRetomConfig(_retomInfo.XSerialize());
+                                }
+                                catch (BasePoolException ex)
+                                {
+                                    MessageBox.Show(Parent, string.Format("{0}", ex.Message), ex.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                }
+                            }
                             _isInfoChanged = false;
                         }
                         else if (_retomInfo.IsRunning)
@@ -852,6 +893,7 @@ namespace DranoVan.RetomConfig.ViewModel
             IsLoadData = false;
             ValueAttribute.LoadValue = false;
             IsInfoChanged = false;
+            _infoChangeEventEnum = 0;
             IsAdvancedMode = isAdvancedMode;
             IsManualMode = manualMode;
         }
