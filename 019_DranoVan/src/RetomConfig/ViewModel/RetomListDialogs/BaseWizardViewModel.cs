@@ -791,6 +791,7 @@ namespace DranoVan.RetomConfig.ViewModel.RetomListDialogs
                     // below indexes bytes 2 and 3 directly.
                     if (ip.Count() != 4)
                         throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
+                    var visited = new HashSet<IPAddress>();
                     for (; ; )
                     {
                         if (ip[3] < 254)
@@ -806,10 +807,10 @@ namespace DranoVan.RetomConfig.ViewModel.RetomListDialogs
                             }
                         }
                         IPAddress newIp = new IPAddress(ip);
-                        // The walk has come back to the device's own address, so every candidate
-                        // in the range was tried and none came back free. The loop stops after
-                        // telling the user.
-                        if (newIp.Equals(e2.PingReplay.ClientIPAddress))
+                        // The walk has come back to the device's own address or to an address
+                        // already tried, so every candidate in the range was tried and none came
+                        // back free. The loop stops after telling the user.
+                        if (newIp.Equals(e2.PingReplay.ClientIPAddress) || !visited.Add(newIp))
                         {
                             MessageBox.Show(Parent as Window,
                             "Не найдено ни одного свободного IP-адреса. \nОбратитесь к сисемному администратору за помощью.", "Ошибка",
