@@ -472,6 +472,7 @@ namespace DranoVan.RetomConfig.ViewModel
 			}
 			catch (Exception)
 			{
+				Plugins = Enumerable.Empty<IIECFormModule>();
 			}
 		}
 
@@ -1158,7 +1159,8 @@ namespace DranoVan.RetomConfig.ViewModel
 				{
 					_selectedRetom = value;
 					RaisePropertyChanged("SelectedRetom");
-					_changeAddressCommand.RaiseCanExecuteChanged();
+					if (_changeAddressCommand != null)
+						_changeAddressCommand.RaiseCanExecuteChanged();
 				}
 			}
 		}
