@@ -75,15 +75,21 @@ namespace DranoVan.RetomConfig.Base
                         case NotifyCollectionChangedAction.Add:
                             foreach (var z in arg.NewItems)
                             {
-                                // This writes to Items directly, which throws while ItemsSource is
-                                // set.
-                                itemsControl.Items.Add(z);
+                                // While ItemsSource is set, Items is read-only, so the bound list
+                                // is copied, extended and assigned back.
+                                if (itemsControl.ItemsSource != null)
+                                    itemsControl.ItemsSource = new List<object>(itemsControl.ItemsSource.Cast<object>()) { z };
+                                else
+                                    itemsControl.Items.Add(z);
                             }
                             break;
                         case NotifyCollectionChangedAction.Remove:
                             foreach (var z in arg.OldItems)
                             {
-                                itemsControl.Items.Remove(z);
+                                if (itemsControl.ItemsSource != null)
+                                    itemsControl.ItemsSource = itemsControl.ItemsSource.Cast<object>().Where(x => !Equals(x, z)).ToList();
+                                else
+                                    itemsControl.Items.Remove(z);
                             }
                             break;
                         default:
@@ -95,12 +101,14 @@ namespace DranoVan.RetomConfig.Base
             var elements = e.NewValue as System.Collections.IEnumerable;
             if (elements != null)
             {
-                // Before load the merge is deferred to Loaded; the handler is never detached, so
-                // it runs again on every later load and adds the elements again.
+                // Before load the merge is deferred to Loaded; the handler detaches itself after
+                // its first run, so later loads do not add the elements again.
                 if (!itemsControl.IsLoaded)
                 {
-                    itemsControl.Loaded += (sender, arg) =>
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (sender, arg) =>
                     {
+                        itemsControl.Loaded -= onLoaded;
                         List<FrameworkElement> itemsControlItems = null;
 
                         if (itemsControl.ItemsSource != null)
@@ -133,6 +141,7 @@ namespace DranoVan.RetomConfig.Base
                         itemsControl.Template = null;
                         itemsControl.Template = template;
                     };
+                    itemsControl.Loaded += onLoaded;
                 }
                 else
                 {
