@@ -473,10 +473,11 @@ namespace DranoVan.RetomConfig.ViewModel
          // parameter throws here.
          if(parameter.GetType() == typeof(VirtualDigitalOutputInfo))
          {
-            // The digital output channel is added only to the group and not to the model's list,
-            // unlike the other three kinds.
-            var newItem = new VirtualDigitalOutputInfo();
+            // The digital output channel is added to the group and to the model's list, like the
+            // other three kinds.
+            var newItem = new VirtualDigitalOutputInfo(_retominfomodel);
             ((VirtualDigitalOutputInfo)parameter).Add(newItem);
+            _retominfomodel.VirtualDigitalOutputs.Add(newItem);
          }
          else if (parameter.GetType() == typeof(VirtualDigitalInputInfo))
          {
