@@ -711,17 +711,17 @@ namespace DranoVan.Threading.Communication.Base
             XAttribute type = query.Attribute("Type");
             if (type == null || !int.TryParse(type.Value, out programmUID))
             {
-                xroot.Add(new XElement("Result", new XAttribute("Command", BasePoolCommands.GetRetomDriverGUID), new XAttribute("Result", 0)));
+                xroot.Add(new XElement("Result", new XAttribute("Command", BasePoolCommands.CheckProgrammRun), new XAttribute("Result", 0)));
                 return;
             }
 
             if (GetProgrammRunByUIDFunc == null)
             {
-                xroot.Add(new XElement("Result", new XAttribute("Command", BasePoolCommands.GetRetomDriverGUID), new XAttribute("Result", 0)));
+                xroot.Add(new XElement("Result", new XAttribute("Command", BasePoolCommands.CheckProgrammRun), new XAttribute("Result", 0)));
                 return;
             }
 
-            xroot.Add(new XElement("Result", new XAttribute("Command", BasePoolCommands.GetRetomDriverGUID), new XAttribute("Result", 1), new XText(GetProgrammRunByUIDFunc(programmUID).ToString())));
+            xroot.Add(new XElement("Result", new XAttribute("Command", BasePoolCommands.CheckProgrammRun), new XAttribute("Result", 1), new XText(GetProgrammRunByUIDFunc(programmUID).ToString())));
         }
         internal void ServerIsBusy(int ProgrammUID)
         {
