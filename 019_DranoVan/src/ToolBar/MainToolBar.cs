@@ -122,6 +122,7 @@ namespace DranoVan.ToolBar
                 SetValue(MenuItemsProperty, value);
                 if (_menu != null)
                 {
+                    _menu.ClearValue(ItemsControl.ItemsSourceProperty);
                     _menu.Items.Clear();
                     foreach (var itm in value as System.Collections.IEnumerable) _menu.Items.Add(itm);
                 }
