@@ -219,13 +219,14 @@ namespace DranoVan.Tools
                   {
                     String strFilename = uriDictionarySource.ToString();
 
-                    // Only ru-RU or en-US inside the source path is replaced by Language. Example:
+                    // Only ru-RU or en-US inside the source path is replaced by Language, or by the
+                    // current culture when Language is not set. Example:
                     // "/Resources/en-US/LocalizationDictionary.en-US.xaml" with Language "ru-RU"
                     // becomes ".../ru-RU/LocalizationDictionary.ru-RU.xaml". A path with any other
                     // culture is left as it is.
                     string pattern = @"(ru-RU)|(en-US)";
                     Regex regex = new Regex(pattern);
-                    String strLocFilename = regex.Replace(strFilename, Language);
+                    String strLocFilename = regex.Replace(strFilename, Language ?? Thread.CurrentThread.CurrentCulture.ToString());
 
                     Uri uriLocated;
                     if (Uri.TryCreate(strLocFilename, UriKind.RelativeOrAbsolute, out uriLocated))
