@@ -189,9 +189,9 @@ namespace DranoVan.Tools
 
         public T GetNotLoaded<T>()
         {
-            // A new T is created only while the XML holds more <T.Name> elements than m_iCount,
-            // which counts children of all types.
-            if (XmlChildCount(typeof(T).Name) <= m_iCount)
+            // A new T is created only while the XML holds more <T.Name> elements than there are
+            // children of type T.
+            if (XmlChildCount(typeof(T).Name) <= m_pChilds.Count(child => child.GetType() == typeof(T)))
                 return default(T);
             if (!typeof(SettingsNode).IsAssignableFrom(typeof(T)))
             {
@@ -207,7 +207,7 @@ namespace DranoVan.Tools
 
         public bool isHaveNotLoaded(Type type)
         {
-            return XmlChildCount(type.Name) > m_iCount;
+            return XmlChildCount(type.Name) > m_pChilds.Count(child => child.GetType() == type);
         }
 
         public bool isHaveXmlData(SettingsNode node, SettingsTypeEnum type)
@@ -215,8 +215,8 @@ namespace DranoVan.Tools
             switch (type)
             {
                 case SettingsTypeEnum.Local: if (m_pLocalNode == null) { InitNode(SettingsTypeEnum.Local); } break;
-                case SettingsTypeEnum.Global: if (m_pLocalNode == null) { InitNode(SettingsTypeEnum.Global); } break;
-                case SettingsTypeEnum.User: if (m_pLocalNode == null) { InitNode(SettingsTypeEnum.User); } break;
+                case SettingsTypeEnum.Global: if (m_pGlobalNode == null) { InitNode(SettingsTypeEnum.Global); } break;
+                case SettingsTypeEnum.User: if (m_pUserNode == null) { InitNode(SettingsTypeEnum.User); } break;
             }
             return isHaveNotLoaded(node.GetType());
         }
@@ -240,7 +240,13 @@ namespace DranoVan.Tools
 
 
 
-            node.m_iIndex = Index;
+            int count = 0;
+            for (int i = 0; i < Index; i++)
+            {
+                if (m_pChilds[i].GetType() == node.GetType())
+                    count++;
+            }
+            node.m_iIndex = count;
             node.LoadData();
 
 
@@ -264,11 +270,13 @@ namespace DranoVan.Tools
                 node.m_pUserNode = new XElement(node.TagName);
                 l_bAddUser = false;
             }
-            // Siblings from Index onward shift up by one. The new element goes before the first of
-            // them that has an element in that scope, so XML order follows child order.
+            // Same-type siblings from Index onward shift up by one. The new element goes before the
+            // first sibling from Index onward that has an element in that scope, so XML order
+            // follows child order.
             for (int i = Index; i < this.m_iCount; i++)
             {
-                m_pChilds[i].m_iIndex++;
+                if (m_pChilds[i].GetType() == node.GetType())
+                    m_pChilds[i].m_iIndex++;
                 if (node.m_pLocalNode!=null && !l_bAddLocal && m_pChilds[i].m_pLocalNode != null)
                 {
                     l_bAddLocal = true;
@@ -452,7 +460,7 @@ namespace DranoVan.Tools
         {
             if (Parent == null)
                 return;
-            for (int i = Math.Max(m_iIndex, 0); i < m_pParent.m_iCount; i++)
+            for (int i = Math.Max(m_pParent.m_pChilds.IndexOf(this), 0); i < m_pParent.m_iCount; i++)
             {
                 if (m_pParent.m_pChilds[i].TagName.Equals(this.TagName))
                     m_pParent.m_pChilds[i].m_iIndex--;
@@ -549,12 +557,14 @@ namespace DranoVan.Tools
             {
                 return;
             }
+            int oldPos = m_pParent.m_pChilds.IndexOf(this);
             SettingsNode oldIndex = m_pParent.m_pChilds[newIndex];
+            int newTypeIndex = oldIndex.m_iIndex;
             oldIndex.m_iIndex = m_iIndex;
             m_pParent.m_pChilds[newIndex] = this;
 
-            m_iIndex = newIndex;
-            m_pParent.m_pChilds[oldIndex.m_iIndex] = oldIndex;
+            m_iIndex = newTypeIndex;
+            m_pParent.m_pChilds[oldPos] = oldIndex;
         }
 
         public void SetDataChange()
