@@ -61,7 +61,7 @@ namespace DranoVan.Tools
       
       /// <summary>
       /// Replaces the content of parent/value_name with the XML serialization of value, creating
-      /// the element if it is absent or empty.
+      /// the element if it is absent.
       /// </summary>
       public static bool SetNodeValue<T>(this XElement parent, string value_name, T value)
       {
@@ -71,10 +71,10 @@ namespace DranoVan.Tools
           }
 
           XElement value_element = parent.Element((XName)value_name);
-          if (value_element == null || value_element.FirstNode == null)
+          if (value_element == null)
           {
-              // An existing but empty element is not reused. A second, duplicate element with the
-              // same name is added, while Element later keeps finding the first one.
+              // An existing element is reused even when empty, so no duplicate with the same name
+              // is added.
               value_element = new XElement(value_name);
               parent.Add(value_element);
           }
