@@ -24,7 +24,7 @@ namespace DranoVan.Tools
         {
             // A missing file or XAML whose root is not a ResourceDictionary throws here. True is
             // returned only after a successful load.
-            using (FileStream fs = new FileStream(inFile, FileMode.Open))
+            using (FileStream fs = new FileStream(inFile, FileMode.Open, FileAccess.Read))
             {
                 resRetStyleFile = (ResourceDictionary)XamlReader.Load(fs);
                 if (this.eventStyleChanged != null)
