@@ -28,7 +28,7 @@ namespace DranoVan.Windows.Base
         #region Constructors
         public RelayCommand()
         {
-
+            _execute = parameter => { };
         }
         /// <summary>
         /// Creates a new command that can always execute.
