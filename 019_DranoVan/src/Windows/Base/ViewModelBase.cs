@@ -44,14 +44,15 @@ namespace DranoVan.Windows.Base
 
         /// <summary>
         /// Attached property. Setting it on an element copies the new value into Parent, which
-        /// raises "Parent". The change callback assumes the target is a ViewModelBase.
+        /// raises "Parent". The change callback ignores a target that is not a ViewModelBase.
         /// </summary>
         public static readonly DependencyProperty ParentProperty = DependencyProperty.RegisterAttached("Parent",typeof(object),typeof(ViewModelBase), new UIPropertyMetadata(false,OnParent));
         object _parent;
         static void OnParent(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var _this = sender as ViewModelBase;
-            _this.Parent = e.NewValue; 
+            if (_this != null)
+                _this.Parent = e.NewValue; 
         }
         #endregion
         #region Constructors
@@ -184,12 +185,23 @@ namespace DranoVan.Windows.Base
             else
             {
                 var comlete = new ManualResetEvent(false);
+                Exception error = null;
                 if (_uiFactory != null)
                 {
                     _uiFactory.StartNew(() =>
                     {
-                        action();
-                        comlete.Set(); 
+                        try
+                        {
+                            action();
+                        }
+                        catch (Exception ex)
+                        {
+                            error = ex;
+                        }
+                        finally
+                        {
+                            comlete.Set(); 
+                        }
                     });
                 }
                 else
@@ -198,6 +210,8 @@ namespace DranoVan.Windows.Base
                 }
                 // Blocks the calling thread until the queued action has set the event.
                 comlete.WaitOne();
+                if (error != null)
+                    throw new TargetInvocationException(error);
             }
         
         }
