@@ -82,6 +82,7 @@ namespace DranoVan.Windows.Controls.Primitives
                         multiBinding.ConverterParameter = multiBindingExpression.ParentMultiBinding.ConverterParameter;
                     foreach (BindingBase childBinding in multiBindingExpression.ParentMultiBinding.Bindings)
                         multiBinding.Bindings.Add(childBinding);
+                    tb.SetBinding(DataProperty, (BindingBase)multiBinding);
                 }
                 else
                 {
@@ -89,25 +90,50 @@ namespace DranoVan.Windows.Controls.Primitives
                         _converter = new CaseConverter() { Case = GetCharacterCasing(tb) };
                     else
                         _converter.Case = GetCharacterCasing(tb);
-                    // Text that equals its upper-case form is left as is, so under Upper, text
-                    // that is already converted is not rewritten.
-                    if (tb.Text.ToUpper() != tb.Text)
-                        new TextRange(tb.ContentStart, tb.ContentEnd).Text = (string)_converter.Convert(tb.Text, typeof(string), null, CultureInfo.CurrentCulture);
-                    // The handler reapplies the casing after every later change of Text.
-                    DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock)).AddValueChanged((object)tb, (EventHandler)((sender, e2) =>
-                    {
-                        lock (_converter)
-                        {
-                            TextBlock textBlock = sender as TextBlock;
-                            if (textBlock != null)
-                            {
-                                if (textBlock.Text.ToUpper() != textBlock.Text)
-                                    new TextRange(textBlock.ContentStart, textBlock.ContentEnd).Text = (string)_converter.Convert(textBlock.Text, typeof(string), null, CultureInfo.CurrentCulture);
-                            }
-                        }
-                    }));
+                    // Text that already equals its converted form is left as is, so text that is
+                    // already converted is not rewritten.
+                    string convertedText = (string)_converter.Convert(tb.Text, typeof(string), null, CultureInfo.CurrentCulture);
+                    if (convertedText != tb.Text)
+                        new TextRange(tb.ContentStart, tb.ContentEnd).Text = convertedText;
+                    // The handler reapplies the casing after every later change of Text. It is
+                    // detached while the TextBlock is unloaded and attached again when it loads.
+                    DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock));
+                    descriptor.RemoveValueChanged((object)tb, OnTextChanged);
+                    descriptor.AddValueChanged((object)tb, OnTextChanged);
+                    tb.Loaded -= OnLoaded;
+                    tb.Loaded += OnLoaded;
+                    tb.Unloaded -= OnUnloaded;
+                    tb.Unloaded += OnUnloaded;
                 }
             }
+        }
+
+        private static void OnTextChanged(object sender, EventArgs e)
+        {
+            lock (_converter)
+            {
+                TextBlock textBlock = sender as TextBlock;
+                if (textBlock != null)
+                {
+                    _converter.Case = GetCharacterCasing(textBlock);
+                    string converted = (string)_converter.Convert(textBlock.Text, typeof(string), null, CultureInfo.CurrentCulture);
+                    if (converted != textBlock.Text)
+                        new TextRange(textBlock.ContentStart, textBlock.ContentEnd).Text = converted;
+                }
+            }
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock));
+            descriptor.RemoveValueChanged(sender, OnTextChanged);
+            descriptor.AddValueChanged(sender, OnTextChanged);
+            OnTextChanged(sender, EventArgs.Empty);
+        }
+
+        private static void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock)).RemoveValueChanged(sender, OnTextChanged);
         }
 
         /// <summary>
