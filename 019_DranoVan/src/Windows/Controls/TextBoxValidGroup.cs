@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.ObjectModel;
+using System.Collections.Generic;
 
 using RetBase.NotifyPropertyChanged;
 
@@ -26,7 +27,7 @@ namespace DranoVan.Windows.Controls
         /// Static, so the groups are shared by all instances.
         /// </summary>
         private static ObservableCollection<stGroups> listGroups = new ObservableCollection<stGroups>();
-        private static ObservableCollection<TextBoxValidGroup> listThis = new ObservableCollection<TextBoxValidGroup>();
+        private static List<WeakReference> listWeak = new List<WeakReference>();
         #endregion
 
         #endregion
@@ -36,16 +37,10 @@ namespace DranoVan.Windows.Controls
 
         public TextBoxValidGroup()
         {
-            listThis.Add(this);
+            listWeak.RemoveAll(w => !w.IsAlive);
+            listWeak.Add(new WeakReference(this));
         }
 
-        #endregion
-
-        #region Constructors: Private Constructors
-        ~TextBoxValidGroup()
-        {
-            listThis.Remove(this);
-        }
         #endregion
 
         #endregion
@@ -82,8 +77,9 @@ namespace DranoVan.Windows.Controls
                 // but listeners are still notified.
                 if (joGroup.list == item)
                 {
-                    foreach (TextBoxValidGroup joPupase in listThis)
+                    foreach (WeakReference joRef in listWeak)
                     {
+                        TextBoxValidGroup joPupase = joRef.Target as TextBoxValidGroup;
                         if (joPupase != null)
                             joPupase.RaisePropertyChanged(groupName);
                     }
@@ -98,8 +94,9 @@ namespace DranoVan.Windows.Controls
             joGroup.strName = groupName;
             // Item is dereferenced here, so it must not be null.
             item.Focus();
-            foreach (TextBoxValidGroup joPupase in listThis)
+            foreach (WeakReference joRef in listWeak)
             {
+                TextBoxValidGroup joPupase = joRef.Target as TextBoxValidGroup;
                 if (joPupase != null)
                     joPupase.RaisePropertyChanged(groupName);                
             }
