@@ -57,14 +57,14 @@ namespace DranoVan.Windows.Converters
             string advanced = null;
             var title = Title;
             var doc = (string) values[0];
-            var changed = (bool) values[2];
+            var changed = values[2] is bool && (bool) values[2];
 
             bool? advancedMode = null;
             // Mode text is looked up only when a fourth value exists and MainWindow is set. A null
             // mode counts as off.
             if ((values).Count() > 3)
             {
-                advancedMode = (bool?)values[3];
+                advancedMode = values[3] as bool?;
 
                 if (MainWindow != null)
                 {
