@@ -85,7 +85,7 @@ namespace DranoVan.Windows
                 {
                     // Drops one trailing dot, for example "Intro." becomes "Intro". A null topic
                     // throws here.
-                    if (helpTopic.IndexOf(".") == (helpTopic.Length - 1))
+                    if (helpTopic.Length > 0 && helpTopic.IndexOf(".") == (helpTopic.Length - 1))
                         helpTopic = helpTopic.Substring(0, helpTopic.Length - 1);
 
                     // Characters invalid in file names become "_", and ".html" is appended unless
@@ -108,7 +108,7 @@ namespace DranoVan.Windows
             localFolder = Path.Combine(localFolder, @"Resources\Help");
 
             // The same normalisation as the service branch, so both look up the same topic names.
-            if (helpTopic.IndexOf(".") == (helpTopic.Length - 1))
+            if (helpTopic.Length > 0 && helpTopic.IndexOf(".") == (helpTopic.Length - 1))
                 helpTopic = helpTopic.Substring(0, helpTopic.Length - 1);
 
             helpTopic = helpTopic.Replace(" ", "_").Replace("\\", "_").Replace(":", "_").Replace("*", "_")
