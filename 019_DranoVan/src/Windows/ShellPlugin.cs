@@ -152,6 +152,7 @@ namespace DranoVan.Windows
                 // A second call while the program is still running does nothing.
                 if (IsRunning)
                     return;
+                IsRunning = true;
             }
             //Создаем параметры запуска
             ProcessStartInfo startInfo = new ProcessStartInfo(ApplicationAssembly.Location);
@@ -185,7 +186,7 @@ namespace DranoVan.Windows
                     programmProcess.WaitForInputIdle();
                     // MainWindowHandle stays zero until the child creates its window. Refresh is
                     // needed because Process caches the value after the first read.
-                    while (programmProcess.MainWindowHandle == IntPtr.Zero)
+                    while (!programmProcess.HasExited && programmProcess.MainWindowHandle == IntPtr.Zero)
                     {
                         System.Threading.Thread.Sleep(1000);
                         programmProcess.Refresh();
