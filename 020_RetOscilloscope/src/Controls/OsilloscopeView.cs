@@ -79,9 +79,15 @@ namespace RetOscilloscope.Controls
 
             // Without a "backgroundWorker" resource in the template, the load command does
             // nothing.
+            _worker = null;
             if (Template.Resources.Contains("backgroundWorker"))
             {
-                _worker = Template.Resources["backgroundWorker"] as BackgroundWorker;
+                BackgroundWorker templateWorker = Template.Resources["backgroundWorker"] as BackgroundWorker;
+                _worker = templateWorker == null ? null : new BackgroundWorker
+                {
+                    WorkerReportsProgress = templateWorker.WorkerReportsProgress,
+                    WorkerSupportsCancellation = templateWorker.WorkerSupportsCancellation
+                };
             }
 
             if (_worker != null)
@@ -90,20 +96,20 @@ namespace RetOscilloscope.Controls
                 {
                     _worker.ReportProgress(0);
 
-                    if (Template != null)
+                    // DoWork runs off the UI thread, so the control is found and shown through the
+                    // view's dispatcher; Invoke waits until it is visible before importing.
+                    Dispatcher.Invoke((Action)(() =>
                     {
-                        FrameworkElement waitControl = Template.FindName("PART_WaitControl", this) as FrameworkElement;
-
-                        if (waitControl != null)
+                        if (Template != null)
                         {
-                            // DoWork runs off the UI thread, so the control is shown through its
-                            // dispatcher; Invoke waits until it is visible before importing.
-                            waitControl.Dispatcher.Invoke((Action)(() =>
+                            FrameworkElement waitControl = Template.FindName("PART_WaitControl", this) as FrameworkElement;
+
+                            if (waitControl != null)
                             {
                                 waitControl.Visibility = Visibility.Visible;
-                            }));
+                            }
                         }
-                    }
+                    }));
 
                     string fileName = e.Argument as string;
 
