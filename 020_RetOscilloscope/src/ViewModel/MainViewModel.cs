@@ -86,12 +86,11 @@ namespace RetOscilloscope.ViewModel
                 }
 
                 // When no digital channel is saved, the fourth virtual digital input (index 3) is
-                // preselected. The guard only checks that the list is not empty, so the list must
-                // hold at least four items or the indexer throws.
+                // preselected. With fewer than four inputs, the list stays empty.
                 if (_retomInfo.OscillConfig.SelectedDigitalInputList.Count == 0)
                 {
                     var d = _retomInfo.VirtualDigitalInputs;
-                    if (d.Count() > 0)
+                    if (d.Count() > 3)
                     {
                         _retomInfo.OscillConfig.SelectedDigitalInputList.Add(d[3]);
                     }
