@@ -178,10 +178,14 @@ namespace GaltaNex.Controls
         public void SetItemsSource(IEnumerable newData)
         {
             base.ItemsSource = newData;
+            if (ProgrammTypeSelector != ApplicationPluginConstants.ProgrammType.All)
+                ChangeProgrammType(ProgrammTypeSelector);
 
             // The default view is shared by everything bound to the same collection, so the
             // grouping and sorting below apply there too.
             var view = (System.Windows.Data.CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(ItemsSource);
+            if (view == null)
+                return;
             // Property names are resolved on the items at run time. Renaming them on ProgrammItem
             // breaks grouping and sorting without a compile error.
             var groupDescription = new System.Windows.Data.PropertyGroupDescription("ProgrammType");
@@ -218,8 +222,8 @@ namespace GaltaNex.Controls
         {
             // Filters always start from the full list in this ItemsSource, so switching types
             // never narrows an already narrowed list. For the three filtered cases every item must
-            // be a ProgrammItem and the list must not be null.
-            switch ((ApplicationPluginConstants.ProgrammType)programmType)
+            // be a ProgrammItem; a null list shows nothing.
+            switch (ItemsSource == null ? ApplicationPluginConstants.ProgrammType.All : (ApplicationPluginConstants.ProgrammType)programmType)
             {
                 case ApplicationPluginConstants.ProgrammType.FavoriteApp:
                     // The query is lazy and is evaluated again against the full list each time it
