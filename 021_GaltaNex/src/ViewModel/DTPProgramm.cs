@@ -109,6 +109,8 @@ namespace GaltaNex.ViewModel
         /// </returns>
         public static Bitmap BitmapSourceToBitmap2(BitmapSource srs)
         {
+            // The source is first converted to 32-bit BGRA so the buffer layout matches the Bitmap format.
+            srs = new FormatConvertedBitmap(srs, System.Windows.Media.PixelFormats.Bgra32, null, 0);
             var width = srs.PixelWidth;
             var height = srs.PixelHeight;
             // Row size in bytes is width times the bytes per pixel, rounding bits up. For example,
@@ -121,7 +123,7 @@ namespace GaltaNex.ViewModel
                 srs.CopyPixels(new Int32Rect(0, 0, width, height), ptr, height * stride, stride);
                 // This Bitmap only wraps the unmanaged buffer, so it is copied into retBtm before
                 // the finally block frees the buffer.
-                using (var btm = new Bitmap(width, height, stride, PixelFormat.Format1bppIndexed, ptr))
+                using (var btm = new Bitmap(width, height, stride, PixelFormat.Format32bppArgb, ptr))
                 {
                     var retBtm = new Bitmap(btm);
                     return retBtm;
