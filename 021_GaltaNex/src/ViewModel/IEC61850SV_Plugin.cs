@@ -42,6 +42,7 @@ namespace GaltaNex.ViewModel
 
         public static Bitmap BitmapSourceToBitmap2(BitmapSource srs)
         {
+            srs = new FormatConvertedBitmap(srs, PixelFormats.Bgra32, null, 0);
             int width = srs.PixelWidth;
             int height = srs.PixelHeight;
             // The stride is the width multiplied by the whole bytes per pixel, rounded up. For
@@ -56,7 +57,7 @@ namespace GaltaNex.ViewModel
                 // The temporary bitmap only wraps ptr, so it is copied into a bitmap that owns its
                 // pixels before the finally block frees the buffer.
                 using (var btm = new System.Drawing.Bitmap(width, height, stride,
-                                                           System.Drawing.Imaging.PixelFormat.Format1bppIndexed, ptr))
+                                                           System.Drawing.Imaging.PixelFormat.Format32bppArgb, ptr))
                 {
                     // from System.Drawing.Bitmap to System.Drawing.Bitmap 
                     return new System.Drawing.Bitmap(btm);
