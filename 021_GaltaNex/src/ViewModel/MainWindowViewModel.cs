@@ -922,6 +922,16 @@ namespace GaltaNex.ViewModel
 					};
 					client.DownloadFileCompleted += downloadFileCompleted = (object sender, AsyncCompletedEventArgs e) =>
 					{
+						if (e.Error != null || e.Cancelled)
+						{
+							StatusBarState = MessageStatusBar.OperateEnum.Finish;
+							Invoke(() =>
+							{
+								StatusBarMessage = (FrameworkElement)(Application.Current.MainWindow).FindResource("CheckUpdate_Error");
+								StatusBarMessage.DataContext = e.Error != null ? e.Error.Message : "Download cancelled.";
+							});
+							return;
+						}
 						XElement xn = doc.XPathSelectElement(String.Format(".//File[@Name='{0}']/MD5", fileName));
 						if (xn != null)
 						{
