@@ -185,6 +185,7 @@ namespace GaltaNex.ViewModel
         /// </returns>
         public static Bitmap BitmapSourceToBitmap2(BitmapSource srs)
         {
+            srs = new FormatConvertedBitmap(srs, System.Windows.Media.PixelFormats.Bgra32, null, 0);
             // Row size in bytes is width times the whole bytes per pixel, for example 8 bits at
             // width 16 gives 16.
             int width = srs.PixelWidth;
@@ -197,7 +198,7 @@ namespace GaltaNex.ViewModel
                 srs.CopyPixels(new Int32Rect(0, 0, width, height), ptr, height * stride, stride);
                 // The wrapping Bitmap must be copied before the buffer is freed in the finally
                 // block.
-                using (var btm = new Bitmap(width, height, stride, PixelFormat.Format1bppIndexed, ptr))
+                using (var btm = new Bitmap(width, height, stride, PixelFormat.Format32bppArgb, ptr))
                 {
                     var retBtm = new Bitmap(btm);
                     return retBtm;
