@@ -107,6 +107,7 @@ namespace GaltaNex.ViewModel
         /// </returns>
         public static Bitmap BitmapSourceToBitmap2(BitmapSource srs)
         {
+            srs = new FormatConvertedBitmap(srs, System.Windows.Media.PixelFormats.Bgra32, null, 0);
             var width = srs.PixelWidth;
             var height = srs.PixelHeight;
             // For example, 32 bits per pixel at width 5 gives a stride of 5 * 4 = 20 bytes.
@@ -118,7 +119,7 @@ namespace GaltaNex.ViewModel
                 srs.CopyPixels(new Int32Rect(0, 0, width, height), ptr, height * stride, stride);
                 // Copied into a separate Bitmap because the unmanaged buffer is released in the
                 // finally block.
-                using (var btm = new Bitmap(width, height, stride, PixelFormat.Format1bppIndexed, ptr))
+                using (var btm = new Bitmap(width, height, stride, PixelFormat.Format32bppArgb, ptr))
                 {
                     var retBtm = new Bitmap(btm);
                     return retBtm;
