@@ -194,7 +194,7 @@ namespace GaltaNex.ViewModel
                 root.Add(elementServerAddress);
             }
             else
-                elementServerAddress.Value = _updateServerAddress;
+                elementServerAddress.Value = _updateServerAddress ?? "";
 
         }
 
@@ -286,8 +286,8 @@ namespace GaltaNex.ViewModel
 
 			Uri url;
 			// 确认url合法性
-			bool isvalidurl = Uri.TryCreate(UpdateServerAddress + "config.xml", UriKind.Absolute, out url)
-				&& (url.Scheme == Uri.UriSchemeHttp || url.Scheme == Uri.UriSchemeFile || url.Scheme == Uri.UriSchemeFtp);
+			bool isvalidurl = Uri.TryCreate(httpStr + "config.xml", UriKind.Absolute, out url)
+				&& (url.Scheme == Uri.UriSchemeHttp || url.Scheme == Uri.UriSchemeHttps || url.Scheme == Uri.UriSchemeFile || url.Scheme == Uri.UriSchemeFtp);
 			if (!isvalidurl)
 			{
 				string s = "";
@@ -321,8 +321,8 @@ namespace GaltaNex.ViewModel
 						UpdateLogItems.Add(Tuple.Create(UpdateLogStatusEnum.Info, DateTime.Now, getUpdateInfo));
 				}));
 
-				// The document is fetched a second time through url, which was built from the raw
-				// address, not from httpStr.
+				// The document is fetched a second time through url, which was built from the
+				// normalized httpStr.
 				using (Stream stream = wc.OpenRead(url.ToString()))
 				using (XmlReader reader = XmlReader.Create(stream))
 				{
