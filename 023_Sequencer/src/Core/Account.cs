@@ -68,7 +68,7 @@ namespace Sequencer.Core
         /// </summary>
         public static Int32 IntFromDouble(Double d, ref Int32 decimals)
         {
-            Int32 val = Convert.ToInt32(Math.Truncate(d * Math.Pow(10, decimals)));
+            Int32 val = Convert.ToInt32(Math.Round(d * Math.Pow(10, decimals)));
             for (int i = decimals; i > 0; i--)
             {
                 if (val % (Int32)(Math.Pow(10, i)) == 0)
@@ -77,7 +77,7 @@ namespace Sequencer.Core
                     break;
                 }
             }
-            return Convert.ToInt32(Math.Truncate(d * Math.Pow(10, decimals)));
+            return Convert.ToInt32(Math.Round(d * Math.Pow(10, decimals)));
         }
     }
 }
