@@ -702,8 +702,8 @@ namespace Sequencer.Core
 				IFP[2] = IP[0] + Constants.a * IP[1] + Constants.a2 * IP[2];
 			}
 			double num12 = 0.0d;
-			// The offset amplitude per phase is minus the imaginary part of the change from
-			// prefault current. The prefault IFD[0] is taken back out of the positive sequence
+			// The offset amplitude per phase is minus root two times the imaginary part of the
+			// change from prefault current. The prefault IFD[0] is taken back out of the positive sequence
 			// before the phase is rebuilt.
 			for (int num15 = 0; num15 < 3; num15++)
 			{
@@ -728,8 +728,8 @@ namespace Sequencer.Core
 				{
 					num12 = 0.000001d;
 				}
-				AI[num15] = num12;
-				AU[num15] = num12 * num;
+				AI[num15] = Constants.cstSqrt2 * num12;
+				AU[num15] = AI[num15] * num;
 			}
 			ConvertFazaFault();
 		}
