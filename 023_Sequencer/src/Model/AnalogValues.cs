@@ -58,6 +58,7 @@ namespace Sequencer.Model
             IndependendValues = val.IndependendValues != null ? new IndependetValues(val.IndependendValues) : null;
             FaultValues = val.FaultValues != null ? new FaultValues(val.FaultValues) : null;
             HarmonicValues = val.HarmonicValues != null ? new HarmonicValues(val.HarmonicValues) : null;
+            ComtradeValues = val.ComtradeValues != null ? new ComtradeAnalogValues(val.ComtradeValues) : null;
             ZIConstValues = val.ZIConstValues != null ? new ZIConstValues(val.ZIConstValues) : null;
             ZUConstValues = val.ZUConstValues != null ? new ZUConstValues(val.ZUConstValues) : null;
             ZPerIConstValues = val.ZPerIConstValues != null ? new ZPerIConstValues(val.ZPerIConstValues) : null;
