@@ -469,8 +469,9 @@ namespace Sequencer.Model
 
 
                 // This changes the bank itself. The COMTRADE analog channels are handed to
-                // AnalogValues, and every call appends the converted binary signals to
-                // OutContactsConditions.Conditions, passing the current condition count and Time.
+                // AnalogValues, and the converted binary signals are appended to a copy of
+                // OutContactsConditions sent to the device, passing the condition count and Time.
+                var outContacts = OutContactsConditions != null ? new OutContactConditions(OutContactsConditions) : null;
                 if (Type == 4 && ComtradeValues != null) //comtrade
                 {
                     if (ComtradeValues.AnalogValues.IsExistActiveChannel)
@@ -478,9 +479,9 @@ namespace Sequencer.Model
                     if (ComtradeValues.BinaryValues.IsExistActiveChannel)
                     {
                         //добавляем получившиеся сигналы во временные контакты
-                        var tempContact = ComtradeValues.BinaryValues.GetOutContactCondition(OutContactsConditions.Conditions.Count, Time);
+                        var tempContact = ComtradeValues.BinaryValues.GetOutContactCondition(outContacts.Conditions.Count, Time);
                         if(tempContact != null)
-                            OutContactsConditions.Conditions.Add(tempContact);
+                            outContacts.Conditions.Add(tempContact);
                     }
                 }
 
@@ -514,8 +515,8 @@ namespace Sequencer.Model
 
                 
                 // Настройки условий срабатывания выходных контактов
-                if (OutContactsConditions != null)
-                    if ((element = OutContactsConditions.GetRetomXElement(retom)) != null)
+                if (outContacts != null)
+                    if ((element = outContacts.GetRetomXElement(retom)) != null)
                         document.Add(element);
 
                 return document;                
@@ -584,9 +585,9 @@ namespace Sequencer.Model
                 //получаем бинарные значения
                 var sampleValues = Type == 4 ? ComtradeValues.BinaryValues.GetSamples(Time) : OutContactsConditions.GetSamples(Time, tStart);
                 if (sampleValues == null) return null;
-                // Here the shift applies only when ContinueAngle is off. The contact path already
-                // receives tStart directly.
-                if (!ContinueAngle && tStart > 1.0E-7)
+                // Here the shift applies to COMTRADE banks, otherwise only when ContinueAngle is off.
+                // The contact path already receives tStart directly.
+                if ((Type == 4 || !ContinueAngle) && tStart > 1.0E-7)
                 {
                     float fStartTime = (float) tStart;
                     for (int i = 0; i < sampleValues.Count; i++)
