@@ -498,6 +498,7 @@ namespace Sequencer.Model
         public void Add(Bank bank)
         {
             BanksList.Add(bank);
+            bank.Changed += OnBanksChanged;
         }
         /// <summary>
         /// A negative index appends. An index past the end throws, which is logged, and the bank is
@@ -510,9 +511,11 @@ namespace Sequencer.Model
                 if (index < 0)
                 {
                     BanksList.Add(bank);
+                    bank.Changed += OnBanksChanged;
                     return;
                 }
                 BanksList.Insert(index, bank);
+                bank.Changed += OnBanksChanged;
             }
             catch (Exception ex) { Logging.LogWriteException(ex); }
         }
