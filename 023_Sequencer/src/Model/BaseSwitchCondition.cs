@@ -166,7 +166,7 @@ namespace Sequencer.Model
         /// Получение параметра из XElement.
         /// </summary>
         /// <param name="el"></param>
-        public bool LoadFromXElement(XElement el) {
+        public override bool LoadFromXElement(XElement el) {
             try {
                 // A wrong element name returns false and changes no field. A null el throws and is
                 // caught below.
