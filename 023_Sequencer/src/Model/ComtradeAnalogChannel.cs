@@ -383,6 +383,9 @@ namespace Sequencer.Model
                 if (resSamples == null)
                     resSamples = new List<PointF>() { new PointF(0, 0), new PointF((float)((int)(tMax * sampleRate) / sampleRate), 0) };
 
+                if (mult != 1)
+                    resSamples = resSamples.Select(p => new PointF(p.X, (float)(p.Y * mult))).ToList();
+
                 // Both values are taken over the returned points. For Y values 3 and -4 the peak
                 // is 4 and RMS is sqrt((9+16)/2) ≈ 3.54.
                 MaxPeakValue = Math.Max(Math.Abs(resSamples.Min(p => p.Y)), Math.Abs(resSamples.Max(p => p.Y)));
