@@ -50,6 +50,7 @@ namespace Sequencer.Model
         public ContactSwitchCondition(ContactSwitchCondition val)
             : base(val)
         {
+            Retom = val.Retom;
             AllInContacts = new List<InContact>(from cont in val.AllInContacts select new InContact(cont));
         }
 
