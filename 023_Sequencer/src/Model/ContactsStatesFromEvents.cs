@@ -102,6 +102,8 @@ namespace Sequencer.Model
 
 					var arrBitsCurrent = new BitArray(curState);
 					BitArray arr = isIn ? ev.InContactsBitArray : ev.OutContactsBitArray;
+					for (int i = 0; i < arrBitsCurrent.Count && i < arr.Count; i++)
+						arrBitsCurrent[i] = arr[i];
 					if (ContStates.Count < 1 || !IsEqualsBitArrays(curState, arrBitsCurrent))
 					{
 						curState = new BitArray(arrBitsCurrent);
@@ -266,7 +268,7 @@ namespace Sequencer.Model
 						if (lContactsCurrRetom.Count >= 1)
 						{
 							int index = lContactsCurrRetom[0].Index;
-							if (index < arrBitsCurrent.Count)
+							if (index < arrBitsCurrent.Count && index < ev.OutContactsBitArray.Count)
 								arrBitsCurrent.Set(indexVContCurrent, ev.OutContactsBitArray.Get(index));
 						}
 					}
