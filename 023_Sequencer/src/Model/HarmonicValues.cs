@@ -25,7 +25,7 @@ namespace Sequencer.Model
         public HarmonicValues(HarmonicValues val)
         {
             Retom = val.Retom;
-            IsTimeBindingToBankTime = true;
+            IsTimeBindingToBankTime = val.IsTimeBindingToBankTime;
 
             Channels = new List<HarmonicsChannel>(val.Channels.Select(ch => new HarmonicsChannel(ch)));
         }
