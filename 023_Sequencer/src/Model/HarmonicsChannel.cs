@@ -299,11 +299,10 @@ namespace Sequencer.Model
 
                 // A negative rate means automatic. The default rate is used while it exceeds twice
                 // the highest frequency, otherwise 2.3 times that frequency. If the highest
-                // frequency is zero or negative, the rate is not positive, the loop never runs and
-                // only the end points are returned.
+                // frequency is zero or negative, the default rate is used.
                 if (sampleRate < 0)
                 {
-                    sampleRate = (maxFreq > 0) & (maxFreq * 2 < Constants.DefaultSampleRate)
+                    sampleRate = (maxFreq <= 0) | (maxFreq * 2 < Constants.DefaultSampleRate)
                                      ? Constants.DefaultSampleRate :maxFreq * 2.3;
                 }
 
