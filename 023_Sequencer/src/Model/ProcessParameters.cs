@@ -94,7 +94,7 @@ namespace Sequencer.Model
                     return new XElement("Parameters",
                                                 new XElement("TimeMax",
                                                     new XAttribute("Enabled", IsEnabledTMax),
-                                                    new XAttribute("Value", TMax.ToString())),
+                                                    new XAttribute("Value", TMax.ToString(CultureInfo.InvariantCulture))),
                                                 SwitchConditions.GetXElement,
                                                 OutContactsConditions.GetXElement,
                                                 DistanceParameters.GetXElement);
