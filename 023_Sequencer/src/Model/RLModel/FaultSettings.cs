@@ -203,6 +203,7 @@ namespace Sequencer.Model.RLModel
                     // without that child.
                     XElement xFS = new XElement("FaultSettings",
                             new XAttribute("Fault", Fault.ToString()),
+                            new XAttribute("FaultType", FaultType.ToString()),
                             new XAttribute("FaultPhase", FaultPhase.ToString()),
                             new XAttribute("L1", L1.ToString(CultureInfo.InvariantCulture)),
                             new XAttribute("L2", L2.ToString(CultureInfo.InvariantCulture)),
@@ -249,6 +250,9 @@ namespace Sequencer.Model.RLModel
                 _attr = el.Attribute("Fault");
                 // A missing attribute, non-numeric text, or a value outside 0–255 falls back to 0.
                 Fault = ((_attr != null) && (byte.TryParse(_attr.Value, out b_tmp))) ? b_tmp : (byte)0;
+
+                _attr = el.Attribute("FaultType");
+                FaultType = ((_attr != null) && (byte.TryParse(_attr.Value, out b_tmp))) ? b_tmp : (byte)0;
 
                 _attr = el.Attribute("FaultPhase");
                 FaultPhase = ((_attr != null) && (byte.TryParse(_attr.Value, out b_tmp))) ? b_tmp : (byte)0;
