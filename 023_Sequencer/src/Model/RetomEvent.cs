@@ -250,7 +250,7 @@ namespace Sequencer.Model
                 Type = (curN != null && int.TryParse(curN.Value, out i)) ? i : (int)emRetomEvents.InContacts;
                 curN = el.Attribute("Time");
                 Time = (curN != null && Double.TryParse(curN.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out d)) ? d : 0;
-                curN = el.Attribute("NumBank");
+                curN = el.Attribute("wNumBank") ?? el.Attribute("NumBank");
                 BankIndex = (curN != null && int.TryParse(curN.Value, out i)) ? i : 0;
 
                 curN = el.Attribute("Status");
