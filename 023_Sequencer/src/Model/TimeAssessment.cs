@@ -423,12 +423,12 @@ namespace Sequencer.Model
                     return null;
                 }
                 // Type 1 stores BankIndex as an attribute and no Contact. Every other type adds
-                // Contact's element instead and does not save BankIndex.
+                // Contact's element instead, when Contact is set, and does not save BankIndex.
                 if (Type == 1)
                 {
                     el.Add(new XAttribute("BankIndex", BankIndex));
                 }
-                else
+                else if (Contact != null)
                 {
                     el.Add(Contact.GetXElement);
                 }
