@@ -96,8 +96,8 @@ namespace Sequencer.Model
         /// </summary>
         public override int GetHashCode()
         {
-            // Equals compares fields, but the hash is inherited from object.
-            return base.GetHashCode();
+            // Equals compares T and Tdev with a tolerance, so only Type takes part in the hash.
+            return Type.GetHashCode();
         }
 
         /// <summary>
