@@ -812,7 +812,6 @@ namespace Sequencer.ViewModel
                     row1 = new TableRow();
                     trg1.Rows.Add(row1);
                     row1.Cells.Add(new TableCell(_banksList[i].Protocol));
-                    row1.Cells.Add(new TableCell(_banksList[i].Protocol));
                 }
 
                 return siUstavki;
