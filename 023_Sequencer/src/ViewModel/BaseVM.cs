@@ -125,14 +125,14 @@ namespace Sequencer.ViewModel
                 var vRetom = QuaneDor.Info.Info.GetInfo();
 
                 List<InContact> lst = new List<InContact>();
-                // The loop bound counts only enabled inputs, but the name is read by raw position,
-                // so a disabled input in the middle shifts the names.
+                // The loop bound counts only enabled inputs, and the name is read from the same
+                // filtered sequence, so disabled inputs do not shift the names.
                 for (int i = 0; i < vRetom.VirtualDigitalInputs.Where(cont => cont.IsEnabled == true).Count(); i++)
                 {
                     // Each contact is numbered by its position in the resulting list, starting at
                     // 0.
                     var itm = new InContact(i, 0, false);
-                    itm.Name = vRetom.VirtualDigitalInputs[i].Name;
+                    itm.Name = vRetom.VirtualDigitalInputs.Where(cont => cont.IsEnabled == true).ElementAt(i).Name;
                     lst.Add(itm);
                 }
 
@@ -190,11 +190,11 @@ namespace Sequencer.ViewModel
                 var vRetom = QuaneDor.Info.Info.GetInfo();
                 List<OutContact> lst = new List<OutContact>();
                 // Same pattern as the inputs: the count is of enabled outputs, and names are taken
-                // by raw position.
+                // from the enabled outputs only.
                 for (int i = 0; i < vRetom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).Count(); i++)
                 {
                     var itm = new OutContact(i, 0, false);
-                    itm.Name = vRetom.VirtualDigitalOutputs[i].Name;
+                    itm.Name = vRetom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).ElementAt(i).Name;
                     lst.Add(itm);
                 }
 
@@ -212,7 +212,7 @@ namespace Sequencer.ViewModel
             for (int i = 0; i < retom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).Count(); i++)
             {
                 var itm = new OutContact(i, 0, false);
-                itm.Name = retom.VirtualDigitalOutputs[i].Name;
+                itm.Name = retom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).ElementAt(i).Name;
                 lst.Add(itm);
             }
 
