@@ -130,8 +130,8 @@ namespace Sequencer.ViewModel
         }
         public string RecordName
         {
-            // Throws when the position is -1 or the list is null.
-            get { return _recordNames[_recordIndex].Name; }
+            // Empty when the position is -1; throws when the list is null.
+            get { return _recordIndex < 0 ? string.Empty : _recordNames[_recordIndex].Name; }
         }
 
         public void LoadFromModel(ComtradeBinaryChannel mdl)
