@@ -289,14 +289,14 @@ namespace Sequencer.ViewModel
                     (_selectedRecord != value))
                 {
                     _selectedRecord = value;
-                    // Raised before the index is updated. Only a non-null selection raises
-                    // SelectedRecord, so clearing the selection does not notify the SelectedRecord
-                    // binding.
+                    // Raised before the index is updated. SelectedRecord is raised after the index
+                    // is updated, for both a cleared and a non-null selection.
                     RaisePropertyChanged("IsEnabledDelRecord");                   
 
                     if (_selectedRecord == null)
                     {
                         this.SelectedIndex = -1;
+                        RaisePropertyChanged("SelectedRecord");
                     }
                     else
                     {
