@@ -40,7 +40,11 @@ namespace Sequencer.ViewModel
                 if (_mdl != value)
                 {
                     _mdl = value;
+                    LoadFromModel(_mdl);
                     RaisePropertyChanged("Mdl");
+                    RaisePropertyChanged("IsEnabled");
+                    RaisePropertyChanged("StartContact");
+                    RaisePropertyChanged("Delay");
                 }
             }
         }
