@@ -122,7 +122,7 @@ namespace Sequencer.ViewModel
             OnFaultTypeChanged(sender, null);
 
             /// если стоят одинаковые КЗ - синхронизуем типы
-            if (IsEqualsIUFaults && FaultI.Type != FaultU.Type)
+            if (IsEqualsIUFaults && FaultI != null && FaultU != null && FaultI.Type != FaultU.Type)
             {
                 // sender is FaultI or FaultU; when equal faults are switched on, FaultI is passed,
                 // so FaultU takes FaultI's type.
