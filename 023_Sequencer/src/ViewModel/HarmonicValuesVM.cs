@@ -270,8 +270,8 @@ namespace Sequencer.ViewModel
             // reloading.
             HarmonicValues m = new HarmonicValues(vm.GetMdl);
             m.Channels = m.NullValueChannels;
-            // Reloads with time -1, so _time is reset while Tmax keeps its old value.
-            LoadFromModel(m);
+            // Reloads with the current time, so _time and Tmax keep their values.
+            LoadFromModel(m, _time);
             RaisePropertyChanged("Channels");
             OnChanged(this, null);
         }
@@ -283,7 +283,7 @@ namespace Sequencer.ViewModel
             // Same flow as clear, but fills in the default channels instead.
             HarmonicValues m = new HarmonicValues(vm.GetMdl);
             m.Channels = m.DefaultChannels;
-            LoadFromModel(m);
+            LoadFromModel(m, _time);
             RaisePropertyChanged("Channels");
             OnChanged(this, null);
         }
