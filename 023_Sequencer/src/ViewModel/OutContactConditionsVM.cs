@@ -549,9 +549,12 @@ namespace Sequencer.ViewModel
         //-----------------------------------------------------------------------------------------------------------
         public void OnEditCondition(object sender, EventArgs e)
         {
-            // The sender becomes the selection, but _selectedIndex is not updated, so replacing on
-            // close uses whatever index was set before.
+            // The sender becomes the selection, and _selectedIndex follows it when the sender is
+            // in the list, so replacing on close targets that item.
             _selectedCondition = (OutContactConditionVM) sender;
+            int senderIndex = _conditions.IndexOf(_selectedCondition);
+            if (senderIndex >= 0)
+                _selectedIndex = senderIndex;
             OnEditCondition(null);
         }
         //-----------------------------------------------------------------------------------------------------------
@@ -569,6 +572,13 @@ namespace Sequencer.ViewModel
         //-----------------------------------------------------------------------------------------------------------
         public void OnDelCondition(object sender, EventArgs e)
         {
+            OutContactConditionVM senderCond = sender as OutContactConditionVM;
+            int senderIndex = (senderCond != null) ? _conditions.IndexOf(senderCond) : -1;
+            if (senderIndex >= 0)
+            {
+                _selectedCondition = senderCond;
+                _selectedIndex = senderIndex;
+            }
             OnDelCondition(null);
         }
         //-----------------------------------------------------------------------------------------------------------
@@ -600,7 +610,13 @@ namespace Sequencer.ViewModel
                 }
 
                 if (result == MessageBoxResult.No)
-                    Mdl = modelSave;
+                {
+                    _mdl.IsEnabled = modelSave.IsEnabled;
+                    _mdl.Conditions.Clear();
+                    foreach (OutContactCondition cond in modelSave.Conditions)
+                        _mdl.Conditions.Add(cond);
+                    LoadFromModel(_mdl);
+                }
             }
 
             if (param == null)
