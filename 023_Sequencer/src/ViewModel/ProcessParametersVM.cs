@@ -277,10 +277,17 @@ namespace Sequencer.ViewModel
                     return;
                 }
                 
-                // "No" swaps in the copy taken at load time, dropping the edits; "Yes" keeps the
-                // live model as edited.
+                // "No" copies the values taken at load time back into the live model, dropping the
+                // edits; "Yes" keeps the live model as edited.
                 if (result == MessageBoxResult.No)
-                    Mdl = modelSave;
+                {
+                    _mdl.IsEnabledTMax = modelSave.IsEnabledTMax;
+                    _mdl.TMax = modelSave.TMax;
+                    _mdl.SwitchConditions = modelSave.SwitchConditions;
+                    _mdl.OutContactsConditions = modelSave.OutContactsConditions;
+                    _mdl.DistanceParameters = modelSave.DistanceParameters;
+                    LoadFromModel(_mdl);
+                }
             }
             
             // A non-null param means the window is already closing, so closing it again is
