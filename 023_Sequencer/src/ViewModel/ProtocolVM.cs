@@ -29,7 +29,7 @@ namespace Sequencer.ViewModel
 		
 		private static string PathShortener(string path, int length)
 		{
-			StringBuilder sb = new StringBuilder();
+			StringBuilder sb = new StringBuilder(length);
 			// The result is the path shortened to fit within length characters, with the middle
 			// part replaced by an ellipsis. The flags argument must be 0.
 			PathCompactPathEx(sb, path, length, 0);
@@ -409,7 +409,9 @@ namespace Sequencer.ViewModel
 			using (MemoryStream stream = new MemoryStream())
 			{
 				XamlWriter.Save(objSource, stream);
+				stream.SetLength(0);
 				objSource.Save(stream, DataFormats.XamlPackage);
+				stream.Position = 0;
 				// The new document is empty, so loading at its end makes the copy the whole
 				// content.
 				TextRange objDest = new TextRange(result.ContentEnd, result.ContentEnd);
@@ -427,7 +429,9 @@ namespace Sequencer.ViewModel
 			TextRange objSource = new TextRange(from.ContentStart, from.ContentEnd);
 			MemoryStream stream = new MemoryStream();
 			XamlWriter.Save(objSource, stream);
+			stream.SetLength(0);
 			objSource.Save(stream, DataFormats.XamlPackage);
+			stream.Position = 0;
 			// Loading at the end of the target appends the copied blocks after whatever it already
 			// holds.
 			TextRange objDest = new TextRange(to.ContentEnd, to.ContentEnd);
@@ -443,9 +447,11 @@ namespace Sequencer.ViewModel
 			using (MemoryStream stream = new MemoryStream())
 			{
 				XamlWriter.Save(objSource, stream);
+				stream.SetLength(0);
 				// The last argument keeps the source's text elements whole, so the appended blocks
 				// keep their formatting.
 				objSource.Save(stream, DataFormats.XamlPackage, true);
+				stream.Position = 0;
 				// A range at ContentEnd is empty, so loading into it appends after the target's
 				// existing content instead of replacing it.
 				TextRange objDest = new TextRange(to.ContentEnd, to.ContentEnd);
