@@ -444,6 +444,7 @@ namespace Sequencer.ViewModel.RLModel
             // Fault is set before the fields exist; this works because ResetFaultPhases and
             // OnChanged with sender this do not touch L1, Wclos or the other fields.
             this.ModelType = 0;
+            this.Faults = this._modelType == 0 ? this.faultTypes1 : this.faultTypes2;
             this.Fault = 0;
             ResetFaultPhases();
             this.FaultPhase = 0;
@@ -495,6 +496,11 @@ namespace Sequencer.ViewModel.RLModel
             // This runs last, once Fault and the arc flag both come from mdl, so the stored
             // FaultType agrees with them.
             this._mdl.FaultType = this.GetFaultType;
+
+            RaisePropertyChanged("Mdl"); RaisePropertyChanged("ModelType"); RaisePropertyChanged("IsVisibledZf"); RaisePropertyChanged("IsVisibledL1");
+            RaisePropertyChanged("Fault"); RaisePropertyChanged("FaultPhase"); RaisePropertyChanged("RArcType"); RaisePropertyChanged("IsVisibledFaultPhases");
+            RaisePropertyChanged("IsVisibledArc"); RaisePropertyChanged("IsVisibledRArc"); RaisePropertyChanged("IsVisibledSwing");
+            RaisePropertyChanged("IsVisibledAMov"); RaisePropertyChanged("IsVisibledRMS"); RaisePropertyChanged("IsVisibledZp");
         }
 
 
