@@ -149,6 +149,8 @@ namespace Sequencer.ViewModel.RLModel
                 this.PredModeSets.LoadFromModel(mdl.NetSets);
                 this.ZSets.LoadFromModel(mdl.ZSets);
                 this.TSets.LoadFromModel(mdl.TSets);
+                RaisePropertyChanged("IsVisibledZf");
+                RaisePropertyChanged("ModelType");
             }
             catch (Exception ex) { Logging.LogWriteException(ex); }
         }
