@@ -456,9 +456,8 @@ namespace Sequencer.ViewModel
                         // Состояния в интервале анализа
                         var statesOfInterval = _contStates.ContStates.Where(st => (st.Time >= time0) && (st.Time <= time1)).ToList();
                         // The last state before the interval is the one in force at its start. It
-                        // is prepended only when more than one earlier state exists, so a single
-                        // earlier state is not carried over.
-                        if (statesBefore.Count > 1) statesOfInterval.Insert(0, statesBefore.Last());
+                        // is prepended whenever at least one earlier state exists.
+                        if (statesBefore.Count > 0) statesOfInterval.Insert(0, statesBefore.Last());
 
                         // An interval with no recorded states counts as passed.
                         if (statesOfInterval.Count < 1) resOfCycles.Add((int)emAssessmentResultType.Success);
