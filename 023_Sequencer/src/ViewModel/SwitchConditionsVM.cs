@@ -493,6 +493,7 @@ namespace Sequencer.ViewModel
                 return;
 
             _boAddNewCondition = false;
+            _selectedIndex = _contactSwitchConditions.IndexOf((ContactSwitchConditionVM)_selectedCondition);
             // The dialog edits a new view model built from the model, not the listed item itself;
             // the list is only updated when the dialog closes. The view model is still built from
             // the same model object, though.
