@@ -216,7 +216,10 @@ namespace Sequencer.ViewModel
             // failure the edited channel is rolled back to its previous amplitude and angle, and
             // nothing is raised upward.
             if (_mdl.CalcChannelValues())
+            {
+                SetChannelValues();
                 base.OnChanged(this, null);
+            }
             else
             {
                 // Only a channel view model can be rolled back; any other sender is left as it is.
@@ -294,9 +297,11 @@ namespace Sequencer.ViewModel
                 for (int i = 0; i < _channels.Count; i++)
                 {
                     _channels[i].Amp = _mdl.Channels[i].Amp;
+                    _channels[i].RaisePropertyChanged("Amp");
                     // The model angle is converted through Account.RtoG before it reaches the view
                     // model. The model and view model therefore use different angle units.
                     _channels[i].Angle = Account.RtoG(_mdl.Channels[i].Angle);
+                    _channels[i].RaisePropertyChanged("Angle");
                 }
             }
             catch (Exception ex)
