@@ -64,12 +64,12 @@ namespace Sequencer.ViewModel
         }
 
         /// <summary>
-        /// Equals compares the wrapped model, but the hash comes from the object itself, so two
-        /// equal instances can have different hash codes in hashed collections.
+        /// Equals compares the wrapped model by value, so the hash comes from the model's Type,
+        /// which equal models share; equal instances have the same hash code in hashed collections.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _mdl == null ? 0 : _mdl.Type;
         }
 
         public override bool Equals(object obj)
