@@ -288,7 +288,7 @@ namespace Sequencer.ViewModel
                 // Selects the item that slid into the removed position, or the last item if the
                 // removed one was at the end; when the list becomes empty the selection still
                 // points to the removed item.
-                SelectedAssessment = (index < _assessments.Count) ? _assessments[index] : _assessments.Last();
+                SelectedAssessment = (index >= 0 && index < _assessments.Count) ? _assessments[index] : _assessments.Last();
             }
 
             RaisePropertyChanged("Assessments");
