@@ -159,7 +159,7 @@ namespace Sequencer.ViewModel
         /// <summary>
         /// Copies the edited values back through the properties so this instance raises change
         /// notifications. Because the model is shared, the values are already the same, and the
-        /// equality checks may skip the notifications.
+        /// equality checks may skip the notifications, so they are also raised directly.
         /// </summary>
         void OnOKCommand(object param)
         {
@@ -173,6 +173,8 @@ namespace Sequencer.ViewModel
             }
             InstructionTitle = _editCondition.InstructionTitle;
             InstructionText = _editCondition.InstructionText;
+            RaisePropertyChanged("InstructionTitle");
+            RaisePropertyChanged("InstructionText");
         }
     }
 }
