@@ -115,6 +115,7 @@ namespace Sequencer.ViewModel
             {
                 if (FaultType != value)
                 {
+                    var temp = _mdl._faultType;
                     // Setting the fault type on the model recomputes its Z limits, which are
                     // copied over next.
                     _mdl.FaultType = value;
@@ -122,12 +123,23 @@ namespace Sequencer.ViewModel
                     this.ZMin = this._mdl._zMin;
                     this.ZMax = this._mdl._zMax;
                     RaisePropertyChanged("ZTestAmp");
-                    // The result is ignored here, so the fault type is never rolled back, unlike
-                    // the value setters.
-                    SetChannelValues();
-                    OnFaultTypeChanged(this, null);
-                    OnChanged(this, null);
-                    RaisePropertyChanged("FaultType");
+                    // The fault type is rolled back, like the value setters, if any channel goes
+                    // over its limit.
+                    if (SetChannelValues())
+                    {
+                        OnFaultTypeChanged(this, null);
+                        OnChanged(this, null);
+                        RaisePropertyChanged("FaultType");
+                    }
+                    else
+                    {
+                        _mdl.FaultType = temp;
+                        IsActiveOnePhaseFault = IsOnePhaseFault;
+                        this.ZMin = this._mdl._zMin;
+                        this.ZMax = this._mdl._zMax;
+                        RaisePropertyChanged("ZTestAmp");
+                        RaisePropertyChanged("FaultType");
+                    }
                 }
             }
         }
