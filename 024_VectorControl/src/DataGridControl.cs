@@ -44,7 +44,7 @@ namespace VectorControl
         public static void FillTable(List<Vektor> VektList, DataGridView dgv, List<FillDataType> FillType, int RowsCount)
         {
             // Rows are rebuilt only when the requested count differs; otherwise the existing rows
-            // are reused and their cells overwritten in place. RowsCount must cover every row the
+            // are reused, their values and colours cleared, and their cells overwritten. RowsCount must cover every row the
             // sections below write, or the cell indexer throws ArgumentOutOfRangeException.
             SetTheTable(dgv);
 
@@ -56,6 +56,17 @@ namespace VectorControl
                 if (RowsCount != 0)
                 {
                     dgv.Rows.Add(RowsCount);
+                }
+            }
+            else
+            {
+                foreach (DataGridViewRow r in dgv.Rows)
+                {
+                    foreach (DataGridViewCell c in r.Cells)
+                    {
+                        c.Value = null;
+                        c.Style.BackColor = Color.Empty;
+                    }
                 }
             }
 
@@ -220,12 +231,12 @@ namespace VectorControl
                 // for k = 0..3. Streams with fewer vectors write no rows, so later rows move up.
                 if (SameList != null && SameList.Count > 7)
                 {
-                    // Product of complex values: magnitudes multiply, e.g. 220 × 5 = 1100, and the
-                    // angles add.
-                    Complex S1 = SameList[0].complex * SameList[4].complex;
-                    Complex S2 = SameList[1].complex * SameList[5].complex;
-                    Complex S3 = SameList[2].complex * SameList[6].complex;
-                    Complex Sn = SameList[3].complex * SameList[7].complex;
+                    // Product with the conjugate of element k+4: magnitudes multiply, e.g. 220 × 5 = 1100, and the
+                    // angles subtract.
+                    Complex S1 = SameList[0].complex * Complex.Conjugate(SameList[4].complex);
+                    Complex S2 = SameList[1].complex * Complex.Conjugate(SameList[5].complex);
+                    Complex S3 = SameList[2].complex * Complex.Conjugate(SameList[6].complex);
+                    Complex Sn = SameList[3].complex * Complex.Conjugate(SameList[7].complex);
 
                     dgv[0, RowToWriteIndex].Value = "S1_sv" + (i + 1);
                     dgv[1, RowToWriteIndex].Value = S1.Magnitude;
