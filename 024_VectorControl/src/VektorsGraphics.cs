@@ -47,6 +47,11 @@ namespace VectorControl
         {
             RectangleCentr = new PointF(rect.Location.X + rect.Width/2, rect.Location.Y + rect.Height/2);
             Radius = Math.Min(rect.Height, rect.Width)/2;
+            if (Radius <= 0)
+            {
+                Radius = 0;
+                return;
+            }
             // Radius must already be half the smaller side. Example: a radius of 150 with "180" 30
             // px wide gives 0.2, so the radius becomes 120.
             Radius *= 1 - CalsOtstupInPercents();
