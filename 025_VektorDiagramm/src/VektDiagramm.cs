@@ -118,8 +118,8 @@ namespace VektorDiagramm
                 // Pixels per unit, so the largest signal of each kind reaches 0.9 of the smaller
                 // half-size. For a 263x255 panel, size = 127 * 0.9 = 114.3, and with maxI = 5 this
                 // gives 22.86 px per ampere.
-                float AmpmpToPix = (size) / maxI;
-                float AmpmuToPix = (size ) / maxU;
+                float AmpmpToPix = maxI > 0 ? (size) / maxI : 0;
+                float AmpmuToPix = maxU > 0 ? (size ) / maxU : 0;
 
                 try
                 {
@@ -224,7 +224,6 @@ namespace VektorDiagramm
             // The clone copies only the array. Colour and width edits made here change the
             // caller's Signal objects too.
             this.GSignalsList = (Signal[])SignalsList.Clone();
-            dbPanel1.Refresh();
             toolStripComboBox1.Items.Clear();
             toolStripComboBox2.Items.Clear();
             foreach(Signal sig in SignalsList)
@@ -243,6 +242,7 @@ namespace VektorDiagramm
             {
                 LabelsRegions = new RectangleF[SignalsList.Length];
             }
+            dbPanel1.Refresh();
 
             toolStripComboBox1.Text = "выберите сигнал";
         }
