@@ -369,7 +369,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                     {
                         // Each file is processed in its own Try, so one unreadable or malformed
                         // template does not stop the scan of the others.
-                        using (var fs = new FileStream(file, FileMode.Open))
+                        using (var fs = new FileStream(file, FileMode.Open, FileAccess.Read))
                         {
                             // The file name without extension becomes the template key used by the
                             // TemplateXml values in CloneNode and CreateInstanceObjectFromXml.
