@@ -1226,7 +1226,7 @@ namespace Sequencer.ViewModel
                 else if (res == MessageBoxResult.No)
                 {
                     //результаты по ОТМЕНЕ, поэтому modelSave будет использоваться для того, чтобы вернуть все на место
-                    Mdl = modelSave;
+                    LoadFromModel(modelSave);
                 }
             }
             //Сработает кнопка закрывающая закладку, то есть и так уже закрыто окно (Cancel тоже закроет как Exit. . если Cancel не перехватить)
