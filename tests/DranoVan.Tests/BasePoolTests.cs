@@ -42,6 +42,19 @@ namespace DranoVan.Tests
         }
 
         [Fact]
+        public void ClientGetsServersAnswerToCheckProgrammRun()
+        {
+            string guid = "DranoVanTest_" + Guid.NewGuid().ToString("N");
+            var server = new BasePool(false, guid);
+            using (var client = new BasePool(guid))
+            using (server)
+            {
+                server.GetProgrammRunByUIDFunc = uid => uid == 7;
+                Assert.True(client.CheckProgrammRun(7));
+            }
+        }
+
+        [Fact]
         public void ServerRefusesConfigWhenAccessIsDenied()
         {
             string guid = "DranoVanTest_" + Guid.NewGuid().ToString("N");

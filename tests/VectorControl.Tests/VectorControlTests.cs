@@ -63,4 +63,45 @@ public class VectorControlTests
             Assert.Equal(0.01, list[7].Mkoef, 6); // Un: 1 из 100
         }
     }
+
+    [Fact]
+    public void LoadVektors_ApparentPowerAngleIsVoltageMinusCurrent()
+    {
+        var vc = new VectorControlMain();
+        foreach (var cb in All(vc).OfType<CheckBox>()) cb.Checked = true;
+        vc.LoadVektors(Potok());
+        var dgv = All(vc).OfType<DataGridView>().Single();
+        double Val(int r, int c) => System.Convert.ToDouble(dgv[c, r].Value);
+
+        // S1 = Ua·conj(Ia): 100∠0° и 5∠-30° дают 500∠30°, как у строк P1 = 433 и Q1 (|Q1| = 250)
+        Assert.Equal(30, Val(19, 2), 3);
+        Assert.Equal(30, Val(20, 2), 3);  // S2: Ub∠-120° и Ib∠-150°
+    }
+
+    [Fact]
+    public void LoadVektors_ReusedRowsKeepGreyOnlyOnHeaders()
+    {
+        var vc = new VectorControlMain();
+        foreach (var cb in All(vc).OfType<CheckBox>()) cb.Checked = true;
+        vc.LoadVektors(Potok());
+        var dgv = All(vc).OfType<DataGridView>().Single();
+
+        // Пользователь сортирует по имени, затем приходит новый набор той же длины
+        dgv.Sort(dgv.Columns[0], System.ComponentModel.ListSortDirection.Ascending);
+        vc.LoadVektors(Potok());
+        var headers = new[] { "Фазные", "Линейные", "Мощность", "Симметрия" };
+        for (int r = 0; r < dgv.RowCount; r++)
+            Assert.Equal(headers.Contains((string)dgv[0, r].Value), dgv[0, r].Style.BackColor == Color.LightGray);
+    }
+
+    [Fact]
+    public void Paint_NarrowControlLeavesNoRoomForGrid_DoesNotThrow()
+    {
+        // Таблица слева шире самого контрола: под сетку не остаётся места
+        var vc = new VectorControlMain { Size = new Size(150, 300) };
+        vc.LoadVektors(Potok());
+        var panel = vc.Controls[0];
+        using (var bmp = new Bitmap(panel.Width, panel.Height))
+            panel.DrawToBitmap(bmp, new Rectangle(0, 0, panel.Width, panel.Height));
+    }
 }

@@ -33,4 +33,18 @@ public class VektDiagrammTests
         Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(c.X + 60, c.Y).ToArgb());
         Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(c.X, c.Y - 50).ToArgb());
     }
+
+    [Fact]
+    public void LoadSignals_WithoutCurrents_StillDrawsVoltages()
+    {
+        // Потерянный поток по токам: токи нулевые, напряжения есть
+        var vd = new VektDiagramm { Size = new Size(300, 300) };
+        vd.LoadSignals(new[] { S("Ia", 0, 0, 1, Color.Lime), S("Ua", 100, 0, 0, Color.Red) });
+        var panel = vd.Controls[0];
+        var bmp = new Bitmap(panel.Width, panel.Height);
+        panel.DrawToBitmap(bmp, new Rectangle(0, 0, panel.Width, panel.Height));
+
+        Point c = new Point(panel.Width / 2, panel.Height / 2);
+        Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(c.X + 60, c.Y).ToArgb());
+    }
 }

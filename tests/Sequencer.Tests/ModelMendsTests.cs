@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using QuaneDor.Info;
+using QuaneDor.Info.Base;
+using QuaneDor.Info.Enums;
+using QuaneDor.Info.Extensions;
+using Sequencer.Core;
+using Sequencer.Model;
+using Xunit;
+
+namespace Sequencer.Tests
+{
+    public class ModelMendsTests
+    {
+        private static Info NewInfo()
+        {
+            var info = new Info();
+            var retom = new Retom { Type = RetomTypeEnum.Retom62, RetomSN = 5100 };
+            info.WorkingRetoms.Add(retom);
+            retom.ResetVirtualAnalogOutputsToDefault(DefaultVirtualOutputConfigEnum.Phase3, DefaultVirtualOutputConfigEnum.Phase3, info);
+            retom.ResetVirtualDigitalOutputsToDefault(info);
+            retom.ResetVirtualDigitalInputsToDefault(info);
+            return info;
+        }
+
+        [Fact]
+        public void RLModelCurrentContinuousAtFaultInception()
+        {
+            var settings = new Sequencer.Model.RLModel.Settings();
+            var model = new AccountRLModel(settings);
+            model.AccountValues();
+            for (int ch = 0; ch < 3; ch++)
+                Assert.Equal(model.GetMgn(-1e-9, ch), model.GetMgn(0, ch), 3);
+        }
+
+        [Fact]
+        public void SavedTimeMaxReadsBackUnderCommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+            try
+            {
+                Info info = NewInfo();
+                var proc = new ProcessParameters { TMax = 12.5 };
+                var loadedProc = new ProcessParameters();
+                loadedProc.LoadFromXElement(proc.GetXElement, info);
+                Assert.Equal(12.5, loadedProc.TMax, 6);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void RLFaultTypeReadBack()
+        {
+            var fs = new Sequencer.Model.RLModel.FaultSettings { Fault = 5, FaultType = 9 };
+            var loaded = new Sequencer.Model.RLModel.FaultSettings();
+            Assert.True(loaded.LoadFromXElement(fs.GetXElement));
+            Assert.Equal(9, loaded.FaultType);
+        }
+
+        [Fact]
+        public void SavedEventKeepsBankIndex()
+        {
+            var ev = new RetomEvent(2, 0.5, (int)emRetomEvents.InContacts, "1");
+            Assert.Equal(2, new RetomEvent(ev.GetXElement).BankIndex);
+        }
+
+        [Fact]
+        public void DirectCurrentHarmonicCurveReachesBankEnd()
+        {
+            var ch = new HarmonicsChannel { IsEnabled = true };
+            ch.Harmonics = new List<Harmonic> { new Harmonic { Amp = 1, Freq = 0, Angle = Math.PI / 2 } };
+            List<System.Drawing.PointF> pts = ch.GetSamples(0.1);
+            Assert.True(pts.Last().X > 0.09);
+        }
+
+        [Fact]
+        public void OutContactStatesWithFewerReportedContacts()
+        {
+            Info info = NewInfo();
+            var result = new XElement("Result",
+                new XElement("Retom", new XAttribute("Number", 5100),
+                    new XElement("Events", new XAttribute("InContactsCount", 0), new XAttribute("OutContactsCount", 1),
+                        new XElement("Event", new XAttribute("Type", (int)emRetomEvents.OutContacts), new XAttribute("Time", "0.1"),
+                            new XAttribute("Status", "1")))));
+            var states = new ContactsStatesFromEvents();
+            Assert.True(states.LoadOutContactsFromEvents(info, new RetomEvents(result, info)));
+            Assert.True(states.ContStates[0].Status[0]);
+        }
+    }
+}
