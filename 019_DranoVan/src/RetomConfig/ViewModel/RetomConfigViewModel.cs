@@ -376,16 +376,8 @@ namespace DranoVan.RetomConfig.ViewModel
             // The file may have been removed after it was picked in the dialog.
             if (!File.Exists(_filePath)) return;
 
-            XDocument doc;
-            try
-            {
-                doc = XDocument.Load(_filePath);
-            }
-            catch (Exception ex)
-            {
-                Logging.LogWriteLine(ex.Message, Logging.LogLevelEnum.Error);
-                return;
-            }
+            XDocument doc = LoadSettingsFile(_filePath);
+            if (doc == null) return;
             // Matches a RetomsSettings element directly under the root, whatever the root is
             // named.
             XElement settings = doc.XPathSelectElement("/*/RetomsSettings");
@@ -470,15 +462,8 @@ namespace DranoVan.RetomConfig.ViewModel
             }
             else
             {
-                try
-                {
-                    doc = XDocument.Load(_filePath);
-                }
-                catch (Exception ex)
-                {
-                    Logging.LogWriteLine(ex.Message, Logging.LogLevelEnum.Error);
-                    return;
-                }
+                doc = LoadSettingsFile(_filePath);
+                if (doc == null) return;
             }
 
             XElement settings = doc.XPathSelectElement("/*/RetomsSettings");
@@ -581,17 +566,7 @@ namespace DranoVan.RetomConfig.ViewModel
                 if (Parent != null)
                     Parent.XMLConfig = xmlConfig;
 
-                if (_retomInfo.Client != null && _retomInfo.Client.IsConnected)
-                {
-                    try
-                    {
-                        _retomInfo.Client.SetRetomConfig(_retomInfo.XSerialize());
-                    }
-                    catch (BasePoolException ex)
-                    {
-                        MessageBox.Show(Parent, string.Format("{0}", ex.Message), ex.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
-                    }
-                }
+                SendRetomConfigToClient();
                 // This path leaves the dialog open.
                 _isInfoChanged = false;
                 _infoChangeEventEnum = 0;
@@ -720,17 +695,7 @@ namespace DranoVan.RetomConfig.ViewModel
                             _retomInfo.FromXElementWithValue(xmlConfig);
                             if (Parent != null)
                                 Parent.XMLConfig = xmlConfig;
-                            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected)
-                            {
-                                try
-                                {
-                                    _retomInfo.Client.SetRetomConfig(_retomInfo.XSerialize());
-                                }
-                                catch (BasePoolException ex)
-                                {
-                                    MessageBox.Show(Parent, string.Format("{0}", ex.Message), ex.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
-                                }
-                            }
+                            SendRetomConfigToClient();
                             _isInfoChanged = false;
                         }
                         else if (_retomInfo.IsRunning)
@@ -802,17 +767,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                 Parent.XMLConfig = xmlConfig;
 
                             // Sends the merged live configuration when a client is connected.
-                            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected)
-                            {
-                                try
-                                {
-                                    _retomInfo.Client.SetRetomConfig(_retomInfo.XSerialize());
-                                }
-                                catch (BasePoolException ex)
-                                {
-                                    MessageBox.Show(Parent, string.Format("{0}", ex.Message), ex.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
-                                }
-                            }
+                            SendRetomConfigToClient();
                             _isInfoChanged = false;
 
                             if (Parent != null)
@@ -846,6 +801,41 @@ namespace DranoVan.RetomConfig.ViewModel
                 Parent.Hide();
                 e.Cancel = true;
             }            
+        }
+
+        /// <summary>
+        /// Loads a settings file. A malformed or unreadable file is logged and gives null.
+        /// </summary>
+        private static XDocument LoadSettingsFile(string filePath)
+        {
+            try
+            {
+                return XDocument.Load(filePath);
+            }
+            catch (Exception ex)
+            {
+                Logging.LogWriteLine(ex.Message, Logging.LogLevelEnum.Error);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Sends the live model's configuration when a client is connected; a pool error is shown
+        /// to the user.
+        /// </summary>
+        private void SendRetomConfigToClient()
+        {
+            if (_retomInfo.Client != null && _retomInfo.Client.IsConnected)
+            {
+                try
+                {
+                    _retomInfo.Client.SetRetomConfig(_retomInfo.XSerialize());
+                }
+                catch (BasePoolException ex)
+                {
+                    MessageBox.Show(Parent, string.Format("{0}", ex.Message), ex.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
+            }
         }
 
         private void IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
