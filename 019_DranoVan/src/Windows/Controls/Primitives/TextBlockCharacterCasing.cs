@@ -90,16 +90,10 @@ namespace DranoVan.Windows.Controls.Primitives
                         _converter = new CaseConverter() { Case = GetCharacterCasing(tb) };
                     else
                         _converter.Case = GetCharacterCasing(tb);
-                    // Text that already equals its converted form is left as is, so text that is
-                    // already converted is not rewritten.
-                    string convertedText = (string)_converter.Convert(tb.Text, typeof(string), null, CultureInfo.CurrentCulture);
-                    if (convertedText != tb.Text)
-                        new TextRange(tb.ContentStart, tb.ContentEnd).Text = convertedText;
-                    // The handler reapplies the casing after every later change of Text. It is
-                    // detached while the TextBlock is unloaded and attached again when it loads.
-                    DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock));
-                    descriptor.RemoveValueChanged((object)tb, OnTextChanged);
-                    descriptor.AddValueChanged((object)tb, OnTextChanged);
+                    // OnLoaded applies the casing now and attaches the handler that reapplies it
+                    // after every later change of Text. The handler is detached while the
+                    // TextBlock is unloaded and attached again when it loads.
+                    OnLoaded(tb, null);
                     tb.Loaded -= OnLoaded;
                     tb.Loaded += OnLoaded;
                     tb.Unloaded -= OnUnloaded;
@@ -117,6 +111,8 @@ namespace DranoVan.Windows.Controls.Primitives
                 {
                     _converter.Case = GetCharacterCasing(textBlock);
                     string converted = (string)_converter.Convert(textBlock.Text, typeof(string), null, CultureInfo.CurrentCulture);
+                    // Text that already equals its converted form is left as is, so text that is
+                    // already converted is not rewritten.
                     if (converted != textBlock.Text)
                         new TextRange(textBlock.ContentStart, textBlock.ContentEnd).Text = converted;
                 }
