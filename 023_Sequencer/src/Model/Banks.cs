@@ -510,8 +510,7 @@ namespace Sequencer.Model
             {
                 if (index < 0)
                 {
-                    BanksList.Add(bank);
-                    bank.Changed += OnBanksChanged;
+                    Add(bank);
                     return;
                 }
                 BanksList.Insert(index, bank);

@@ -122,21 +122,9 @@ namespace Sequencer.ViewModel
             {
                 // Reads the driver's current state on every get, so each access builds a fresh
                 // list.
-                var vRetom = QuaneDor.Info.Info.GetInfo();
-
-                List<InContact> lst = new List<InContact>();
-                // The loop bound counts only enabled inputs, and the name is read from the same
-                // filtered sequence, so disabled inputs do not shift the names.
-                for (int i = 0; i < vRetom.VirtualDigitalInputs.Where(cont => cont.IsEnabled == true).Count(); i++)
-                {
-                    // Each contact is numbered by its position in the resulting list, starting at
-                    // 0.
-                    var itm = new InContact(i, 0, false);
-                    itm.Name = vRetom.VirtualDigitalInputs.Where(cont => cont.IsEnabled == true).ElementAt(i).Name;
-                    lst.Add(itm);
-                }
-
-                return lst;
+                // The enabled inputs are numbered by their position among themselves, starting
+                // at 0, so disabled inputs do not shift the names.
+                return VirtualInContactsOfRetom(QuaneDor.Info.Info.GetInfo());
             }
         }
 
@@ -187,18 +175,8 @@ namespace Sequencer.ViewModel
         {
             get
             {
-                var vRetom = QuaneDor.Info.Info.GetInfo();
-                List<OutContact> lst = new List<OutContact>();
-                // Same pattern as the inputs: the count is of enabled outputs, and names are taken
-                // from the enabled outputs only.
-                for (int i = 0; i < vRetom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).Count(); i++)
-                {
-                    var itm = new OutContact(i, 0, false);
-                    itm.Name = vRetom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).ElementAt(i).Name;
-                    lst.Add(itm);
-                }
-
-                return lst;
+                // Same pattern as the inputs: the enabled outputs only, numbered among themselves.
+                return DefaultOutContactsOfRetom(QuaneDor.Info.Info.GetInfo());
             }
         }
 
@@ -207,12 +185,13 @@ namespace Sequencer.ViewModel
         /// </summary>
         public List<OutContact> DefaultOutContactsOfRetom(QuaneDor.Info.Info retom)
         {
+            var chs = retom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).ToList();
+
             List<OutContact> lst = new List<OutContact>();
-            // The Where().Count() is evaluated again on every loop pass.
-            for (int i = 0; i < retom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).Count(); i++)
+            for (int i = 0; i < chs.Count; i++)
             {
                 var itm = new OutContact(i, 0, false);
-                itm.Name = retom.VirtualDigitalOutputs.Where(cont => cont.IsEnabled == true).ElementAt(i).Name;
+                itm.Name = chs[i].Name;
                 lst.Add(itm);
             }
 
