@@ -59,7 +59,7 @@ namespace ComtradeLib
         {
             if (Data != null && Data.Count > 0)
             {
-                Config.A = Math.Max(Math.Abs(Data.Min(p => p.Y)), Math.Abs(Data.Max(p => p.Y))) / (float)(32700);
+                Config.A = Math.Max(Math.Abs(Data.Min(p => p.Y)), Math.Abs(Data.Max(p => p.Y))) / 32700;
             }
         }
 

@@ -111,7 +111,7 @@ namespace ComtradeLib {
             // When the data file's timestamps are not used, time comes from the index and the
             // configured sample rates; otherwise the raw value is scaled by TimeMult and converted
             // from microseconds to seconds.
-            return !_cfg.IsTimeFromDat ? _cfg.TimeFromIndex(indx) : ((double)time * _cfg.TimeMult * 1e-6);
+            return !_cfg.IsTimeFromDat ? _cfg.TimeFromIndex(indx) : (time * _cfg.TimeMult * 1e-6);
         }
 
         // Получить значение аналогового канала
@@ -240,7 +240,7 @@ namespace ComtradeLib {
         // Значения бинарных каналов
         private bool LoadBinaryValue(int index, byte[] buff, out byte retVal) {
             try {
-                UInt16 word = BitConverter.ToUInt16(buff, (int)(index / 16) * 2);
+                UInt16 word = BitConverter.ToUInt16(buff, index / 16 * 2);
                 // Bit i of the binary block sits in word i / 16 at bit position i % 16, least
                 // significant bit first.
                 retVal = (word & (1 << (index % 16))) != 0 ? (byte)1 : (byte)0;
