@@ -306,7 +306,7 @@ namespace DiagramsOscilograms
                             List<GraphikaZones.Structures.Series.Chanel.Garmonic> gl = new List<GraphikaZones.Structures.Series.Chanel.Garmonic>();
                             if (chan.Freq != -1)
                             {
-                                gl.Add(new GraphikaZones.Structures.Series.Chanel.Garmonic((float)chan.Ampl, (float)chan.Angle, chan.Freq, (float)chan.Time));
+                                gl.Add(new GraphikaZones.Structures.Series.Chanel.Garmonic(chan.Ampl, (float)chan.Angle, chan.Freq, (float)chan.Time));
                             }
                             else
                             {

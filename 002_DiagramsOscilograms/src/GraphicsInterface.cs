@@ -124,7 +124,7 @@ namespace DiagramsOscilograms
                     // Scroll offset scales the overflow beyond the panel height by
                     // ScrollValue/MaxScrollValue; with content 900 px tall, a 600 px panel and the
                     // scroll at 0.5, this gives 150.
-                    double Yoffset = (gd.GI.DownDrawSignalsY - panel.ClientRectangle.Height) * ((double)GI.SignalsScroll.ScrollValue / GI.SignalsScroll.MaxScrollValue);
+                    double Yoffset = (gd.GI.DownDrawSignalsY - panel.ClientRectangle.Height) * (GI.SignalsScroll.ScrollValue / GI.SignalsScroll.MaxScrollValue);
                     double YOFFSET = Yoffset > 0 ? Yoffset : 0;
                     // Yoffset from the scroll position is computed but overridden here; the signal
                     // area always scrolls by SignalsTop, while Yoffset is still added back into
@@ -199,7 +199,7 @@ namespace DiagramsOscilograms
                     int RectangleHeight = ListDataPotoks.Count / (WidthPixToDraw / gd.GI.RazmerKvadratikov) + 1; //имеем ввиду количество строк которые выходят на предполагаемой анриной
                     int TotalHeigh = (int)(RectangleHeight * (gd.GI.RazmerKvadratikov + GI.LittleRectOtstup) + GI.LittleRectOtstup); //будет именно так , слегка расширил ограничительный прямоугольник
 
-                    gd.GI.PixPotoksRect = new Rectangle(new Point((rct.Width - WidthPixToDraw) / 2, (int)(SfontHetght + GI.BigRectOtstup + rct.Top)), new Size(WidthPixToDraw, (int)TotalHeigh));
+                    gd.GI.PixPotoksRect = new Rectangle(new Point((rct.Width - WidthPixToDraw) / 2, (int)(SfontHetght + GI.BigRectOtstup + rct.Top)), new Size(WidthPixToDraw, TotalHeigh));
 
                     // A tile smaller than the gap would make the layout collapse, so the tile size
                     // is raised to one pixel more than the gap.
@@ -261,7 +261,7 @@ namespace DiagramsOscilograms
 
                     //ОТРИСОВКА ТУТ ТО РИСОВАНИЕ БУДЕТ ИДТИ ДЛЯ КОНТАКТОВ С НЕЗНАЧИТЕЛЬНЫМ СДВИГОМ, именно по этому смещению
                     double DownOy = (double)(TotalHeigh + 2 * GI.BigRectOtstup - YOFFSET);
-                    gd.GI.Top = (double)(DownOy + SfontHetght);
+                    gd.GI.Top = DownOy + SfontHetght;
                     for (int i = 0; i < ListDataPotoks.Count; i++)
                     {
                         // The first two conditions are always true inside this loop; the real
@@ -281,7 +281,7 @@ namespace DiagramsOscilograms
                             // adding DownOy. Streams not laid out above start from a relative
                             // Y of 0.
                             ListVizualPotoks[i].rect = new Rectangle(new Point(ListVizualPotoks[i].rect.X, (int)((ListDataPotoks[i].PotokusTypus == Potok.StructurePotok.PotokType.signal ? ListVizualPotoks[i].rect.Y : 0) + DownOy)), ListVizualPotoks[i].rect.Size);
-                            gd.GI.SignalsGraphics.DrawRectangle(new Pen(ListVizualPotoks[i].RamkaColor, (float)ListVizualPotoks[i].RamkaWidth), ListVizualPotoks[i].rect);
+                            gd.GI.SignalsGraphics.DrawRectangle(new Pen(ListVizualPotoks[i].RamkaColor, ListVizualPotoks[i].RamkaWidth), ListVizualPotoks[i].rect);
                             for (int SigIndex = 0; SigIndex < ListDataPotoks[i].Signals.Count; SigIndex++)
                             {
                                 if (ListDataPotoks[i].Signals[SigIndex].SignalType == Potok.StructurePotok.Signal.type.signal || ListDataPotoks[i].Signals[SigIndex].SignalType == Potok.StructurePotok.Signal.type.DeistvValue)
@@ -717,7 +717,7 @@ namespace DiagramsOscilograms
 
             // The contact area uses its own scroll offset, clamped at 0. It depends on
             // DownDrawContactsY from the previous draw.
-            double Yoffset = (GI.DownDrawContactsY - panel.ClientRectangle.Height) * ((double)GI.ContactsScroll.ScrollValue / GI.ContactsScroll.MaxScrollValue);
+            double Yoffset = (GI.DownDrawContactsY - panel.ClientRectangle.Height) * (GI.ContactsScroll.ScrollValue / GI.ContactsScroll.MaxScrollValue);
             int YOFFSET = (int)(Yoffset > 0 ? Yoffset : 0);
 
             Rectangle rct = new Rectangle(new Point(panel.ClientRectangle.Location.X, panel.ClientRectangle.Location.Y - YOFFSET), new Size((int)(panel.ClientRectangle.Width * (1 - GI.ContactsScroll.PanelPercentWidth)), panel.ClientRectangle.Height));
@@ -786,7 +786,7 @@ namespace DiagramsOscilograms
             {
                 try
                 {
-                    GI.ContactsGraphics.DrawString(Label, ResizeblFont, new SolidBrush(Color.Black), new PointF(0, (float)(int)(PanelClientRectangle.Top + doYoffset)));
+                    GI.ContactsGraphics.DrawString(Label, ResizeblFont, new SolidBrush(Color.Black), new PointF(0, (int)(PanelClientRectangle.Top + doYoffset)));
                     // Row height equals column pitch, so the cells are about square.
                     double AreaHeight = RectWidth / SqrCountInRow * HeightArea;
                     Rectangle AreaRect = new Rectangle(new Point((int)GI.BigRectOtstup, (int)(PanelClientRectangle.Top + HeightStr + doYoffset)), new Size((int)RectWidth, (int)AreaHeight)); //область отрисовки

@@ -108,7 +108,7 @@ namespace DiagramsOscilograms
             var ShagPixelX = setka.CoordShagX / setka.PixelShagX;
             var ShagPixelY = setka.CoordShagY / setka.PixelShagY;
             result = new PointF();
-            result.X = (float)setka.OYoffsetPixel + (float)((point.X - setka.StartXCoord) * ShagPixelX);
+            result.X = setka.OYoffsetPixel + (float)((point.X - setka.StartXCoord) * ShagPixelX);
             result.Y = (float)((point.Y + setka.StartYCoordOffset) * ShagPixelY);
             return result;
         }
@@ -138,7 +138,7 @@ namespace DiagramsOscilograms
                     foreach (var point in CurSig.OptRealPoints)
                     {
                         PointF pointin_panel = new PointF();
-                        pointin_panel.X = (float)setka.OYoffsetPixel + (float)((point.X - setka.StartXCoord) * potok.kx);
+                        pointin_panel.X = setka.OYoffsetPixel + (float)((point.X - setka.StartXCoord) * potok.kx);
                         pointin_panel.Y = (float)((-point.Y * potok.ky) + (setka.PixelCentr.Y));
                         resList[i] = pointin_panel;
                         i++;

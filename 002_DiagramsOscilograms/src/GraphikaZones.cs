@@ -356,7 +356,7 @@ namespace DiagramsOscilograms
                         GZ.RegionsIndexes.Add(0);
                     }
 
-                    var RealDivWorkNum = (double)GZ.panel.Width / (double)GZ.panel.Height;
+                    var RealDivWorkNum = GZ.panel.Width / (double)GZ.panel.Height;
                     var DivWorkNum = RegionsCount / RealDivWorkNum;
                     var Possibility = Math.Sqrt(DivWorkNum);
                     var XworkinDivNum = (int)(RealDivWorkNum * Possibility) + 1;

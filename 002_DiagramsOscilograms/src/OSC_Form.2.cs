@@ -505,11 +505,11 @@ namespace DiagramsOscilograms
 
 		private void vScrollBar1_Scroll(object sender, ScrollEventArgs e)
 		{
-			double scrollPart = (double)vScroll.Value / (double)vScroll.Maximum;
+			double scrollPart = vScroll.Value / (double)vScroll.Maximum;
 			// Only the content that extends past 80% of the panel height is scrollable, e.g.
 			// bottom 1500, top 0 and panel 1000 give 700; at half scroll TopAllRegions becomes
 			// -350. The range never goes below zero.
-			double scrollRange = RegionsList.Last().PixelRectangleInPanel.Bottom - GZ.TopAllRegions - 0.8 * (double)SvPanel.Height;
+			double scrollRange = RegionsList.Last().PixelRectangleInPanel.Bottom - GZ.TopAllRegions - 0.8 * SvPanel.Height;
 			if (scrollRange < 0.0)
 			{
 				scrollRange = 0.0;
@@ -555,7 +555,7 @@ namespace DiagramsOscilograms
 					}
 					height = regions.PixelRectangleInPanel.Height / 1.2f;
 					// ProcentOfHeight is a fraction of the panel height.
-					regions.ProcentOfHeight = height / (float)SvPanel.Height;
+					regions.ProcentOfHeight = height / SvPanel.Height;
 				}
 				RefreshDrawPanel();
 				SetverticallScroll();
@@ -572,7 +572,7 @@ namespace DiagramsOscilograms
 					// 100 px becomes 138 px.
 					float height = regions.PixelRectangleInPanel.Height + 15f;
 					height *= 1.2f;
-					regions.ProcentOfHeight = height / (float)SvPanel.Height;
+					regions.ProcentOfHeight = height / SvPanel.Height;
 				}
 				RefreshDrawPanel();
 				SetverticallScroll();
@@ -641,7 +641,7 @@ namespace DiagramsOscilograms
 			}
 			// The position is the centre of the visible window as a fraction of the archive, e.g.
 			// archive 0..10 with 4..6 visible and Maximum 1000 gives 500.
-			int position = (int)Math.Round((visibleWidth / 2.0 + visibleLeft - archiveLeft) / archiveWidth * (double)hScroll.Maximum);
+			int position = (int)Math.Round((visibleWidth / 2.0 + visibleLeft - archiveLeft) / archiveWidth * hScroll.Maximum);
 			ChangeScrollValueM(hScroll, position, false, true);
 			GraphikaZones.Operations.CalcStartCoordAfterXscroll(hScroll.Maximum, hScroll.Value, RegionsList);
 		}

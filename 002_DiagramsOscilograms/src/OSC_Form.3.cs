@@ -168,7 +168,7 @@ namespace DiagramsOscilograms
                                     // First() throws if a channel has an empty harmonics list.
                                     for (int i = 0; i < GZ.StructOb.SignalsSeriesList[indd].ChanList.Count; i++)
                                     {
-                                        mx = mx + (float)(GZ.StructOb.SignalsSeriesList[indd].ChanList[i].GarmonicsList.First().Time);
+                                        mx = mx + GZ.StructOb.SignalsSeriesList[indd].ChanList[i].GarmonicsList.First().Time;
                                     }
                                 }
                                 else
@@ -210,7 +210,7 @@ namespace DiagramsOscilograms
                                             mn = 0; mx = 0;
                                             for (int j = 0; j < GZ.StructOb.SignalsSeriesList[i].ChanList.Count; j++)
                                             {
-                                                mx = mx + (float)(GZ.StructOb.SignalsSeriesList[i].ChanList[j].GarmonicsList.First().Time);
+                                                mx = mx + GZ.StructOb.SignalsSeriesList[i].ChanList[j].GarmonicsList.First().Time;
                                             }
                                         }
                                         else

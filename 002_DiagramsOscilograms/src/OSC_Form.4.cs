@@ -24,7 +24,7 @@ namespace DiagramsOscilograms
                 // 500-pixel panel gives (1000 / 500) * 100 = 200.
                 int vv = (int)((100f) * Math.Abs((((from a in RegionsList
                                                     where a.RegionDataT != GraphikaZones.Structures.SetkaStructure.SetkaRegion.RegionDataType.Spect
-                                                    select a).Last().PixelDataRectangle.Bottom + 45)) / (float)(SvPanel.Bottom)));
+                                                    select a).Last().PixelDataRectangle.Bottom + 45)) / SvPanel.Bottom));
 
                 ChangeScrollValueM(this.vScroll, vv, true, true);
 

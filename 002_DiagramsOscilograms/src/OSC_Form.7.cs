@@ -774,7 +774,7 @@ namespace DiagramsOscilograms
                     ContactsInterfaceScroll.Width = 20;
                     // Maximum is the ratio of content height to panel height, raised to at least
                     // 5; content 1200 high on a 300 panel gives 4, which becomes 5.
-                    ContactsInterfaceScroll.Maximum = (int)((float)(GI.ContactsBottom - GI.ContactsTop) / (float)ContactsPanel.Height);
+                    ContactsInterfaceScroll.Maximum = (int)((GI.ContactsBottom - GI.ContactsTop) / (float)ContactsPanel.Height);
                     if (ContactsInterfaceScroll.Maximum < 5) ContactsInterfaceScroll.Maximum = 5;
                 }
                 else
@@ -889,7 +889,7 @@ namespace DiagramsOscilograms
             ComtradeLib.Comtrade OSC = new ComtradeLib.Comtrade();
             // Loads with default encoding and sample frequency sampleFreq; only a true return
             // leads to building series.
-            bool c = OSC.Load(fileName, (Encoding)null, 0, -1, sampleFreq);
+            bool c = OSC.Load(fileName, null, 0, -1, sampleFreq);
 
             if (OSC != null)
             {

@@ -752,7 +752,7 @@ namespace DiagramsOscilograms
             {
                 // Maximum is the number of panel heights the contact list spans. It is kept at no
                 // less than 10 so the scroll bar always has a usable range.
-                ContactsInterfaceScroll.Maximum = (int)((float)(GI.ContactsBottom - GI.ContactsTop) / (float)ContactsPanel.Height);
+                ContactsInterfaceScroll.Maximum = (int)((GI.ContactsBottom - GI.ContactsTop) / (float)ContactsPanel.Height);
                 if (ContactsInterfaceScroll.Maximum < 10)
                 {
                     ContactsInterfaceScroll.Maximum = 10;

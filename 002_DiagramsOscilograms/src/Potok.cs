@@ -195,7 +195,7 @@ namespace DiagramsOscilograms
                                         xcoord = (float)(LocalTimeMass[z] - debugStartTime);
                                     }
                                     else xcoord = k.DeltaTime * j / 8;
-                                    k.Signals[i].RealPoints[z] = new PointF(xcoord, (float)templist[j] / (float)ccond);
+                                    k.Signals[i].RealPoints[z] = new PointF(xcoord, templist[j] / (float)ccond);
                                     z++;
                                 }
                             }

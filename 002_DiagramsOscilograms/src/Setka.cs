@@ -137,14 +137,14 @@ namespace DiagramsOscilograms
             }
             // dk is the number of whole grid steps that fit between the bottom and top pixel; its
             // parity decides whether a tick or a half step sits on the vertical centre line.
-            int dk = (int)((int)((StartYpixel - EndYpixel) / PixelShagY));
+            int dk = (int)((StartYpixel - EndYpixel) / PixelShagY);
             int odd = dk % 2;
 
             // sm is half the leftover pixels after whole steps, so the ticks are centred
             // vertically. Example: height 200, step 30 gives 6 steps, remainder 20 and sm 10.
             double sm = (StartYpixel - EndYpixel) % PixelShagY / 2;
 
-            StartYCoordOffset = -(panel.Height - (float)OXoffsetPixel) * (CoordShagY / PixelShagY) / 2;
+            StartYCoordOffset = -(panel.Height - OXoffsetPixel) * (CoordShagY / PixelShagY) / 2;
             EndYCoordOffset = -StartYCoordOffset;
 
             if (CanFixCoords)
@@ -211,7 +211,7 @@ namespace DiagramsOscilograms
 
             // Throws if the Y loop produced no ticks, which happens when the drawable height is
             // not above EndYpixel.
-            PixelCentr.Y = (float)Yelements[Yelements.Count / 2].Pixel;
+            PixelCentr.Y = Yelements[Yelements.Count / 2].Pixel;
 
         }
         /// <summary>
@@ -306,7 +306,7 @@ namespace DiagramsOscilograms
                         Btop = PotoksList[potok].Signals[signal].Rect.Top;
                         Bbottom = PotoksList[potok].Signals[signal].Rect.Bottom;
 
-                        int dk = (int)((int)((Bbottom - Btop) / PixelShagY));
+                        int dk = (int)((Bbottom - Btop) / PixelShagY);
                         int even = dk % 2;
                         double sm = (Bbottom - Btop) % PixelShagY / 2;
 
@@ -448,12 +448,12 @@ namespace DiagramsOscilograms
                     if (sss.visible)
                     {
                         if (GuidsList.Count == 1) t = 0;
-                        sss.Rect.Location = new PointF((float)OYoffsetPixel, sss.Rect.Location.Y);
+                        sss.Rect.Location = new PointF(OYoffsetPixel, sss.Rect.Location.Y);
                         // Rectangle i starts at RectOffsetFromUp plus i equal shares of the height
                         // left above the X labels. Its height is one share minus HeightRectdelta,
                         // which leaves a gap between rectangles. Abs keeps the height non-negative
                         // when a share is smaller than the gap.
-                        sss.Rect = new RectangleF(new PointF((float)OYoffsetPixel, t * (float)(panel.Height - OXoffsetPixel - RectOffsetFromUp) / signalscount + (float)RectOffsetFromUp),
+                        sss.Rect = new RectangleF(new PointF(OYoffsetPixel, t * (float)(panel.Height - OXoffsetPixel - RectOffsetFromUp) / signalscount + (float)RectOffsetFromUp),
                             new SizeF(panel.Width, Math.Abs((float)(panel.Height - OXoffsetPixel - RectOffsetFromUp) / signalscount - HeightRectdelta)));
                         sss.PixelRectCxy = new PointF(sss.Rect.Left, sss.Rect.Top + (sss.Rect.Height / 2));
                         // PointsOnPanel depends on the Rect and PixelRectCxy just assigned, so it
@@ -482,7 +482,7 @@ namespace DiagramsOscilograms
         /// </summary>
         public void RefreshScrollPosition(int newval)
         {
-            StartXCoord = ((EndSignalCoord - StartSignalCoord) * ((double)newval / (double)hscroll.Maximum));
+            StartXCoord = ((EndSignalCoord - StartSignalCoord) * (newval / (double)hscroll.Maximum));
         }
         /// <summary>
         /// This is one grid tick: a rounded axis value and its pixel position along the axis.

@@ -236,7 +236,7 @@ namespace DiagramsOscilograms.PacketAnaliz
 
             // Puts the origin at the left margin and the vertical middle, then scales signal units
             // to pixels, so Points are given in signal coordinates.
-            Matrica.Translate((float)(LeftOffset + 5), (float)((VizualStruct.diagramm.PixelDataRegion.Height / 2)));
+            Matrica.Translate(LeftOffset + 5, (VizualStruct.diagramm.PixelDataRegion.Height / 2));
             Matrica.Scale(VizualStruct.diagramm.Xkoef, VizualStruct.diagramm.Ykoef);
             
             try
@@ -257,8 +257,8 @@ namespace DiagramsOscilograms.PacketAnaliz
         public void DrawHorizLineika(RectangleF DrawRectangle)
         {
             int y = (int)DrawRectangle.Height;
-            g.DrawLine(new Pen(Color.Black), new Point((int)DrawRectangle.Left, (int)y),
-                new Point((int)DrawRectangle.Right, (int)y));
+            g.DrawLine(new Pen(Color.Black), new Point((int)DrawRectangle.Left, y),
+                new Point((int)DrawRectangle.Right, y));
         }
         public void DrawGroupsOfpackets(Dictionary<int, int> GroupsOfPackets)
         {
@@ -290,7 +290,7 @@ namespace DiagramsOscilograms.PacketAnaliz
                 double dkoef;
                 // Bar height is the group's share of the largest count, so the tallest bar fills
                 // the full height.
-                dkoef = (double)ListOffGroups[i].Value / (double)max;
+                dkoef = ListOffGroups[i].Value / (double)max;
                 if (max == 0)
                 {
                     dkoef = 0;
