@@ -493,7 +493,7 @@ namespace ASN
             for (int i = 0; i < size; i += 8)
             {
                 Value.Add(OctetConverter.ToInt(buffer, index + i, 4) ?? 0);
-                Quality.Add((uint)(OctetConverter.ToUInt(buffer, index + i + 4, 4) ?? 0xffffffff));
+                Quality.Add(OctetConverter.ToUInt(buffer, index + i + 4, 4) ?? 0xffffffff);
             }
         }
     }
@@ -798,7 +798,7 @@ namespace ASN
         {
             get
             {
-                return (Seconds * 10000000L + ( (long) Math.Round((double)Fractions / Math.Pow(2.0, 24) * 10000000, 0)));
+                return (Seconds * 10000000L + ( (long) Math.Round(Fractions / Math.Pow(2.0, 24) * 10000000, 0)));
             }
         }
 

@@ -51,11 +51,11 @@ namespace GooseView
                 {
                     Source = SourceTextBox.Text.Trim().Length == 0 ? null : PhysicalAddress.Parse(SourceTextBox.Text.Trim().ToUpper().Replace(':', '-')),
                     Destination = DestinationTextBox.Text.Trim().Length == 0 ? null : PhysicalAddress.Parse(DestinationTextBox.Text.Trim().ToUpper().Replace(':', '-')),
-                    APPID = APPIDTextBox.Text.Trim().Length == 0 ? (UInt16?)null : UInt16.Parse(APPIDTextBox.Text.Trim()),
+                    APPID = APPIDTextBox.Text.Trim().Length == 0 ? null : UInt16.Parse(APPIDTextBox.Text.Trim()),
                     GoCBRef = GoCBRefTextBox.Text,
                     datSet = datSetTextBox.Text,
                     GoID = GoIDTextBox.Text,
-                    Test = TestCheckBox.CheckState == CheckState.Indeterminate ? (bool?)null : TestCheckBox.Checked
+                    Test = TestCheckBox.CheckState == CheckState.Indeterminate ? null : TestCheckBox.Checked
                 };
                 DialogResult = DialogResult.OK;
             }

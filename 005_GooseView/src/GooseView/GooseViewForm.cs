@@ -189,7 +189,7 @@ namespace GooseView
             {
                 Source = GooseCollection[i].Source,
                 Destination = GooseCollection[i].Destination,
-                APPID = (UInt16?)((ASN.PacketGoose)GooseCollection[i].Content).APPID,
+                APPID = ((ASN.PacketGoose)GooseCollection[i].Content).APPID,
                 GoCBRef = ((ASN.PacketGoose)GooseCollection[i].Content).GoosePdu.GocbRef,
                 datSet = ((ASN.PacketGoose)GooseCollection[i].Content).GoosePdu.datSet,
                 GoID = ((ASN.PacketGoose)GooseCollection[i].Content).GoosePdu.GoID,
@@ -382,7 +382,7 @@ namespace GooseView
             }
             else
                 foreach (var index in GooseListView.CheckedIndices.Cast<int>().ToList())
-                    GooseListView.SetItemChecked((int)index, false);
+                    GooseListView.SetItemChecked(index, false);
         }
 
         private void FilterButton_Click(object sender, EventArgs e)
