@@ -64,7 +64,7 @@ namespace IECForm
           checkEnable.Text = "Разрешить перенаправление";
           checkEnable.Checked = group.Enable;
           checkEnable.BackColor = cstColor1;
-          checkEnable.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+          checkEnable.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
           toolTip.SetToolTip(checkEnable, "Разрешить перенаправления контактов");
           checkEnable.CheckedChanged += new EventHandler(OnEnabledChanged);
 
@@ -402,9 +402,9 @@ namespace IECForm
         //  Добавление в таблицу checkbox с использованием значения по умолчанию
         private void AddCheckBoxStandart(CheckBox cb, int nColumn = 0, int nRow = 0, int nColSpan = 0, int nRowSpan = 0)
         {
-            cb.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Bottom)
+            cb.Anchor = ((AnchorStyles.Top | AnchorStyles.Bottom)
                             | AnchorStyles.Left)
-                            | AnchorStyles.Right));
+                            | AnchorStyles.Right;
             cb.Margin = new Padding(0);
             cb.TextAlign = ContentAlignment.MiddleCenter;
     
@@ -462,7 +462,7 @@ namespace IECForm
             
             AddControls();
 
-            Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left))));
+            Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
             AutoSize = true;
             AutoScroll = true;
             Margin = new Padding(0);

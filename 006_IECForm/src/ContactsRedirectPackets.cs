@@ -31,7 +31,7 @@ namespace IECForm
                     foreach (int NumOut in input.m_listRedirectOutContacts)
                         stk.Push((byte)NumOut);
                     stk.Push((byte)input.m_listRedirectOutContacts.Count);
-                    stk.Push((byte)input.Num);
+                    stk.Push(input.Num);
                     // Each record reads 0xF0, input number, output count, then the output numbers.
                     // Every value is cast to a byte, so anything above 255 keeps only its low
                     // byte.
@@ -101,7 +101,7 @@ namespace IECForm
                 // The length counts only the bytes already pushed: MAC, record count and records.
                 // It does not count itself or the 0xA60 word pushed after it.
                 PushToStack.Push((ushort)stk.Count(), ref stk, false);
-                PushToStack.Push((ushort)0xA60, ref stk, false);
+                PushToStack.Push(0xA60, ref stk, false);
                 #endregion
 
                 arrData = stk.ToArray();
@@ -146,7 +146,7 @@ namespace IECForm
                 PushToStack.PushMAC(this.compMAC,ref stk);
 
                 PushToStack.Push((ushort)stk.Count(),ref stk,false);
-                PushToStack.Push((ushort)0xA60,ref stk,false);
+                PushToStack.Push(0xA60, ref stk,false);
                 #endregion
 
                 arrData = stk.ToArray();

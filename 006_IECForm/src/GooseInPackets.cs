@@ -211,7 +211,7 @@ namespace IECForm
                 // The length is taken after every body byte is pushed. It counts the body only,
                 // not itself or the 0x0a10 word pushed after it.
                 PushToStack.Push((ushort)stk.Count(), ref stk, false);  //Count
-                PushToStack.Push((ushort)0x0a10, ref stk, false);       //0x10A0
+                PushToStack.Push(0x0a10, ref stk, false);       //0x10A0
                 // The array starts with the last push: the 0x0a10 word, then the length, then the
                 // MAC.
                 arrData = stk.ToArray();//переписали в стек

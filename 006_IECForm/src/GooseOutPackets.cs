@@ -109,7 +109,7 @@ namespace IECForm
                     stk.Push(Protocol.GoPrDataSet);
                     PushToStack.Push(strPath + "GO$" + goose.m_strCBName, ref stk, true);
                     stk.Push(Protocol.GoPrCtrlRef);
-                    PushToStack.Push((ushort)goose.m_usAppId, ref stk, true);
+                    PushToStack.Push(goose.m_usAppId, ref stk, true);
                     PushToStack.Push(GetVLan(goose.m_byVLanPriority, goose.m_usVLanId), ref stk);
                     stk.Push(GetActiveIntefaceNum(goose.m_byPortNum));
                     PushToStack.Push(goose.m_strMacAdress, ref stk, true);
@@ -165,7 +165,7 @@ namespace IECForm
                 // The length covers every byte pushed so far. It excludes itself and the 2592
                 // value pushed after it, and those two end up at the front of the array.
                 PushToStack.Push((ushort)stk.Count(), ref stk, false);
-                PushToStack.Push((ushort)2592, ref stk, false);
+                PushToStack.Push(2592, ref stk, false);
 				arrData = stk.ToArray();
 				return true;
             }

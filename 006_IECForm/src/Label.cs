@@ -24,10 +24,10 @@ namespace IECForm
         public Label1(Color bcCol, string text = "")
         {
             // Anchored on all sides so the label fills its grid cell.
-            this.Anchor = ((AnchorStyles)((((AnchorStyles.Top
+            this.Anchor = (((AnchorStyles.Top
               | AnchorStyles.Bottom)
               | AnchorStyles.Left)
-              | AnchorStyles.Right)));
+              | AnchorStyles.Right);
             this.AutoSize = true;
             this.Margin = new Padding(0);
             this.TextAlign = ContentAlignment.MiddleCenter;
@@ -62,10 +62,10 @@ namespace IECForm
         public CheckBox1()
         {
             // Anchored on all sides so the button-style check box fills its grid cell.
-            this.Anchor = ((AnchorStyles)((((AnchorStyles.Top
+            this.Anchor = (((AnchorStyles.Top
               | AnchorStyles.Bottom)
               | AnchorStyles.Left)
-              | AnchorStyles.Right)));
+              | AnchorStyles.Right);
             this.Appearance = Appearance.Button;
             this.BackColor = SystemColors.Desktop;
             this.FlatStyle = FlatStyle.Flat;

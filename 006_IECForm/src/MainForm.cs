@@ -727,7 +727,7 @@ namespace IECForm
                     m_logFile.AddSVRegReciveData();
                     SetAnswer("регистрация SV", boOk);
                     break;
-                case (ushort)(Constants.ContactRedirects | 0x100):
+                case Constants.ContactRedirects | 0x100:
                     SetAnswer("перенаправления контактов", boOk);
                     break;
                 case Constants.SVThreeBankRuleReceive:

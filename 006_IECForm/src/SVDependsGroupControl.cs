@@ -113,7 +113,7 @@ namespace IECForm
         private void SetColumnStyles()
         {
             for (int i = 0; i < ColumnsCount; i++)
-                ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, (float)arrSVDepends[i].ClientSize.Width));
+                ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, arrSVDepends[i].ClientSize.Width));
         }
 
         private void SetRowStyles()
@@ -121,7 +121,7 @@ namespace IECForm
             // Every row uses the first stream's height, since all stream controls in a group share
             // the same output rows.
             for (int i = 0; i < RowsCount; i++)
-                RowStyles.Add(new RowStyle(SizeType.Absolute, (float)arrSVDepends[0].ClientSize.Height));
+                RowStyles.Add(new RowStyle(SizeType.Absolute, arrSVDepends[0].ClientSize.Height));
         }
 
         private void AddSVStremControls(SVDependsControl anDep, int nColumn = 0, int nRow = 0)
@@ -166,7 +166,7 @@ namespace IECForm
 
                 AddSVStremControls();
 
-                this.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left)));
+                this.Anchor = (AnchorStyles.Top | AnchorStyles.Left);
                 this.AutoSize = true;
                 this.AutoScroll = true;
                 this.Margin = new Padding(0);

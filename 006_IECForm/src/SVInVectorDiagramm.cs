@@ -187,7 +187,7 @@ namespace IECForm
             dataGridViewHeaderStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             dataGridViewHeaderStyle.BackColor = Color.FromArgb(232, 240, 251);
             dataGridViewHeaderStyle.Font = new Font("Courier New", 8F, FontStyle.Bold | FontStyle.Italic | FontStyle.Underline,
-                GraphicsUnit.Point, ((byte) (204)));
+                GraphicsUnit.Point, 204);
             dataGridViewHeaderStyle.ForeColor = SystemColors.ControlText;
             dataGridViewHeaderStyle.SelectionBackColor = SystemColors.Highlight;
             dataGridViewHeaderStyle.SelectionForeColor = SystemColors.HighlightText;
@@ -196,7 +196,7 @@ namespace IECForm
             dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleCenter;
             dataGridViewCellStyle1.BackColor = Color.FromArgb(232, 240, 251);
             dataGridViewCellStyle1.Font = new Font("Courier New", 8F, FontStyle.Regular, GraphicsUnit.Point,
-                ((byte) (204)));
+                204);
             dataGridViewCellStyle1.ForeColor = SystemColors.ControlText;
             dataGridViewCellStyle1.SelectionBackColor = SystemColors.Highlight;
             dataGridViewCellStyle1.SelectionForeColor = SystemColors.HighlightText;

@@ -24,7 +24,7 @@ namespace IECForm
                 // The length counts only the bytes already pushed (payload plus MAC), so it must
                 // be pushed after them and before the code.
                 PushToStack.Push((ushort)stackData.Count(), ref stackData, false);
-                PushToStack.Push((ushort)(0xA44), ref stackData, false);
+                PushToStack.Push(0xA44, ref stackData, false);
                 arrData = stackData.ToArray();
                 return true;
             }
@@ -43,7 +43,7 @@ namespace IECForm
                 Stack<byte> stackData = new Stack<byte>();
                 PushToStack.PushMAC(compMAC, ref stackData);
                 PushToStack.Push((ushort)stackData.Count(), ref stackData, false);
-                PushToStack.Push((ushort)(0xA45), ref stackData, false);
+                PushToStack.Push(0xA45, ref stackData, false);
                 arrData = stackData.ToArray();
                 return true;
             }
@@ -63,7 +63,7 @@ namespace IECForm
                 PushToStack.Push((ushort)bankIndex, ref stackData, true);
                 PushToStack.PushMAC(compMAC, ref stackData);
                 PushToStack.Push((ushort)stackData.Count(), ref stackData, false);
-                PushToStack.Push((ushort)(0xA46), ref stackData, false);
+                PushToStack.Push(0xA46, ref stackData, false);
                 arrData = stackData.ToArray();
                 return true;
             }

@@ -123,7 +123,7 @@ namespace IECForm
         /// <param name="mac">MAC-адрес получателя</param>
         /// <param name="appId">Идентификатор приложения</param>
         /// <param name="enable">Разрешен(true)/Запрещен(false) к отправке</param>
-        public SvIn(string id, string mac, ushort appId = (ushort)(0x4000), bool enable = true, decimal ki = 0.001m, decimal ku = 0.001m)
+        public SvIn(string id, string mac, ushort appId = 0x4000, bool enable = true, decimal ki = 0.001m, decimal ku = 0.001m)
         {
             m_boEnable = enable;
             m_boEnableOscil = false;

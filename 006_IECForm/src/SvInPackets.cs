@@ -25,17 +25,17 @@ namespace IECForm
                 // A stack pops in reverse, so each stream is pushed back to front and reads F0,
                 // MAC, 00, AppId, F1, Id, F2, base vector, F3, oscillograph flag.
                 stk.Push((byte)(svInInf.m_boEnableOscil? 0x01 : 0x00));
-                stk.Push((byte)0xF3);
+                stk.Push(0xF3);
                 // Indices outside 0..7 are sent as 0xFF; this includes 8 ("Отсутствует") and -1
                 // (no selection).
                 stk.Push((byte)(svInInf.m_iBaseVector <= 7? svInInf.m_iBaseVector : 0xFF));
-                stk.Push((byte)0xF2);
+                stk.Push(0xF2);
                 PushToStack.Push(svInInf.m_strId, ref stk, true);
-                stk.Push((byte)0xF1);
+                stk.Push(0xF1);
                 PushToStack.Push(svInInf.m_uiAppId, ref stk, true);
-                stk.Push((byte)0x00);
+                stk.Push(0x00);
                 PushToStack.PushMAC(svInInf.m_strDstMac, ref stk);
-                stk.Push((byte)0xF0);
+                stk.Push(0xF0);
 
                 return true;
             }
@@ -66,14 +66,14 @@ namespace IECForm
                     else return false;
                 }
                 stk.Push(btSVCBCount);
-                stk.Push((byte)0xFF);
+                stk.Push(0xFF);
 
                 /// Добавляем MAC и длину
                 PushToStack.PushMAC(compMAC, ref stk);
                 // The length counts every byte pushed so far, which excludes the length field
                 // itself and the 0x0A30 header.
                 PushToStack.Push((UInt16)stk.Count, ref stk, false);
-                PushToStack.Push((UInt16)0x0A30, ref stk, false);
+                PushToStack.Push(0x0A30, ref stk, false);
 
                 // ToArray yields pop order, so the packet starts with 0x0A30, then the length, the
                 // MAC, 0xFF and the stream count.

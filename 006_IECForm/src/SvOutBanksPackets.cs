@@ -88,7 +88,7 @@ namespace IECForm
                         return false;
 
                 stk.Push(Convert.ToByte(svOut.m_DataSet.DerivedI));
-                stk.Push((byte)242);//метка начала
+                stk.Push(242);//метка начала
 
                 return true;
             }
@@ -109,7 +109,7 @@ namespace IECForm
                         return false;
 
                 stk.Push(Convert.ToByte(svOut.m_DataSet.DerivedU));
-                stk.Push((byte)243);//метка начала
+                stk.Push(243);//метка начала
 
                 return true;
             }
@@ -278,7 +278,7 @@ namespace IECForm
                     }
 
                     // In the array, 241 comes before each bank's time field.
-                    stk.Push((byte)241);
+                    stk.Push(241);
                     cBankCount++;
                 }
 
@@ -337,7 +337,7 @@ namespace IECForm
                         
                         // In the array, 240 comes before each stream's MAC. cGroupsCount counts
                         // streams that encoded successfully, not groups.
-                        stk.Push((byte)240);                       
+                        stk.Push(240);                       
                     }
                 }
 
@@ -350,7 +350,7 @@ namespace IECForm
                 UInt16 size = (UInt16)stk.Count();
                 PushToStack.Push(size, ref stk, false);//длина конфига
 
-                PushToStack.Push((UInt16)2625, ref stk, false);
+                PushToStack.Push(2625, ref stk, false);
 
 
                 arrData = stk.ToArray();

@@ -64,7 +64,7 @@ namespace IECForm
                 // Channels are pushed N, C, B, A so that A comes first in the array. The derived
                 // flag and the 0xF6 tag then lead the block.
                 stk.Push(dataSet.DerivedU ? (Byte)1 : (Byte)0);
-                stk.Push((Byte)0xF6);
+                stk.Push(0xF6);
                 return true;
             }
             catch { return false; }
@@ -90,7 +90,7 @@ namespace IECForm
                     return false;
                 // The order mirrors the voltage block, with 0xF5 as the current tag.
                 stk.Push(dataSet.DerivedI ? (Byte)1 : (Byte)0);
-                stk.Push((Byte)0xF5);
+                stk.Push(0xF5);
                 return true;
             }
             catch { return false; }
@@ -300,7 +300,7 @@ namespace IECForm
                 // byte leads it on the wire. The length is read before the length and sequence
                 // fields are pushed, so it excludes those four bytes.
                 PushToStack.Push((UInt16)stk.Count, ref stk, false);
-                PushToStack.Push((UInt16)0xA40, ref stk, false);//Seq
+                PushToStack.Push(0xA40, ref stk, false);//Seq
                 arrData = new Byte[stk.Count];
                 // Because of pop order, this header is at the front of the array, followed by the
                 // MAC, the frequency flag, the stream count, the stream blocks and the DAC block

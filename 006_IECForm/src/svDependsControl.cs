@@ -90,7 +90,7 @@ namespace IECForm
                 checkEnable.Text = svDepends.Id;
                 checkEnable.Checked = svDepends.Enable;
                 checkEnable.BackColor = (m_boRate80) ? cstColor1 : cstColor2;
-                checkEnable.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+                checkEnable.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 204);
                 this.toolTip.SetToolTip(this.checkEnable, "Разрешить перенаправления на поток");
                 checkEnable.CheckedChanged += OnEnabledChanged;
 
@@ -532,9 +532,9 @@ namespace IECForm
 
         private void AddCheckBoxStandart(CheckBox cb, int nColumn = 0, int nRow = 0, int nColSpan = 0, int nRowSpan = 0)
         {
-            cb.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
+            cb.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom)
                         | AnchorStyles.Left)
-                        | AnchorStyles.Right)));
+                        | AnchorStyles.Right);
             cb.Margin = new Padding(0);
             cb.TextAlign = ContentAlignment.MiddleCenter;
             Controls.Add(cb, nColumn, nRow);
@@ -598,9 +598,9 @@ namespace IECForm
             if (!svDepends.Enable)
                 OnEnabledChanged(checkEnable, null);
 
-            this.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
+            this.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom)
                         | AnchorStyles.Left)
-                        | AnchorStyles.Right)));
+                        | AnchorStyles.Right);
             this.AutoSize = true;
             this.Margin = new Padding(0);
             this.CellBorderStyle = TableLayoutPanelCellBorderStyle.Single;
