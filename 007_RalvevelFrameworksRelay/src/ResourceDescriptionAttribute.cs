@@ -19,16 +19,16 @@ namespace Ralvevel.Frameworks.Relay
 
     public static string GetResourceLookup(Type resourceType, string resourceName)
     {
-      if (resourceType == (Type) null || resourceName == null)
-        return (string) null;
+      if (resourceType == null || resourceName == null)
+        return null;
       // Only static properties are searched, public or not, as generated resource classes expose
       // them.
       PropertyInfo property = resourceType.GetProperty(resourceName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
-      if (property == (PropertyInfo) null)
+      if (property == null)
         throw new InvalidOperationException(string.Format("Resource Type Does Not Have Property"));
       if (property.PropertyType != typeof (string))
         throw new InvalidOperationException(string.Format("Resource Property is Not String Type"));
-      return (string) property.GetValue((object) null, (object[]) null);
+      return (string) property.GetValue(null, null);
     }
   }
 }

@@ -29,7 +29,7 @@ namespace Ralvevel.Frameworks.Relay.Text
             string str = sb.ToString();
             foreach (var h in str)
             {
-                if ((int)h > sbyte.MaxValue)
+                if (h > sbyte.MaxValue)
                     sb2.Append("\\u" + Convert.ToUInt32(h) + "?");
                 else
                     sb2.Append(h);

@@ -22,7 +22,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
         yield return context;
       // Yields descendants depth-first in document order, filtered by name; the context itself is
       // only yielded when includeContext is set.
-      foreach (XElement enumeratedChilds in context.Elements().SelectMany<XElement, XElement>((Func<XElement, IEnumerable<XElement>>) (x => x.EnumerateElements(null, true))).Where<XElement>((Func<XElement, bool>) (x => nodeName == null || x.Name == nodeName)))
+      foreach (XElement enumeratedChilds in context.Elements().SelectMany<XElement, XElement>(x => x.EnumerateElements(null, true)).Where<XElement>(x => nodeName == null || x.Name == nodeName))
         yield return enumeratedChilds;
     }
 
@@ -32,7 +32,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       XName nodeName = null,
       bool includeContext = true)
     {
-      foreach (XAttribute xattribute in context.EnumerateElements(nodeName, includeContext).Select<XElement, XAttribute>((Func<XElement, XAttribute>) (x => x.Attribute(attributeName))).Where<XAttribute>((Func<XAttribute, bool>) (y => y != null)))
+      foreach (XAttribute xattribute in context.EnumerateElements(nodeName, includeContext).Select<XElement, XAttribute>(x => x.Attribute(attributeName)).Where<XAttribute>(y => y != null))
         yield return xattribute;
     }
 
@@ -40,13 +40,13 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       // Types whose converter can produce an XElement become elements; all others become a text
       // node, and null yields null.
-      return value == null ? (XObject) null : (!ConvertionHelper.GetTypeConverter(typeof (T)).CanConvertTo(typeof (XElement)) ? (XObject) new XText(ConvertionHelper.ConvertToString((object) value)) : (XObject) ConvertionHelper.ConvertToXElement((object) value));
+      return value == null ? null : (!ConvertionHelper.GetTypeConverter(typeof (T)).CanConvertTo(typeof (XElement)) ? new XText(ConvertionHelper.ConvertToString(value)) : value.ConvertToXElement());
     }
 
     public static T FromXmlData<T>(this XElement container)
     {
       // An empty container gives default(T) without calling any converter.
-      return container.IsEmpty ? default (T) : (ConvertionHelper.GetTypeConverter(typeof (T)).CanConvertTo(typeof (XElement)) ? ConvertionHelper.ConvertTo<T>((object) container) : container.GetData<T>((string) null));
+      return container.IsEmpty ? default (T) : (ConvertionHelper.GetTypeConverter(typeof (T)).CanConvertTo(typeof (XElement)) ? ConvertionHelper.ConvertTo<T>(container) : container.GetData<T>(null));
     }
 
     public static void SetText(this XElement element, string value)
@@ -61,7 +61,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
           return;
         }
         element.Nodes().OfType<XText>().Remove();
-        element.Add((object) new XText(value));
+        element.Add(new XText(value));
         return;
       }
       // Null may only clear text from leaf elements; an element with children throws instead.
@@ -93,7 +93,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       // IsEmpty holds only for a self-closed element, so <a></a> returns "" while <a/> returns
       // null.
       if (element.IsEmpty)
-        return (string) null;
+        return null;
       StringBuilder stringBuilder = new StringBuilder();
       XNode firstNode = element.FirstNode;
       // Only direct text nodes are joined; text inside child elements is left out, unlike
@@ -127,7 +127,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       // Missing elements and attributes on the path are created first, so this never writes to a
       // missing node.
-      element.ForceNavigate(path).SetText(ConvertionHelper.ConvertToString((object) value));
+      element.ForceNavigate(path).SetText(ConvertionHelper.ConvertToString(value));
     }
 
     /// <summary>
@@ -140,8 +140,8 @@ namespace Ralvevel.Frameworks.Relay.Xml
       T defaultValue = default (T),
       string path = null)
     {
-      string text1 = ConvertionHelper.ConvertToString((object) value);
-      string text2 = ConvertionHelper.ConvertToString((object) defaultValue);
+      string text1 = ConvertionHelper.ConvertToString(value);
+      string text2 = ConvertionHelper.ConvertToString(defaultValue);
       XObject xobject = element.ForceNavigate(path);
       if (text1 != text2)
       {
@@ -169,12 +169,12 @@ namespace Ralvevel.Frameworks.Relay.Xml
     public static T GetData<T>(this XObject element, string path = null)
     {
       // Navigate can return null for a missing path, and GetText is then called on null.
-      return ConvertionHelper.ConvertTo<T>((object) (string.IsNullOrEmpty(path) ? element : element.Navigate(path)).GetText());
+      return ConvertionHelper.ConvertTo<T>((string.IsNullOrEmpty(path) ? element : element.Navigate(path)).GetText());
     }
 
     public static T GetAttributeData<T>(this XElement element, string attribute)
     {
-      return ConvertionHelper.ConvertTo<T>((object) element.Attribute((XName) attribute).Value);
+      return ConvertionHelper.ConvertTo<T>(element.Attribute((XName)attribute).Value);
     }
 
     public static T GetDataOrDefault<T>(this XObject element, string path = null, T defaultValue = default (T))
@@ -182,7 +182,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       XObject xobject = string.IsNullOrEmpty(path) ? element : element.Navigate(path);
       T obj;
       // A missing node or a failed conversion both yield defaultValue; no exception is raised.
-      return xobject != null && ConvertionHelper.TryConvert<T>((object) xobject.GetText(), out obj) ? obj : defaultValue;
+      return xobject != null && ConvertionHelper.TryConvert<T>(xobject.GetText(), out obj) ? obj : defaultValue;
     }
 
     public static T GetAttributeDataOrDefault<T>(
@@ -192,7 +192,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       XAttribute xattribute = element.Attribute((XName) attribute);
       T obj;
-      return xattribute != null && ConvertionHelper.TryConvert<T>((object) xattribute.Value, out obj) ? obj : defaultValue;
+      return xattribute != null && ConvertionHelper.TryConvert<T>(xattribute.Value, out obj) ? obj : defaultValue;
     }
 
     public static XObject ForceNavigate(this XObject element, string path)
@@ -220,7 +220,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       XElement elementToElement = element.NavigateToElement(xmlPath.Elements, force);
       // Without force, a missing element yields null, which is returned without an attribute
       // lookup.
-      return xmlPath.Attribute != null && elementToElement != null ? (XObject) elementToElement.NavigateToAttribute(xmlPath.Attribute, force) : (XObject) elementToElement;
+      return xmlPath.Attribute != null && elementToElement != null ? elementToElement.NavigateToAttribute(xmlPath.Attribute, force) : elementToElement;
     }
 
     private static XElement NavigateToElement(
@@ -235,9 +235,9 @@ namespace Ralvevel.Frameworks.Relay.Xml
         if (xelement2 == null)
         {
           if (!force)
-            return (XElement) null;
+            return null;
           xelement2 = new XElement((XName) elementName);
-          xelement1.Add((object) xelement2);
+          xelement1.Add(xelement2);
         }
         xelement1 = xelement2;
       }
@@ -253,10 +253,10 @@ namespace Ralvevel.Frameworks.Relay.Xml
       if (xattribute == null)
       {
         if (!force)
-          return (XAttribute) null;
+          return null;
         // Forced attributes start as "" so callers can set text on them right away.
-        xattribute = new XAttribute((XName) attributeName, (object) "");
-        element.Add((object) xattribute);
+        xattribute = new XAttribute((XName) attributeName, "");
+        element.Add(xattribute);
       }
       return xattribute;
     }
@@ -272,7 +272,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       Dictionary<string, string> dic = new Dictionary<string, string>();
       if (!includeRoot)
-        element.Elements().ForEach<XElement>((Action<XElement>) (x => dic.FillFromNode(x, prefix)));
+        element.Elements().ForEach<XElement>(x => dic.FillFromNode(x, prefix));
       else
         dic.FillFromNode(element, prefix);
       return dic;
@@ -286,19 +286,19 @@ namespace Ralvevel.Frameworks.Relay.Xml
       if (element == null)
         return;
       string name = (prefix == null ? "" : prefix + "_") + element.Name.LocalName;
-      element.Attributes().ForEach<XAttribute>((Action<XAttribute>) (x => dictionary.Add(name + "@" + x.Name.ToString(), x.Value)));
+      element.Attributes().ForEach<XAttribute>(x => dictionary.Add(name + "@" + x.Name.ToString(), x.Value));
       if (!element.HasElements)
       {
         // Dictionary.Add throws on a repeated key, so two leaf siblings with the same name fail
         // here.
-        dictionary.Add(name, element.GetData<string>((string) null));
+        dictionary.Add(name, element.GetData<string>(null));
         return;
       }
       // Parent element text is kept under the parent key unless an earlier entry already took that
       // key.
       if (!dictionary.ContainsKey(name))
         dictionary.Add(name, element.GetText());
-      element.Elements().ForEach<XElement>((Action<XElement>) (x => dictionary.FillFromNode(x, name)));
+      element.Elements().ForEach<XElement>(x => dictionary.FillFromNode(x, name));
     }
 
     public static void FillFromDictionary(
@@ -308,7 +308,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       // Each key is an XMLPath relative to the prefix node, so keys like "A_B@c" rebuild nested
       // structure.
-      dictionary.ForEach<KeyValuePair<string, object>>((Action<KeyValuePair<string, object>>) (x => ((XObject) (element.ForceNavigate(prefix) as XElement)).ForceNavigate(x.Key).SetData<object>(x.Value, (string) null)));
+      dictionary.ForEach<KeyValuePair<string, object>>(x => (element.ForceNavigate(prefix) as XElement).ForceNavigate(x.Key).SetData<object>(x.Value, null));
     }
   }
 }

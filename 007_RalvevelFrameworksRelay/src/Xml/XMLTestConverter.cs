@@ -42,13 +42,13 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       XMLTestResults xmlTestResults = new XMLTestResults();
       // Any null entry makes the count zero, so the whole batch gives an empty result set.
-      int num = data == null || !Array.TrueForAll<object>(data, (Predicate<object>) (x => x != null || !(x is string))) ? 0 : data.Length;
+      int num = data == null || !Array.TrueForAll<object>(data, x => x != null || !(x is string)) ? 0 : data.Length;
       for (int i = 0; i < num; ++i)
       {
         // Unparsable text gives null through TryGet, which GetTransformedResult turns into an
         // empty zone element.
-        Func<XElement> action = (Func<XElement>) (() => XElement.Parse(data[i] as string));
-        xmlTestResults.Add(this.GetTransformedResult(EvaluationHelper.TryGet<XElement>(action)).GetDictionary((string) null));
+        Func<XElement> action = () => XElement.Parse(data[i] as string);
+        xmlTestResults.Add(this.GetTransformedResult(EvaluationHelper.TryGet<XElement>(action)).GetDictionary(null));
       }
       return xmlTestResults;
     }
@@ -69,12 +69,12 @@ namespace Ralvevel.Frameworks.Relay.Xml
       if (xelement1 == null || xelement2 == null)
         return;
       // Adds a Points child built from the X and Y texts beside them; the originals stay.
-      item.Add((object) new XElement((XName) "Points", (object) PointsContainerTypeConverter.GetNativeString(xelement1.Value, xelement2.Value)));
+      item.Add(new XElement((XName)"Points", PointsContainerTypeConverter.GetNativeString(xelement1.Value, xelement2.Value)));
     }
 
     private XElement GetTransformedResult(XElement element)
     {
-      XElement xelement = (XElement) null;
+      XElement xelement = null;
       if (element != null)
       {
         // ForceNavigate creates Results_<relay>_<zone> when absent, so graph children always have
@@ -86,7 +86,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
           this.HierarchicalPointsTransform(element1);
           // Add copies elements that already have a parent, so the graph source is left unchanged.
           foreach (XElement element2 in element1.Elements())
-            xelement.Add((object) element2);
+            xelement.Add(element2);
         }
       }
       return xelement ?? new XElement((XName) this.ZoneTag);

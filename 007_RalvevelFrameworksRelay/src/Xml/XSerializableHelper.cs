@@ -40,9 +40,9 @@ namespace Ralvevel.Frameworks.Relay.Xml
         string realValue = xattribute.Value;
         // Values are deduplicated, and each attribute is rewritten to the short key mapped to its
         // value.
-        if (!((IEnumerable<string>) dic.Values).Contains<string>(realValue))
+        if (!dic.Values.Contains<string>(realValue))
           dic.Add(converter(dic, realValue), realValue);
-        xattribute.Value = ((IEnumerable<KeyValuePair<string, string>>) dic).First<KeyValuePair<string, string>>((Func<KeyValuePair<string, string>, bool>) (x => x.Value == realValue)).Key;
+        xattribute.Value = dic.First<KeyValuePair<string, string>>(x => x.Value == realValue).Key;
       }
       return dic;
     }
@@ -54,7 +54,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       string nodeName = null)
     {
       // Reverses FillAttributeDictionary; a value missing from dic throws KeyNotFoundException.
-      element.EnumerateAttributes((XName) attributeName, (XName) nodeName, true).ForEach<XAttribute>((Action<XAttribute>) (x => x.Value = dic[x.Value]));
+      element.EnumerateAttributes((XName) attributeName, (XName) nodeName, true).ForEach<XAttribute>(x => x.Value = dic[x.Value]);
     }
 
     public static string FillTypeConverter(Dictionary<string, string> dic, string type)
@@ -62,10 +62,10 @@ namespace Ralvevel.Frameworks.Relay.Xml
       // For "A.B.C" candidates are "C", then "A.C"; the first free key wins, and FormatException
       // is thrown when none is free.
       string[] strArray = type.Split('.');
-      string str = ((IEnumerable<string>) strArray).LastOrDefault<string>();
+      string str = strArray.LastOrDefault<string>();
       for (int index = 0; index < strArray.Length - 1; ++index)
       {
-        string key = string.Join<string>(".", ((IEnumerable<string>) ((IEnumerable<string>) strArray).Take<string>(index)).Concat<string>((IEnumerable<string>) new string[1]
+        string key = string.Join<string>(".", strArray.Take<string>(index).Concat<string>(new string[1]
         {
           str
         }).ToArray<string>());

@@ -157,7 +157,7 @@ namespace Ralvevel.Frameworks.Relay.Collections.ObjectModel
         #region IEnumerable<T> membres
         public IEnumerator<T> GetEnumerator()
         {
-            return (IEnumerator<T>)this.content.GetEnumerator();
+            return this.content.GetEnumerator();
         }
         #endregion
 

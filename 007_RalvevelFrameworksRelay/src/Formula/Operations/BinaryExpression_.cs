@@ -90,7 +90,7 @@ namespace Ralvevel.Frameworks.Relay.Formula.Operations
             // Decimal division by zero would throw, so it is mapped to double results instead: 5/0
             // gives +Infinity, -5/0 gives -Infinity and 0/0 gives NaN.
             return b != 0M 
-              ? (object)decimal.Divide(a, b) 
+              ? decimal.Divide(a, b) 
               : (a > 0) ? double.PositiveInfinity
               : (a < 0) ? double.NegativeInfinity
                           : double.NaN;

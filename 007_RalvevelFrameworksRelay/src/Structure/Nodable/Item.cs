@@ -81,7 +81,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         /// Passes a null type list and a capacity of 8 to the base node.
         /// </summary>
         public NodeProperty(NodeIdentifer nodeIdentifer, LocalString description = null, LocalString descriptionExtended = null, bool isSystem = true)
-            : base(nodeIdentifer, description ?? EmptyDescriptionExtended, descriptionExtended ?? EmptyDescriptionExtended, (Type[])null, 8)
+            : base(nodeIdentifer, description ?? EmptyDescriptionExtended, descriptionExtended ?? EmptyDescriptionExtended, null, 8)
         {
             _IsReadOnly = true;
             _IsReadOnlyIdentifer = true;

@@ -95,7 +95,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
         #region .ctor
 
         public Node()
-            : this((String)null, null, null, null)
+            : this(null, null, null, null)
         {
         }
 
@@ -205,7 +205,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                     this.SetProperty(
                         "ImportManager",
                         this._ImportManagerNamespace == null
-                            ? (IStructureImportExtensionManager)null
+                            ? null
                             : NodeFactory.ImportManagers.FirstOrDefault(x => x != null && x.GetType().FullName == this.ImportManagerNamespace),
                         ref this._ImportManager);
                 }
@@ -251,7 +251,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                     this.SetProperty(
                         "ExtensionManager",
                         this._ExtensionManagerNamespace == null
-                            ? (IStructureExtensionManager)null
+                            ? null
                             : NodeFactory.ExtensionManagers.FirstOrDefault(x => x != null && x.GetType().FullName == this.ExtensionManagerNamespace),
                         ref this._ExtensionManager);
                 }

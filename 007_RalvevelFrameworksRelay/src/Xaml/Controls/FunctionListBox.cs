@@ -51,7 +51,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
         /// </summary>
         private static string GenerateDefaultParameters(Function function)
         {
-            return string.Join(", ", function.Parameters.Select(x => TypesHelper.GetDefault(x) == null ? "null" : ConvertionHelper.ConvertToString(TypesHelper.GetDefault(x), false, (CultureInfo)null)).ToArray());
+            return string.Join(", ", function.Parameters.Select(x => TypesHelper.GetDefault(x) == null ? "null" : ConvertionHelper.ConvertToString(TypesHelper.GetDefault(x), false, null)).ToArray());
         }
 
         public ICommand PasteCommand

@@ -26,12 +26,12 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
 		/// <summary>
 		/// Output set only by PasteNodeCommand.
 		/// </summary>
-		public static readonly DependencyProperty PasteNodeProperty = DependencyProperty.Register("PasteNode", typeof(Node), typeof(NodeTreeView), new PropertyMetadata((PropertyChangedCallback)null));
+		public static readonly DependencyProperty PasteNodeProperty = DependencyProperty.Register("PasteNode", typeof(Node), typeof(NodeTreeView), new PropertyMetadata(null));
 
 		/// <summary>
 		/// Output set only by PastePathCommand.
 		/// </summary>
-		public static readonly DependencyProperty PastePathProperty = DependencyProperty.Register("PastePath", typeof(string), typeof(NodeTreeView), new PropertyMetadata((PropertyChangedCallback)null));
+		public static readonly DependencyProperty PastePathProperty = DependencyProperty.Register("PastePath", typeof(string), typeof(NodeTreeView), new PropertyMetadata(null));
 
 		public static readonly DependencyProperty SelectedNodeProperty = DependencyProperty.Register("SelectedNode", typeof(Node), typeof(NodeTreeView), new PropertyMetadata(null, new PropertyChangedCallback(NodeTreeView.SelectedNodeChanged)));
 

@@ -434,7 +434,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
 
                     // A missing Result is treated the same as a null validity, so it is shown only
                     // when ShowEmptyTests is on.
-                    var isValid = res != null ? (bool?) res.IsValid : null;
+                    var isValid = res != null ? res.IsValid : null;
 
                     // Explicitly false validity; a null value falls through to the empty branch at
                     // the end.
@@ -571,7 +571,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
             {
                 tb = new List<GraphTableRecordGroup>
                 {
-                    new GraphTableRecordGroup(new List<GraphTableRecord>(), (bool?)null)
+                    new GraphTableRecordGroup(new List<GraphTableRecord>(), null)
                 };
             }
 

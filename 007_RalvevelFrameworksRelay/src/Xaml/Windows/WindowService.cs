@@ -18,7 +18,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Windows
     {
       if (ViewFactory.CanCreateView(viewModel.GetType()))
       {
-        Window view = (Window) ViewFactory.CreateView((object) viewModel);
+        Window view = (Window) ViewFactory.CreateView(viewModel);
         if (view == null)
           throw new InvalidOperationException("View is not a Window.");
         return view.ShowDialog();

@@ -29,7 +29,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units
         {
             MeasurePrefix[] prefixes = node.EnumerateMeasurable().SelectMany(x => x.GetMeasurePrefixes(measure, isPrimary)).Distinct().ToArray();
 
-            return new MeasureSelector(node, measure, prefixes.Length == 1 ? prefixes[0] : MeasureHelper.GetDefaultPrefix(measure), prefixes.Length == 1 ? true : (prefixes.Length > 1 ? false : (bool?)null));
+            return new MeasureSelector(node, measure, prefixes.Length == 1 ? prefixes[0] : MeasureHelper.GetDefaultPrefix(measure), prefixes.Length == 1 ? true : (prefixes.Length > 1 ? false : null));
         }
 
         /// <summary>

@@ -443,7 +443,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units
                 // A missing UserSource falls back to the constructor source; any text other than
                 // "Formula" reads as Data.
                 _UserValue.Source = userSource == null
-                    ? (SourceEnum)_ConstructorValue.Source
+                    ? _ConstructorValue.Source
                     : userSource.GetData<string>(null) == "Formula" ? SourceEnum.Formula : SourceEnum.Data;
 
                 // Данные пользователя

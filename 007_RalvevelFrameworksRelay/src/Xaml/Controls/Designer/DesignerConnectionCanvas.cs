@@ -748,7 +748,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
                     else
                     {
                         // change first point
-                        var offsets = (Vector)this.FinishVector - (Vector)this.Points.Last();
+                        var offsets = FinishVector - (Vector)this.Points.Last();
                         for (var x = 1; x < this.Points.Count; x++)
                         {
                             this.Points[x] = this.Points[x] + offsets;
@@ -872,7 +872,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
                 {
                     for (FrameworkElement element = this; element != null; element = XamlHelper.FindParent<T>(element, false))
                     {
-                        if (element.DataContext == (object)root)
+                        if (element.DataContext == root)
                         {
                             return element as T;
                         }
@@ -903,7 +903,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
         /// </summary>
         void RedrawPath(bool? selfMoveSource)
         {
-            this.Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke(() =>
             {
                 if (this._ConnectionData != null && this._ConnectionTargetData != null)
                 {
@@ -935,7 +935,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
                         this.Points.Clear();
                     this.LayeredPoints = null;
                 }
-            }), System.Windows.Threading.DispatcherPriority.Background);
+            }, System.Windows.Threading.DispatcherPriority.Background);
         }
 
         void DesignerConnectionCanvas_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

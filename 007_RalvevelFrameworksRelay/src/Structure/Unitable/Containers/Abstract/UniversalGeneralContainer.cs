@@ -95,7 +95,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract
 
             // The descriptor units are added inside the descriptors' mode evaluation, with false
             // passed.
-            Descriptors.Mode.Evaluate(false,(Action)delegate
+            Descriptors.Mode.Evaluate(false, delegate
               {
                     Descriptors.Add(new StringUnit("Company", BaseLocalization.Mapping.Company()));
                     Descriptors.Add(new StringUnit("Station", BaseLocalization.Mapping.Station()));

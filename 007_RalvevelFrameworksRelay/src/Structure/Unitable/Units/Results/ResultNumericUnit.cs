@@ -13,7 +13,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results
     public class ResultNumericUnit : ResultUnitMeasurableBase<ResultNumeric>
     {
         public ResultNumericUnit()
-            : this((string)null)
+            : this(null)
         { }
 
         public ResultNumericUnit(string id, LocalString description = null, LocalString descriptionExtended = null, Measure measure = Measure.None, bool isActive = true, ResultNumeric data = null)

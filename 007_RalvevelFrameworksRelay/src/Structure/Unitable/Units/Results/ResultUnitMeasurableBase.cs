@@ -53,7 +53,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Results
         public override XElement GetXml(XSerializableMode mode)
         {
             XElement element = base.GetXml(mode);
-            element.Add((XElement)MarkupTemplateManager.GetXml());
+            element.Add(MarkupTemplateManager.GetXml());
             return element;
         }
 
