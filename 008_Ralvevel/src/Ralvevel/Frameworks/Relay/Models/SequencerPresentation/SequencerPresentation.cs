@@ -43,14 +43,14 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       if (times.Assessments.Count == 0)
       {
-        this.SetState(ResultState.Empty, (LocalString) null);
+        this.SetState(ResultState.Empty, null);
       }
       else
       {
         this.TimeAssessments = times;
         // Only a failed assessment (0) makes the result NotOK. No result (-1) counts as passed, so
         // results [1, -1] give OK.
-        this.SetState(times.Assessments.Any<TimeAssessmentVM>((Func<TimeAssessmentVM, bool>) (x => x.IsResOk == (int)global::Sequencer.emAssessmentResultType.Failed)) ? ResultState.NotOK : ResultState.OK, (LocalString) null);
+        this.SetState(times.Assessments.Any<TimeAssessmentVM>(x => x.IsResOk == (int)global::Sequencer.emAssessmentResultType.Failed) ? ResultState.NotOK : ResultState.OK, null);
       }
     }
   }
@@ -105,7 +105,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     /// </summary>
     public object Clone()
     {
-      return (object) new SequencerData(this._XML);
+      return new SequencerData(this._XML);
     }
 
     private void Window_Closed(object sender, EventArgs e)
@@ -130,7 +130,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     private void OpenCommandEval(object param)
     {
       // StateMessanger wraps the dialog with the localized "open and edit" message.
-      StateMessanger.Evaluate(SequencerData.Message.GetValue((string) null, false), (Action) (() =>
+      StateMessanger.Evaluate(SequencerData.Message.GetValue(null, false), () =>
       {
         // All dialogs share the single SeqVM from SequencerHelper. Loading below overwrites
         // whatever it held before.
@@ -152,7 +152,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
         // closes.
         this._Window.ViewModel.LoadFromXElement(this._XML, false);
         this._Window.ShowDialog();
-      }), true);
+      }, true);
     }
   }
 
@@ -162,7 +162,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       // A null element or a wrong root name yields null rather than an exception.
       if (xmlValue == null || !(xmlValue.Name.LocalName == "SequencerData"))
-        return (SequencerData) null;
+        return null;
       // Only the first child node is used. If that node is text, or missing, XML becomes null.
       return new SequencerData(xmlValue.FirstNode as XElement);
     }
@@ -171,7 +171,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       // Wraps the payload in a SequencerData root so that ConvertGenericFromXml can unwrap it. A
       // null XML gives an empty root.
-      return new XElement((XName) "SequencerData", (object) value.XML);
+      return new XElement((XName) "SequencerData", value.XML);
     }
 
     public override DisplayString ConvertGenericToDisplayString(SequencerData value)
@@ -192,9 +192,9 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       // Unlike the SequencerData converter, there is no null check, so a null element throws here.
       if (!(xmlValue.Name.LocalName == "ResultSequencerTime"))
-        return (ResultSequencerTime) null;
+        return null;
       if (!xmlValue.IsEmpty)
-        return new ResultSequencerTime(SequencerHelper.CreateTimeAssessmentsVM(xmlValue.Element((XName) "Times").FirstNode as XElement), (LocalString) null, (LocalString) null);
+        return new ResultSequencerTime(SequencerHelper.CreateTimeAssessmentsVM(xmlValue.Element((XName) "Times").FirstNode as XElement), null, null);
       // An empty element restores a result with no state, which is the case ToXml writes when
       // IsValid has no value.
       return new ResultSequencerTime();
@@ -211,7 +211,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       // Times is written only when a state has been set. A stateless result round-trips as an
       // empty element.
       if (result.IsValid.HasValue)
-        xelement.Add((object) new XElement((XName) "Times", (object) result.TimeAssessments.GetMdl.GetXElement));
+        xelement.Add(new XElement((XName)"Times", result.TimeAssessments.GetMdl.GetXElement));
       return xelement;
     }
   }
@@ -281,7 +281,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     public ResultSequencerBase(ResultState state, LocalString description = null, LocalString descriptionExtended = null)
       : base(description, descriptionExtended)
     {
-      this.SetState(state, (LocalString) null);
+      this.SetState(state, null);
     }
   }
 
@@ -295,10 +295,10 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     public static ResultSequencerBase FromXml(XElement xmlValue)
     {
       if (!(xmlValue.Name.LocalName == "ResultSequencer"))
-        return (ResultSequencerBase) null;
+        return null;
       XAttribute xattribute = xmlValue.Attribute((XName) "State");
       // A missing State attribute means Empty. Any present value must convert to ResultState.
-      return new ResultSequencerBase(xattribute == null ? ResultState.Empty : ConvertionHelper.ConvertTo<ResultState>((object) xattribute.Value, false, (CultureInfo) null), (LocalString) null, (LocalString) null);
+      return new ResultSequencerBase(xattribute == null ? ResultState.Empty : ConvertionHelper.ConvertTo<ResultState>(xattribute.Value, false, null), null, null);
     }
 
     public override XElement ConvertGenericToXml(ResultSequencerBase result)
@@ -312,7 +312,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       // The State attribute is written only when a state exists, so a missing attribute reads back
       // as Empty.
       if (result.IsValid.HasValue)
-        xelement.Add((object) new XAttribute((XName) "State", (object) ConvertionHelper.ConvertToString((object) result.ResultState, false, (CultureInfo) null)));
+        xelement.Add(new XAttribute((XName)"State", result.ResultState.ConvertToString(false, null)));
       return xelement;
     }
   }
@@ -339,13 +339,13 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       StateAssessmentVM[] states = state.Where(x => x.IsContactsSelect == true).ToArray<StateAssessmentVM>();
       if (states.Length == 0)
       {
-        this.SetState(ResultState.Empty, (LocalString) null);
+        this.SetState(ResultState.Empty, null);
       }
       else
       {
         this.StateAssessments = states;
         // As with times, no result (-1) counts as passed. Only a failed assessment (0) gives NotOK.
-        this.SetState(states.Any<StateAssessmentVM>((Func<StateAssessmentVM, bool>) (x => x.Res == (int)global::Sequencer.emAssessmentResultType.Failed)) ? ResultState.NotOK : ResultState.OK, (LocalString) null);
+        this.SetState(states.Any<StateAssessmentVM>(x => x.Res == (int)global::Sequencer.emAssessmentResultType.Failed) ? ResultState.NotOK : ResultState.OK, null);
       }
     }
   }
@@ -360,9 +360,9 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     public static ResultSequencerState FromXml(XElement xmlValue)
     {
       if (!(xmlValue.Name.LocalName == "ResultSequencerState"))
-        return (ResultSequencerState) null;
+        return null;
       if (!xmlValue.IsEmpty)
-        return new ResultSequencerState(SequencerHelper.CreateStateAssessmentsVM(xmlValue), (LocalString) null, (LocalString) null);
+        return new ResultSequencerState(SequencerHelper.CreateStateAssessmentsVM(xmlValue), null, null);
       return new ResultSequencerState();
     }
 
@@ -378,7 +378,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       {
         // StateAssessments holds only the selected contacts, so unselected ones are not written.
         foreach (StateAssessmentVM stateAssessment in result.StateAssessments)
-          xelement.Add((object) stateAssessment.GetMdl.GetXElement);
+          xelement.Add(stateAssessment.GetMdl.GetXElement);
       }
       return xelement;
     }

@@ -51,7 +51,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 
             // The mapping matches the time unit: only IsValid == true gives true, every other
             // value gives null, and the overall result formula tests for null.
-            IsEditable.Data = value.IsValid == true ? true : (bool?)null;
+            IsEditable.Data = value.IsValid == true ? true : null;
 
             return value;
         }

@@ -53,7 +53,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
 
 			// IsEditable is true only for IsValid == true; false and null both give null, and the
 			// overall result formula checks for null.
-			IsEditable.Data = value.IsValid == true ? true : (bool?)null;
+			IsEditable.Data = value.IsValid == true ? true : null;
 
 			return value;
 		}
