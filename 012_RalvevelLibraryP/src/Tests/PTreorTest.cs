@@ -99,16 +99,16 @@ namespace Ralvevel.Library.P.Tests
 
             base.FillTestDataConverter(data, parameters, results);
 
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@CheckTest", "ON");
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@InitI", parameters["ISC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@FinishI", parameters["INL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@InitU", parameters["UNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@FinishU", parameters["USC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@InitAngle", parameters["PhiNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Treset@FinishAngle", parameters["PhiSC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@NoLoad", parameters["TNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@SC", parameters["TSC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@Pause", parameters["TPause"]);
+            data.Parameters.Add("Treset@CheckTest", "ON");
+            data.Parameters.Add("Treset@InitI", parameters["ISC"]);
+            data.Parameters.Add("Treset@FinishI", parameters["INL"]);
+            data.Parameters.Add("Treset@InitU", parameters["UNL"]);
+            data.Parameters.Add("Treset@FinishU", parameters["USC"]);
+            data.Parameters.Add("Treset@InitAngle", parameters["PhiNL"]);
+            data.Parameters.Add("Treset@FinishAngle", parameters["PhiSC"]);
+            data.Parameters.Add("Time@NoLoad", parameters["TNL"]);
+            data.Parameters.Add("Time@SC", parameters["TSC"]);
+            data.Parameters.Add("Time@Pause", parameters["TPause"]);
 
         }
 

@@ -93,15 +93,15 @@ namespace Ralvevel.Library.P.Tests
 
             base.FillTestDataConverter(data, parameters, results);
             
-            ((Dictionary<string, object>)data.Settings).Add("Phi", parameters["Phi"]);
+            data.Settings.Add("Phi", parameters["Phi"]);
 
-            ((Dictionary<string, object>)data.Parameters).Add("UselfMove@CheckTest", "ON");
-            ((Dictionary<string, object>)data.Parameters).Add("UselfMove@Init", parameters["USCstart"]);
-            ((Dictionary<string, object>)data.Parameters).Add("UselfMove@Finish", parameters["USCfinish"]);
-            ((Dictionary<string, object>)data.Parameters).Add("UselfMove@Step", Math.Abs(parameters["USCstep"].ConvertTo<double>()));
-            ((Dictionary<string, object>)data.Parameters).Add("Time@NoLoad", parameters["TNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@SC", parameters["TSC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@Pause", parameters["TPause"]);
+            data.Parameters.Add("UselfMove@CheckTest", "ON");
+            data.Parameters.Add("UselfMove@Init", parameters["USCstart"]);
+            data.Parameters.Add("UselfMove@Finish", parameters["USCfinish"]);
+            data.Parameters.Add("UselfMove@Step", Math.Abs(parameters["USCstep"].ConvertTo<double>()));
+            data.Parameters.Add("Time@NoLoad", parameters["TNL"]);
+            data.Parameters.Add("Time@SC", parameters["TSC"]);
+            data.Parameters.Add("Time@Pause", parameters["TPause"]);
 
         }
 

@@ -137,8 +137,8 @@ namespace Ralvevel.Library.P.Tests
             // The operate result arrives as the ramped quantity, so it is multiplied by the fixed
             // other quantity and rounded to three places to give power, e.g. Ioperate = 2.5 with
             // USC = 100 gives Poperate = 250.
-            if (((Node)((Item<EnumItem>)SearchMode).ValueOut.Data).Id == "I") XMLTestResults.InjectNumericKey(results, "Poperate", "Ioperate", x => Math.Round(((Item<double>)(Parameters["USC"] as NumericUnit)).ValueOut.Data * x, 3));
-            else XMLTestResults.InjectNumericKey(results, "Poperate", "Uoperate", x => Math.Round(((Item<double>)(Parameters["ISC"] as NumericUnit)).ValueOut.Data * x, 3));
+            if (SearchMode.ValueOut.Data.Id == "I") XMLTestResults.InjectNumericKey(results, "Poperate", "Ioperate", x => Math.Round((Parameters["USC"] as NumericUnit).ValueOut.Data * x, 3));
+            else XMLTestResults.InjectNumericKey(results, "Poperate", "Uoperate", x => Math.Round((Parameters["ISC"] as NumericUnit).ValueOut.Data * x, 3));
 
             LibraryTestHelper.FillResultMultiNumeric(this, results, "Poperate", ConvertFault, "S", false);
         }
@@ -153,7 +153,7 @@ namespace Ralvevel.Library.P.Tests
         {
             // The mode is read once so both the settings and the ramp parameters follow the same
             // branch.
-            var isCurrentTest = ((Node)((Item<EnumItem>)SearchMode).ValueOut.Data).Id == "I";
+            var isCurrentTest = SearchMode.ValueOut.Data.Id == "I";
 
             // Phi is added before the base converter so it precedes the settings the base adds.
             data.Settings.Add("Phi", parameters["Phi"]);

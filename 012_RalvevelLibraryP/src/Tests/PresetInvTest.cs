@@ -122,17 +122,17 @@ namespace Ralvevel.Library.P.Tests
             // here must not clash with the base ones.
             base.FillTestDataConverter(data, parameters, results);
 
-            ((Dictionary<string, object>)data.Settings).Add("Phi", parameters["PhiSC"]);
+            data.Settings.Add("Phi", parameters["PhiSC"]);
 
-            ((Dictionary<string, object>)data.Parameters).Add("SresetInverse@CheckTest", "ON");
-            ((Dictionary<string, object>)data.Parameters).Add("SresetInverse@Uinit", parameters["UNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("SresetInverse@Ufinish", parameters["USC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("SresetInverse@Iinit", parameters["INL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("SresetInverse@Ifinish", parameters["ISC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("SresetInverse@Angle", parameters["PhiNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@NoLoad", parameters["TNL"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@SC", parameters["TSC"]);
-            ((Dictionary<string, object>)data.Parameters).Add("Time@Pause", parameters["TPause"]);
+            data.Parameters.Add("SresetInverse@CheckTest", "ON");
+            data.Parameters.Add("SresetInverse@Uinit", parameters["UNL"]);
+            data.Parameters.Add("SresetInverse@Ufinish", parameters["USC"]);
+            data.Parameters.Add("SresetInverse@Iinit", parameters["INL"]);
+            data.Parameters.Add("SresetInverse@Ifinish", parameters["ISC"]);
+            data.Parameters.Add("SresetInverse@Angle", parameters["PhiNL"]);
+            data.Parameters.Add("Time@NoLoad", parameters["TNL"]);
+            data.Parameters.Add("Time@SC", parameters["TSC"]);
+            data.Parameters.Add("Time@Pause", parameters["TPause"]);
 
         }
 
