@@ -136,24 +136,24 @@ namespace Ralvevel.Library.U.Containers
             Parameters.AddNumericUnit(LibraryFactory.U.NL(), this.RatingU, this.TransformerU);
             this.I_check = Parameters.AddNumericUnit(LibraryFactory.I.Check(), this.RatingI, this.TransformerI, null, "{[@]Parameters.ITest}");
 
-            this.kUoperateMin = Parameters.AddNumericUnit(LibraryFactory.U.kOperateMin(), (NumericRange)null);
+            this.kUoperateMin = Parameters.AddNumericUnit(LibraryFactory.U.kOperateMin(), null);
             // Operate bounds scale the relative dU tolerance at uOperate (fallback 0.05) by two;
             // with 0.05 this gives 1.1 and 0.9. For 'Min' logic Min is the upper factor and Max
             // the lower; Math.Max keeps both non-negative.
             kUoperateMin.SetFormula("Math.Max(0, 1 + (", AnalogLogic, " == 'Min' ? 1 : -1) * Tolerance.Relative(", 
                 dU, ",", uOperate, ",0.05) * 2)");
-            this.kUoperateMax = Parameters.AddNumericUnit(LibraryFactory.U.kOperateMax(), (NumericRange)null);
+            this.kUoperateMax = Parameters.AddNumericUnit(LibraryFactory.U.kOperateMax(), null);
             kUoperateMax.SetFormula("Math.Max(0, 1 + (", AnalogLogic, " == 'Min' ? -1 : 1) * Tolerance.Relative(",
                 dU, ",", uOperate, ",0.05) * 2)");
             // Min and max coefficients are paired in one wrapper so they display as a range.
             Parameters.AddUnit(LibraryFactory.Wrapper.Numeric("WrapperKUoperate", this.kUoperateMin, this.kUoperateMax));
 
-            this.kUresetMin = Parameters.AddNumericUnit(LibraryFactory.U.kResetMin(), (NumericRange)null);
+            this.kUresetMin = Parameters.AddNumericUnit(LibraryFactory.U.kResetMin(), null);
             // Same factors as for operate, but the relative tolerance is taken at Ureset, so the
             // reset bounds follow Kreset as well as Uoperate.
             kUresetMin.SetFormula("Math.Max(0, 1 + (", AnalogLogic, " == 'Min' ? 1 : -1) * Tolerance.Relative(",
                 dU, ",", Ureset, ",0.05) * 2)");
-            this.kUresetMax = Parameters.AddNumericUnit(LibraryFactory.U.kResetMax(), (NumericRange)null);
+            this.kUresetMax = Parameters.AddNumericUnit(LibraryFactory.U.kResetMax(), null);
             kUresetMax.SetFormula("Math.Max(0, 1 + (", AnalogLogic, " == 'Min' ? -1 : 1) * Tolerance.Relative(",
                 dU, ",", Ureset, ",0.05) * 2)");
             Parameters.AddUnit(LibraryFactory.Wrapper.Numeric("WrapperKUreset", this.kUresetMin, this.kUresetMax));

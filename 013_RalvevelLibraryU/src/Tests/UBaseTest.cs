@@ -147,7 +147,7 @@ namespace Ralvevel.Library.U.Tests
 
             _Fault.HiddenItems.DerivedFormula = null;
 
-            UnitableHelper.SetIsEditable(null, Freq, Phi, I, _Fault, (Node)Parameters["Setting"] as IUnitable, (Node)Parameters["Tolerance"] as IUnitable);
+            UnitableHelper.SetIsEditable(null, Freq, Phi, I, _Fault, Parameters["Setting"] as IUnitable, Parameters["Tolerance"] as IUnitable);
         }
 
         #endregion
