@@ -106,7 +106,7 @@ namespace Ralvevel.Library.Z.Tests
             // Locks the fault, frequency, setting, tolerance and earth-coefficient units;
             // NumericsList is only assigned in FillAdvancedAnalog, so that method has to run
             // first.
-            UnitableHelper.SetIsEditable(false, (IUnitable[])new IUnit[] { _Fault, _Freq,
+            UnitableHelper.SetIsEditable(false, new IUnit[] { _Fault, _Freq,
                 Parameters["Setting"] as IUnit, Parameters["Tolerance"] as IUnit }.Concat(NumericsList).ToArray());
         }
         #endregion

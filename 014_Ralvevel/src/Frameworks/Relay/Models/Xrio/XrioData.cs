@@ -815,7 +815,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         FrameworkPropertyMetadata prop_EndAngle_metadata = new FrameworkPropertyMetadata((float)0, new PropertyChangedCallback(EndAngleChanged));
                         EndAngleProperty = DependencyProperty.Register("EndAngle", typeof(float), typeof(Element), prop_EndAngle_metadata);
 
-                        FrameworkPropertyMetadata prop_Proverka_metadata = new FrameworkPropertyMetadata((bool)true, new PropertyChangedCallback(ProverkaChanged));
+                        FrameworkPropertyMetadata prop_Proverka_metadata = new FrameworkPropertyMetadata(true, new PropertyChangedCallback(ProverkaChanged));
                         ProverkaProperty = DependencyProperty.Register("Proverka", typeof(bool), typeof(Element), prop_Proverka_metadata);
 
                     }
@@ -1075,7 +1075,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         {
                             if (test)
                             {
-                                myPathesCollection[3].Add((PointEx)(LineEx)Lex);
+                                myPathesCollection[3].Add((LineEx)Lex);
                                 LinePointType = true;
                             }
 

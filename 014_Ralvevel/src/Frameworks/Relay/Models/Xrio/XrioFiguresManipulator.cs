@@ -345,7 +345,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             double deltaR = el.ParentFigure.Parent.ZTOLABS;
             if (!FromXML)
             {
-                deltaR = el.ParentFigure.Parent.ZTOLABS = (double)absRange.Max;
+                deltaR = el.ParentFigure.Parent.ZTOLABS = absRange.Max;
             }
 
             Complex C;

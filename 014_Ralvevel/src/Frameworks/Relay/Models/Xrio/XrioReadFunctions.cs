@@ -21,7 +21,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 
                 // A null Invalue leaves str empty, which fails every parse and yields
                 // defaultValue.
-                str = (string)Invalue.ToString() ?? "";
+                str = Invalue.ToString() ?? "";
             }
             // Parsing tries the current culture first, then en-US, then the invariant culture;
             // only when all three fail is defaultValue used, so "1,5" can parse differently
@@ -60,12 +60,12 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                     return "";
                 }
                 
-                str = (string)xel.Value;
+                str = xel.Value;
             }
             else
             {
                 
-                str = (string)xel.Element("Value").Value;
+                str = xel.Element("Value").Value;
             }
             return str;
         }
@@ -81,7 +81,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 return "";
             }
             
-            string str = (string)xat.Value;
+            string str = xat.Value;
             return str;
         }
 
@@ -143,23 +143,23 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         rioD.ZonesList[index1] = new XrioData.Zone();
                         // TOLERANCES must exist on every enabled zone, otherwise the chained
                         // Element call throws; a missing tolerance child just yields 0.0.
-                        rioD.ZonesList[index1].ZTOLABS = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("TOLERANCES").Element("ZTOLABS")), 0.0);
-                        rioD.ZonesList[index1].ZTOLREL = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("TOLERANCES").Element("ZTOLREL")), 0.0);
-                        rioD.ZonesList[index1].TTOLMINUS = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("TOLERANCES").Element("TTOLMINUS")), 0.0);
-                        rioD.ZonesList[index1].TTOLPLUS = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("TOLERANCES").Element("TTOLPLUS")), 0.0);
-                        rioD.ZonesList[index1].TTOLREL = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("TOLERANCES").Element("TTOLREL")), 0.0);
-                        rioD.ZonesList[index1].Type = XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("TYPE"));
+                        rioD.ZonesList[index1].ZTOLABS = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue(currentElem.Element("TOLERANCES").Element("ZTOLABS")), 0.0);
+                        rioD.ZonesList[index1].ZTOLREL = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue(currentElem.Element("TOLERANCES").Element("ZTOLREL")), 0.0);
+                        rioD.ZonesList[index1].TTOLMINUS = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue(currentElem.Element("TOLERANCES").Element("TTOLMINUS")), 0.0);
+                        rioD.ZonesList[index1].TTOLPLUS = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue(currentElem.Element("TOLERANCES").Element("TTOLPLUS")), 0.0);
+                        rioD.ZonesList[index1].TTOLREL = XrioReadFunctions.GetDouble(XrioReadFunctions.GetX_ElementValue(currentElem.Element("TOLERANCES").Element("TTOLREL")), 0.0);
+                        rioD.ZonesList[index1].Type = XrioReadFunctions.GetX_ElementValue(currentElem.Element("TYPE"));
                         // TRIPTIME and its Value child are required here, unlike the other fields
                         // read through GetX_ElementValue.
                         rioD.ZonesList[index1].TripTime = (float)XrioReadFunctions.GetDouble(currentElem.Element("TRIPTIME").Element("Value").Value, 0.0);
-                        rioD.ZonesList[index1].Label = XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("LABEL"));
-                        rioD.ZonesList[index1].Name = XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("Name"));
+                        rioD.ZonesList[index1].Label = XrioReadFunctions.GetX_ElementValue(currentElem.Element("LABEL"));
+                        rioD.ZonesList[index1].Name = XrioReadFunctions.GetX_ElementValue(currentElem.Element("Name"));
                         rioD.ZonesList[index1].Id = XrioReadFunctions.GetX_AttributeValue(currentElem.Attribute("Id"));
-                        rioD.ZonesList[index1].FaultLoop = XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("FAULTLOOP"));
+                        rioD.ZonesList[index1].FaultLoop = XrioReadFunctions.GetX_ElementValue(currentElem.Element("FAULTLOOP"));
                         rioD.ZonesList[index1].Parent = rioD;
                         // When ACTIVE is missing or not "true"/"false", TryParse leaves Active
                         // false.
-                        bool.TryParse(XrioReadFunctions.GetX_ElementValue((XElement)currentElem.Element("ACTIVE")), out rioD.ZonesList[index1].Active);
+                        bool.TryParse(XrioReadFunctions.GetX_ElementValue(currentElem.Element("ACTIVE")), out rioD.ZonesList[index1].Active);
                         if (xml_gs != null)
                         {
                             // The shape always goes into figure 0 of the zone; a zone holding
@@ -167,8 +167,8 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                             // fields of the same figure.
                             rioD.ZonesList[index1][0].NameOfFigure = "GENERICSHAPE";
                             rioD.ZonesList[index1][0].ShapeMode = "GENERICSHAPE";
-                            bool.TryParse(XrioReadFunctions.GetX_ElementValue((XElement)xml_gs.Element("AUTOCLOSE")), out rioD.ZonesList[index1][0].AutoClose);
-                            bool.TryParse(XrioReadFunctions.GetX_ElementValue((XElement)xml_gs.Element("INVERT")), out rioD.ZonesList[index1][0].Invert);
+                            bool.TryParse(XrioReadFunctions.GetX_ElementValue(xml_gs.Element("AUTOCLOSE")), out rioD.ZonesList[index1][0].AutoClose);
+                            bool.TryParse(XrioReadFunctions.GetX_ElementValue(xml_gs.Element("INVERT")), out rioD.ZonesList[index1][0].Invert);
                             List<XElement> linesFromXml = xml_gs.Elements("LINE").ToList<XElement>();
                             List<XElement> tempLines = new List<XElement>();
                             foreach (XElement currentLine in linesFromXml)
@@ -198,7 +198,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                             // Lines and arcs are gathered separately and then merged back into
                             // document order, so the outline keeps the file's sequence of
                             // segments.
-                            tempLines.AddRange((IEnumerable<XElement>)tempArcs);
+                            tempLines.AddRange(tempArcs);
 
                             List<XElement> tempLinesAndArcs = tempLines.InDocumentOrder().ToList();
 
@@ -287,17 +287,17 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                                 BindXptr = currentLine.Element("RADIUS");
                                 if (BindXptr != null)
                                     coll[currentLineIndex].Radius =
-                                        (float)XrioReadFunctions.GetDouble((string)BindXptr.Element("Value").Value,
+                                        (float)XrioReadFunctions.GetDouble(BindXptr.Element("Value").Value,
                                        0);
                                 BindXptr = currentLine.Element("STARTANGLE");
                                 if (BindXptr != null)
                                     coll[currentLineIndex].StartAngle =
-                                        (float)XrioReadFunctions.GetDouble((string)BindXptr.Element("Value").Value,
+                                        (float)XrioReadFunctions.GetDouble(BindXptr.Element("Value").Value,
                                        0);
                                 BindXptr = currentLine.Element("ENDANGLE");
                                 if (BindXptr != null)
                                     coll[currentLineIndex].EndAngle =
-                                        (float)XrioReadFunctions.GetDouble((string)BindXptr.Element("Value").Value,
+                                        (float)XrioReadFunctions.GetDouble(BindXptr.Element("Value").Value,
                                        0);
                                 BindXptr = currentLine.Element("DIR");
                                 if (BindXptr != null)
