@@ -400,9 +400,9 @@ namespace DalriRex.AnalogOutput
                 TextBoxValid p1 = parameter as TextBoxValid;
                 if (p1 != null)
                 {
-                    SelectedGroup.Data = (p1 as FrameworkElement).Tag as IAnalogData;
+                    SelectedGroup.Data = p1.Tag as IAnalogData;
 
-                    var d = (p1 as FrameworkElement).Tag as IAnalogData;
+                    var d = p1.Tag as IAnalogData;
                     // The source type comes from which slot of the parent holds the clicked data.
                     // The Phase slot always maps to Phase and the Freq slot to Freq.
                     if (d is AnalogItem.AnalogData)

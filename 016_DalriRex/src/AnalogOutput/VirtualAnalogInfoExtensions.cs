@@ -26,21 +26,21 @@ namespace DalriRex.AnalogOutput
         /// </summary>
         public static IVirtualAnalogChanel SetMinMax(this IVirtualAnalogChanel parent, IVirtualAnalogChanel source)
         {
-            ((AnalogData)parent.AnalogInfo.Magnitude).Min = ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Min;
-            ((AnalogData)parent.AnalogInfo.Magnitude).Max = ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Max;
+            ((AnalogData)parent.AnalogInfo.Magnitude).Min = source.AnalogInfo.Magnitude.Min;
+            ((AnalogData)parent.AnalogInfo.Magnitude).Max = source.AnalogInfo.Magnitude.Max;
             // The source's stored magnitude is refreshed from Amp first, so the parent receives
             // the live value rather than an older stored one.
             source.AnalogInfo.Magnitude.Value = source.Amp;
             ((AnalogData)parent.AnalogInfo.Magnitude).Value = source.AnalogInfo.Magnitude.Value;
 
-            ((AnalogData)parent.AnalogInfo.Phase).Min = ((IHardwareAnalogData)source.AnalogInfo.Phase).Min;
-            ((AnalogData)parent.AnalogInfo.Phase).Max = ((IHardwareAnalogData)source.AnalogInfo.Phase).Max;
+            ((AnalogData)parent.AnalogInfo.Phase).Min = source.AnalogInfo.Phase.Min;
+            ((AnalogData)parent.AnalogInfo.Phase).Max = source.AnalogInfo.Phase.Max;
             // Phase is refreshed from Angle in the same way before it is copied to the parent.
             source.AnalogInfo.Phase.Value = source.Angle;
             ((AnalogData)parent.AnalogInfo.Phase).Value = source.AnalogInfo.Phase.Value;
 
-            ((AnalogData)parent.AnalogInfo.Freq).Min = ((IHardwareAnalogData)source.AnalogInfo.Freq).Min;
-            ((AnalogData)parent.AnalogInfo.Freq).Max = ((IHardwareAnalogData)source.AnalogInfo.Freq).Max;
+            ((AnalogData)parent.AnalogInfo.Freq).Min = source.AnalogInfo.Freq.Min;
+            ((AnalogData)parent.AnalogInfo.Freq).Max = source.AnalogInfo.Freq.Max;
             // Frequency is refreshed from Freq before copying. CorrectMinMax later pushes this
             // value back to every other source of the same virtual channel.
             source.AnalogInfo.Freq.Value = source.Freq;
@@ -58,14 +58,14 @@ namespace DalriRex.AnalogOutput
         /// </summary>
         public static IVirtualAnalogChanel SetMinMaxX2(this IVirtualAnalogChanel parent, IVirtualAnalogChanel source)
         {
-            ((AnalogData)parent.AnalogInfo.Magnitude).Min = 2*((IHardwareAnalogData)source.AnalogInfo.Magnitude).Min;
-            ((AnalogData)parent.AnalogInfo.Magnitude).Max = 2*((IHardwareAnalogData)source.AnalogInfo.Magnitude).Max;
+            ((AnalogData)parent.AnalogInfo.Magnitude).Min = 2* source.AnalogInfo.Magnitude.Min;
+            ((AnalogData)parent.AnalogInfo.Magnitude).Max = 2* source.AnalogInfo.Magnitude.Max;
 
-            ((AnalogData)parent.AnalogInfo.Phase).Min = ((IHardwareAnalogData)source.AnalogInfo.Phase).Min;
-            ((AnalogData)parent.AnalogInfo.Phase).Max = ((IHardwareAnalogData)source.AnalogInfo.Phase).Max;
+            ((AnalogData)parent.AnalogInfo.Phase).Min = source.AnalogInfo.Phase.Min;
+            ((AnalogData)parent.AnalogInfo.Phase).Max = source.AnalogInfo.Phase.Max;
 
-            ((AnalogData)parent.AnalogInfo.Freq).Min = ((IHardwareAnalogData)source.AnalogInfo.Freq).Min;
-            ((AnalogData)parent.AnalogInfo.Freq).Max = ((IHardwareAnalogData)source.AnalogInfo.Freq).Max;
+            ((AnalogData)parent.AnalogInfo.Freq).Min = source.AnalogInfo.Freq.Min;
+            ((AnalogData)parent.AnalogInfo.Freq).Max = source.AnalogInfo.Freq.Max;
 
             // Only limits are touched here. The parent's Amp, Angle and Freq are set later by the
             // caller.
@@ -81,36 +81,36 @@ namespace DalriRex.AnalogOutput
         public static IVirtualAnalogChanel CorrectMinMax(this IVirtualAnalogChanel parent, IVirtualAnalogChanel source)
         {
             // The lower bound moves down only when the source allows a smaller value.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Magnitude).Min > ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Min)
+            if (parent.AnalogInfo.Magnitude.Min > source.AnalogInfo.Magnitude.Min)
             {
-                ((AnalogData)parent.AnalogInfo.Magnitude).Min = ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Min;
+                ((AnalogData)parent.AnalogInfo.Magnitude).Min = source.AnalogInfo.Magnitude.Min;
             }
             // The upper bound moves up only when the source allows a larger value.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Magnitude).Max < ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Max)
+            if (parent.AnalogInfo.Magnitude.Max < source.AnalogInfo.Magnitude.Max)
             {
-                ((AnalogData)parent.AnalogInfo.Magnitude).Max = ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Max;
+                ((AnalogData)parent.AnalogInfo.Magnitude).Max = source.AnalogInfo.Magnitude.Max;
             }
 
             // Phase limits are widened by the same union rule as magnitude.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Phase).Min > ((IHardwareAnalogData)source.AnalogInfo.Phase).Min)
+            if (parent.AnalogInfo.Phase.Min > source.AnalogInfo.Phase.Min)
             {
-                ((AnalogData)parent.AnalogInfo.Phase).Min = ((IHardwareAnalogData)source.AnalogInfo.Phase).Min;
+                ((AnalogData)parent.AnalogInfo.Phase).Min = source.AnalogInfo.Phase.Min;
             }
             // The upper phase limit grows only when the source allows a larger value.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Phase).Max < ((IHardwareAnalogData)source.AnalogInfo.Phase).Max)
+            if (parent.AnalogInfo.Phase.Max < source.AnalogInfo.Phase.Max)
             {
-                ((AnalogData)parent.AnalogInfo.Phase).Max = ((IHardwareAnalogData)source.AnalogInfo.Phase).Max;
+                ((AnalogData)parent.AnalogInfo.Phase).Max = source.AnalogInfo.Phase.Max;
             }
 
             // Frequency limits are widened by the same union rule.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Freq).Min > ((IHardwareAnalogData)source.AnalogInfo.Freq).Min)
+            if (parent.AnalogInfo.Freq.Min > source.AnalogInfo.Freq.Min)
             {
-                ((AnalogData)parent.AnalogInfo.Freq).Min = ((IHardwareAnalogData)source.AnalogInfo.Freq).Min;
+                ((AnalogData)parent.AnalogInfo.Freq).Min = source.AnalogInfo.Freq.Min;
             }
             // The upper frequency limit grows only when the source allows a larger value.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Freq).Max < ((IHardwareAnalogData)source.AnalogInfo.Freq).Max)
+            if (parent.AnalogInfo.Freq.Max < source.AnalogInfo.Freq.Max)
             {
-                ((AnalogData)parent.AnalogInfo.Freq).Max = ((IHardwareAnalogData)source.AnalogInfo.Freq).Max;
+                ((AnalogData)parent.AnalogInfo.Freq).Max = source.AnalogInfo.Freq.Max;
             }
             ((AnalogData)source.AnalogInfo.Freq).Value = parent.AnalogInfo.Freq.Value;
 
@@ -129,37 +129,37 @@ namespace DalriRex.AnalogOutput
         {
             // The lower bound is compared against twice the source minimum so it stays on the
             // doubled scale.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Magnitude).Min > 2 * ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Min)
+            if (parent.AnalogInfo.Magnitude.Min > 2 * source.AnalogInfo.Magnitude.Min)
             {
-                ((AnalogData)parent.AnalogInfo.Magnitude).Min = 2 * ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Min;
+                ((AnalogData)parent.AnalogInfo.Magnitude).Min = 2 * source.AnalogInfo.Magnitude.Min;
             }
             // The upper bound is compared against twice the source maximum so it stays on the
             // doubled scale.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Magnitude).Max < 2 * ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Max)
+            if (parent.AnalogInfo.Magnitude.Max < 2 * source.AnalogInfo.Magnitude.Max)
             {
-                ((AnalogData)parent.AnalogInfo.Magnitude).Max = 2 * ((IHardwareAnalogData)source.AnalogInfo.Magnitude).Max;
+                ((AnalogData)parent.AnalogInfo.Magnitude).Max = 2 * source.AnalogInfo.Magnitude.Max;
             }
 
             // Phase limits are not doubled.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Phase).Min > ((IHardwareAnalogData)source.AnalogInfo.Phase).Min)
+            if (parent.AnalogInfo.Phase.Min > source.AnalogInfo.Phase.Min)
             {
-                ((AnalogData)parent.AnalogInfo.Phase).Min = ((IHardwareAnalogData)source.AnalogInfo.Phase).Min;
+                ((AnalogData)parent.AnalogInfo.Phase).Min = source.AnalogInfo.Phase.Min;
             }
             // The upper phase limit grows only when the source allows a larger value.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Phase).Max < ((IHardwareAnalogData)source.AnalogInfo.Phase).Max)
+            if (parent.AnalogInfo.Phase.Max < source.AnalogInfo.Phase.Max)
             {
-                ((AnalogData)parent.AnalogInfo.Phase).Max = ((IHardwareAnalogData)source.AnalogInfo.Phase).Max;
+                ((AnalogData)parent.AnalogInfo.Phase).Max = source.AnalogInfo.Phase.Max;
             }
 
             // Frequency limits are not doubled.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Freq).Min > ((IHardwareAnalogData)source.AnalogInfo.Freq).Min)
+            if (parent.AnalogInfo.Freq.Min > source.AnalogInfo.Freq.Min)
             {
-                ((AnalogData)parent.AnalogInfo.Freq).Min = ((IHardwareAnalogData)source.AnalogInfo.Freq).Min;
+                ((AnalogData)parent.AnalogInfo.Freq).Min = source.AnalogInfo.Freq.Min;
             }
             // The upper frequency limit grows only when the source allows a larger value.
-            if (((IHardwareAnalogData)parent.AnalogInfo.Freq).Max < ((IHardwareAnalogData)source.AnalogInfo.Freq).Max)
+            if (parent.AnalogInfo.Freq.Max < source.AnalogInfo.Freq.Max)
             {
-                ((AnalogData)parent.AnalogInfo.Freq).Max = ((IHardwareAnalogData)source.AnalogInfo.Freq).Max;
+                ((AnalogData)parent.AnalogInfo.Freq).Max = source.AnalogInfo.Freq.Max;
             }
             ((AnalogData)source.AnalogInfo.Freq).Value = parent.AnalogInfo.Freq.Value;
 
@@ -1066,7 +1066,7 @@ namespace DalriRex.AnalogOutput
                     {
                         result = result.Concat(new[] 
                         {
-                            (IVirtualAnalogChanel)parent1,
+                            parent1,
                             (IVirtualAnalogChanel)parent2
                         });
                     }
@@ -1344,7 +1344,7 @@ namespace DalriRex.AnalogOutput
                     {
                         result = result.Concat(new[] 
                         {
-                            (IVirtualAnalogChanel)parent1,
+                            parent1,
                             (IVirtualAnalogChanel)parent2
                         });
                     }
@@ -1582,7 +1582,7 @@ namespace DalriRex.AnalogOutput
                     {
                         result = result.Concat(new[] 
                         {
-                            (IVirtualAnalogChanel)parent1,
+                            parent1,
                             (IVirtualAnalogChanel)parent2
                         });
                     }
@@ -1973,8 +1973,8 @@ namespace DalriRex.AnalogOutput
                     // There is no pruning here, unlike the two-phase builders.
                     result = result.Concat(new[] 
                     {
-                        (IVirtualAnalogChanel)parent1,
-                        (IVirtualAnalogChanel)parent2,
+                        parent1,
+                        parent2,
                         (IVirtualAnalogChanel)parent3
                     });
                 }

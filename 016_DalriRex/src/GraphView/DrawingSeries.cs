@@ -414,7 +414,7 @@ namespace DalriRex.GraphView
             _drawingContext.DrawGeometry(
                 brush,
                 pen,
-                chart.CounturType == 2 ? combine : (Geometry)newPoints);
+                chart.CounturType == 2 ? combine : newPoints);
         }
 
         /// <summary>
@@ -543,7 +543,7 @@ namespace DalriRex.GraphView
                     {
                     // Looked up in the parent's own Resources only; the value must be a
                     // SolidColorBrush.
-                    SolidColorBrush brush_active = (SolidColorBrush)((FrameworkElement)_viewModel._parent).Resources[
+                    SolidColorBrush brush_active = (SolidColorBrush)_viewModel._parent.Resources[
                         "ActiveColor"];
 
                     // Points are taken in pairs (0,1), (2,3) and so on, never joining one pair to
@@ -757,10 +757,10 @@ namespace DalriRex.GraphView
                         foreach (Chart element_figure in (IList<Chart>)chart)
                         {
                             DrawChartGraph(
-                                new ReadOnlyCollection<PointEx>(((Chart)element_figure).ToList()),
+                                new ReadOnlyCollection<PointEx>(element_figure.ToList()),
                                 false,
                                 polyline_brush,
-                                (Chart)element_figure);
+                                element_figure);
                         }
                     }
                     else
@@ -870,7 +870,7 @@ namespace DalriRex.GraphView
                 // если выбран сегмент, то выделяем его
                 if (!isCoverArea && chart.Active_point != -1 && chart.Active_point < list.Count - 1)
                 {
-                    brush = (SolidColorBrush)((FrameworkElement)_viewModel._parent).Resources["ActiveColor"];
+                    brush = (SolidColorBrush)_viewModel._parent.Resources["ActiveColor"];
                     SetDrawingContext(brush, 0);
                     System.Windows.Media.Pen pen_focus = new System.Windows.Media.Pen(brush, setting.Thickness + 2);
                     DrawLine(

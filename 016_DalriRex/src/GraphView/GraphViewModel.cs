@@ -497,7 +497,7 @@ namespace DalriRex.GraphView
         {
             int drawn = Interlocked.Increment(ref _countDrawItems);
             if (drawn >= _countAllItems && _parent.OnDrawingItems != null)
-                _parent.Dispatcher.BeginInvoke((Action)(() => _parent.OnDrawingItems(_parent, EventArgs.Empty)));
+                _parent.Dispatcher.BeginInvoke(() => _parent.OnDrawingItems(_parent, EventArgs.Empty));
         }
         #endregion
 

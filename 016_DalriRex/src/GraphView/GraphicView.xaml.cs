@@ -164,7 +164,7 @@ namespace DalriRex.GraphView
 
             if (!_view1.IsLoaded_Mine)
                 return;
-            _view1.Dispatcher.Invoke((Action)(() => { _view1.ViewModel.UpdateGrid(true, true); }));
+            _view1.Dispatcher.Invoke(() => { _view1.ViewModel.UpdateGrid(true, true); });
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace DalriRex.GraphView
             
             // The rebuild runs later on the dispatcher. count is therefore captured from
             // listSettings at that time, not at call time.
-            Dispatcher.BeginInvoke((Action)delegate()
+            Dispatcher.BeginInvoke(delegate ()
             {
                 _viewModel.ClearSeries();
                _viewModel.listSettings.Clear();
@@ -379,10 +379,10 @@ namespace DalriRex.GraphView
             get
             {
                 Visibility ret = Visibility.Collapsed;
-                Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     ret = (Visibility)GetValue(ToolbarProperty);
-                }));
+                });
                 return ret;
             }
             set
@@ -424,7 +424,7 @@ namespace DalriRex.GraphView
             get
             {
                 Visibility ret = Visibility.Collapsed;
-                Dispatcher.Invoke((Action)(() => { ret = (Visibility)GetValue(StatusbarProperty); }));
+                Dispatcher.Invoke(() => { ret = (Visibility)GetValue(StatusbarProperty); });
                 return ret;
             }
             set
@@ -536,7 +536,7 @@ namespace DalriRex.GraphView
             if (!_view1.IsLoaded_Mine)
                 return;
 
-            _view1.Dispatcher.Invoke((Action)(() => { _view1.ViewModel.updateItems(true); }));
+            _view1.Dispatcher.Invoke(() => { _view1.ViewModel.updateItems(true); });
         }
         /// <summary>
         /// Показывать графики линий и точек
@@ -636,7 +636,7 @@ namespace DalriRex.GraphView
             remove { RemoveHandler(LineAddedEvent, value); }
         }
 
-        public static readonly DependencyProperty LineAddedCommandProperty = DependencyProperty.Register("LineAddedCommand", typeof(System.Windows.Input.ICommand), typeof(GraphView), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty LineAddedCommandProperty = DependencyProperty.Register("LineAddedCommand", typeof(System.Windows.Input.ICommand), typeof(GraphView), new FrameworkPropertyMetadata(null));
 
         public System.Windows.Input.ICommand LineAddedCommand
         {
@@ -693,8 +693,8 @@ namespace DalriRex.GraphView
         /// В графике  проводим визуализацию из переменных    
         /// </summary>
 
-        public static readonly DependencyProperty KoeffXProperty = DependencyProperty.Register("KoeffX", typeof(double), typeof(GraphView), new FrameworkPropertyMetadata((double)(1.0), OnKoefXPropertyChange));
-        public static readonly DependencyProperty KoeffYProperty = DependencyProperty.Register("KoeffY", typeof(double), typeof(GraphView), new FrameworkPropertyMetadata((double)(1.0), OnKoefYPropertyChange));
+        public static readonly DependencyProperty KoeffXProperty = DependencyProperty.Register("KoeffX", typeof(double), typeof(GraphView), new FrameworkPropertyMetadata(1.0, OnKoefXPropertyChange));
+        public static readonly DependencyProperty KoeffYProperty = DependencyProperty.Register("KoeffY", typeof(double), typeof(GraphView), new FrameworkPropertyMetadata(1.0, OnKoefYPropertyChange));
 
         public double KoeffX
         {
@@ -1164,18 +1164,18 @@ namespace DalriRex.GraphView
 
         public void WriteGraphToFile(string imagename)
         {
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
              util.SaveCanvas(this.masterGrid, 96, imagename);
-            }));
+            });
         }
         public System.Windows.Media.Imaging.RenderTargetBitmap getGraph()
         {
             System.Windows.Media.Imaging.RenderTargetBitmap tb=null;
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 tb = util.getBitmapCanvas(this.masterGrid, 96);
-            }), DispatcherPriority.ContextIdle);
+            }, DispatcherPriority.ContextIdle);
             return tb;
         }
         /// <summary>
@@ -1607,7 +1607,7 @@ namespace DalriRex.GraphView
                         Chart chart = ((Chart)o);
                         List<PointEx> points1 = ((Chart)o).ToList();
 
-                        Dispatcher.BeginInvoke((Action)delegate()
+                        Dispatcher.BeginInvoke(delegate ()
                         {
                             if (Items != charts_def)
                             {
@@ -1646,7 +1646,7 @@ namespace DalriRex.GraphView
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
-                    Dispatcher.BeginInvoke((Action)delegate()
+                    Dispatcher.BeginInvoke(delegate ()
                     {
                         _viewModel.ClearSeries();
                         _viewModel.listSettings.Clear();

@@ -290,7 +290,7 @@ namespace DalriRex.VectorView
                 else
                 {
                     // if I can’t, we need to use thе Dispatcher to access the thread 
-                    _parent.Dispatcher.Invoke((System.Action)(() =>
+                    _parent.Dispatcher.Invoke(() =>
                     {
                         brush = (channel.Type == (int)TypeAnalogChanel.Current ? currentColor.Clone() : voltageColor.Clone());
 
@@ -298,7 +298,7 @@ namespace DalriRex.VectorView
                         {
                             _parent.Resources.Add(str, brush);
                         }
-                    }));
+                    });
                 }
                 this.listSettings.Add(new SettingsModel(channel, _parent));
                 iter++;

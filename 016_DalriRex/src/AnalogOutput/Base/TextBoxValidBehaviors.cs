@@ -79,7 +79,7 @@ namespace DalriRex.AnalogOutput.Base
 
         public static Object GetItem(DependencyObject element)
         {
-            return (Object)element.GetValue(ItemProperty);
+            return element.GetValue(ItemProperty);
         }
         protected override void OnAttached()
         {

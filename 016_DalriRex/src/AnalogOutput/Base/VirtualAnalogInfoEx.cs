@@ -111,7 +111,7 @@ namespace DalriRex.AnalogOutput.Base
 
         private static Complex? ToComplex(IVirtualAnalogChanel ch)
         {
-            return ch != null ? Complex.FromPolarCoordinates(ch.Amp, ch.Angle) : (Complex?)null;
+            return ch != null ? Complex.FromPolarCoordinates(ch.Amp, ch.Angle) : null;
         }
 
         private static void SetComplex(IVirtualAnalogChanel ch, Complex value)

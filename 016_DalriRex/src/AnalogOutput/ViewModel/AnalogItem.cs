@@ -2888,11 +2888,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                 if (disposing)
                 {
                     if (_magnitude != null)
-                        ((ChildNode)_magnitude).Dispose();
+                        _magnitude.Dispose();
                     if (_phase != null)
-                        ((ChildNode)_phase).Dispose();
+                        _phase.Dispose();
                     if (_freq != null)
-                        ((ChildNode)_freq).Dispose();
+                        _freq.Dispose();
                     _magnitude = null;
                     _phase = null;
                     _freq = null;
@@ -3206,7 +3206,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             #endregion Property
             #region ctor
             public AnalogData(AnalogItem parent)
-                : base((AnalogInfo)null)
+                : base(null)
             {
                 _parent = parent;
                 // NaN is the "no value yet" marker. The setters ignore NaN, so this is the only

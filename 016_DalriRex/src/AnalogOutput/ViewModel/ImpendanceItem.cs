@@ -658,10 +658,10 @@ namespace DalriRex.AnalogOutput.ViewModel
             }
             // The Min and Max of the hardware channel are the limits. Each limit is combined with
             // the phase currently set on that channel.
-            Complex I_max = Complex.FromPolarCoordinates((_current.Magnitude as IHardwareAnalogData).Max, _current.Phase.Value);
-            Complex I_min = Complex.FromPolarCoordinates((_current.Magnitude as IHardwareAnalogData).Min, _current.Phase.Value);
-            Complex U_max = Complex.FromPolarCoordinates((_voltage.Magnitude as IHardwareAnalogData).Max, _voltage.Phase.Value);
-            Complex U_min = Complex.FromPolarCoordinates((_voltage.Magnitude as IHardwareAnalogData).Min, _voltage.Phase.Value);
+            Complex I_max = Complex.FromPolarCoordinates(_current.Magnitude.Max, _current.Phase.Value);
+            Complex I_min = Complex.FromPolarCoordinates(_current.Magnitude.Min, _current.Phase.Value);
+            Complex U_max = Complex.FromPolarCoordinates(_voltage.Magnitude.Max, _voltage.Phase.Value);
+            Complex U_min = Complex.FromPolarCoordinates(_voltage.Magnitude.Min, _voltage.Phase.Value);
             Complex Z_max = new Complex();
             Complex Z_min = new Complex();
             // The quantity that is held fixed contributes its present value instead of its
@@ -1111,7 +1111,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             {
                 case TypeOfControlEnum.IConstant:
                     //Вычисляем новое сопротивление
-                    impendance = Complex.FromPolarCoordinates((e as AnalogData.AnalogDataEventArgs).NewValue, Phase.Value);
+                    impendance = Complex.FromPolarCoordinates(e.NewValue, Phase.Value);
                     //Вычисляем новое напряжение.
                     current = Complex.FromPolarCoordinates(_current.Magnitude.Value, _current.Phase.Value);
                     new_voltage = Complex.Zero;
@@ -1131,11 +1131,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                             new_voltage = impendance * current;
                             break;
                     }
-                    if ((new_voltage.Magnitude - GlobalConstants.epsilon) > (Voltage.Magnitude as IHardwareAnalogData).Max)
+                    if ((new_voltage.Magnitude - GlobalConstants.epsilon) > Voltage.Magnitude.Max)
                     {
                         e.Cancel = true;
                     }
-                    if ((new_voltage.Magnitude + GlobalConstants.epsilon) < (Voltage.Magnitude as IHardwareAnalogData).Min)
+                    if ((new_voltage.Magnitude + GlobalConstants.epsilon) < Voltage.Magnitude.Min)
                     {
                         e.Cancel = true;
                     }
@@ -1143,7 +1143,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 case TypeOfControlEnum.UConstant: //Если напряжение встроенно, то нужно его пересчитать и понять, что поместилось в
                     //допустимый диапазон.
                     //Вычисляем новое сопротивление
-                    impendance = Complex.FromPolarCoordinates((e as AnalogData.AnalogDataEventArgs).NewValue, Phase.Value);
+                    impendance = Complex.FromPolarCoordinates(e.NewValue, Phase.Value);
                     //Вычисляем новый ток.
                     voltage = Complex.FromPolarCoordinates(_voltage.Magnitude.Value, _voltage.Phase.Value);
                     current = Complex.Zero;
@@ -1169,11 +1169,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         e.Cancel = true;
                     }
-                    if ((current.Magnitude - GlobalConstants.epsilon) > (Current.Magnitude as IHardwareAnalogData).Max)
+                    if ((current.Magnitude - GlobalConstants.epsilon) > Current.Magnitude.Max)
                     {
                         e.Cancel = true;
                     }
-                    if ((current.Magnitude + GlobalConstants.epsilon) < (Current.Magnitude as IHardwareAnalogData).Min)
+                    if ((current.Magnitude + GlobalConstants.epsilon) < Current.Magnitude.Min)
                     {
                         e.Cancel = true;
                     }
@@ -1229,7 +1229,7 @@ namespace DalriRex.AnalogOutput.ViewModel
             {
                 case TypeOfControlEnum.IConstant:
                     //Вычисляем новое сопротивление
-                    impendance = Complex.FromPolarCoordinates(Magnitude.Value, (e as AnalogData.AnalogDataEventArgs).NewValue);
+                    impendance = Complex.FromPolarCoordinates(Magnitude.Value, e.NewValue);
                     //Вычисляем новое напряжение.
                     current = Complex.FromPolarCoordinates(_current.Magnitude.Value, _current.Phase.Value);
                     new_voltage = Complex.Zero;
@@ -1249,11 +1249,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                             new_voltage = impendance * current;
                             break;
                     }
-                    if ((new_voltage.Magnitude - GlobalConstants.epsilon) > (Voltage.Magnitude as IHardwareAnalogData).Max)
+                    if ((new_voltage.Magnitude - GlobalConstants.epsilon) > Voltage.Magnitude.Max)
                     {
                         e.Cancel = true;
                     }
-                    if ((new_voltage.Magnitude + GlobalConstants.epsilon) < (Voltage.Magnitude as IHardwareAnalogData).Min)
+                    if ((new_voltage.Magnitude + GlobalConstants.epsilon) < Voltage.Magnitude.Min)
                     {
                         e.Cancel = true;
                     }
@@ -1261,7 +1261,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                 case TypeOfControlEnum.UConstant: //Если напряжение встроенно, то нужно его пересчитать и понять, что поместилось в
                     //допустимый диапазон.
                     //Вычисляем новое сопротивление
-                    impendance = Complex.FromPolarCoordinates(Magnitude.Value, (e as AnalogData.AnalogDataEventArgs).NewValue);
+                    impendance = Complex.FromPolarCoordinates(Magnitude.Value, e.NewValue);
                     //Вычисляем новый ток.
                     voltage = Complex.FromPolarCoordinates(_voltage.Magnitude.Value, _voltage.Phase.Value);
                     current = Complex.Zero;
@@ -1285,11 +1285,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                     {
                         e.Cancel = true;
                     }
-                    if ((current.Magnitude - GlobalConstants.epsilon) > (Current.Magnitude as IHardwareAnalogData).Max)
+                    if ((current.Magnitude - GlobalConstants.epsilon) > Current.Magnitude.Max)
                     {
                         e.Cancel = true;
                     }
-                    if ((current.Magnitude + GlobalConstants.epsilon) < (Current.Magnitude as IHardwareAnalogData).Min)
+                    if ((current.Magnitude + GlobalConstants.epsilon) < Current.Magnitude.Min)
                     {
                         e.Cancel = true;
                     }
@@ -1634,9 +1634,9 @@ namespace DalriRex.AnalogOutput.ViewModel
             // current is then recomputed from the clamped voltage so that the impedance is kept.
             // Example: Z = 10 Ω for an ABC fault, I = 20 A gives 200 V. If the maximum is 150 V,
             // the voltage becomes 150 V and the current 15 A.
-            if (voltage.Magnitude > (Voltage.Magnitude as IHardwareAnalogData).Max + GlobalConstants.epsilon)
+            if (voltage.Magnitude > Voltage.Magnitude.Max + GlobalConstants.epsilon)
             {
-                _voltage.Magnitude.Value = (Voltage.Magnitude as IHardwareAnalogData).Max;
+                _voltage.Magnitude.Value = Voltage.Magnitude.Max;
                 current = GetCurrent(_short_circuit, impendance, Complex.FromPolarCoordinates(Voltage.Magnitude.Value, Voltage.Phase.Value));
                 _current.Magnitude.Value = current.Magnitude;
                 _current.Phase.Value = current.Phase;
@@ -1686,9 +1686,9 @@ namespace DalriRex.AnalogOutput.ViewModel
             Complex current = GetCurrent(_short_circuit, impendance, voltage);
             // With voltage held fixed, a current above the hardware maximum is clamped, and the
             // voltage and its phase are recomputed from the clamped current.
-            if (current.Magnitude > (Current.Magnitude as IHardwareAnalogData).Max + GlobalConstants.epsilon)
+            if (current.Magnitude > Current.Magnitude.Max + GlobalConstants.epsilon)
             {
-                _current.Magnitude.Value = (Current.Magnitude as IHardwareAnalogData).Max;
+                _current.Magnitude.Value = Current.Magnitude.Max;
                 voltage = GetVoltage(_short_circuit, impendance, Complex.FromPolarCoordinates(Current.Magnitude.Value, Current.Phase.Value));
                 _voltage.Magnitude.Value = voltage.Magnitude;
                 _voltage.Phase.Value = voltage.Phase;

@@ -29,7 +29,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 		/// process.
 		/// </summary>
 		private static readonly Dictionary<ItemsViewModel, ShortCircuitEnum> _shortCircuitDictionary = new Dictionary<ItemsViewModel, ShortCircuitEnum>();
-		private static readonly IEnumerable<ShortCircuitEnum> _shortCircuitList = ((IEnumerable)Enum.GetValues(typeof(ShortCircuitEnum))).Cast<ShortCircuitEnum>();
+		private static readonly IEnumerable<ShortCircuitEnum> _shortCircuitList = Enum.GetValues(typeof(ShortCircuitEnum)).Cast<ShortCircuitEnum>();
 
 		internal static Dictionary<ItemsViewModel, ShortCircuitEnum> ShortCircuitDictionary
 		{
@@ -196,12 +196,12 @@ namespace DalriRex.AnalogOutput.ViewModel
 						((INotifyCollectionChanged)_itemsSource).CollectionChanged += new NotifyCollectionChangedEventHandler(ItemsViewModel_CollectionChanged);
 
 					if (_analogChanels != null)
-						AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+						AnalogChanels = _converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 
 					// AnalogItems is rebuilt only after it has been assigned once. While it is
 					// still null it stays null.
 					if (_analogItems != null)
-						_analogItems = (IEnumerable<AnalogItem>)_converterItems.Convert(new object[] { AnalogChanels, SourceType, ShortCircuit }, typeof(IList<AnalogItem>), null);
+						_analogItems = _converterItems.Convert(new object[] { AnalogChanels, SourceType, ShortCircuit }, typeof(IList<AnalogItem>), null);
 
 					RaisePropertyChanged("ShortCircuitList");
 					RaisePropertyChanged("AnalogChanels");
@@ -222,7 +222,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 		/// </summary>
 		void ItemsViewModel_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+			AnalogChanels = _converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 			ShortCircuit = ShortCircuitList.First();
 			ResetValues();
 
@@ -237,7 +237,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 				// collection-changed handler is attached only through the setter.
 				if (_analogChanels == null)
 				{
-					_analogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+					_analogChanels = _converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 					if (_analogChanels != null)
 						foreach (var item in _analogChanels)
 						{
@@ -296,7 +296,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 			// list is rebuilt.
 			if (e.PropertyName.Equals("Phase"))
 			{
-				AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+				AnalogChanels = _converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 			}
 		}
 
@@ -321,7 +321,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 
 					// Channels are rebuilt before the fault type is adjusted, so the composite
 					// items created below wrap the channels of the new mode.
-					AnalogChanels = (IList<IAnalogChanel>)_converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
+					AnalogChanels = _converterChanels.Convert(new object[] { ItemsSource, SourceType }, typeof(IList<AnalogItem>), null);
 
 					RaisePropertyChanged("ShortCircuitList");
 					RaisePropertyChanged("AnalogChanels");
@@ -417,7 +417,7 @@ namespace DalriRex.AnalogOutput.ViewModel
 				}
 
 				return _converterShortCircuitSelector.Convert(
-					new object[] { _shortCircuitList, AnalogChanels }, typeof(IEnumerable<ShortCircuitEnum>), null) as IEnumerable<ShortCircuitEnum>;
+					new object[] { _shortCircuitList, AnalogChanels }, typeof(IEnumerable<ShortCircuitEnum>), null);
 			}
 		}
 

@@ -15,11 +15,11 @@ namespace DalriRex.GraphicView.Marker
 
         public static readonly DependencyProperty canvasHeightProperty =
             DependencyProperty.Register("CanvasHeight", typeof(double), typeof(HorizontalMarker),
-                        new FrameworkPropertyMetadata((double)0.0, new PropertyChangedCallback(OnCanvasHeightPropertyChange)));
+                        new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(OnCanvasHeightPropertyChange)));
 
         public static readonly DependencyProperty canvasWidthProperty =
             DependencyProperty.Register("CanvasWidth", typeof(double), typeof(HorizontalMarker),
-                        new FrameworkPropertyMetadata((double)0.0, new PropertyChangedCallback(OnCanvasWidthPropertyChange)));
+                        new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(OnCanvasWidthPropertyChange)));
         private PointEx clickPosition;
         private double _Y;
         private GraphViewModel _viewModelGraph;

@@ -14,11 +14,11 @@ namespace DalriRex.GraphicView.Marker
     {
         public static readonly DependencyProperty canvasWidthProperty =
            DependencyProperty.Register("CanvasWidth", typeof(double), typeof(VerticalMarker),
-                       new FrameworkPropertyMetadata((double)0.0, new PropertyChangedCallback(OnCanvasWidthPropertyChange)));
+                       new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(OnCanvasWidthPropertyChange)));
 
         public static readonly DependencyProperty canvasHeightProperty =
             DependencyProperty.Register("CanvasHeight", typeof(double), typeof(VerticalMarker),
-                        new FrameworkPropertyMetadata((double)0.0, new PropertyChangedCallback(OnCanvasHeightPropertyChange)));
+                        new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(OnCanvasHeightPropertyChange)));
         private PointEx clickPosition;
         private double _X;
         private GraphViewModel _viewModelGraph;
