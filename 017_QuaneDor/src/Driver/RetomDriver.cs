@@ -297,7 +297,7 @@ namespace QuaneDor.Driver
                 if (!res)
                     this.LoggingSendTestObjectError();
                 return res;
-            }, postCommandAction == null ? (Action)null : () => postCommandAction(answer));
+            }, postCommandAction == null ? null : () => postCommandAction(answer));
         }
 
         public bool SendManualBanks(string sQuery) { return SendManualBanks(sQuery, null); }
@@ -497,7 +497,7 @@ namespace QuaneDor.Driver
         public void UpdateRetomFirmware(Action<string> postCommandAction)
         {
             string answer = null;
-            Push(z => z.UpdateRetomFirmware(out answer) != 0, postCommandAction == null ? (Action)null : () => postCommandAction(answer));
+            Push(z => z.UpdateRetomFirmware(out answer) != 0, postCommandAction == null ? null : () => postCommandAction(answer));
         }
 
         public void SetContactBounceTime(int tick) { SetContactBounceTime(tick, null); }

@@ -486,7 +486,7 @@ namespace QuaneDor.Info
                     ReadXmlChild(this, reader, RetomAnalogInputChanels);
                     break;
                 case "RetomAuxDCChanels":
-                    ReadXmlChild(RetomAuxDCChanels.Count > 0 ? (object)RetomAuxDCChanels[0] : this, reader, RetomAuxDCChanels);
+                    ReadXmlChild(RetomAuxDCChanels.Count > 0 ? RetomAuxDCChanels[0] : this, reader, RetomAuxDCChanels);
                     break;
                 case "RetomDigitalInputs":
                     ReadXmlChild(this, reader, RetomDigitalInputs);

@@ -12,7 +12,7 @@ namespace QuaneDor.Info
                 return false;
             }
             // Type is cast to RetomTypeEnum so the record and enum overloads share one rule set.
-            return Retom.IsValidSN((RetomTypeEnum) retom.Type, checkedSN);
+            return Retom.IsValidSN(retom.Type, checkedSN);
         }
         public static bool IsValidSN(this RetomTypeEnum retom, int checkedSN)
         {
@@ -26,7 +26,7 @@ namespace QuaneDor.Info
                 // the result as a real serial number.
                 return -1;
             }
-            return Retom.GetMinValidSN((RetomTypeEnum) retom.Type);
+            return Retom.GetMinValidSN(retom.Type);
         }
         public static int GetMinValidSN(this RetomTypeEnum retom)
         {
@@ -38,7 +38,7 @@ namespace QuaneDor.Info
             {
                 return -1;
             }
-            return Retom.GetMaxValidSN((RetomTypeEnum) retom.Type);
+            return Retom.GetMaxValidSN(retom.Type);
         }
         public static int GetMaxValidSN(this RetomTypeEnum retom)
         {

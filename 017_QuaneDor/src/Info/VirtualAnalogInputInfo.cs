@@ -140,7 +140,7 @@ namespace QuaneDor.Info
             set
             {
                 // Compared by reference; assigning the same range raises no notification.
-                if (m_pSelectedRande == (AnalogRange)value)
+                if (m_pSelectedRande == value)
                     return;
 
                 m_pSelectedRande = value;

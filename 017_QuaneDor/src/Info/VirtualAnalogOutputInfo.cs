@@ -226,7 +226,7 @@ namespace QuaneDor.Info
                                 {
                                     if (chanel.Any<IAnalogInfo>((x) => x.ParentRetom != null && x.ParentRetom.Equals(item.ParentRetom)))
                                     {
-                                        retom_chanels.Add((AnalogInfo)chanel.Parent);
+                                        retom_chanels.Add(chanel.Parent);
                                     }
                                 }
                             }
@@ -310,13 +310,13 @@ namespace QuaneDor.Info
                                 && x.ParentRetom != null && x.ParentRetom.Equals(item.ParentRetom));
                             if (neighbors.Count() > 0)
                             {
-                                (item as AnalogOutputInfo).SystemOscillator = (neighbors.First() as AnalogOutputInfo).SystemOscillator;
+                                item.SystemOscillator = (neighbors.First() as AnalogOutputInfo).SystemOscillator;
                             }
                             else
                             {
                                 // Without a neighbour, the clock is borrowed from a sibling group
                                 // whose clocks the device also supports.
-                                var virtual_group = this.Parent as VirtualAnalogOutputInfo;
+                                var virtual_group = Parent;
                                 if (virtual_group != null && virtual_group.VirtualType != VirtualTypeEnum.Global && virtual_group.VirtualType != VirtualTypeEnum.None)
                                 {
                                     foreach (VirtualAnalogOutputInfo group in virtual_group.Where<IAnalogInfo>(x => !(x == this)).OfType<VirtualAnalogOutputInfo>())

@@ -156,7 +156,7 @@ namespace QuaneDor.Info.Base
             get 
             {
                 if (m_pChilds != null)
-                    return (System.Int32)m_pChilds.Count;
+                    return m_pChilds.Count;
                 return 0;
             }
         }

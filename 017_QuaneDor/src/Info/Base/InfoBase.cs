@@ -732,13 +732,13 @@ namespace QuaneDor.Info.Base
         {
             T oldValue = default(T);
             if (typeof(T) == typeof(IList<AnalogOutputInfo>))
-                oldValue = (T)(_infoModel.VirtualAnalogOutputChanels as IList<AnalogOutputInfo>);
+                oldValue = (T)_infoModel.VirtualAnalogOutputChanels;
             else if (typeof(T) == typeof(IList<AnalogInputInfo>))
-                oldValue = (T)(_infoModel.VirtualAnalogInputChanels as IList<AnalogInputInfo>);
+                oldValue = (T)_infoModel.VirtualAnalogInputChanels;
             else if (typeof(T) == typeof(IList<DigitalOutputInfo>))
-                oldValue = (T)(_infoModel.VirtualDigitalOutputs as IList<DigitalOutputInfo>);
+                oldValue = (T)_infoModel.VirtualDigitalOutputs;
             else if (typeof(T) == typeof(IList<DigitalInputInfo>))
-                oldValue = (T)(_infoModel.VirtualDigitalInputs as IList<DigitalInputInfo>);
+                oldValue = (T)_infoModel.VirtualDigitalInputs;
 
             
             
@@ -1057,32 +1057,32 @@ namespace QuaneDor.Info.Base
                 case "IsEnabled":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanel as IAnalogInfo).IsEnabled, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanel.IsEnabled, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanel as IAnalogInfo).IsEnabled, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanel.IsEnabled, e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 case "Name":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanel as IAnalogInfo).Name, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanel.Name, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanel as IAnalogInfo).Name, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanel.Name, e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 case "SourceType":
                     {
                         if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanel as IAnalogInfo).SourceType, e.PropertyName, _isBlockingEvent), false);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanel.SourceType, e.PropertyName, _isBlockingEvent), false);
                         }
                         else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanel as IAnalogInfo).SourceType, e.PropertyName, _isBlockingEvent), false);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanel.SourceType, e.PropertyName, _isBlockingEvent), false);
                         }
                     }
                     break;
@@ -1090,11 +1090,11 @@ namespace QuaneDor.Info.Base
                     {
                         if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanel as IAnalogInfo).ChanelType, e.PropertyName, _isBlockingEvent), false);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanel.ChanelType, e.PropertyName, _isBlockingEvent), false);
                         }
                         else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanel as IAnalogInfo).ChanelType, e.PropertyName, _isBlockingEvent), false);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanel.ChanelType, e.PropertyName, _isBlockingEvent), false);
                         }
                     }
                     break;
@@ -1103,11 +1103,11 @@ namespace QuaneDor.Info.Base
                 case "Union":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (((VirtualAnalogOutputInfo)(chanel as IAnalogInfo)).Union), e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (((VirtualAnalogOutputInfo)chanel).Union), e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (((VirtualAnalogInputInfo)(chanel as IAnalogInfo)).Union), e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (((VirtualAnalogInputInfo)chanel).Union), e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 // For inputs, SelectedRange is read through VirtualAnalogInputInfo, so the sender
@@ -1115,18 +1115,18 @@ namespace QuaneDor.Info.Base
                 case "SelectedRange":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanel as IAnalogInfo).SelectedRange, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanel.SelectedRange, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (((VirtualAnalogInputInfo)(chanel as IAnalogInfo)).SelectedRange), e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (((VirtualAnalogInputInfo)chanel).SelectedRange), e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 // SystemOscillator is forwarded for outputs only; an input raising it is ignored.
                 case "SystemOscillator":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (((AnalogOutputInfo)(chanel as IAnalogInfo)).SystemOscillator), e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (((AnalogOutputInfo)chanel).SystemOscillator), e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 }
@@ -1146,41 +1146,41 @@ namespace QuaneDor.Info.Base
                 case "Min":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanelParam as IAnalogData).Min, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanelParam.Min, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanelParam as IAnalogData).Min, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanelParam.Min, e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 case "Max":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanelParam as IAnalogData).Max, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanelParam.Max, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanelParam as IAnalogData).Max, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanelParam.Max, e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 case "Step":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanelParam as IAnalogData).Step, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanelParam.Step, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanelParam as IAnalogData).Step, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanelParam.Step, e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
                 case "Value":
                     if (typeof(T) == typeof(IList<AnalogOutputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, (chanelParam as IAnalogData).Value, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogOutputValueChange, sender, null, chanelParam.Value, e.PropertyName, _isBlockingEvent), false);
                     }
                     else if (typeof(T) == typeof(IList<AnalogInputInfo>))
                     {
-                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, (chanelParam as IAnalogData).Value, e.PropertyName, _isBlockingEvent), false);
+                        EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.AnalogInputValueChange, sender, null, chanelParam.Value, e.PropertyName, _isBlockingEvent), false);
                     }
                     break;
             }
@@ -1200,11 +1200,11 @@ namespace QuaneDor.Info.Base
                    {
                         if (typeof(T) == typeof(IList<DigitalOutputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalOutputValueChange, sender, null, (chanelParam as IDigitalData).Name, e.PropertyName, false), _isBlockingEvent);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalOutputValueChange, sender, null, chanelParam.Name, e.PropertyName, false), _isBlockingEvent);
                         }
                         else if (typeof(T) == typeof(IList<DigitalInputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalInputValueChange, sender, null, (chanelParam as IDigitalData).Name, e.PropertyName, false), _isBlockingEvent);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalInputValueChange, sender, null, chanelParam.Name, e.PropertyName, false), _isBlockingEvent);
                         }
                     }
                     break;
@@ -1212,11 +1212,11 @@ namespace QuaneDor.Info.Base
                     {
                         if (typeof(T) == typeof(IList<DigitalOutputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalOutputValueChange, sender, null, (chanelParam as IDigitalData).Value, e.PropertyName, false), _isBlockingEvent);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalOutputValueChange, sender, null, chanelParam.Value, e.PropertyName, false), _isBlockingEvent);
                         }
                         else if (typeof(T) == typeof(IList<DigitalInputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalInputValueChange, sender, null, (chanelParam as IDigitalData).Value, e.PropertyName, false), _isBlockingEvent);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalInputValueChange, sender, null, chanelParam.Value, e.PropertyName, false), _isBlockingEvent);
                         }
                     }
                     break;
@@ -1224,11 +1224,11 @@ namespace QuaneDor.Info.Base
                     {
                         if (typeof(T) == typeof(IList<DigitalOutputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalOutputValueChange, sender, null, (chanelParam as IDigitalData).Time, e.PropertyName, false), _isBlockingEvent);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalOutputValueChange, sender, null, chanelParam.Time, e.PropertyName, false), _isBlockingEvent);
                         }
                         else if (typeof(T) == typeof(IList<DigitalInputInfo>))
                         {
-                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalInputValueChange, sender, null, (chanelParam as IDigitalData).Time, e.PropertyName, false), _isBlockingEvent);
+                            EventHandlerEx.InvokeEx<InfoEventArgs>(this.InfoChangeEvent, this, new InfoEventArgs(InfoChangeEventEnum.DigitalInputValueChange, sender, null, chanelParam.Time, e.PropertyName, false), _isBlockingEvent);
                         }
                     }
                     break;

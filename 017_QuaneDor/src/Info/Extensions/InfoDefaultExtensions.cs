@@ -31,7 +31,7 @@ namespace QuaneDor.Info.Extensions
 
 			if (sender.Count == 0)
 			{
-				var parent = sender.Parent as AnalogInfo;
+				var parent = sender.Parent;
 				if (parent == null) return;
 				parent.Remove(sender);
 				DeleteZerro(parent);

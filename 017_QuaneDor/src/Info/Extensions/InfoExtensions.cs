@@ -214,7 +214,7 @@ namespace QuaneDor.Info.Extensions
 					}
 					else
 					{
-						(vParent.Childs[i] as DigitalInputInfo).RemoveChanel(retomChanel);
+						vParent.Childs[i].RemoveChanel(retomChanel);
 					}
 				}
 			}
@@ -237,7 +237,7 @@ namespace QuaneDor.Info.Extensions
 					}
 					else
 					{
-						(vParent[i] as DigitalOutputInfo).RemoveChanel(retomChanel);
+						vParent[i].RemoveChanel(retomChanel);
 					}
 				}
 			}

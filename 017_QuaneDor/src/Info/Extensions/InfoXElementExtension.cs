@@ -268,12 +268,12 @@ namespace QuaneDor.Info.Extensions
                         var item = p[j] as VirtualAnalogInputInfo;
                         if (parent.VirtualAnalogInputChanels.Count <= chanelIndex)
                         {
-                            parent.VirtualAnalogInputChanels.Insert(chanelIndex, (AnalogInputInfo)item);
+                            parent.VirtualAnalogInputChanels.Insert(chanelIndex, item);
                         }
                         else if (parent.VirtualAnalogInputChanels[chanelIndex] != item || parent.VirtualAnalogInputChanels[chanelIndex].GUID != item.GUID)
                         {
                             parent.VirtualAnalogInputChanels.RemoveAt(chanelIndex);
-                            parent.VirtualAnalogInputChanels.Insert(chanelIndex, (AnalogInputInfo)item);
+                            parent.VirtualAnalogInputChanels.Insert(chanelIndex, item);
                         }
                         ++chanelIndex;
                     }
@@ -347,12 +347,12 @@ namespace QuaneDor.Info.Extensions
                         var item = p[j] as VirtualDigitalOutputInfo;
                         if (parent.VirtualDigitalOutputs.Count <= chanelIndex)
                         {
-                            parent.VirtualDigitalOutputs.Insert(chanelIndex, (DigitalOutputInfo)item);
+                            parent.VirtualDigitalOutputs.Insert(chanelIndex, item);
                         }
                         else if (parent.VirtualDigitalOutputs[chanelIndex] != item || parent.VirtualDigitalOutputs[chanelIndex].GUID != item.GUID)
                         {
                             parent.VirtualDigitalOutputs.RemoveAt(chanelIndex);
-                            parent.VirtualDigitalOutputs.Insert(chanelIndex, (DigitalOutputInfo)item);
+                            parent.VirtualDigitalOutputs.Insert(chanelIndex, item);
                         }
                         ++chanelIndex;
                     }
@@ -426,12 +426,12 @@ namespace QuaneDor.Info.Extensions
                         var item = p[j] as VirtualDigitalInputInfo;
                         if (parent.VirtualDigitalInputs.Count <= chanelIndex)
                         {
-                            parent.VirtualDigitalInputs.Insert(chanelIndex, (DigitalInputInfo)item);
+                            parent.VirtualDigitalInputs.Insert(chanelIndex, item);
                         }
                         else if (parent.VirtualDigitalInputs[chanelIndex] != item || parent.VirtualDigitalInputs[chanelIndex].GUID != item.GUID)
                         {
                             parent.VirtualDigitalInputs.RemoveAt(chanelIndex);
-                            parent.VirtualDigitalInputs.Insert(chanelIndex, (DigitalInputInfo)item);
+                            parent.VirtualDigitalInputs.Insert(chanelIndex, item);
                         }
                         ++chanelIndex;
                     }
@@ -488,7 +488,7 @@ namespace QuaneDor.Info.Extensions
                     var tmpAuxDCChanel = (VirtualAnalogOutputInfo)ChildNode.XDeserialize(item, parent, null);
                     if (tmpAuxDCChanel != null)
                     {
-                        parent.VirtualAuxDCChanels.Insert(groupIndex, (AnalogOutputInfo)tmpAuxDCChanel);
+                        parent.VirtualAuxDCChanels.Insert(groupIndex, tmpAuxDCChanel);
                     }
                     ++groupIndex;
                 }

@@ -45,10 +45,10 @@ namespace QuaneDor.Info.Model
                 switch (SourceType)
                 {
                     case SourceTypeEnum.Current:
-                        _out.Add(new XAttribute("Type", ((int)0).ToString()));
+                        _out.Add(new XAttribute("Type", 0.ToString()));
                         break;
                     case SourceTypeEnum.Voltage:
-                        _out.Add(new XAttribute("Type", ((int)1).ToString()));
+                        _out.Add(new XAttribute("Type", 1.ToString()));
                         break;
                     default: throw new NotImplementedException();
                 }

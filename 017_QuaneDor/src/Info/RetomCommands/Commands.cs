@@ -174,7 +174,7 @@ namespace QuaneDor.Info.RetomCommands
 
                                     // The value stored is the uid XOR 999. For example, a uid of 5
                                     // gives 994, and a uid of 999 gives 0.
-                                    this._retomInfo.InfoStatus = ((long)uid ^ 999L);
+                                    this._retomInfo.InfoStatus = (uid ^ 999L);
                                 }
                             }
                         }
@@ -937,7 +937,7 @@ namespace QuaneDor.Info.RetomCommands
                             var inputs = virtInput.Where(p => p.ParentRetom.GUID == retom.GUID);
                             if (inputs.Count() == 1)
                             {
-                                digitalInputTriggering = inputs.First() as DigitalInputInfo;
+                                digitalInputTriggering = inputs.First();
                                 break;
                             }
                         }

@@ -138,7 +138,7 @@ namespace QuaneDor.Info.ViewModel
                             {
                                 case AnalogDataUnionEnum.Summ:
 
-                                    foreach (var item in Parent as IEnumerable<IAnalogInfo>)
+                                    foreach (var item in Parent)
                                     {
                                         // In Summ the scaled magnitude is split evenly across
                                         // members. For example, magnitude 10 with Ratio 1 and
@@ -157,7 +157,7 @@ namespace QuaneDor.Info.ViewModel
                                     }
                                     else
                                     {
-                                        foreach (var item in Parent as IEnumerable<IAnalogInfo>)
+                                        foreach (var item in Parent)
                                         {
                                             item.Phase.Value = Parent.Phase.Value / (Parent.Phase as VirtualAnalogData).Ratio;
                                         }
@@ -166,7 +166,7 @@ namespace QuaneDor.Info.ViewModel
                                     break;
                                 case AnalogDataUnionEnum.Parallel:
 
-                                    foreach (var item in Parent as IEnumerable<IAnalogInfo>)
+                                    foreach (var item in Parent)
                                     {
                                         // In Parallel every member receives the same scaled
                                         // magnitude, phase and frequency.
@@ -183,7 +183,7 @@ namespace QuaneDor.Info.ViewModel
                         // an outer IAnalogInfo group.
                         if (Parent != null && Parent.Parent != null && Parent.Parent is IAnalogInfo)
                         {
-                            var Parent1 = Parent.Parent as AnalogInfo;
+                            var Parent1 = Parent.Parent;
                             // Upward sync is skipped while any of the outer group's three
                             // quantities is still pushing its own values down. This keeps a
                             // downward write from being fed straight back up.
@@ -200,7 +200,7 @@ namespace QuaneDor.Info.ViewModel
                                             // signle takes the first member's magnitude. isAll
                                             // stays true only if every other member is within 1e-9
                                             // of it.
-                                            foreach (var item in Parent1 as IEnumerable<IAnalogInfo>)
+                                            foreach (var item in Parent1)
                                             {
                                                 if (double.IsNaN(signle))
                                                 {
@@ -267,7 +267,7 @@ namespace QuaneDor.Info.ViewModel
                                         case AnalogDataUnionEnum.Parallel:
                                             var signle = double.NaN;
                                             var isAll = true;
-                                            foreach (var item in Parent1 as IEnumerable<IAnalogInfo>)
+                                            foreach (var item in Parent1)
                                             {
                                                 if (double.IsNaN(signle))
                                                 {
@@ -298,7 +298,7 @@ namespace QuaneDor.Info.ViewModel
                                         case AnalogDataUnionEnum.Parallel:
                                             var signle = double.NaN;
                                             var isAll = true;
-                                            foreach (var item in Parent1 as IEnumerable<IAnalogInfo>)
+                                            foreach (var item in Parent1)
                                             {
                                                 if (double.IsNaN(signle))
                                                 {
@@ -424,7 +424,7 @@ namespace QuaneDor.Info.ViewModel
                             {
                                 case AnalogDataUnionEnum.Summ:
 
-                                    foreach (var item in Parent as IEnumerable<IAnalogInfo>)
+                                    foreach (var item in Parent)
                                     {
                                         item.Magnitude.CalculateValue = Parent.Magnitude.CalculateValue / (Parent.Magnitude as VirtualAnalogData).Ratio / Parent.Count;
                                         item.Freq.CalculateValue = Parent.Freq.CalculateValue / (Parent.Freq as VirtualAnalogData).Ratio;
@@ -437,7 +437,7 @@ namespace QuaneDor.Info.ViewModel
                                     }
                                     else
                                     {
-                                        foreach (var item in Parent as IEnumerable<IAnalogInfo>)
+                                        foreach (var item in Parent)
                                         {
                                             item.Phase.CalculateValue = Parent.Phase.CalculateValue / (Parent.Phase as VirtualAnalogData).Ratio;
                                         }
@@ -446,7 +446,7 @@ namespace QuaneDor.Info.ViewModel
                                     break;
                                 case AnalogDataUnionEnum.Parallel:
 
-                                    foreach (var item in Parent as IEnumerable<IAnalogInfo>)
+                                    foreach (var item in Parent)
                                     {
                                         item.Magnitude.CalculateValue = Parent.Magnitude.CalculateValue / (Parent.Magnitude as VirtualAnalogData).Ratio;
                                         item.Phase.CalculateValue = Parent.Phase.CalculateValue / (Parent.Phase as VirtualAnalogData).Ratio;
@@ -459,7 +459,7 @@ namespace QuaneDor.Info.ViewModel
 
                         if (Parent != null && Parent.Parent != null && Parent.Parent is IAnalogInfo)
                         {
-                            var Parent2 = Parent.Parent as AnalogInfo;
+                            var Parent2 = Parent.Parent;
                             // Same upward rules as for Value. The outer group is skipped while any
                             // of its quantities is mid-sync.
                             if (!(Parent2.Magnitude as AnalogData).IsLocked && !(Parent2.Phase as AnalogData).IsLocked && !(Parent2.Freq as AnalogData).IsLocked)
@@ -472,7 +472,7 @@ namespace QuaneDor.Info.ViewModel
                                         case AnalogDataUnionEnum.Parallel:
                                             var signle = double.NaN;
                                             var isAll = true;
-                                            foreach (var item in Parent2 as IEnumerable<IAnalogInfo>)
+                                            foreach (var item in Parent2)
                                             {
                                                 if (double.IsNaN(signle))
                                                 {
@@ -531,7 +531,7 @@ namespace QuaneDor.Info.ViewModel
                                         case AnalogDataUnionEnum.Parallel:
                                             var signle = double.NaN;
                                             var isAll = true;
-                                            foreach (var item in Parent2 as IEnumerable<IAnalogInfo>)
+                                            foreach (var item in Parent2)
                                             {
                                                 if (double.IsNaN(signle))
                                                 {
@@ -560,7 +560,7 @@ namespace QuaneDor.Info.ViewModel
                                         case AnalogDataUnionEnum.Parallel:
                                             var signle = double.NaN;
                                             var isAll = true;
-                                            foreach (var item in Parent2 as IEnumerable<IAnalogInfo>)
+                                            foreach (var item in Parent2)
                                             {
                                                 if (double.IsNaN(signle))
                                                 {

@@ -149,7 +149,7 @@ namespace QuaneDor.Info.ViewModel
 				// it is a flag combination; setting it goes up through every ancestor in turn.
 				if (Parent != null && Parent is AnalogInfo)
 				{
-					var nParent = (AnalogInfo)Parent;
+					var nParent = Parent;
 					AnalogChanelStatusEnum nStatus = AnalogChanelStatusEnum.NC;
 					for (int i = 0; i < nParent.Count; i++)
 					{
@@ -365,7 +365,7 @@ namespace QuaneDor.Info.ViewModel
         }
         #endregion
 
-        AnalogInfo IAnalogInfo.Parent { get { return (AnalogInfo)Parent; } }
+        AnalogInfo IAnalogInfo.Parent { get { return Parent; } }
 
         /// <summary>
         /// The virtual channel (group) this channel belongs to, for the other assemblies.
@@ -708,7 +708,7 @@ namespace QuaneDor.Info.ViewModel
             return 
                 String.Format("{5} Name='{0}' IsEnabled='{3}' ChanelType='{1}' Source='{2}' Parent='{4}'",
 				Name, ChanelType, SourceType, IsEnabled
-                , Parent == null ? null : ((AnalogInfo)Parent).Name, GetType().Name);
+                , Parent == null ? null : Parent.Name, GetType().Name);
         }
 
         public void ChangeMinMax()
@@ -808,37 +808,37 @@ namespace QuaneDor.Info.ViewModel
         internal virtual void MagnitudeValueChanged(AnalogInfo chanel)
         {
             if (Parent is AnalogInfo)
-                ((AnalogInfo)Parent).MagnitudeValueChanged(chanel);
+                Parent.MagnitudeValueChanged(chanel);
         }
 
         internal virtual void PhaseValueChanged(AnalogInfo chanel)
         {
             if (Parent is AnalogInfo)
-                ((AnalogInfo)Parent).PhaseValueChanged(chanel);
+                Parent.PhaseValueChanged(chanel);
         }
 
         internal virtual void FreqValueChanged(AnalogInfo chanel)
         {
             if (Parent is AnalogInfo)
-                ((AnalogInfo)Parent).FreqValueChanged(chanel);
+                Parent.FreqValueChanged(chanel);
         }
 
         internal virtual void MagnitudeCalculateValueChanged(AnalogInfo chanel)
         {
             if (Parent is AnalogInfo)
-                ((AnalogInfo)Parent).MagnitudeCalculateValueChanged(chanel);
+                Parent.MagnitudeCalculateValueChanged(chanel);
         }
 
         internal virtual void PhaseCalculateValueChanged(AnalogInfo chanel)
         {
             if (Parent is AnalogInfo)
-                ((AnalogInfo)Parent).PhaseCalculateValueChanged(chanel);
+                Parent.PhaseCalculateValueChanged(chanel);
         }
 
         internal virtual void FreqCalculateValueChanged(AnalogInfo chanel)
         {
             if (Parent is AnalogInfo)
-                ((AnalogInfo)Parent).FreqCalculateValueChanged(chanel);
+                Parent.FreqCalculateValueChanged(chanel);
         }
 
         #endregion
