@@ -139,10 +139,10 @@ namespace RetFinderService
                     // later rounds take the other branch.
                     if (!_retom_results.Keys.Contains(item.Retom.GUID))
                     {
-                        ((Communication)item.Retom.Communication).NET_RetomFindStatus = RetomStatusEnum.Failure;
+                        item.Retom.Communication.NET_RetomFindStatus = RetomStatusEnum.Failure;
                         if (item.Retom.Communication.ConnectionType == ConnectTypeEnum.TcpIp)
                         {
-                            ((Communication)item.Retom.Communication).NET_IPStatus = IPStatus.DestinationHostUnreachable;
+                            item.Retom.Communication.NET_IPStatus = IPStatus.DestinationHostUnreachable;
                         }
                         _retom_results.Add(item.Retom.GUID, new RetomStatusStruct());
                         item.Server.CheckAccessRetomResult(item.Retom);
@@ -154,7 +154,7 @@ namespace RetFinderService
                         if (status.OldIsAssociated != status.IsAssocciated)
                         {
                             status.IsStatusChanged = true;
-                            ((Communication)item.Retom.Communication).IsAssociated = status.IsAssocciated;
+                            item.Retom.Communication.IsAssociated = status.IsAssocciated;
                         }
                         if (status.IsStatusChanged)
                         {
@@ -199,9 +199,9 @@ namespace RetFinderService
                                 {
                                     if (item.Retom.Communication.NET_RetomFindStatus == RetomStatusEnum.StopSearch)
                                     {
-                                        ((Communication)item.Retom.Communication).NET_RetomFindStatus = RetomStatusEnum.Failure;
+                                        item.Retom.Communication.NET_RetomFindStatus = RetomStatusEnum.Failure;
                                     }
-                                    ((Communication)item.Retom.Communication).NET_RetomFindStatus = ICMPPing(item.Retom, item.Server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW, status.IsReciveQuery ? RetomStatusEnum.Querying : RetomStatusEnum.Failure);
+                                    item.Retom.Communication.NET_RetomFindStatus = ICMPPing(item.Retom, item.Server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW, status.IsReciveQuery ? RetomStatusEnum.Querying : RetomStatusEnum.Failure);
                                     if (!(status.OldIpStatus == item.Retom.Communication.NET_IPStatus &&
                                         status.OldRetomStatus == item.Retom.Communication.NET_RetomFindStatus &&
                                         status.IsSendResult && item.Server.IsSendResult &&
@@ -235,9 +235,9 @@ namespace RetFinderService
                             {
                                 if (item.Retom.Communication.NET_RetomFindStatus == RetomStatusEnum.StopSearch)
                                 {
-                                    ((Communication)item.Retom.Communication).NET_RetomFindStatus = RetomStatusEnum.Failure;
+                                    item.Retom.Communication.NET_RetomFindStatus = RetomStatusEnum.Failure;
                                 }
-                                ((Communication)item.Retom.Communication).NET_RetomFindStatus = ICMPPing(item.Retom, item.Server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW,
+                                item.Retom.Communication.NET_RetomFindStatus = ICMPPing(item.Retom, item.Server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW,
                                     item.Retom.Communication.NET_RetomFindStatus);
                                 if (!(status.OldIpStatus == item.Retom.Communication.NET_IPStatus &&
                                     status.OldRetomStatus == item.Retom.Communication.NET_RetomFindStatus &&
@@ -286,7 +286,7 @@ namespace RetFinderService
             {
                 return true;
             }
-            return e.AssociatedHW.Equals("00:00:00:00:00:00") ? (bool?)null : false;
+            return e.AssociatedHW.Equals("00:00:00:00:00:00") ? null : false;
         }
 
         private void RetomFind_RetomFindEvent(object sender, RetomFindEventArg e)
@@ -330,7 +330,7 @@ namespace RetFinderService
                             status.IsAssocciated = isAssocciated;
                             if (isAssocciated == true && item.Retom.Communication.IsAssociated != isAssocciated)
                             {
-                                ((Communication)item.Retom.Communication).IsAssociated = isAssocciated;
+                                item.Retom.Communication.IsAssociated = isAssocciated;
                                 status.IsStatusChanged = true;
                             }
                         }
@@ -341,7 +341,7 @@ namespace RetFinderService
                                 status.IsAssocciated = isAssocciated;
                                 if (isAssocciated == true && item.Retom.Communication.IsAssociated != isAssocciated)
                                 {
-                                    ((Communication)item.Retom.Communication).IsAssociated = isAssocciated;
+                                    item.Retom.Communication.IsAssociated = isAssocciated;
                                     status.IsStatusChanged = true;
                                 }
                             }
@@ -368,14 +368,14 @@ namespace RetFinderService
                                 status.IsStatusChanged = true;
                                 item.Retom.Communication.NET_IPGateway = e.RetomGateWay;
                             }
-                            ((Communication)item.Retom.Communication).NET_Associated_MAC = e.AssociatedHW;
-                            ((Communication)item.Retom.Communication).NET_RETOM_MAC = e.RetomHW;
+                            item.Retom.Communication.NET_Associated_MAC = e.AssociatedHW;
+                            item.Retom.Communication.NET_RETOM_MAC = e.RetomHW;
                             // Any status text other than "free", ignoring case, counts as busy.
                             var isBusy = !e.Status.ToLower().Equals("free");
                             if (item.Retom.Communication.IsBusy != isBusy)
                             {
                                 status.IsStatusChanged = true;
-                                ((Communication)item.Retom.Communication).IsBusy = isBusy;
+                                item.Retom.Communication.IsBusy = isBusy;
                             }
                         }
                         var retomStatus = !isSameSubNet ? RetomStatusEnum.Querying : RetomStatusEnum.IPConflict;
@@ -385,7 +385,7 @@ namespace RetFinderService
                             {
                                 status.IsStatusChanged = true;
                             }
-                            ((Communication)item.Retom.Communication).NET_RetomFindStatus = retomStatus;
+                            item.Retom.Communication.NET_RetomFindStatus = retomStatus;
                         }
                         // This returns from the whole handler, so for this reply the client
                         // address, the stored status and the search-list forwarding below are not
@@ -406,7 +406,7 @@ namespace RetFinderService
                                 if (item.Retom.Communication.IsAssociated != isAssocciated)
                                 {
                                     status.IsStatusChanged = true;
-                                    ((Communication)item.Retom.Communication).IsAssociated = isAssocciated;
+                                    item.Retom.Communication.IsAssociated = isAssocciated;
                                 }
                             }
                             else
@@ -415,7 +415,7 @@ namespace RetFinderService
                                 if (item.Retom.Communication.IsAssociated == null || item.Retom.Communication.IsAssociated == false)
                                 {
                                     status.IsStatusChanged = true;
-                                    ((Communication)item.Retom.Communication).IsAssociated = true;
+                                    item.Retom.Communication.IsAssociated = true;
                                 }
                             }
                             // For TCP/IP the device counts as found only when both directions pass
@@ -474,17 +474,17 @@ namespace RetFinderService
                         retom.Communication.NET_IPAddress = e.RetomIP;
                         retom.Communication.NET_Netmask = e.RetomNetMask;
                         retom.Communication.NET_IPGateway = e.RetomGateWay;
-                        ((Communication)retom.Communication).NET_Associated_MAC = e.AssociatedHW;
-                        ((Communication)retom.Communication).NET_RETOM_MAC = e.RetomHW;
+                        retom.Communication.NET_Associated_MAC = e.AssociatedHW;
+                        retom.Communication.NET_RETOM_MAC = e.RetomHW;
                         var isBusy = !e.Status.ToLower().Equals("free");
-                        ((Communication)retom.Communication).IsBusy = isBusy;
+                        retom.Communication.IsBusy = isBusy;
                         if (e.ConnectType == ConnectTypeEnum.TcpIp)
                         {
-                            ((Communication)retom.Communication).IsAssociated = isAssocciated;
+                            retom.Communication.IsAssociated = isAssocciated;
                         }
                         else
                         {
-                            ((Communication)retom.Communication).IsAssociated = true;
+                            retom.Communication.IsAssociated = true;
                         }
                         // No ping was made for this result, so the round-trip time is 0 and the IP
                         // status is Unknown.
@@ -526,7 +526,7 @@ namespace RetFinderService
                 foreach (var item in _retom_finder.CheckAccsessList)
                 {
                     item.Server.CheckAccessRetomState = RetomFindPoolServer.CheckAccessRetomStateEnum.Running;
-                    ((Communication)item.Retom.Communication).NET_RetomFindStatus = RetomStatusEnum.StopSearch;
+                    item.Retom.Communication.NET_RetomFindStatus = RetomStatusEnum.StopSearch;
                     lock (_retom_results)
                     {
                         if (_retom_results.Keys.Contains(item.Retom.GUID))
@@ -631,7 +631,7 @@ namespace RetFinderService
             {
                 return retomStatus;
             }
-            ((Communication)retom.Communication).NET_IPStatus = reply.Status;
+            retom.Communication.NET_IPStatus = reply.Status;
             return retomStatus;
         }
 
@@ -643,7 +643,7 @@ namespace RetFinderService
         {
             ThreadPool.QueueUserWorkItem((param0) =>
                 {
-                    ((Communication)retom.Communication).NET_RetomFindStatus = (retom.Communication.ConnectionType != ConnectTypeEnum.TcpIp) ? RetomStatusEnum.Querying : ICMPPing(retom, server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW, status.IsReciveQuery ? retom.Communication.NET_RetomFindStatus : RetomStatusEnum.Failure);                    
+                    retom.Communication.NET_RetomFindStatus = (retom.Communication.ConnectionType != ConnectTypeEnum.TcpIp) ? RetomStatusEnum.Querying : ICMPPing(retom, server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW, status.IsReciveQuery ? retom.Communication.NET_RetomFindStatus : RetomStatusEnum.Failure);                    
                     server.CheckAccessRetomResult(retom);
                 });
         }
