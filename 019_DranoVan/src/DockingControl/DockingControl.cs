@@ -312,7 +312,7 @@ namespace DranoVan.DockingControl
             // A control without a parent starts the walk at the given manager.
             FrameworkElement grid = (this.Parent as FrameworkElement);
             if (grid == null)
-                grid = manager as DockManager;
+                grid = manager;
 
             FrameworkElement searchedControl = null;
 

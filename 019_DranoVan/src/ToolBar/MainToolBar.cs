@@ -124,7 +124,7 @@ namespace DranoVan.ToolBar
                 {
                     _menu.ClearValue(ItemsControl.ItemsSourceProperty);
                     _menu.Items.Clear();
-                    foreach (var itm in value as System.Collections.IEnumerable) _menu.Items.Add(itm);
+                    foreach (var itm in value) _menu.Items.Add(itm);
                 }
             }
         }

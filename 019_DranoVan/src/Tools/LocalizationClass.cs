@@ -258,10 +258,10 @@ namespace DranoVan.Tools
                             if (disp == null || disp.CheckAccess())
                               dictionary.MergedDictionaries[i] = newC;
                             else
-                              disp.Invoke((Action)(() =>
+                              disp.Invoke(() =>
                               {
                                 dictionary.MergedDictionaries[i] = newC;
-                              }));
+                              });
                           }
                           catch (Exception ex)
                           {
@@ -459,12 +459,12 @@ namespace DranoVan.Tools
 
                 }
                 else
-                  disp.Invoke((Action)(() =>
+                  disp.Invoke(() =>
                   {
                     int DictionaryIndex = MergedDictionaries.IndexOf(Dictionary);
                     MergedDictionaries.Remove(Dictionary);
                     MergedDictionaries.Insert(DictionaryIndex, newDictionary);
-                  }));
+                  });
               }
               catch (Exception ex)
               {

@@ -29,7 +29,7 @@ namespace DranoVan.RetomConfig.Converters {
         public IsSelectedRangeConverter() { }
 
         public object Target {
-            get { return (object)GetValue(TargetProperty); }
+            get { return GetValue(TargetProperty); }
             set { SetValue(TargetProperty, value); }
         }
 

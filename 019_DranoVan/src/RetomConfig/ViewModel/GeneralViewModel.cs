@@ -362,7 +362,7 @@ namespace DranoVan.RetomConfig.ViewModel
                             // The insert is marshalled through Invoke because the list is bound to
                             // the view and the collection event may arrive on another thread. New
                             // devices go to the top of the list.
-                            Invoke((Action)(() =>{_retoms.Insert(0, retom);}));
+                            Invoke(() => { _retoms.Insert(0, retom); });
                         }
                     }
                     break;
@@ -376,7 +376,7 @@ namespace DranoVan.RetomConfig.ViewModel
                             // Single runs inside the invoked action, so a device that is missing
                             // or listed twice throws there and the empty catch swallows it. In
                             // that case nothing is removed.
-                            Invoke((Action)(() => { _retoms.Remove(_retoms.Single(p => p.Type == retom.Type && p.RetomSN == retom.RetomSN)); }));
+                            Invoke(() => { _retoms.Remove(_retoms.Single(p => p.Type == retom.Type && p.RetomSN == retom.RetomSN)); });
                         }
                         catch
                         {
@@ -477,7 +477,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                     var parent = chanel.Parent;
                                     chanel.Parent.Remove(chanel);
                                     if (parent.Count == 0)
-                                        ((DigitalInputInfo)parent).DeleteZerro();
+                                        parent.DeleteZerro();
                                 }
                                 vc.Parent.Add(chanel);
                             }

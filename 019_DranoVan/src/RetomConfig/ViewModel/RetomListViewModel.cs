@@ -1324,7 +1324,7 @@ namespace DranoVan.RetomConfig.ViewModel
 							var res = _retomList.Where(x => x.GUID == retom.GUID);
 							if (res.Count() == 1)
 							{
-								((Communication)res.First().Communication).CopyFrom(retom.Communication);
+								res.First().Communication.CopyFrom(retom.Communication);
 								retom.Dispose();
 								RaisePropertyChanged("RetomNetStatusDictionary");
 							}
@@ -1333,7 +1333,7 @@ namespace DranoVan.RetomConfig.ViewModel
 						EventHandler handler = null;
 						handler = delegate
 						{
-							((IDisposable)plugin).Dispose();
+							plugin.Dispose();
 						};
 						// Each plugin is disposed when the application dispatcher starts shutting
 						// down.

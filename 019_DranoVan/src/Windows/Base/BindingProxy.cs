@@ -23,7 +23,7 @@ namespace DranoVan.Windows.Base
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 

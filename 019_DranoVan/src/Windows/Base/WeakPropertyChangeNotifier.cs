@@ -167,7 +167,7 @@ namespace DranoVan.Windows.Base
         /// </summary>
         public static readonly DependencyProperty ValueProperty =
                     DependencyProperty.Register("Value", typeof(object), typeof(WeakPropertyChangeNotifier),
-                    new FrameworkPropertyMetadata((object)null,
+                    new FrameworkPropertyMetadata(null,
                     new PropertyChangedCallback(OnPropertyChanged)));
         #endregion
 

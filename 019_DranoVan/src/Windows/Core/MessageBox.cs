@@ -46,7 +46,7 @@ namespace DranoVan.Windows.Core
         public static MessageBoxResult Show(Window owner, string messageText, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
             if (owner != null && !owner.Dispatcher.CheckAccess())
-                return (MessageBoxResult)owner.Dispatcher.Invoke(new System.Func<MessageBoxResult>(() => Show(owner, messageText, caption, button, icon)));
+                return owner.Dispatcher.Invoke(new System.Func<MessageBoxResult>(() => Show(owner, messageText, caption, button, icon)));
             return Xceed.Wpf.Toolkit.MessageBox.Show(owner, messageText, caption ?? string.Empty, button, icon);
         }
     }

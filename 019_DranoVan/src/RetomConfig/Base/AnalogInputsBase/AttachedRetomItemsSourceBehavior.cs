@@ -30,7 +30,7 @@ namespace DranoVan.RetomConfig.Base.AnalogInputsBase {
             if (AttachedVirtualGroupProperty == null) {
                 AttachedVirtualGroupProperty = DependencyProperty.RegisterAttached("VirtualGroup", typeof(IAnalogInfo), 
                                                                                 typeof(AttachedRetomItemsSourceBehavior), 
-                                                                                new UIPropertyMetadata((object) null, OnAttachedVirtualGroupPropertyChanged));
+                                                                                new UIPropertyMetadata(null, OnAttachedVirtualGroupPropertyChanged));
             }
         }
 

@@ -48,7 +48,7 @@ namespace DranoVan.RetomConfig.Base.AnalogInputsBase {
                 if (_virtualAnalogChanel != null && _retomAnalogChanel != null) {
                     // The box is ticked exactly when the physical channel's parent is this virtual
                     // channel.
-                    this.AssociatedObject.IsChecked = (object)_virtualAnalogChanel == (object)_retomAnalogChanel.Parent;
+                    this.AssociatedObject.IsChecked = _virtualAnalogChanel == _retomAnalogChanel.Parent;
                     _virtualAnalogChanel.CollectionChanged += _virtualAnalogChanel_CollectionChanged;
                     _virtualAnalogChanel.PropertyChanged += _virtualAnalogChanel_PropertyChanged;
                     // Outside advanced mode the box stays visible but cannot be clicked.

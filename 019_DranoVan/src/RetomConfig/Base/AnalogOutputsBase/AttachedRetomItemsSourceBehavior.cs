@@ -28,7 +28,7 @@ namespace DranoVan.RetomConfig.Base.AnalogOutputsBase {
             if (AttachedVirtualGroupProperty == null) {
                 AttachedVirtualGroupProperty = DependencyProperty.RegisterAttached("VirtualGroup", typeof(IAnalogInfo),
                                                                                 typeof(AttachedRetomItemsSourceBehavior),
-                                                                                new UIPropertyMetadata((object)null, OnAttachedVirtualGroupPropertyChanged));
+                                                                                new UIPropertyMetadata(null, OnAttachedVirtualGroupPropertyChanged));
             }
         }
 

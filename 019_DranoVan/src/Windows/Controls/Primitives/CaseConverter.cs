@@ -31,17 +31,17 @@ namespace DranoVan.Windows.Controls.Primitives
                 switch (this.Case)
                 {
                     case CharacterCasing.Lower:
-                        return (object)str.ToLower();
+                        return str.ToLower();
                     case CharacterCasing.Normal:
-                        return (object)str;
+                        return str;
                     case CharacterCasing.Upper:
-                        return (object)str.ToUpper();
+                        return str.ToUpper();
                     default:
-                        return (object)str;
+                        return str;
                 }
             }
             else
-                return (object)string.Empty;
+                return string.Empty;
         }
 
         public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -54,8 +54,8 @@ namespace DranoVan.Windows.Controls.Primitives
                 // Normal returns at once. It neither restores text converted earlier nor removes a
                 // handler added before.
                 if (t == CharacterCasing.Normal) return;
-                BindingExpression bindingExpression = BindingOperations.GetBindingExpression((DependencyObject)tb, TextBlock.TextProperty);
-                MultiBindingExpression multiBindingExpression = BindingOperations.GetMultiBindingExpression((DependencyObject)tb, TextBlock.TextProperty);
+                BindingExpression bindingExpression = BindingOperations.GetBindingExpression(tb, TextBlock.TextProperty);
+                MultiBindingExpression multiBindingExpression = BindingOperations.GetMultiBindingExpression(tb, TextBlock.TextProperty);
                 if (bindingExpression != null)
                 {
                     // The original binding is copied onto Data, whose callback writes the
@@ -71,7 +71,7 @@ namespace DranoVan.Windows.Controls.Primitives
                         binding.Converter = bindingExpression.ParentBinding.Converter;
                     if (bindingExpression.ParentBinding.ConverterParameter != null)
                         binding.ConverterParameter = bindingExpression.ParentBinding.ConverterParameter;
-                    tb.SetBinding(DataProperty, (BindingBase)binding);
+                    tb.SetBinding(DataProperty, binding);
                 }
                 else if (multiBindingExpression != null)
                 {
@@ -82,7 +82,7 @@ namespace DranoVan.Windows.Controls.Primitives
                         multiBinding.ConverterParameter = multiBindingExpression.ParentMultiBinding.ConverterParameter;
                     foreach (BindingBase childBinding in multiBindingExpression.ParentMultiBinding.Bindings)
                         multiBinding.Bindings.Add(childBinding);
-                    tb.SetBinding(DataProperty, (BindingBase)multiBinding);
+                    tb.SetBinding(DataProperty, multiBinding);
                 }
                 else
                 {

@@ -82,7 +82,7 @@ namespace DranoVan.Windows.Controls.ViewModel
             ((FrameworkElement)Parent).Dispatcher.Invoke(new Action(() =>
             {
                 // Resources are fetched again for every event, with a null culture.
-                _resources = LanguageResource.GetResource((CultureInfo)null);
+                _resources = LanguageResource.GetResource(null);
                 if (_faultsString == null)
                 {
                     _faultsString = new ObservableCollection<string>();
