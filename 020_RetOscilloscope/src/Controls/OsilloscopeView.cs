@@ -98,7 +98,7 @@ namespace RetOscilloscope.Controls
 
                     // DoWork runs off the UI thread, so the control is found and shown through the
                     // view's dispatcher; Invoke waits until it is visible before importing.
-                    Dispatcher.Invoke((Action)(() =>
+                    Dispatcher.Invoke(() =>
                     {
                         if (Template != null)
                         {
@@ -109,7 +109,7 @@ namespace RetOscilloscope.Controls
                                 waitControl.Visibility = Visibility.Visible;
                             }
                         }
-                    }));
+                    });
 
                     string fileName = e.Argument as string;
 
@@ -134,10 +134,10 @@ namespace RetOscilloscope.Controls
 
                         if (waitControl != null)
                         {
-                            waitControl.Dispatcher.BeginInvoke((Action)(() =>
+                            waitControl.Dispatcher.BeginInvoke(() =>
                             {
                                 waitControl.Visibility = Visibility.Collapsed;
-                            }));
+                            });
                         }
                     }
                 };

@@ -347,14 +347,14 @@ namespace RetOscilloscope.ViewModel
                         // The completion callback clears the running flag when the thread ends by
                         // itself. The flag is set right after BeginRun, so the settings panel is
                         // locked while capture runs.
-                        _oscilThread.BeginRun((Action<RetomThread>)null, thread => { IsRetomRunning = false; });
+                        _oscilThread.BeginRun(null, thread => { IsRetomRunning = false; });
                         IsRetomRunning = true;
                     }
                 });
                 return;
             }
 
-            _oscilThread.BeginRun((Action<RetomThread>)null, thread => { IsRetomRunning = false; });
+            _oscilThread.BeginRun(null, thread => { IsRetomRunning = false; });
             IsRetomRunning = true;
         }
 

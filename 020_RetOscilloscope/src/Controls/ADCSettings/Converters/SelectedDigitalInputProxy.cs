@@ -136,10 +136,10 @@ namespace RetOscilloscope.Controls.ADCSettings.Converters
             {
                 // List edits are queued on the dispatcher, so they run after this callback returns
                 // and the handler is attached again.
-                elem.Dispatcher.BeginInvoke((Action)(() =>
+                elem.Dispatcher.BeginInvoke(() =>
                 {
                     elem.SelectedAnalogInput.Remove(oldItem);
-                }));
+                });
             }
 
             DigitalInputInfo newItem = e.NewValue as DigitalInputInfo;
@@ -149,10 +149,10 @@ namespace RetOscilloscope.Controls.ADCSettings.Converters
                 // Contains keeps the list from holding the same input twice.
                 if (!elem.SelectedAnalogInput.Contains(newItem))
                 {
-                    elem.Dispatcher.BeginInvoke((Action)(() =>
+                    elem.Dispatcher.BeginInvoke(() =>
                         {
                             elem.SelectedAnalogInput.Add(newItem);
-                        }));
+                        });
                 }
             }
 
