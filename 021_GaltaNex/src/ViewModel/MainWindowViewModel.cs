@@ -780,7 +780,7 @@ namespace GaltaNex.ViewModel
 				XElement elVersion = file.Element(XName.Get("Version"));
 				if (elVersion == null || String.IsNullOrEmpty(elVersion.Value))
 					throw new NotImplementedException("Не удалось определить версию.");
-				Version version = new Version((String)elVersion.Value);
+				Version version = new Version(elVersion.Value);
 
                 Assembly ass = Assembly.GetEntryAssembly();
 				Version sversion = ass.GetName().Version;
