@@ -636,7 +636,7 @@ namespace Sequencer.Model
                 // phase; X always starts at 0.
                 for (int i = 0; i < tMax * sampleRate; i++)
                 {
-                    double time = (double)i / sampleRate;
+                    double time = i / sampleRate;
                     // Angle is added to the sine argument as is, so it must be in the same units
                     // as 2π·f·t.
                     pts.Add(new PointF((float)time, (float)(Amp * Constants.cstSqrt2 * Math.Sin(2 * Math.PI * Freq * (time + tOffset) + Angle))));

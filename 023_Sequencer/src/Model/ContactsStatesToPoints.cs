@@ -155,7 +155,7 @@ namespace Sequencer.Model
                 for (int i = 0; i < btChanged.Count; i++)
                 { 
                     if (btChanged[i])
-                        ContStates[i].Add(new PointF((float)time, (float)(btArr[i] ? 1 : 0)));
+                        ContStates[i].Add(new PointF((float)time, btArr[i] ? 1 : 0));
                 }
                 return true;
             }

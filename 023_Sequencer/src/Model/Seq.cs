@@ -102,7 +102,7 @@ namespace Sequencer.Model
                         })
                         );
                 if (!isCallFromExternalProgramm)
-                    root.Add((Retom as ChildNode).ToXElement());
+                    root.Add(Retom.ToXElement());
                 return root;
             }
             catch (Exception ex)
@@ -202,7 +202,7 @@ namespace Sequencer.Model
                 // Retom, so the caller sees the updated info.
                 if (retom != null)
                     if ((elInfo = el.Element("Info")) != null)
-                        (retom as ChildNode).FromXElement(elInfo);
+                        retom.FromXElement(elInfo);
 
                 Retom = retom;
 

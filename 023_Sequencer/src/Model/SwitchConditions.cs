@@ -404,7 +404,7 @@ namespace Sequencer.Model
 
             // The casts make the compiler use the != that applies to BaseSwitchCondition, not a
             // UserSwitchCondition-style one.
-            if ((BaseSwitchCondition)((SwitchConditions)obj).TimeSwitchCondition != (BaseSwitchCondition)this.TimeSwitchCondition)
+            if (((SwitchConditions)obj).TimeSwitchCondition != TimeSwitchCondition)
             {
                 return false;
             }

@@ -551,38 +551,38 @@ namespace Sequencer.ViewModel
                     // force a new read.
                     return new ObservableCollection<object>()
                     {
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["Copy"] as string)
+                        new MenuItem(resourceDictionary["Copy"] as string)
                         {
                             Command = new RelayCommand(OnCopyBank)
                         },
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["PastePred"] as string)
+                        new MenuItem(resourceDictionary["PastePred"] as string)
                         {
                             Command = new RelayCommand(OnPastBankPred),
                             IsEnabled = IsEnabledPastBank
                         },
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["PastePost"] as string)
+                        new MenuItem(resourceDictionary["PastePost"] as string)
                         {
                             Command = new RelayCommand(OnPastBankPost),
                             IsEnabled = IsEnabledPastBank
                         },
                         new System.Windows.Controls.Separator(), 
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["AddBank"] as string)
+                        new MenuItem(resourceDictionary["AddBank"] as string)
                         {
                             Command = new RelayCommand(OnAddBank),
                             IsEnabled = IsEnabledAddBank
                         },
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["AddBankPredCurrent"] as string)
+                        new MenuItem(resourceDictionary["AddBankPredCurrent"] as string)
                         {
                             Command = new RelayCommand(OnAddBankPred),
                             IsEnabled = IsEnabledAddBank
                         },
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["AddBankPostCurrent"] as string)
+                        new MenuItem(resourceDictionary["AddBankPostCurrent"] as string)
                         {
                             Command = new RelayCommand(OnAddBankPost),
                             IsEnabled = IsEnabledAddBank
                         },
                         new System.Windows.Controls.Separator(), 
-                        new MenuItem((resourceDictionary as System.Windows.ResourceDictionary)["DeleteSelectedBanks"] as string)
+                        new MenuItem(resourceDictionary["DeleteSelectedBanks"] as string)
                         {
                             Command = new RelayCommand(OnDeleteBank),
                             IsEnabled = IsEnabledDeleteBank
@@ -802,7 +802,7 @@ namespace Sequencer.ViewModel
                 siUstavki.Blocks.Add(set_seq_table);
 
                 TableRowGroup trg1 = new TableRowGroup();
-                (set_seq_table as Table).RowGroups.Add(trg1);
+                set_seq_table.RowGroups.Add(trg1);
 
                 TableRow row1 = new TableRow();
 
@@ -1260,7 +1260,7 @@ namespace Sequencer.ViewModel
             // can be invoked even when the menu item is disabled.
             if (_banksList.Count >= MaxBanksCount)
             {
-                MessageBox.Show(((resourceDictionary as ResourceDictionary)["CanNotAddMoreBanks"] as string));
+                MessageBox.Show((resourceDictionary["CanNotAddMoreBanks"] as string));
                 return;
             }
 
@@ -1292,7 +1292,7 @@ namespace Sequencer.ViewModel
         {
             if (_banksList.Count >= MaxBanksCount)
             {
-                MessageBox.Show(((resourceDictionary as ResourceDictionary)["CanNotAddMoreBanks"] as string));
+                MessageBox.Show((resourceDictionary["CanNotAddMoreBanks"] as string));
                 return;
             }
             SelectedBank = null;
@@ -1320,7 +1320,7 @@ namespace Sequencer.ViewModel
         {
             if (_banksList.Count >= MaxBanksCount)
             {
-                MessageBox.Show(((resourceDictionary as ResourceDictionary)["CanNotAddMoreBanks"] as string));
+                MessageBox.Show((resourceDictionary["CanNotAddMoreBanks"] as string));
                 return;
             }
             // The new group goes after the current one. A name is put into BankNames early, but
@@ -1381,7 +1381,7 @@ namespace Sequencer.ViewModel
                 // element to point at.
                 if (_banksList.Count < 2 || _selectedBanks.Count == _banksList.Count)
                 {
-                    MessageBox.Show(((resourceDictionary as ResourceDictionary)["SetMustHaveOneBank"] as string), ((resourceDictionary as ResourceDictionary)["Attention"] as string), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    MessageBox.Show((resourceDictionary["SetMustHaveOneBank"] as string), (resourceDictionary["Attention"] as string), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
                 }
 

@@ -448,7 +448,7 @@ namespace Sequencer.ViewModel
             // 14.14.
             this.IsValid = ((this._mdl == null) || this._mdl.MaxPeakValue < 0) ||
                             (this._mdl.ChInfo == null) ||
-                            (this.MaxPeakValue < ((IHardwareAnalogData)this._mdl.ChInfo[0].Magnitude).Max * Constants.cstSqrt2);
+                            (this.MaxPeakValue < _mdl.ChInfo[0].Magnitude.Max * Constants.cstSqrt2);
         }
 
         public void RecalcRMSValue()
