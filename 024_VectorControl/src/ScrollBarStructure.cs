@@ -57,7 +57,7 @@ namespace VectorControl
             CurrentGraphics.FillRectangle(new SolidBrush(FirstColor), location);
             CurrentGraphics.DrawRectangle(new Pen(Color.Blue, 1), location);
             // Height of one division: a 50-pixel bar with MaxValue 10 gives 5 pixels per division.
-            float mDobavka = (float)location.Height / (float)MaxValue;
+            float mDobavka = location.Height / (float)MaxValue;
             // Draws MaxValue − MinValue separators, which splits the bar into MaxValue cells when
             // MinValue is 1.
             for (int i = MinValue; i < MaxValue; i++)
@@ -69,7 +69,7 @@ namespace VectorControl
             // CurrentValue is 1-based: value 3 puts the thumb in the third cell, inset 2 pixels at
             // the sides and 1 at the top and bottom.
             RectangleF polz = new RectangleF(new PointF(location.X + 2, (location.Y + (CurrentValue - 1) * mDobavka )+ 1),
-                new SizeF((float)(location.Width-4), (float)(mDobavka - 2))); 
+                new SizeF(location.Width - 4, (float)(mDobavka - 2))); 
 
             CurrentGraphics.FillRectangle(new SolidBrush(PolzunokColor), polz);
         }
@@ -94,7 +94,7 @@ namespace VectorControl
         {
             // Uses the location from the last draw and returns a 0-based cell: a point 23 pixels
             // below the top with 5-pixel cells gives 4.
-            float mDobavka = (float)location.Height / (float)MaxValue;
+            float mDobavka = location.Height / (float)MaxValue;
             if (location.IntersectsWith(new Rectangle(EnterPoint,new Size(1,1))))
             {
                 return (int)((EnterPoint.Y - location.Y) / mDobavka);
