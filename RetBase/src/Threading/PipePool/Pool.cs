@@ -417,7 +417,7 @@ namespace RetBase.Threading.PipePool
         /// </summary>
         protected void SendCommandFunction(Enum command, XObject query = null, Action postCommandAction = null, bool isAsync = false)
         {
-            SendCommandFunction(command, query, postCommandAction != null ? (Action<XElement>)(x => postCommandAction()) : null, isAsync);
+            SendCommandFunction(command, query, postCommandAction != null ? (x => postCommandAction()) : null, isAsync);
         }
 
         protected void SendCommandFunction(Enum command, XObject query, Action<XElement> postCommandAction, bool isAsync = false)
@@ -431,7 +431,7 @@ namespace RetBase.Threading.PipePool
         /// </summary>
         protected TResult SendCommandFunction<TResult>(Enum command, XObject query, Action postCommandAction = null)
         {
-            return SendCommandFunctionXML<TResult>(command, query, postCommandAction != null ? (Action<XElement>)(x => postCommandAction()) : null);
+            return SendCommandFunctionXML<TResult>(command, query, postCommandAction != null ? (x => postCommandAction()) : null);
         }
 
         protected TResult SendCommandFunctionXML<TResult>(Enum command, XObject query, Action<XElement> postCommandAction)
