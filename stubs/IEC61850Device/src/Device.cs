@@ -61,7 +61,7 @@ namespace IEC61850Device
 
         public void Start()
         {
-            foreach (var pair in new[] { Tuple.Create(find, (Action<byte[], IPEndPoint>)OnFind), Tuple.Create(data, (Action<byte[], IPEndPoint>)OnData), Tuple.Create(link, (Action<byte[], IPEndPoint>)OnLink) })
+            foreach (var pair in new[] { Tuple.Create(find, OnFind), Tuple.Create(data, OnData), Tuple.Create(link, OnLink) })
             {
                 var socket = pair.Item1; var handler = pair.Item2;
                 socket.Client.ReceiveTimeout = 300;
@@ -235,7 +235,7 @@ namespace IEC61850Device
                 for (int ch = 0; ch < 8; ch++)
                 {
                     float amp = pub == null || ch % 4 == 3 ? 0f : ch < 4 ? 5f : 57.7f;
-                    float phase = (float)((new[] { 0, -120, 120, 0 }[ch % 4] + (ch < 4 ? -30 : 0) + 5 * tick) % 360);
+                    float phase = (new[] { 0, -120, 120, 0 }[ch % 4] + (ch < 4 ? -30 : 0) + 5 * tick) % 360;
                     body.AddRange(BitConverter.GetBytes(amp));
                     body.AddRange(BitConverter.GetBytes(phase));
                     body.AddRange(BitConverter.GetBytes(pub == null ? 0f : 50f));
