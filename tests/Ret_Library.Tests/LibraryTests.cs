@@ -89,7 +89,7 @@ namespace Ret_Library.Tests
             defend.Tests.Add(test);
             RunOnStandIn(test);
 
-            var result = (ResultMultiNumeric)test.Results.GetChild<ResultMultiNumericUnit>("Result").ValueOut.Data;
+            var result = test.Results.GetChild<ResultMultiNumericUnit>("Result").ValueOut.Data;
             Assert.Equal(ok ? ResultState.OK : ResultState.NotOK, result.ResultState);
             // the first step of the ramp 49.5 -> 48.5 at or past the relay's operate value
             Assert.Equal(ok ? 49.0 : 49.3, result.Items.Values.Single().Measurment, 6);
