@@ -7,7 +7,7 @@ namespace DranoVan.Tests
     /// <summary>
     /// Settings nodes of two types under one parent, and a value saved into an empty element.
     /// </summary>
-    public class SettingsNodeMendTests
+    public class SettingsNodeTests
     {
         public class NodeA : SettingsNode { }
         public class NodeB : SettingsNode { }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ret_FrameworkRelay.Tests
 {
-    public class MendsBTests
+    public class OutContactAndXmlFileTests
     {
         [Fact]
         public void OutContactAtTheMaximumIsKept()

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Sequencer.Tests
 {
-    public class ModelMendsTests
+    public class ModelTests
     {
         private static Info NewInfo()
         {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Ret_FrameworkRelay.Tests
 {
-    public class MendsATests
+    public class NotifyCollectionTests
     {
         [Fact]
         public void RemovingAnAbsentItemChangesNothing()

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace QuaneDor.Tests
 {
-    public class MendsTests
+    public class ThreadsSearchPoolAndLogTests
     {
         /// <summary>Job that ends at once on its first run and ignores the stop signal on later runs.</summary>
         private class Job : RetomThread
@@ -107,7 +107,7 @@ namespace QuaneDor.Tests
         [Fact]
         public void ClientGetsListOfOldSpecialDllsFromServer()
         {
-            string pipe = "QuaneDorMends_" + Guid.NewGuid().ToString("N");
+            string pipe = "QuaneDorPool_" + Guid.NewGuid().ToString("N");
             var retom = new Retom { Type = RetomTypeEnum.Retom62, RetomSN = 2002 };
             using (var server = new DriverRetomServer(pipe, new RetomDriver(retom)))
             using (var client = new DriverRetomServer(pipe, retom))
