@@ -65,13 +65,13 @@ namespace Ralvevel.Frameworks.Relay.Formula
 				Int32 index = 0;
 				while (index < inputLength)
 				{
-					Out<DataExpression> obj = new Out<DataExpression>(null, null);
+					Out<DataExpression> token = new Out<DataExpression>(null, null);
 					if (hasErrors)
 					{
 						ParseErrorPart(input, index, inputLength, out current);
 						// Tokens after the first error get an empty error so they show up as not
 						// evaluated.
-						obj.Error = ObjectError.Empty;
+						token.Error = ObjectError.Empty;
 					}
 					else if (!wasWhitechar && WhitespaceExpression.TryParse(input, index, inputLength, out current))
 						wasWhitechar = true;
@@ -89,7 +89,7 @@ namespace Ralvevel.Frameworks.Relay.Formula
 								// from the left: 1-2-3 is (1-2)-3.
 								while (stack.Count > 0 && priority <= (stack.Peek().Data as OperationExpression).priority)
 									postNotationList.Add(stack.Pop());
-								stack.Push(obj);
+								stack.Push(token);
 							}
 							else if (GroupExpression.TryParse(input, index, inputLength, out current))
 							{
@@ -111,7 +111,7 @@ namespace Ralvevel.Frameworks.Relay.Formula
 											tmp = stack.Pop();
 										else
 										{
-											obj.Error = GroupExpressionUnpairedCloseError.Default;
+											token.Error = GroupExpressionUnpairedCloseError.Default;
 											hasErrors = true;
 											break;
 										}
@@ -119,7 +119,7 @@ namespace Ralvevel.Frameworks.Relay.Formula
 								}
 								else
 								{
-									obj.Error = GroupExpressionUnpairedCloseError.Default;
+									token.Error = GroupExpressionUnpairedCloseError.Default;
 									hasErrors = true;
 								}
 							}
@@ -134,7 +134,7 @@ namespace Ralvevel.Frameworks.Relay.Formula
 									{
 										if (stack.Count == 0)
 										{
-											obj.Error = IfExpressionUnpairedCloseError.Default;
+											token.Error = IfExpressionUnpairedCloseError.Default;
 											hasErrors = true;
 											break;
 										}
@@ -156,7 +156,7 @@ namespace Ralvevel.Frameworks.Relay.Formula
 											postNotationList.Add(tmp);
 									}
 								}
-								stack.Push(obj);
+								stack.Push(token);
 							}
 							else if (OperationExpression.TryParse(IfExpression.IfCondition, input, index, inputLength, out current))
 							{
@@ -167,8 +167,8 @@ namespace Ralvevel.Frameworks.Relay.Formula
 								// "?" goes into the postfix list right away, after its condition,
 								// so the evaluator can test it before the branches.
 								if (current == IfExpression.IfCondition)
-									postNotationList.Add(obj);
-								stack.Push(obj);
+									postNotationList.Add(token);
+								stack.Push(token);
 							}
 							else if (ArraySeparatorExpression.TryParse(input, index, inputLength, out current))
 							{
@@ -176,13 +176,13 @@ namespace Ralvevel.Frameworks.Relay.Formula
 								while (stack.Count > 0 && priority < (stack.Peek().Data as OperationExpression).priority)
 									postNotationList.Add(stack.Pop());
 								if (current == IfExpression.IfCondition)
-									postNotationList.Add(obj);
-								stack.Push(obj);
+									postNotationList.Add(token);
+								stack.Push(token);
 							}
 							else
 							{
 								ParseErrorPart(input, index, inputLength, out current);
-								obj.Error = FormulaExpectedOperatorError.Default;
+								token.Error = FormulaExpectedOperatorError.Default;
 								hasErrors = true;
 							}
 						}
@@ -193,16 +193,16 @@ namespace Ralvevel.Frameworks.Relay.Formula
 									|| NullExpression.TryParse(input, index, inputLength, out current)
 						)
 						{
-							postNotationList.Add(obj);
+							postNotationList.Add(token);
 						}
 						else if (OperationExpression.TryParse(GroupExpression.Open, input, index, inputLength, out current))
-							stack.Push(obj);
+							stack.Push(token);
 						else if (UnaryExpression.TryParse(input, index, inputLength, out current) || FunctionExpression.TryParse(input, index, inputLength, out current))
 						{
 							var priority = (current as OperationExpression).priority;
 							while (stack.Count > 0 && priority <= (stack.Peek().Data as OperationExpression).priority)
 								postNotationList.Add(stack.Pop());
-							stack.Push(obj);
+							stack.Push(token);
 						}
 						else if (previous != null && ReferenceEquals(previous, GroupExpression.Open) && OperationExpression.TryParse(GroupExpression.Closed, input, index, inputLength, out current))
 						{
@@ -213,12 +213,12 @@ namespace Ralvevel.Frameworks.Relay.Formula
 						else
 						{
 							ParseErrorPart(input, index, inputLength, out current);
-							obj.Error = FormulaExpectedDataError.Default;
+							token.Error = FormulaExpectedDataError.Default;
 							hasErrors = true;
 						}
 					}
-					obj.Data = current;
-					dataExpression.Add(obj);
+					token.Data = current;
+					dataExpression.Add(token);
 					// Every token must use at least one character, or the loop would never move
 					// on.
 					index += current.expression.Length;

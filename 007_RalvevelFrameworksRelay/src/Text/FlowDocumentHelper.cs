@@ -25,17 +25,17 @@ namespace Ralvevel.Frameworks.Relay.Text
             sb.Replace("{", "\\{");
             sb.Replace("}", "\\}");
 
-            var sb2 = new StringBuilder();
+            var escaped = new StringBuilder();
             string str = sb.ToString();
             foreach (var h in str)
             {
                 if (h > sbyte.MaxValue)
-                    sb2.Append("\\u" + Convert.ToUInt32(h) + "?");
+                    escaped.Append("\\u" + Convert.ToUInt32(h) + "?");
                 else
-                    sb2.Append(h);
+                    escaped.Append(h);
             }
 
-            return sb2.ToString();
+            return escaped.ToString();
         }
 
         /// <summary>
@@ -193,8 +193,8 @@ namespace Ralvevel.Frameworks.Relay.Text
 
                         // The cells are snapshotted before moving, because an element can belong
                         // to only one parent collection.
-                        var cell2 = r.Cells.ToArray();
-                        foreach (var cll in cell2)
+                        var cells = r.Cells.ToArray();
+                        foreach (var cll in cells)
                         {
                             r.Cells.Remove(cll);
                             row.Cells.Add(cll);

@@ -169,8 +169,8 @@ namespace Ralvevel.Frameworks.Relay.Text
                 var path = this[i];
                 if (!string.IsNullOrWhiteSpace(path.Key) && path.Binding.TargetOut.IsValid)
                 {
-                    var data1 = path.Binding.ValueOut.Data;
-                    string value = data1 == null ? "" : ConvertionHelper.ConvertToString(data1, false);
+                    var pathData = path.Binding.ValueOut.Data;
+                    string value = pathData == null ? "" : ConvertionHelper.ConvertToString(pathData, false);
                     // Data holds RTF, so the placeholder and the value are both converted to RTF
                     // before matching. Example: "{U}" is replaced by the value's text, or by
                     // nothing when the value is null.

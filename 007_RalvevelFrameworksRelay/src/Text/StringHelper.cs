@@ -295,12 +295,12 @@ namespace Ralvevel.Frameworks.Relay.Text
         {
             if (force || exists.Contains(template))
             {
-                int num;
-                var baseTemplate = template.GetTemplateBase(out num);
+                int number;
+                var baseTemplate = template.GetTemplateBase(out number);
 
                 // A HashSet is built once so each probe in the loop is a constant-time lookup.
                 IEnumerable<string> enumExs = exists as HashSet<string> ?? new HashSet<string>(exists);
-                while(enumExs.Contains(template = baseTemplate + (num++)));
+                while(enumExs.Contains(template = baseTemplate + (number++)));
             }
             return template;
         }
@@ -320,10 +320,10 @@ namespace Ralvevel.Frameworks.Relay.Text
 
             if (i < tlength - 1)
             {
-                int num = 0;
-                if (int.TryParse(template.Substring(i + 1), out num) && num < int.MaxValue)
+                int trailingNumber = 0;
+                if (int.TryParse(template.Substring(i + 1), out trailingNumber) && trailingNumber < int.MaxValue)
                 {
-                    number = num + 1;
+                    number = trailingNumber + 1;
                     return template.Substring(0, i + 1);
                 }
                 number = 1;

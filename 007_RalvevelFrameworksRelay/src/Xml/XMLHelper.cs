@@ -95,14 +95,14 @@ namespace Ralvevel.Frameworks.Relay.Xml
       if (element.IsEmpty)
         return null;
       StringBuilder stringBuilder = new StringBuilder();
-      XNode firstNode = element.FirstNode;
+      XNode node = element.FirstNode;
       // Only direct text nodes are joined; text inside child elements is left out, unlike
       // XElement.Value.
-      while (firstNode != null)
+      while (node != null)
       {
-        if (firstNode is XText xtext)
+        if (node is XText xtext)
           stringBuilder.Append(xtext.Value);
-        firstNode = firstNode.NextNode;
+        node = node.NextNode;
       }
       return stringBuilder.ToString();
     }
@@ -140,12 +140,12 @@ namespace Ralvevel.Frameworks.Relay.Xml
       T defaultValue = default (T),
       string path = null)
     {
-      string text1 = ConvertionHelper.ConvertToString(value);
-      string text2 = ConvertionHelper.ConvertToString(defaultValue);
+      string text = ConvertionHelper.ConvertToString(value);
+      string defaultText = ConvertionHelper.ConvertToString(defaultValue);
       XObject xobject = element.ForceNavigate(path);
-      if (text1 != text2)
+      if (text != defaultText)
       {
-        xobject.SetText(text1);
+        xobject.SetText(text);
         return;
       }
       switch (xobject)
@@ -161,7 +161,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
             xelement.Remove();
             break;
           }
-          xelement.SetText(text1);
+          xelement.SetText(text);
           break;
       }
     }
@@ -180,9 +180,9 @@ namespace Ralvevel.Frameworks.Relay.Xml
     public static T GetDataOrDefault<T>(this XObject element, string path = null, T defaultValue = default (T))
     {
       XObject xobject = string.IsNullOrEmpty(path) ? element : element.Navigate(path);
-      T obj;
+      T data;
       // A missing node or a failed conversion both yield defaultValue; no exception is raised.
-      return xobject != null && ConvertionHelper.TryConvert<T>(xobject.GetText(), out obj) ? obj : defaultValue;
+      return xobject != null && ConvertionHelper.TryConvert<T>(xobject.GetText(), out data) ? data : defaultValue;
     }
 
     public static T GetAttributeDataOrDefault<T>(
@@ -191,8 +191,8 @@ namespace Ralvevel.Frameworks.Relay.Xml
       T defaultValue = default (T))
     {
       XAttribute xattribute = element.Attribute((XName) attribute);
-      T obj;
-      return xattribute != null && ConvertionHelper.TryConvert<T>(xattribute.Value, out obj) ? obj : defaultValue;
+      T data;
+      return xattribute != null && ConvertionHelper.TryConvert<T>(xattribute.Value, out data) ? data : defaultValue;
     }
 
     public static XObject ForceNavigate(this XObject element, string path)
@@ -217,10 +217,10 @@ namespace Ralvevel.Frameworks.Relay.Xml
         return obj;
       }
       XMLPath xmlPath = new XMLPath(path);
-      XElement elementToElement = element.NavigateToElement(xmlPath.Elements, force);
+      XElement targetElement = element.NavigateToElement(xmlPath.Elements, force);
       // Without force, a missing element yields null, which is returned without an attribute
       // lookup.
-      return xmlPath.Attribute != null && elementToElement != null ? elementToElement.NavigateToAttribute(xmlPath.Attribute, force) : elementToElement;
+      return xmlPath.Attribute != null && targetElement != null ? targetElement.NavigateToAttribute(xmlPath.Attribute, force) : targetElement;
     }
 
     private static XElement NavigateToElement(
@@ -228,20 +228,20 @@ namespace Ralvevel.Frameworks.Relay.Xml
       string[] elementNames,
       bool force = false)
     {
-      XElement xelement1 = element;
+      XElement current = element;
       foreach (string elementName in elementNames)
       {
-        XElement xelement2 = xelement1.Element((XName) elementName);
-        if (xelement2 == null)
+        XElement child = current.Element((XName) elementName);
+        if (child == null)
         {
           if (!force)
             return null;
-          xelement2 = new XElement((XName) elementName);
-          xelement1.Add(xelement2);
+          child = new XElement((XName) elementName);
+          current.Add(child);
         }
-        xelement1 = xelement2;
+        current = child;
       }
-      return xelement1;
+      return current;
     }
 
     private static XAttribute NavigateToAttribute(

@@ -17,14 +17,14 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       if (string.IsNullOrEmpty(path))
         return;
-      int length = path.IndexOf(AttributePrefix);
-      if (length < 0)
+      int attributeIndex = path.IndexOf(AttributePrefix);
+      if (attributeIndex < 0)
       {
         Elements = path.Split(ElementPrefix);
       }
       else
       {
-        if (length == 0)
+        if (attributeIndex == 0)
         {
           // A path of only "@name" addresses an attribute of the starting element itself.
           Attribute = path.Substring(1);
@@ -32,8 +32,8 @@ namespace Ralvevel.Frameworks.Relay.Xml
         }
         // "A_B@c" gives Elements {"A","B"} and Attribute "c"; the text after the first '@' is
         // taken whole.
-        Elements = path.Substring(0, length).Split(ElementPrefix);
-        Attribute = path.Substring(length + 1);
+        Elements = path.Substring(0, attributeIndex).Split(ElementPrefix);
+        Attribute = path.Substring(attributeIndex + 1);
       }
     }
   }

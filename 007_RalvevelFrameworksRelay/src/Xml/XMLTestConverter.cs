@@ -42,8 +42,8 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       XMLTestResults xmlTestResults = new XMLTestResults();
       // Any null entry makes the count zero, so the whole batch gives an empty result set.
-      int num = data == null || !Array.TrueForAll<object>(data, x => x != null || !(x is string)) ? 0 : data.Length;
-      for (int i = 0; i < num; ++i)
+      int count = data == null || !Array.TrueForAll<object>(data, x => x != null || !(x is string)) ? 0 : data.Length;
+      for (int i = 0; i < count; ++i)
       {
         // Unparsable text gives null through TryGet, which GetTransformedResult turns into an
         // empty zone element.
@@ -55,55 +55,55 @@ namespace Ralvevel.Frameworks.Relay.Xml
 
     private void HierarchicalPointsTransform(XElement element)
     {
-      foreach (XElement element1 in element.Elements())
+      foreach (XElement child in element.Elements())
       {
-        this.TransformPoints(element1);
-        this.HierarchicalPointsTransform(element1);
+        this.TransformPoints(child);
+        this.HierarchicalPointsTransform(child);
       }
     }
 
     private void TransformPoints(XElement item)
     {
-      XElement xelement1 = item.Element((XName) "X");
-      XElement xelement2 = item.Element((XName) "Y");
-      if (xelement1 == null || xelement2 == null)
+      XElement xElement = item.Element((XName) "X");
+      XElement yElement = item.Element((XName) "Y");
+      if (xElement == null || yElement == null)
         return;
       // Adds a Points child built from the X and Y texts beside them; the originals stay.
-      item.Add(new XElement((XName)"Points", PointsContainerTypeConverter.GetNativeString(xelement1.Value, xelement2.Value)));
+      item.Add(new XElement((XName)"Points", PointsContainerTypeConverter.GetNativeString(xElement.Value, yElement.Value)));
     }
 
     private XElement GetTransformedResult(XElement element)
     {
-      XElement xelement = null;
+      XElement zoneElement = null;
       if (element != null)
       {
         // ForceNavigate creates Results_<relay>_<zone> when absent, so graph children always have
         // a target.
-        xelement = element.ForceNavigate("Results_" + this.RelayTag + "_" + this.ZoneTag) as XElement;
-        XElement element1 = element.Navigate("Results_Graph_" + this.RelayTag + "_" + this.ZoneTag) as XElement;
-        if (element1 != null)
+        zoneElement = element.ForceNavigate("Results_" + this.RelayTag + "_" + this.ZoneTag) as XElement;
+        XElement graphElement = element.Navigate("Results_Graph_" + this.RelayTag + "_" + this.ZoneTag) as XElement;
+        if (graphElement != null)
         {
-          this.HierarchicalPointsTransform(element1);
+          this.HierarchicalPointsTransform(graphElement);
           // Add copies elements that already have a parent, so the graph source is left unchanged.
-          foreach (XElement element2 in element1.Elements())
-            xelement.Add(element2);
+          foreach (XElement graphChild in graphElement.Elements())
+            zoneElement.Add(graphChild);
         }
       }
-      return xelement ?? new XElement((XName) this.ZoneTag);
+      return zoneElement ?? new XElement((XName) this.ZoneTag);
     }
 
     public string GetData()
     {
       XElement element = new XElement((XName) "root");
       element.FillFromDictionary(this.Rele, this.RelayTag);
-      string prefix1 = this.RelayTag + "_Settings_" + this.ZoneTag;
-      element.FillFromDictionary(this.Settings, prefix1);
+      string settingsPrefix = this.RelayTag + "_Settings_" + this.ZoneTag;
+      element.FillFromDictionary(this.Settings, settingsPrefix);
       // Native parameters go under <relay>_Parameters with no zone, apart from the zoned
       // Parameters.
-      string prefix2 = this.RelayTag + "_Parameters";
-      element.FillFromDictionary(this.ParametersNative, prefix2);
-      string prefix3 = this.RelayTag + "_Parameters_" + this.ZoneTag;
-      element.FillFromDictionary(this.Parameters, prefix3);
+      string nativeParametersPrefix = this.RelayTag + "_Parameters";
+      element.FillFromDictionary(this.ParametersNative, nativeParametersPrefix);
+      string parametersPrefix = this.RelayTag + "_Parameters_" + this.ZoneTag;
+      element.FillFromDictionary(this.Parameters, parametersPrefix);
       return element.ToString();
     }
   }

@@ -19,11 +19,11 @@ namespace Ralvevel.Frameworks.Relay.Xml
     /// </summary>
     public static bool Evaluate(Action action, bool isRepairMode = false)
     {
-      bool isRepairMode1 = XSerializableHelper.IsRepairMode;
+      bool previousRepairMode = XSerializableHelper.IsRepairMode;
       XSerializableHelper.IsRepairMode = isRepairMode;
-      bool flag = EvaluationHelper.Try(action);
-      XSerializableHelper.IsRepairMode = isRepairMode1;
-      return flag;
+      bool succeeded = EvaluationHelper.Try(action);
+      XSerializableHelper.IsRepairMode = previousRepairMode;
+      return succeeded;
     }
 
     public static Dictionary<string, string> FillAttributeDictionary(
@@ -61,13 +61,13 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       // For "A.B.C" candidates are "C", then "A.C"; the first free key wins, and FormatException
       // is thrown when none is free.
-      string[] strArray = type.Split('.');
-      string str = strArray.LastOrDefault<string>();
-      for (int index = 0; index < strArray.Length - 1; ++index)
+      string[] typeParts = type.Split('.');
+      string typeName = typeParts.LastOrDefault<string>();
+      for (int index = 0; index < typeParts.Length - 1; ++index)
       {
-        string key = string.Join<string>(".", strArray.Take<string>(index).Concat<string>(new string[1]
+        string key = string.Join<string>(".", typeParts.Take<string>(index).Concat<string>(new string[1]
         {
-          str
+          typeName
         }).ToArray<string>());
         if (!dic.ContainsKey(key))
           return key;

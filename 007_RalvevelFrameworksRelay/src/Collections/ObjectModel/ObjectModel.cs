@@ -317,22 +317,22 @@ namespace Ralvevel.Frameworks.Relay.Collections.ObjectModel
                 // The old value is compared with the uncoerced value, but the coerced value is the
                 // one stored; equal values raise nothing. No Count change is raised, because
                 // replacing keeps the count.
-                var value2 = this.CoerceAddedItem(value);
+                var coercedValue = this.CoerceAddedItem(value);
                 var oldValue = this.content[index];
                 if (!object.Equals(oldValue, value))
                 {
                     var oldItems = new[] { oldValue };
-                    var newItems = new[] { value2 };
+                    var newItems = new[] { coercedValue };
 
                     ItemsChanging(oldItems, newItems);
 
-                    this.content[index] = value2;
+                    this.content[index] = coercedValue;
 
                     OnItemsChanged(oldItems, newItems);
                     if (this._CollectionChanged != null)
                     {
                         OnCollectionChanged(new NotifyCollectionChangedEventArgs(
-                            NotifyCollectionChangedAction.Replace, value2, oldValue, index));
+                            NotifyCollectionChangedAction.Replace, coercedValue, oldValue, index));
                     }
                 }
             }

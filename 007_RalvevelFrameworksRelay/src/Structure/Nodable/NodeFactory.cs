@@ -819,12 +819,12 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                 return new Out<T>(data == null ? _DefaultValueData : data, valueOut.Error);
             }
 
-            T data1;
+            T converted;
             // If conversion fails, a ValueConvertionError is added only when the evaluator
             // reported no error of its own.
-            var isValid = ConvertionHelper.TryConvert(value, out data1);
+            var isValid = ConvertionHelper.TryConvert(value, out converted);
 
-            return new Out<T>(data1 == null ? _DefaultValueData : data1, valueOut.Error ?? (!isValid ? ValueConvertionError.Default : null));
+            return new Out<T>(converted == null ? _DefaultValueData : converted, valueOut.Error ?? (!isValid ? ValueConvertionError.Default : null));
         }
 
         /// <summary>

@@ -243,21 +243,21 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable
             // Returns null while IsFixed, so callers must handle no data.
             if (IsFixed) return null; // данные закрыты, INodeManager отпадает
 
-            var result1 = new XElement("TestObject");
-            var result2 = new XElement("Container");
+            var testObject = new XElement("TestObject");
+            var container = new XElement("Container");
 
             var xml = _Container.GetXml(Mode);
             // System mode packs the container XML; SetXml unpacks it for any mode other than User.
-            result2.Add(Mode == XSerializableMode.System ? xml.PackXml() : xml);
+            container.Add(Mode == XSerializableMode.System ? xml.PackXml() : xml);
 
-            result1.Add(result2);
+            testObject.Add(container);
             // Устанавливаем режимы. Важный момент: Мы не пишем значения, если они Default.
-            result1.SetDataOrDefault(IsExpertMode, false, "@IsExpertMode");
-            result1.SetDataOrDefault(IsPrimaryValue, false, "@IsPrimaryValue");
-            result1.SetDataOrDefault(IsExtendedValueLogic, false, "@IsExtendedValueLogic");
-            result1.SetDataOrDefault(IsIdentiferVisible, false, "@IsIdentiferVisible");
+            testObject.SetDataOrDefault(IsExpertMode, false, "@IsExpertMode");
+            testObject.SetDataOrDefault(IsPrimaryValue, false, "@IsPrimaryValue");
+            testObject.SetDataOrDefault(IsExtendedValueLogic, false, "@IsExtendedValueLogic");
+            testObject.SetDataOrDefault(IsIdentiferVisible, false, "@IsIdentiferVisible");
 
-            return result1;
+            return testObject;
         }
 
         /// <summary>

@@ -164,11 +164,11 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
 
             this._Context.MarkupTemplateManager.GetXml().Save(result);
 
-            var result1 = new MemoryStream();
+            var compressed = new MemoryStream();
 
             // Disposing the GZipStream flushes the final compressed block, and leaveOpen keeps
-            // result1 usable afterwards.
-            using (var w = new System.IO.Compression.GZipStream(result1, System.IO.Compression.CompressionMode.Compress, true))
+            // compressed usable afterwards.
+            using (var w = new System.IO.Compression.GZipStream(compressed, System.IO.Compression.CompressionMode.Compress, true))
             {
                 result.Position = 0;
 
@@ -177,7 +177,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
 
             result.Close();
 
-            return result1;
+            return compressed;
         }
 
         #endregion

@@ -329,9 +329,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
 
         private IScheme GetAutoSelect(IScheme scheme)
         {
-            // flag is false before any child is seen, true once all qualifying children so far
+            // allShareScheme is false before any child is seen, true once all qualifying children so far
             // share one scheme, and null once they disagree.
-            bool? flag = false;
+            bool? allShareScheme = false;
             IScheme schemeCurrent = scheme;
 
             foreach (ITestContainer container in UnitableHelper.EnumerateClosestContainers<ITestContainer>(Context, false, false))
@@ -346,18 +346,18 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
                         // uses it.
                         return scheme;
                     }
-                    else if (flag != null)
+                    else if (allShareScheme != null)
                     {
-                        if (flag == true)
+                        if (allShareScheme == true)
                         {
                             if (!Equals(schemeChild, schemeCurrent))
                             {
-                                flag = null;
+                                allShareScheme = null;
                             }
                         }
                         else
                         {
-                            flag = true;
+                            allShareScheme = true;
                             schemeCurrent = schemeChild;
                         }
                     }
@@ -365,7 +365,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
             }
             // Returns the shared child scheme if all agree, the input if they differ, or the
             // input when there are no qualifying children.
-            return flag == null ? scheme : schemeCurrent;
+            return allShareScheme == null ? scheme : schemeCurrent;
         }
 
         private void Scheme_ValueOutChanged(object sender, ValueOutArgs e)

@@ -392,16 +392,16 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
             // Marks only the first group that reports IsActiveGroup as the first active group and
             // clears the mark on every other group, so exactly one group or none carries it.
             // Non-group children are skipped.
-            var flag = false;
+            var firstActiveFound = false;
             int l = this.Count;
             for (int i = 0; i < l; i++)
             {
                 IUnitableGroup ug = this[i] as IUnitableGroup;
                 if (ug != null)
                 {
-                    if (!flag && ug.IsActiveGroup)
+                    if (!firstActiveFound && ug.IsActiveGroup)
                     {
-                        flag = true;
+                        firstActiveFound = true;
                         ug.IsFirstActiveGroup = true;
                     }
                     else
@@ -676,7 +676,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
                     // matches and there are no templates, the container stays empty.
                     container.Clear();
 
-                    bool flag = false;
+                    bool anyTemplateMatched = false;
                     // Every default type that has a template gets one clone, in the order given;
                     // the first template is used only when none matched.
                     foreach (var defaultType in defaultTypes)
@@ -685,10 +685,10 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers
                         if (t != null)
                         {
                             container.AddClone(t, setData);
-                            flag = true;
+                            anyTemplateMatched = true;
                         }
                     }
-                    if (!flag)
+                    if (!anyTemplateMatched)
                     {
                         var t = container.NodeTemplates.FirstOrDefault();
                         if (t != null) { container.AddClone(t, setData); }

@@ -163,11 +163,11 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Containers.Abstract
         public bool? IsValid()
         {
             bool? result = null;
-            foreach (var item1 in Results
+            foreach (var resultUnit in Results
                 .OfType<IResultUnit>()
                 .Where(item => UnitableHelper.HasUserAccess(item)))
             {
-                Result item = item1.ValueOut.Data as Result;
+                Result item = resultUnit.ValueOut.Data as Result;
                 if (item == null || item.IsValid == null)
                     return null;
              

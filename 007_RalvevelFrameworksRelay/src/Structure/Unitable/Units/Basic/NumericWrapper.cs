@@ -291,8 +291,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Basic
         {
             // The sender is the IsEditable property node, and its Parent is the owning
             // NumericUnit.
-            if (sender is Node issueAuthorityValue
-                && issueAuthorityValue.Parent is NumericUnit numeric)
+            if (sender is Node isEditableProperty
+                && isEditableProperty.Parent is NumericUnit numeric)
             {
                 OnActiveGroupChanged(numeric);
             }
