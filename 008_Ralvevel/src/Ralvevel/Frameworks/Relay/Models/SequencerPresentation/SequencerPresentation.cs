@@ -332,11 +332,11 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
 
     public StateAssessmentVM[] StateAssessments { get; private set; }
 
-    private void SetStates(StateAssessmentVM[] state)
+    private void SetStates(StateAssessmentVM[] allStates)
     {
       // "== true" drops both false and null selections. Only selected contacts are assessed and
       // stored.
-      StateAssessmentVM[] states = state.Where(x => x.IsContactsSelect == true).ToArray<StateAssessmentVM>();
+      StateAssessmentVM[] states = allStates.Where(x => x.IsContactsSelect == true).ToArray<StateAssessmentVM>();
       if (states.Length == 0)
       {
         this.SetState(ResultState.Empty, null);
