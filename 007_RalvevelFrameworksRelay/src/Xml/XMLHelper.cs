@@ -174,7 +174,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
 
     public static T GetAttributeData<T>(this XElement element, string attribute)
     {
-      return ConvertionHelper.ConvertTo<T>(element.Attribute((XName)attribute).Value);
+      return ConvertionHelper.ConvertTo<T>(element.Attribute(attribute).Value);
     }
 
     public static T GetDataOrDefault<T>(this XObject element, string path = null, T defaultValue = default (T))
@@ -190,7 +190,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       string attribute,
       T defaultValue = default (T))
     {
-      XAttribute xattribute = element.Attribute((XName) attribute);
+      XAttribute xattribute = element.Attribute(attribute);
       T data;
       return xattribute != null && ConvertionHelper.TryConvert<T>(xattribute.Value, out data) ? data : defaultValue;
     }
@@ -231,12 +231,12 @@ namespace Ralvevel.Frameworks.Relay.Xml
       XElement current = element;
       foreach (string elementName in elementNames)
       {
-        XElement child = current.Element((XName) elementName);
+        XElement child = current.Element(elementName);
         if (child == null)
         {
           if (!force)
             return null;
-          child = new XElement((XName) elementName);
+          child = new XElement(elementName);
           current.Add(child);
         }
         current = child;
@@ -249,13 +249,13 @@ namespace Ralvevel.Frameworks.Relay.Xml
       string attributeName,
       bool force = false)
     {
-      XAttribute xattribute = element.Attribute((XName) attributeName);
+      XAttribute xattribute = element.Attribute(attributeName);
       if (xattribute == null)
       {
         if (!force)
           return null;
         // Forced attributes start as "" so callers can set text on them right away.
-        xattribute = new XAttribute((XName) attributeName, "");
+        xattribute = new XAttribute(attributeName, "");
         element.Add(xattribute);
       }
       return xattribute;

@@ -64,12 +64,12 @@ namespace Ralvevel.Frameworks.Relay.Xml
 
     private void TransformPoints(XElement item)
     {
-      XElement xElement = item.Element((XName) "X");
-      XElement yElement = item.Element((XName) "Y");
+      XElement xElement = item.Element("X");
+      XElement yElement = item.Element("Y");
       if (xElement == null || yElement == null)
         return;
       // Adds a Points child built from the X and Y texts beside them; the originals stay.
-      item.Add(new XElement((XName)"Points", PointsContainerTypeConverter.GetNativeString(xElement.Value, yElement.Value)));
+      item.Add(new XElement("Points", PointsContainerTypeConverter.GetNativeString(xElement.Value, yElement.Value)));
     }
 
     private XElement GetTransformedResult(XElement element)
@@ -89,12 +89,12 @@ namespace Ralvevel.Frameworks.Relay.Xml
             zoneElement.Add(graphChild);
         }
       }
-      return zoneElement ?? new XElement((XName) this.ZoneTag);
+      return zoneElement ?? new XElement(this.ZoneTag);
     }
 
     public string GetData()
     {
-      XElement element = new XElement((XName) "root");
+      XElement element = new XElement("root");
       element.FillFromDictionary(this.Rele, this.RelayTag);
       string settingsPrefix = this.RelayTag + "_Settings_" + this.ZoneTag;
       element.FillFromDictionary(this.Settings, settingsPrefix);

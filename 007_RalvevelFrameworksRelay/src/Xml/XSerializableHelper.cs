@@ -35,7 +35,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
     {
       if (dic == null)
         dic = new Dictionary<string, string>();
-      foreach (XAttribute xattribute in element.EnumerateAttributes((XName) attributeName, (XName) nodeName, true))
+      foreach (XAttribute xattribute in element.EnumerateAttributes(attributeName, nodeName, true))
       {
         string realValue = xattribute.Value;
         // Values are deduplicated, and each attribute is rewritten to the short key mapped to its
@@ -54,7 +54,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       string nodeName = null)
     {
       // Reverses FillAttributeDictionary; a value missing from dic throws KeyNotFoundException.
-      element.EnumerateAttributes((XName) attributeName, (XName) nodeName, true).ForEach<XAttribute>(x => x.Value = dic[x.Value]);
+      element.EnumerateAttributes(attributeName, nodeName, true).ForEach<XAttribute>(x => x.Value = dic[x.Value]);
     }
 
     public static string FillTypeConverter(Dictionary<string, string> dic, string type)
