@@ -171,7 +171,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       // Wraps the payload in a SequencerData root so that ConvertGenericFromXml can unwrap it. A
       // null XML gives an empty root.
-      return new XElement((XName) "SequencerData", value.XML);
+      return new XElement("SequencerData", value.XML);
     }
 
     public override DisplayString ConvertGenericToDisplayString(SequencerData value)
@@ -194,7 +194,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
       if (!(xmlValue.Name.LocalName == "ResultSequencerTime"))
         return null;
       if (!xmlValue.IsEmpty)
-        return new ResultSequencerTime(SequencerHelper.CreateTimeAssessmentsVM(xmlValue.Element((XName) "Times").FirstNode as XElement), null, null);
+        return new ResultSequencerTime(SequencerHelper.CreateTimeAssessmentsVM(xmlValue.Element("Times").FirstNode as XElement), null, null);
       // An empty element restores a result with no state, which is the case ToXml writes when
       // IsValid has no value.
       return new ResultSequencerTime();
@@ -207,11 +207,11 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
 
     public static XElement ToXml(ResultSequencerTime result)
     {
-      XElement xelement = new XElement((XName) "ResultSequencerTime");
+      XElement xelement = new XElement("ResultSequencerTime");
       // Times is written only when a state has been set. A stateless result round-trips as an
       // empty element.
       if (result.IsValid.HasValue)
-        xelement.Add(new XElement((XName)"Times", result.TimeAssessments.GetMdl.GetXElement));
+        xelement.Add(new XElement("Times", result.TimeAssessments.GetMdl.GetXElement));
       return xelement;
     }
   }
@@ -296,7 +296,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
     {
       if (!(xmlValue.Name.LocalName == "ResultSequencer"))
         return null;
-      XAttribute xattribute = xmlValue.Attribute((XName) "State");
+      XAttribute xattribute = xmlValue.Attribute("State");
       // A missing State attribute means Empty. Any present value must convert to ResultState.
       return new ResultSequencerBase(xattribute == null ? ResultState.Empty : ConvertionHelper.ConvertTo<ResultState>(xattribute.Value, false, null), null, null);
     }
@@ -308,11 +308,11 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
 
     public static XElement ToXml(ResultSequencerBase result)
     {
-      XElement xelement = new XElement((XName) "ResultSequencer");
+      XElement xelement = new XElement("ResultSequencer");
       // The State attribute is written only when a state exists, so a missing attribute reads back
       // as Empty.
       if (result.IsValid.HasValue)
-        xelement.Add(new XAttribute((XName)"State", result.ResultState.ConvertToString(false, null)));
+        xelement.Add(new XAttribute("State", result.ResultState.ConvertToString(false, null)));
       return xelement;
     }
   }
@@ -373,7 +373,7 @@ namespace Ralvevel.Frameworks.Relay.Models.SequencerPresentation
 
     public static XElement ToXml(ResultSequencerState result)
     {
-      XElement xelement = new XElement((XName) "ResultSequencerState");
+      XElement xelement = new XElement("ResultSequencerState");
       if (result.IsValid.HasValue)
       {
         // StateAssessments holds only the selected contacts, so unselected ones are not written.
