@@ -26,8 +26,7 @@ namespace Ralvevel.Frameworks.Relay.Text
             sb.Replace("}", "\\}");
 
             var escaped = new StringBuilder();
-            string str = sb.ToString();
-            foreach (var h in str)
+            foreach (var h in sb.ToString())
             {
                 if (h > sbyte.MaxValue)
                     escaped.Append("\\u" + Convert.ToUInt32(h) + "?");

@@ -47,8 +47,7 @@ namespace Ralvevel.Frameworks.Relay.Xml
       {
         // Unparsable text gives null through TryGet, which GetTransformedResult turns into an
         // empty zone element.
-        Func<XElement> action = () => XElement.Parse(data[i] as string);
-        xmlTestResults.Add(this.GetTransformedResult(EvaluationHelper.TryGet<XElement>(action)).GetDictionary(null));
+        xmlTestResults.Add(this.GetTransformedResult(EvaluationHelper.TryGet<XElement>(() => XElement.Parse(data[i] as string))).GetDictionary(null));
       }
       return xmlTestResults;
     }

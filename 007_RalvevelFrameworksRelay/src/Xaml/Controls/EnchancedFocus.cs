@@ -263,8 +263,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls
             DependencyObject obj = hitTarget;
             while (obj != null && obj != owner)
             {
-                var prop = (bool)obj.GetValue(IsClickEnabledProperty);
-                if (!prop) return false;
+                if (!(bool)obj.GetValue(IsClickEnabledProperty)) return false;
 
                 obj = VisualTreeHelper.GetParent(obj);
             }
