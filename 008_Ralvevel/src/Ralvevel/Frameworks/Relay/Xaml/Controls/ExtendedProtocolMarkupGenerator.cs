@@ -278,7 +278,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls {
 		/// OK.
 		/// </summary>
 		private static string ConvertIsResOkToString(int isResOk) {
-			return isResOk >= 0 ? isResOk == 0 ? ResultLocalization.NotOK().GetValue() : ResultLocalization.OK().GetValue() : ResultLocalization.Empty().GetValue();
+			return isResOk >= 0 ? isResOk == (int)global::Sequencer.emAssessmentResultType.Failed ? ResultLocalization.NotOK().GetValue() : ResultLocalization.OK().GetValue() : ResultLocalization.Empty().GetValue();
 		}
     }
 }

@@ -18,7 +18,7 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Converters
                 switch ((int)value)
                 {
                     // Zero means the time check failed, so it shows as not OK.
-                    case 0:
+                    case (int)global::Sequencer.emAssessmentResultType.Failed:
                         return ResultLocalization.NotOK().GetValue(null, false);
                     // Any positive value shows as OK, for example 1 or 5. Negative values fall
                     // through to the empty text.
