@@ -66,8 +66,7 @@ namespace DiagramsOscilograms
         public static SizeF String2Pixels(string stroka, Font Shrift, Graphics g)
         {
             // The size depends on the font and the Graphics surface passed in.
-            SizeF SizeF_String = g.MeasureString(stroka, Shrift);
-            return SizeF_String;
+            return g.MeasureString(stroka, Shrift);
         }
         
         

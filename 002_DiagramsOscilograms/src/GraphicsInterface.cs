@@ -47,8 +47,7 @@ namespace DiagramsOscilograms
         // функция возвращающая размеры контейнера для рисования в пискелях
         public static SizeF String2Pixels(string stroka, Font Shrift, System.Drawing.Graphics g)
         {
-            SizeF rt = g.MeasureString(stroka, Shrift);
-            return rt;
+            return g.MeasureString(stroka, Shrift);
         }
 
         public static void FindTopToDraw(List<InterfacePotok> ListVizualPotoks, DbPanel panel)
@@ -835,8 +834,7 @@ namespace DiagramsOscilograms
                     // The scroll extent for the next draw is the bottom of this group plus the
                     // offset plus 5 px.
                     GI.DownDrawContactsY = temp + DeltaY + 5;
-                    double result = AreaRect.Height;//возращается высота пройденой области
-                    return result;
+                    return AreaRect.Height;//возращается высота пройденой области
                 }
                 catch { return 0; }
             }

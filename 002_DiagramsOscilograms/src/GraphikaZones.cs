@@ -2250,8 +2250,7 @@ namespace DiagramsOscilograms
             }
             private static int FindIndexNearValue(Structures.Series serie, PointF val, double delta, Structures.SetkaStructure.SetkaRegion region, int CalcType)
             {
-                int result = AlgorithmMethodes.GoldCutMethodAfter(serie.OptPanelPoints.ToArray(), Operations.ConvertCoordToPixel(new PointF(val.X, 0), region).X, CalcType);
-                return result;
+                return AlgorithmMethodes.GoldCutMethodAfter(serie.OptPanelPoints.ToArray(), Operations.ConvertCoordToPixel(new PointF(val.X, 0), region).X, CalcType);
             }
             /// <summary>
             /// Chooses which stored points get drawn, and writes them to LevelPoints. Signals
@@ -3051,8 +3050,7 @@ namespace DiagramsOscilograms
                         // Zero row of the n-th contact: region top + n*20 - scroll offset (half
                         // height 10). The first contact therefore sits 20 px below the top, and
                         // its "on" row is 10 px higher, at 10 px.
-                        var varZeroForContacts = -GZ.ContRegionTopOffsetToUp + PixelRegion.Top + GZ.CountedContacts * GZ.MaxHeightHalfVizualContact * 2;
-                        ser.ZeroPixelOfContact = varZeroForContacts;
+                        ser.ZeroPixelOfContact = -GZ.ContRegionTopOffsetToUp + PixelRegion.Top + GZ.CountedContacts * GZ.MaxHeightHalfVizualContact * 2;
                         ser.OdinPixelOfContact = ser.ZeroPixelOfContact - GZ.MaxHeightHalfVizualContact;
                     }
 

@@ -111,8 +111,7 @@ namespace DiagramsOscilograms
         {
             // If an unfinished horizontal marker exists, it is removed instead of adding a new
             // one, so the menu item toggles.
-            bool tf = Markers.SearchUncompletedMarkersAndDelThem(Markers.Marker.type.horiz);
-            if (!tf)
+            if (!Markers.SearchUncompletedMarkersAndDelThem(Markers.Marker.type.horiz))
             {
                 Markers.Marker tmp = new Markers.Marker();
                 tmp.tip = Markers.Marker.type.horiz;
@@ -129,8 +128,7 @@ namespace DiagramsOscilograms
 
         private void маркерYToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            bool tf = Markers.SearchUncompletedMarkersAndDelThem(Markers.Marker.type.vert);
-            if (!tf)
+            if (!Markers.SearchUncompletedMarkersAndDelThem(Markers.Marker.type.vert))
             {
                 Markers.Marker tmp = new Markers.Marker();
                 tmp.tip = Markers.Marker.type.vert;

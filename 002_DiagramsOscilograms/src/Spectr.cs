@@ -370,8 +370,7 @@ namespace DiagramsOscilograms
 
         public static Spectr.FreqElement GetGercelByFreq(double frequs, List<PointF> PointsList)
         {
-            var FreqElem = new Spectr.FreqElement();
-            return FreqElem;
+            return new Spectr.FreqElement();
         }
 
         public static void SwapComplex(ref List<Spectr.FreqElement> List, int first, int second)
@@ -513,8 +512,7 @@ namespace DiagramsOscilograms
                     if (max < harmonics.Last().A) max = harmonics.Last().A;
                 }
                 // Keeps only harmonics above 1% of the largest amplitude.
-                var nev = harmonics.Where(el => el.A > 0.01 * max).ToList();
-                harmonics = nev;
+                harmonics = harmonics.Where(el => el.A > 0.01 * max).ToList();
             }
 
             public class Harmonica
