@@ -90,9 +90,8 @@ namespace GooseConfig
             );
 
            XElement XEl_Goose = XDok.Element("Root").Element("GOOSEIn");
-           XElement XEl5 = XEl_Goose;
 
-        XEl5.Add(new object[]
+        XEl_Goose.Add(new object[]
         {
             new XElement("IED",new XElement("Address")),
             new XElement("GSEControl", new XAttribute("Enable", ( (GooseConfigForm.GooseNode)( GooseTree.Nodes[0])).ValsList[4].Value),
