@@ -806,8 +806,7 @@ namespace ASN
         {
             get
             {
-                DateTime now = new DateTime(new DateTime(1970, 1, 1).Ticks + Ticks_100nanoseconds);
-                return now;
+                return new DateTime(new DateTime(1970, 1, 1).Ticks + Ticks_100nanoseconds);
             }
         }
 
