@@ -87,7 +87,7 @@ namespace ComtradeLib
 
         private Boolean LoadSubstationData()
         {
-            Int32 num;
+            Int32 revision;
 
             _strIndex++;
             // The cleaned string is thrown away; the split below works on the raw line, NULs
@@ -102,7 +102,7 @@ namespace ComtradeLib
             // whether the time multiplier is read.
             Revision = 1991;
             if (substInfo.Length > 2)
-                Revision = Int32.TryParse(substInfo[2], out num) ? num : 1991;
+                Revision = Int32.TryParse(substInfo[2], out revision) ? revision : 1991;
             return true;
         }
 
