@@ -358,9 +358,9 @@ namespace DiagramsOscilograms
 					// makes the next signal reuse the same slot.
 					seriesIndex++;
 				}
-				catch (Exception e2)
+				catch (Exception e)
 				{
-					gd.ErrorsLog.Add(e2.ToString());
+					gd.ErrorsLog.Add(e.ToString());
 				}
 			}
 			// ToList copies the list but not the series, so both lists share the same objects.

@@ -290,26 +290,26 @@ namespace DiagramsOscilograms
                 {
                     List<GraphikaZones.Structures.Series> MyPotokList = new List<GraphikaZones.Structures.Series>();
                     int iterindex = -1;
-                    foreach (var item1 in transpotok.SignalsList)//add one sgnal to drawing structure
+                    foreach (var transSignal in transpotok.SignalsList)//add one sgnal to drawing structure
                     {
                         iterindex++;
                         MyPotokList.Add(new GraphikaZones.Structures.Series());
                         MyPotokList.Last().PotokName = transpotok.PotokName;
-                        MyPotokList.Last().Phase = item1.phase.ToString();
-                        if (item1.mas != null)
+                        MyPotokList.Last().Phase = transSignal.phase.ToString();
+                        if (transSignal.mas != null)
                         {
-                            MyPotokList.Last().AlRealPoints = item1.mas.ToList();
+                            MyPotokList.Last().AlRealPoints = transSignal.mas.ToList();
                         }
-                        if (item1.Name == null) item1.Name = "signal";
-                        MyPotokList.Last().name = item1.Name;
-                        MyPotokList.Last().IUtype = item1.iutype.ToString();
-                        MyPotokList.Last().cvet = item1.color;
-                        MyPotokList.Last().SIgnalsIdInPotok = item1.Index;
+                        if (transSignal.Name == null) transSignal.Name = "signal";
+                        MyPotokList.Last().name = transSignal.Name;
+                        MyPotokList.Last().IUtype = transSignal.iutype.ToString();
+                        MyPotokList.Last().cvet = transSignal.color;
+                        MyPotokList.Last().SIgnalsIdInPotok = transSignal.Index;
                         // PotokId is the position of the stream in ltps, not an index into
                         // PotoksList. RefreshSignal relies on this when it looks up ltps[PotokId].
                         MyPotokList.Last().PotokId = iterator;
-                        MyPotokList.Last().DrawByFormula = item1.DrawByFormula;
-                        MyPotokList.Last().ChanList = item1.ChanList.ToList();
+                        MyPotokList.Last().DrawByFormula = transSignal.DrawByFormula;
+                        MyPotokList.Last().ChanList = transSignal.ChanList.ToList();
                         MyPotokList.Last().CanSpectrRecalc = true;
                         if (transpotok.Ptype == Potok.StructurePotok.PotokType.signal)
                             MyPotokList.Last().dattype = GraphikaZones.Structures.Series.DataType.Signal;
@@ -318,8 +318,8 @@ namespace DiagramsOscilograms
                         // contact that never closes stays hidden while OptToShow is false.
                         if (transpotok.Ptype == Potok.StructurePotok.PotokType.contact)
                         {
-                            MyPotokList.Last().ListAdvTimesOne = item1.OffsetDiapazoneOfContact.ToList();
-                            MyPotokList.Last().ListAdvTimesTwo = item1.StatusDiapazoneOfContact.ToList();
+                            MyPotokList.Last().ListAdvTimesOne = transSignal.OffsetDiapazoneOfContact.ToList();
+                            MyPotokList.Last().ListAdvTimesTwo = transSignal.StatusDiapazoneOfContact.ToList();
                             MyPotokList.Last().OptToShow = false;
                             for (int ij = 0; ij < MyPotokList.Last().AlRealPoints.Count; ij++)
                             {
@@ -640,11 +640,11 @@ namespace DiagramsOscilograms
 
         public void ClickPlusZoom(object sender, EventArgs e)
         {
-            var actual1 = (Button)sender;
+            var zoomButton = (Button)sender;
             // The region is found from the button's position, offset 5 pixels down so the point
             // falls inside the region the button sits on.
             GZ.CurrentRectangleIndex = GraphikaZones.Plot.FIndIndexOfCurrentRectangle(RegionsList,
-                new PointF(actual1.Location.X, actual1.Location.Y + 5));
+                new PointF(zoomButton.Location.X, zoomButton.Location.Y + 5));
             GraphikaZones.Operations.Zoom(RegionsList, GZ.CurrentRectangleIndex, GraphikaZones.Operations.ZoomType.ZoomYin);
             // Sets the vertical scroll range to ten times the ratio of the full data height to the
             // visible height. For example, 100 full and 25 visible gives Maximum 40. The check
@@ -658,8 +658,8 @@ namespace DiagramsOscilograms
 
         public void ClickMinusZoom(object sender, EventArgs e)
         {
-            var actual1 = (Button)sender;
-            GZ.CurrentRectangleIndex = GraphikaZones.Plot.FIndIndexOfCurrentRectangle(RegionsList, new PointF(actual1.Location.X, actual1.Location.Y + 5));
+            var zoomButton = (Button)sender;
+            GZ.CurrentRectangleIndex = GraphikaZones.Plot.FIndIndexOfCurrentRectangle(RegionsList, new PointF(zoomButton.Location.X, zoomButton.Location.Y + 5));
             GraphikaZones.Operations.Zoom(RegionsList, GZ.CurrentRectangleIndex, GraphikaZones.Operations.ZoomType.ZoomYout);
             if (RegionsList[GZ.CurrentRectangleIndex].MaxMinCoordsInRegion.Height != 0)
                 GZ.VertScrollsList[GZ.CurrentRectangleIndex].Maximum = (int)(10 * (RegionsList[GZ.CurrentRectangleIndex].ArchiveRectangle.Height /
@@ -669,8 +669,8 @@ namespace DiagramsOscilograms
 
         public void ClickRavnoZoom(object sender, EventArgs e)
         {
-            var actual1 = (Button)sender;
-            GZ.CurrentRectangleIndex = GraphikaZones.Plot.FIndIndexOfCurrentRectangle(RegionsList, new PointF(actual1.Location.X, actual1.Location.Y + 5));
+            var zoomButton = (Button)sender;
+            GZ.CurrentRectangleIndex = GraphikaZones.Plot.FIndIndexOfCurrentRectangle(RegionsList, new PointF(zoomButton.Location.X, zoomButton.Location.Y + 5));
             VScrollBar actual = GZ.VertScrollsList[GZ.CurrentRectangleIndex];
             // Resets the view to the full archived height, so the ratio becomes 1 and Maximum
             // becomes 10. The thumb is then centred at 5.
