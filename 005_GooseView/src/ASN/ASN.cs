@@ -393,7 +393,7 @@ namespace ASN
                                     j += tempIdf1.Size;
                                     OctetsLength tempLen1 = new OctetsLength(buffer, index + i + j);
                                     j += tempLen1.Size;
-                                    if (tempIdf1.Tag == 0x10 && tempIdf1.Class == 0 && tempIdf1.Complex)
+                                    if (tempIdf1.Tag == 0x10 && tempIdf1.Class == TagClass.Universal && tempIdf1.Complex)
                                     {
                                         ASDU.Add(new AsduSequence(buffer, index + i + j, tempLen1.Length));
                                     }
