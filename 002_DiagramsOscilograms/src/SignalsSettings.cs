@@ -61,7 +61,7 @@ namespace DiagramsOscilograms
             for (int i = 0; i < StructOb.SignalsSeriesList.Count; i++)
             {
 
-                if (StructOb.SignalsSeriesList.Count > i && StructOb.SignalsSeriesList[i].dattype == 0)//если сигнал - аналоговый
+                if (StructOb.SignalsSeriesList.Count > i && StructOb.SignalsSeriesList[i].dattype == GraphikaZones.Structures.Series.DataType.Signal)//если сигнал - аналоговый
                 {
                     DataGridViewRow dr = new DataGridViewRow();
 
