@@ -322,18 +322,18 @@ namespace DiagramsOscilograms
 								GZ.StructOb.SignalsSeriesList[seriesIndex].Times.Add(PotoksList[pi].Signals[i].RealPoints[j].X + gd.ContactsTimeStart);
 								// This writes the shifted X back into the potok's own points, so
 								// each call adds timeShift to them once more.
-								PotoksList[pi].Signals[i].RealPoints[j] = new PointF((float)((double)PotoksList[pi].Signals[i].RealPoints[j].X + timeShift), PotoksList[pi].Signals[i].RealPoints[j].Y);
+								PotoksList[pi].Signals[i].RealPoints[j] = new PointF((float)(PotoksList[pi].Signals[i].RealPoints[j].X + timeShift), PotoksList[pi].Signals[i].RealPoints[j].Y);
 								// Assigning through the indexer needs AlRealPoints to already hold
 								// at least RealPoints.Count entries; otherwise the exception is
 								// logged and the rest of this signal is skipped.
-								GZ.StructOb.SignalsSeriesList[seriesIndex].AlRealPoints[j] = new PointF((float)PotoksList[pi].Signals[i].RealPoints[j].X, PotoksList[pi].Signals[i].RealPoints[j].Y);
+								GZ.StructOb.SignalsSeriesList[seriesIndex].AlRealPoints[j] = new PointF(PotoksList[pi].Signals[i].RealPoints[j].X, PotoksList[pi].Signals[i].RealPoints[j].Y);
 							}
 						}
 						else
 						{
 							for (int j = 0; j < PotoksList[pi].Signals[i].RealPoints.Count; j++)
 							{
-								GZ.StructOb.SignalsSeriesList[seriesIndex].AlRealPoints[j] = new PointF((float)PotoksList[pi].Signals[i].RealPoints[j].X, PotoksList[pi].Signals[i].RealPoints[j].Y);
+								GZ.StructOb.SignalsSeriesList[seriesIndex].AlRealPoints[j] = new PointF(PotoksList[pi].Signals[i].RealPoints[j].X, PotoksList[pi].Signals[i].RealPoints[j].Y);
 							}
 						}
 					}
