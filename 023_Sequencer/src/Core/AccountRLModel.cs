@@ -756,9 +756,8 @@ namespace Sequencer.Core
 			{
 				num = Constants.cst2PI * t * ((System.Math.Exp(-ResutlDiv(t, _settings.FtSets.AMov.Tau)) - 1.0d) / _settings.FtSets.AMov.T);
 			}
-			System.Numerics.Complex complex = E2;
 			// The sign is flipped when the normalized E2-to-E1 angle is π or more.
-			return (Account.NormAngle(complex.Phase - E1.Phase) >= 3.1415926535897931d) ? (-num) : num;
+			return (Account.NormAngle(E2.Phase - E1.Phase) >= 3.1415926535897931d) ? (-num) : num;
 		}
 
 		/// <summary>
@@ -775,8 +774,7 @@ namespace Sequencer.Core
 				return E2;
 			}
 			System.Numerics.Complex complex;
-			System.Numerics.Complex complex2 = E2;
-			complex = System.Numerics.Complex.FromPolarCoordinates(complex2.Magnitude, E2.Phase + E2DeltaAngle(t));
+			complex = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
 			i = (E1 - complex) / Zslq;
 			u = E1 - i * ZS;
 			return complex;
@@ -805,8 +803,7 @@ namespace Sequencer.Core
 			}
 			if (_settings.FtSets.FaultType == 8 || _settings.FtSets.FaultType == 9)
 			{
-				System.Numerics.Complex complex = E2;
-				System.Numerics.Complex complex2 = System.Numerics.Complex.FromPolarCoordinates(complex.Magnitude, E2.Phase + E2DeltaAngle(t));
+				System.Numerics.Complex complex2 = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
 				array2[0] = (Zslq.Magnitude > 0.000001d) ? ((E1 - complex2) / Zslq) : new System.Numerics.Complex(0.0d, 0.0d);
 				array2[1] = array2[0] * Constants.a2;
 				array2[2] = array2[0] * Constants.a;
@@ -873,8 +870,7 @@ namespace Sequencer.Core
 				}
 				if (_settings.FtSets.FaultType == 8 || _settings.FtSets.FaultType == 9)
 				{
-					System.Numerics.Complex complex2 = E2;
-					complex = System.Numerics.Complex.FromPolarCoordinates(complex2.Magnitude, E2.Phase + E2DeltaAngle(t));
+					complex = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
 					array2[0] = (E1 - complex) / Zslq;
 					array2[1] = array2[0] * Constants.a2;
 					array2[2] = array2[0] * Constants.a;
