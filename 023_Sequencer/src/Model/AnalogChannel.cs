@@ -430,8 +430,7 @@ namespace Sequencer.Model
         /// </summary>
         private double DefaultChanelAngle(int index)
         {
-            int val = index;
-            switch (val)
+            switch (index)
             {
                 // Phase 1 gets 240 and phase 2 gets 120 (degrees before Account.GtoR), so three
                 // phases sit 120 apart. Any other phase gets 0.

@@ -87,8 +87,7 @@ namespace Sequencer.Model
             {
                 try
                 {
-                    double time = EnabledBanksTime;
-                    return time;
+                    return EnabledBanksTime;
                 }
                 catch (Exception ex) { Logging.LogWriteException(ex); return 0.0; }
             }
@@ -430,8 +429,7 @@ namespace Sequencer.Model
                             {
                                 // A target that is disabled or missing has no key and counts as a
                                 // conflict.
-                                bool index = bankIndexes.ContainsKey(bsc.NextBankIndex);
-                                if (index)
+                                if (bankIndexes.ContainsKey(bsc.NextBankIndex))
                                 {
                                     bsc.NextBankIndexForRetom = bankIndexes[bsc.NextBankIndex];
                                     continue;

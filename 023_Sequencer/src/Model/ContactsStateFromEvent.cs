@@ -93,8 +93,7 @@ namespace Sequencer.Model
                             }
                             // Length truncates the array to count contacts, or pads it with false.
                             // An empty status string gives count false bits.
-                            var input = new BitArray(bytes.ToArray()){Length = count};
-                            return input;
+                            return new BitArray(bytes.ToArray()){Length = count};
                         }
                         catch (Exception e)
                         {

@@ -225,8 +225,7 @@ namespace Sequencer.Model
         {
             try
             {
-                List<List<PointF>> Points = new List<List<PointF>>();
-                return Points;
+                return new List<List<PointF>>();
             }
             catch (Exception ex)
             {
@@ -239,8 +238,7 @@ namespace Sequencer.Model
         {
             try
             {
-                List<List<PointF>> Points = new List<List<PointF>>();
-                return Points;
+                return new List<List<PointF>>();
             }
             catch (Exception ex)
             {
