@@ -98,8 +98,8 @@ namespace Sequencer.Core
 		/// </summary>
 		private void ConvertFazaFault()
 		{
-			double num;
-			System.Numerics.Complex complex;
+			double swapValue;
+			System.Numerics.Complex swapPhasor;
 			if (
 				_settings.FtSets.FaultPhase == 2 && 
 				(
@@ -117,30 +117,30 @@ namespace Sequencer.Core
 			   )
 			{
 				// Rotation to the left: index 0 takes 1, 1 takes 2, 2 takes 0.
-				complex = UFD[0];
+				swapPhasor = UFD[0];
 				UFD[0] = UFD[1];
 				UFD[1] = UFD[2];
-				UFD[2] = complex;
-				complex = IFD[0];
+				UFD[2] = swapPhasor;
+				swapPhasor = IFD[0];
 				IFD[0] = IFD[1];
 				IFD[1] = IFD[2];
-				IFD[2] = complex;
-				complex = UFP[0];
+				IFD[2] = swapPhasor;
+				swapPhasor = UFP[0];
 				UFP[0] = UFP[1];
 				UFP[1] = UFP[2];
-				UFP[2] = complex;
-				complex = IFP[0];
+				UFP[2] = swapPhasor;
+				swapPhasor = IFP[0];
 				IFP[0] = IFP[1];
 				IFP[1] = IFP[2];
-				IFP[2] = complex;
-				num = AU[0];
+				IFP[2] = swapPhasor;
+				swapValue = AU[0];
 				AU[0] = AU[1];
 				AU[1] = AU[2];
-				AU[2] = num;
-				num = AI[0];
+				AU[2] = swapValue;
+				swapValue = AI[0];
 				AI[0] = AI[1];
 				AI[1] = AI[2];
-				AI[2] = num;
+				AI[2] = swapValue;
 			}
 			if (
 				_settings.FtSets.FaultPhase == 1 &&
@@ -161,30 +161,30 @@ namespace Sequencer.Core
 			   )
 			{
 				// Rotation to the right: index 0 takes 2, 2 takes 1, 1 takes 0.
-				complex = UFD[0];
+				swapPhasor = UFD[0];
 				UFD[0] = UFD[2];
 				UFD[2] = UFD[1];
-				UFD[1] = complex;
-				complex = IFD[0];
+				UFD[1] = swapPhasor;
+				swapPhasor = IFD[0];
 				IFD[0] = IFD[2];
 				IFD[2] = IFD[1];
-				IFD[1] = complex;
-				complex = UFP[0];
+				IFD[1] = swapPhasor;
+				swapPhasor = UFP[0];
 				UFP[0] = UFP[2];
 				UFP[2] = UFP[1];
-				UFP[1] = complex;
-				complex = IFP[0];
+				UFP[1] = swapPhasor;
+				swapPhasor = IFP[0];
 				IFP[0] = IFP[2];
 				IFP[2] = IFP[1];
-				IFP[1] = complex;
-				num = AU[0];
+				IFP[1] = swapPhasor;
+				swapValue = AU[0];
 				AU[0] = AU[2];
 				AU[2] = AU[1];
-				AU[1] = num;
-				num = AI[0];
+				AU[1] = swapValue;
+				swapValue = AI[0];
 				AI[0] = AI[2];
 				AI[2] = AI[1];
-				AI[1] = num;
+				AI[1] = swapValue;
 			}
 		}
 
@@ -219,11 +219,11 @@ namespace Sequencer.Core
 
 		public void AccountValues()
 		{
-			double num = 1E-3;
+			double voltageOffsetFactor = 1E-3;
 			IP = new System.Numerics.Complex [3] ;
 			UP = new System.Numerics.Complex [3] ;
 			Alpha = new System.Numerics.Complex [3] ;
-			System.Numerics.Complex complex;
+			System.Numerics.Complex zSumMParallel;
 			double l12 = _settings.FtSets.L1;
 			// Keeps the fault distance off zero. Any value in (-0.004, 0.004), small negatives
 			// included, becomes +0.004 and so takes the non-negative branches below.
@@ -239,23 +239,23 @@ namespace Sequencer.Core
 			System.Numerics.Complex ipset = System.Numerics.Complex.FromPolarCoordinates(_settings.NetSets.Up / _settings.NetSets.Ip, _settings.NetSets.Fip);
 
 			// L1 is a percentage of the line. For example, 30 gives zz = 0.3·zl, and the remainder
-			// 0.7·zl goes into complex4. A negative L1 gives zz = 0.
+			// 0.7·zl goes into zlRest. A negative L1 gives zz = 0.
 			System.Numerics.Complex zz = (l12 / 100.0 < 0.0d) ? 
 				new System.Numerics.Complex(0.0d, 0.0d) : 
 				zl * (System.Numerics.Complex)(double)l12 / (System.Numerics.Complex)100;
 
-			System.Numerics.Complex complex3 = new System.Numerics.Complex(0.0d, 0.0d);
-			System.Numerics.Complex complex4 = zl - zz;
-			System.Numerics.Complex complex5 = (_settings.Model == 0) ? _settings.FtSets.Zp : new System.Numerics.Complex(0.0d, 0.0d);
-			System.Numerics.Complex complex6 = (_settings.Model == 1) ? (_settings.ZSets.Zf.Z * (System.Numerics.Complex)(double)_settings.FtSets.L2 / (System.Numerics.Complex)100) : new System.Numerics.Complex(0.0d, 0.0d);
+			System.Numerics.Complex zzHalf = new System.Numerics.Complex(0.0d, 0.0d);
+			System.Numerics.Complex zlRest = zl - zz;
+			System.Numerics.Complex zp = (_settings.Model == 0) ? _settings.FtSets.Zp : new System.Numerics.Complex(0.0d, 0.0d);
+			System.Numerics.Complex zpf = (_settings.Model == 1) ? (_settings.ZSets.Zf.Z * (System.Numerics.Complex)(double)_settings.FtSets.L2 / (System.Numerics.Complex)100) : new System.Numerics.Complex(0.0d, 0.0d);
 			UPred = System.Numerics.Complex.FromPolarCoordinates(_settings.NetSets.Up, _settings.FtSets.Wclos);
 			IPred = System.Numerics.Complex.FromPolarCoordinates(_settings.NetSets.Ip, _settings.FtSets.Wclos - _settings.NetSets.Fip);
 			if (_settings.Model > 1)
 			{
 				zl = _settings.ZSets.Zl.Z; 
-				complex3 = zz / (System.Numerics.Complex)2;
-				complex4 = (zl - zz) / (System.Numerics.Complex)2;
-				complex6 = ComplexDiv( zz * complex4, zl);
+				zzHalf = zz / (System.Numerics.Complex)2;
+				zlRest = (zl - zz) / (System.Numerics.Complex)2;
+				zpf = ComplexDiv( zz * zlRest, zl);
 			}
 			// ZZnam is filled only here, and it is read at the IKD loop only under this same
 			// negative-distance condition for models 2 and 3.
@@ -276,10 +276,10 @@ namespace Sequencer.Core
 			{
 				E1 *= System.Numerics.Complex.FromPolarCoordinates(1.0d, _settings.FtSets.Wclos);
 			}
-			System.Numerics.Complex complex10 = (_settings.Model < 2) ?
+			System.Numerics.Complex uLineEnd = (_settings.Model < 2) ?
 				((System.Numerics.Complex)(double)_settings.NetSets.Up - ipset2 * zl) :
 				((System.Numerics.Complex)(double)_settings.NetSets.Up - ipset2 * zl / (System.Numerics.Complex)2);
-			E2 = complex10 - ipset2 * zq;
+			E2 = uLineEnd - ipset2 * zq;
 			if (_settings.FtSets.FaultType != 8 && _settings.FtSets.FaultType != 9)
 			{
 				E2 *= System.Numerics.Complex.FromPolarCoordinates(1.0d, _settings.FtSets.Wclos);
@@ -295,12 +295,12 @@ namespace Sequencer.Core
 					ZPS[1] = ZS;
 					ZPS[2] = ZPS[1];
 					ZPS[0] = ComplexMul(ZS, _settings.ZSets.Zs.Factor);
-					ZPF[1] = complex6;
+					ZPF[1] = zpf;
 					ZPF[2] = ZPF[1];
-					ZPF[0] = ComplexMul(complex6, _settings.ZSets.Zf.Factor);
-					ZPQ[1] = zq + complex4;
+					ZPF[0] = ComplexMul(zpf, _settings.ZSets.Zf.Factor);
+					ZPQ[1] = zq + zlRest;
 					ZPQ[2] = ZPQ[1];
-					ZPQ[0] = ComplexMul(zq, _settings.ZSets.Zq.Factor) + ComplexMul(complex4, _settings.ZSets.Zl.Factor);
+					ZPQ[0] = ComplexMul(zq, _settings.ZSets.Zq.Factor) + ComplexMul(zlRest, _settings.ZSets.Zl.Factor);
 					ZPK[1] = zz;
 					ZPK[2] = ZPK[1];
 					ZPK[0] = ComplexMul(zz, _settings.ZSets.Zl.Factor);
@@ -310,15 +310,15 @@ namespace Sequencer.Core
 					ZPS[1] = ZS;
 					ZPS[2] = ZPS[1];
 					ZPS[0] = ComplexMul(ZS, _settings.ZSets.Zs.Factor);
-					ZPF[1] = complex6;
+					ZPF[1] = zpf;
 					ZPF[2] = ZPF[1];
-					ZPF[0] = ComplexMul(complex6, _settings.ZSets.Zf.Factor);
-					ZPK[1] = complex3;
-					ZPK[2] = complex3;
-					ZPK[0] = ComplexMul(complex3, _settings.ZSets.Zl.Factor);
-					ZPQ[1] = zq + complex4;
+					ZPF[0] = ComplexMul(zpf, _settings.ZSets.Zf.Factor);
+					ZPK[1] = zzHalf;
+					ZPK[2] = zzHalf;
+					ZPK[0] = ComplexMul(zzHalf, _settings.ZSets.Zl.Factor);
+					ZPQ[1] = zq + zlRest;
 					ZPQ[2] = ZPQ[1];
-					ZPQ[0] = ComplexMul(zq, _settings.ZSets.Zq.Factor) + ComplexMul(complex4, _settings.ZSets.Zl.Factor);
+					ZPQ[0] = ComplexMul(zq, _settings.ZSets.Zq.Factor) + ComplexMul(zlRest, _settings.ZSets.Zl.Factor);
 					break;
 			}
 			// Parallel combination (ZPS+ZPK)·ZPQ/(ZPS+ZPK+ZPQ). B2 must take the product before B1
@@ -414,7 +414,7 @@ namespace Sequencer.Core
 					TAU = (zz.Imaginary + ZS.Imaginary) / (zz.Real + ZS.Real + rdug.Real) / (Constants.cst2PI * _settings.NetSets.Freq);
 					break;
 				case 1:
-					TAU = (zz.Imaginary + ZS.Imaginary + complex6.Imaginary) / (zz.Real + ZS.Real + complex6.Real + rdug.Real) / (Constants.cst2PI * _settings.NetSets.Freq);
+					TAU = (zz.Imaginary + ZS.Imaginary + zpf.Imaginary) / (zz.Real + ZS.Real + zpf.Real + rdug.Real) / (Constants.cst2PI * _settings.NetSets.Freq);
 					break;
 			}
 			if (_settings.FtSets.FaultType == 4)
@@ -448,18 +448,18 @@ namespace Sequencer.Core
 			{
 				// Voltage offset per ampere of current offset: -Rs + Xs/(ω·TAU). AU is AI times
 				// this value.
-				num = -ZS.Real + ZS.Imaginary / (Constants.cst2PI * _settings.NetSets.Freq) / TAU;
+				voltageOffsetFactor = -ZS.Real + ZS.Imaginary / (Constants.cst2PI * _settings.NetSets.Freq) / TAU;
 			}
 			else
 			{
-				num = 1E-3d;
+				voltageOffsetFactor = 1E-3d;
 				TAU = 1E-3d;
 			}
 			if (_settings.FtSets.FaultType == 10)
 			{
-				num = 1E-3d;
+				voltageOffsetFactor = 1E-3d;
 			}
-			ZAlpha = zz + zq + complex4;
+			ZAlpha = zz + zq + zlRest;
 			// Prefault phasors: phase 0 carries UPred/IPred, and phases 1 and 2 are the same
 			// phasor turned by a² and a.
 			IFD[0] = IPred;
@@ -472,8 +472,8 @@ namespace Sequencer.Core
 			// skipped for it.
 			if (_settings.FtSets.FaultType == 11)
 			{
-				B1 = (complex5 - ZAlpha) * E1;
-				B2 = ZS + complex5;
+				B1 = (zp - ZAlpha) * E1;
+				B2 = ZS + zp;
 				E2P = ComplexDiv(B1, B2);
 				B1 =E1*ZAlpha;
 				B2 = E2P * ZS;
@@ -496,11 +496,11 @@ namespace Sequencer.Core
 					B1 = (ZPS[m] + ZPK[m]);
 					ZSumM[m] = B1 + ZPQ[m];
 				}
-				System.Numerics.Complex complex20 = ComplexDiv(E1 * ZSumM[1], ipset + ZPS[1]);
+				System.Numerics.Complex ip1Numerator = ComplexDiv(E1 * ZSumM[1], ipset + ZPS[1]);
 				B1 = ZSumM[1] * ZSumM[0];
 				B2 = ZSumM[1] + ZSumM[0];
-				complex = ComplexDiv(B1, B2);
-				IP[1] = ComplexDiv(complex20, ZSumM[1] + complex);
+				zSumMParallel = ComplexDiv(B1, B2);
+				IP[1] = ComplexDiv(ip1Numerator, ZSumM[1] + zSumMParallel);
 				B1 = ZSumM[1] + ZSumM[0];
 				B1 = -B1;
 				B1 = ComplexDiv(IP[1], B1);
@@ -538,15 +538,15 @@ namespace Sequencer.Core
 						}
 						break;
 					case 1:
-						for (int num2 = 0; num2 < 3; num2++) 
+						for (int seq = 0; seq < 3; seq++) 
 						{
-							B1 = ComplexDiv((u0Eqv * ZPQ[num2]), (ZPS[num2] + ZPK[num2] + ZPQ[num2]) * ZSum[num2]);
-							switch (num2)
+							B1 = ComplexDiv((u0Eqv * ZPQ[seq]), (ZPS[seq] + ZPK[seq] + ZPQ[seq]) * ZSum[seq]);
+							switch (seq)
 							{
 								case 0:
 								case 2:
-									B1 *= Alpha[num2];
-									IP[num2] = -B1;
+									B1 *= Alpha[seq];
+									IP[seq] = -B1;
 									break;
 								case 1:
 									B1 *= new System.Numerics.Complex(1.0d, 0.0d) - Alpha[1];
@@ -559,45 +559,45 @@ namespace Sequencer.Core
 					case 3:
 						if (l12 / 100.0d >= 0.0d) 
 						{
-							for (int num3 = 0; num3 < 3; num3++)
+							for (int seq = 0; seq < 3; seq++)
 							{
 								B1 = new System.Numerics.Complex(1.0d, 0.0d);
-								B2 = ComplexDiv(u0Eqv, ZSum[num3]);
-								switch (num3)
+								B2 = ComplexDiv(u0Eqv, ZSum[seq]);
+								switch (seq)
 								{
 									case 0:
 									case 2:
-										B2 = Alpha[num3] * B2;
-										IStrihKD[num3] = -B2;
+										B2 = Alpha[seq] * B2;
+										IStrihKD[seq] = -B2;
 										break;
 									case 1:
 										B1 -= Alpha[1];
-										IStrihKD[num3] = B1 * B2;
+										IStrihKD[seq] = B1 * B2;
 										break;
 								}
 							}
 						}
 						if (l12 / 100.0d >= 0.0d)
 						{
-							for (int num6 = 0; num6 < 3; num6++)
+							for (int seq = 0; seq < 3; seq++)
 							{
-								ISD[num6] = ComplexDiv(ZPQ[num6] * IStrihKD[num6], ZPS[num6] + ZPK[num6] + ZPQ[num6]);
+								ISD[seq] = ComplexDiv(ZPQ[seq] * IStrihKD[seq], ZPS[seq] + ZPK[seq] + ZPQ[seq]);
 							}
 						}
 						if (l12 / 100.0d >= 0.0d) 
 						{
-							for (int num7 = 0; num7 < 3; num7++)
+							for (int seq = 0; seq < 3; seq++)
 							{
-								B2 = ISD[num7] * ZPS[num7];
+								B2 = ISD[seq] * ZPS[seq];
 								B2 = -B2;
-								switch (num7)
+								switch (seq)
 								{
 									case 0:
 									case 2:
-										B1 = Alpha[num7] * u0Eqv;
+										B1 = Alpha[seq] * u0Eqv;
 										B2 -= B1;
-										B1 = new System.Numerics.Complex(2.0d, 0.0d) * ZPK[num7];
-										IKD[num7] = ComplexDiv(B2, B1);
+										B1 = new System.Numerics.Complex(2.0d, 0.0d) * ZPK[seq];
+										IKD[seq] = ComplexDiv(B2, B1);
 										break;
 									case 1:
 										B1 = u0Eqv * (Alpha[1] - new System.Numerics.Complex(1.0d, 0.0d));
@@ -610,14 +610,14 @@ namespace Sequencer.Core
 						} 
 						else 
 						{
-							for (int num8 = 0; num8 < 3; num8++)
+							for (int seq = 0; seq < 3; seq++)
 							{
-								B1 = ComplexDiv(u0Eqv, ZZnam[num8]);
-								switch (num8)
+								B1 = ComplexDiv(u0Eqv, ZZnam[seq]);
+								switch (seq)
 								{
 									case 0:
 									case 2:
-										IKD[num8] = B1 * Alpha[num8];
+										IKD[seq] = B1 * Alpha[seq];
 										break;
 									case 1:
 									{
@@ -630,27 +630,27 @@ namespace Sequencer.Core
 						}
 						if (l12 / 100.0d >= 0.0d) 
 						{
-							for (int num9 = 0; num9 < 3; num9++)
+							for (int seq = 0; seq < 3; seq++)
 							{
-								ILD[num9] = ISD[num9] - IKD[num9];
+								ILD[seq] = ISD[seq] - IKD[seq];
 							}
 						}
 						else
 						{
-							for (int num10 = 0; num10 < 3; num10++)
+							for (int seq = 0; seq < 3; seq++)
 							{
-								ILD[num10] = IKD[num10];
+								ILD[seq] = IKD[seq];
 							}
 						}
-						for (int num11 = 0; num11 < 3; num11++)
+						for (int seq = 0; seq < 3; seq++)
 						{
 							if (_settings.Model == 2)
 							{
-								IP[num11] = ILD[num11];
+								IP[seq] = ILD[seq];
 							}
 							else
 							{
-								IP[num11] = IKD[num11];
+								IP[seq] = IKD[seq];
 							}
 						}
 						// The prefault current is added only to the positive sequence, so the
@@ -661,9 +661,9 @@ namespace Sequencer.Core
 			}
 			if (l12 / 100.0d < 0.0d)
 			{
-				for (int num14 = 0; num14 < 3; num14++)
+				for (int seq = 0; seq < 3; seq++)
 				{
-					UP[num14] = u0Eqv * Alpha[num14];
+					UP[seq] = u0Eqv * Alpha[seq];
 				}
 			} 
 			else 
@@ -701,35 +701,35 @@ namespace Sequencer.Core
 				IFP[1] = IP[0] + Constants.a2 * IP[1] + Constants.a * IP[2];
 				IFP[2] = IP[0] + Constants.a * IP[1] + Constants.a2 * IP[2];
 			}
-			double num12 = 0.0d;
+			double offset = 0.0d;
 			// The offset amplitude per phase is minus root two times the imaginary part of the
 			// change from prefault current. The prefault IFD[0] is taken back out of the positive sequence
 			// before the phase is rebuilt.
-			for (int num15 = 0; num15 < 3; num15++)
+			for (int phase = 0; phase < 3; phase++)
 			{
-				switch (num15)
+				switch (phase)
 				{
 					case 0:
-						num12 = -(IP[1].Imaginary - IFD[0].Imaginary + IP[2].Imaginary + IP[0].Imaginary);
+						offset = -(IP[1].Imaginary - IFD[0].Imaginary + IP[2].Imaginary + IP[0].Imaginary);
 						break;
 					case 1:
 						B1 = (IP[1] - IFD[0]) * Constants.a2;
 						B2 = IP[2] * Constants.a;
-						num12 = -(B1.Imaginary + B2.Imaginary + IP[0].Imaginary);
+						offset = -(B1.Imaginary + B2.Imaginary + IP[0].Imaginary);
 						break;
 					case 2:
 						B1 = (IP[1] - IFD[0]) * Constants.a;
 						B2 = IP[2] * Constants.a2;
-						num12 = -(B1.Imaginary + B2.Imaginary + IP[0].Imaginary);
+						offset = -(B1.Imaginary + B2.Imaginary + IP[0].Imaginary);
 						break;
 				}
 				// AI is kept away from zero so that the AU/AI ratio tested in GetMgn stays finite.
-				if (System.Math.Abs(num12) < 0.000001d)
+				if (System.Math.Abs(offset) < 0.000001d)
 				{
-					num12 = 0.000001d;
+					offset = 0.000001d;
 				}
-				AI[num15] = Constants.cstSqrt2 * num12;
-				AU[num15] = AI[num15] * num;
+				AI[phase] = Constants.cstSqrt2 * offset;
+				AU[phase] = AI[phase] * voltageOffsetFactor;
 			}
 			ConvertFazaFault();
 		}
@@ -741,23 +741,23 @@ namespace Sequencer.Core
 		/// </summary>
 		private double E2DeltaAngle(double t)
 		{
-			double num = 0.0d;
-			double num1;
-			double num2;
-			double num3;
+			double deltaAngle = 0.0d;
+			double angleSpan;
+			double midAngle;
+			double swing;
 			if (_settings.FtSets.FaultType == 8) 
 			{
-				num1 = _settings.FtSets.SW.MaxE1E2Angle - AgleE1E2;
-				num2 = num1 * (1.0d - System.Math.Exp(-ResutlDiv(t, _settings.FtSets.SW.Tau1))) / 2.0d;
-				num3 = num1 * System.Math.Cos(Constants.cst2PI * t / _settings.FtSets.SW.T) * (1.0d - System.Math.Exp(-ResutlDiv(t, _settings.FtSets.SW.Tau1))) / 2.0d;
-				num = (num2 - num3 * System.Math.Exp(-ResutlDiv(t, _settings.FtSets.SW.Tau2)));
+				angleSpan = _settings.FtSets.SW.MaxE1E2Angle - AgleE1E2;
+				midAngle = angleSpan * (1.0d - System.Math.Exp(-ResutlDiv(t, _settings.FtSets.SW.Tau1))) / 2.0d;
+				swing = angleSpan * System.Math.Cos(Constants.cst2PI * t / _settings.FtSets.SW.T) * (1.0d - System.Math.Exp(-ResutlDiv(t, _settings.FtSets.SW.Tau1))) / 2.0d;
+				deltaAngle = (midAngle - swing * System.Math.Exp(-ResutlDiv(t, _settings.FtSets.SW.Tau2)));
 			}
 			if (_settings.FtSets.FaultType == 9)
 			{
-				num = Constants.cst2PI * t * ((System.Math.Exp(-ResutlDiv(t, _settings.FtSets.AMov.Tau)) - 1.0d) / _settings.FtSets.AMov.T);
+				deltaAngle = Constants.cst2PI * t * ((System.Math.Exp(-ResutlDiv(t, _settings.FtSets.AMov.Tau)) - 1.0d) / _settings.FtSets.AMov.T);
 			}
 			// The sign is flipped when the normalized E2-to-E1 angle is π or more.
-			return (Account.NormAngle(E2.Phase - E1.Phase) >= 3.1415926535897931d) ? (-num) : num;
+			return (Account.NormAngle(E2.Phase - E1.Phase) >= 3.1415926535897931d) ? (-deltaAngle) : deltaAngle;
 		}
 
 		/// <summary>
@@ -773,17 +773,17 @@ namespace Sequencer.Core
 				i = System.Numerics.Complex.FromPolarCoordinates(_settings.NetSets.Ip, -_settings.NetSets.Fip);
 				return E2;
 			}
-			System.Numerics.Complex complex;
-			complex = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
-			i = (E1 - complex) / Zslq;
+			System.Numerics.Complex e2Turned;
+			e2Turned = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
+			i = (E1 - e2Turned) / Zslq;
 			u = E1 - i * ZS;
-			return complex;
+			return e2Turned;
 		}
 
 		public void GetMgn(double t, out double[] Ut, out double[] It)
 		{
-			System.Numerics.Complex[] array = new System.Numerics.Complex [3] ;
-			System.Numerics.Complex[] array2 = new System.Numerics.Complex [3] ;
+			System.Numerics.Complex[] uPhasors = new System.Numerics.Complex [3] ;
+			System.Numerics.Complex[] iPhasors = new System.Numerics.Complex [3] ;
 			Ut = new double [3] ;
 			It = new double [3] ;
 			// Negative time is the prefault interval and carries no decaying offset.
@@ -803,23 +803,23 @@ namespace Sequencer.Core
 			}
 			if (_settings.FtSets.FaultType == 8 || _settings.FtSets.FaultType == 9)
 			{
-				System.Numerics.Complex complex2 = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
-				array2[0] = (Zslq.Magnitude > 0.000001d) ? ((E1 - complex2) / Zslq) : new System.Numerics.Complex(0.0d, 0.0d);
-				array2[1] = array2[0] * Constants.a2;
-				array2[2] = array2[0] * Constants.a;
-				array[0] = E1 - array2[0] * ZS;
-				array[1] = array[0] * Constants.a2;
-				array[2] = array[0] * Constants.a;
+				System.Numerics.Complex e2Turned = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
+				iPhasors[0] = (Zslq.Magnitude > 0.000001d) ? ((E1 - e2Turned) / Zslq) : new System.Numerics.Complex(0.0d, 0.0d);
+				iPhasors[1] = iPhasors[0] * Constants.a2;
+				iPhasors[2] = iPhasors[0] * Constants.a;
+				uPhasors[0] = E1 - iPhasors[0] * ZS;
+				uPhasors[1] = uPhasors[0] * Constants.a2;
+				uPhasors[2] = uPhasors[0] * Constants.a;
 				for (int j = 0; j < 3; j++)
 				{
 					Ut[j] =
 						Constants.cstSqrt2 *
-						array[j].Magnitude *
-						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + array[j].Phase + _settings.FtSets.Wclos);
+						uPhasors[j].Magnitude *
+						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + uPhasors[j].Phase + _settings.FtSets.Wclos);
 
 					It[j] = Constants.cstSqrt2 *
-						array2[j].Magnitude *
-						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + array2[j].Phase + _settings.FtSets.Wclos);
+						iPhasors[j].Magnitude *
+						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + iPhasors[j].Phase + _settings.FtSets.Wclos);
 				}
 				return;
 			}
@@ -840,7 +840,7 @@ namespace Sequencer.Core
 				{
 					It[k] += AI[k] * System.Math.Exp(-t / TAU);
 				}
-				// AU[k] is AI[k] times the factor num from AccountValues, and AI is never zero, so
+				// AU[k] is AI[k] times the factor voltageOffsetFactor from AccountValues, and AI is never zero, so
 				// this ratio is that factor. The voltage offset is left out only when the factor
 				// is exactly 1000000.
 				if (AU[k] / AI[k] != 1000000.0d && System.Math.Abs(-t / TAU) < 15.0d)
@@ -854,39 +854,39 @@ namespace Sequencer.Core
 		{
 			try
 			{
-				System.Numerics.Complex[] array = new System.Numerics.Complex[3];
-				System.Numerics.Complex[] array2 = new System.Numerics.Complex[3];
-				System.Numerics.Complex complex;
+				System.Numerics.Complex[] uPhasors = new System.Numerics.Complex[3];
+				System.Numerics.Complex[] iPhasors = new System.Numerics.Complex[3];
+				System.Numerics.Complex phasor;
 				double result = 0.0d;
 				if (t < 0.0d)
 				{
 					// chIndex 0 to 2 selects currents and 3 to 5 selects voltages. Any other index
 					// throws inside the try, and the method returns 0.
-					complex = (chIndex < 3) ? IFD[chIndex] : UFD[chIndex - 3];
+					phasor = (chIndex < 3) ? IFD[chIndex] : UFD[chIndex - 3];
 
 					return Constants.cstSqrt2 *
-						complex.Magnitude *
-						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + complex.Phase);
+						phasor.Magnitude *
+						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + phasor.Phase);
 				}
 				if (_settings.FtSets.FaultType == 8 || _settings.FtSets.FaultType == 9)
 				{
-					complex = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
-					array2[0] = (E1 - complex) / Zslq;
-					array2[1] = array2[0] * Constants.a2;
-					array2[2] = array2[0] * Constants.a;
-					array[0] = E1 - array2[0] * ZS;
-					array[1] = array[0] * Constants.a2;
-					array[2] = array[0] * Constants.a;
-					complex = (chIndex < 3) ? array2[chIndex] : array[chIndex - 3];
+					phasor = System.Numerics.Complex.FromPolarCoordinates(E2.Magnitude, E2.Phase + E2DeltaAngle(t));
+					iPhasors[0] = (E1 - phasor) / Zslq;
+					iPhasors[1] = iPhasors[0] * Constants.a2;
+					iPhasors[2] = iPhasors[0] * Constants.a;
+					uPhasors[0] = E1 - iPhasors[0] * ZS;
+					uPhasors[1] = uPhasors[0] * Constants.a2;
+					uPhasors[2] = uPhasors[0] * Constants.a;
+					phasor = (chIndex < 3) ? iPhasors[chIndex] : uPhasors[chIndex - 3];
 
 					return Constants.cstSqrt2 *
-						complex.Magnitude *
-						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + complex.Phase + _settings.FtSets.Wclos);
+						phasor.Magnitude *
+						System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + phasor.Phase + _settings.FtSets.Wclos);
 				}
-				complex = (chIndex < 3) ? IFP[chIndex] : UFP[chIndex - 3];
+				phasor = (chIndex < 3) ? IFP[chIndex] : UFP[chIndex - 3];
 				result = Constants.cstSqrt2 * 
-					complex.Magnitude *
-					System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + complex.Phase);
+					phasor.Magnitude *
+					System.Math.Sin(Constants.cst2PI * _settings.NetSets.Freq * t + phasor.Phase);
 				if (chIndex < 3)
 				{
 					if (System.Math.Abs(-t / TAU) < 15.0d)
@@ -906,9 +906,9 @@ namespace Sequencer.Core
 				}
 				return result;
 			}
-			catch (System.Exception obj)
+			catch (System.Exception e)
 			{
-				RetBase.Log.Logging.LogWriteException(obj);
+				RetBase.Log.Logging.LogWriteException(e);
 				return 0.0d;
 			}
 		}
@@ -932,26 +932,26 @@ namespace Sequencer.Core
 					}
 				}
 				System.Collections.Generic.List<System.Collections.Generic.List<System.Drawing.PointF>> list = new System.Collections.Generic.List<System.Collections.Generic.List<System.Drawing.PointF>>();
-				double[] array;
-				double[] array2;
+				double[] ut;
+				double[] it;
 				for (int i = 0; i < 6; i++)
 				{
 					list.Add(new System.Collections.Generic.List<System.Drawing.PointF>());
 				}
 				// The sample count covers the prefault and fault intervals. The fraction is
 				// dropped by the cast.
-				uint num2 = (uint)((_settings.TSets.TPred + _settings.TSets.TSC) * sampleRate);
-				double num3 = -_settings.TSets.TPred;
-				for (uint num4 = 0u; num4 < num2; num4++)
+				uint sampleCount = (uint)((_settings.TSets.TPred + _settings.TSets.TSC) * sampleRate);
+				double t = -_settings.TSets.TPred;
+				for (uint i = 0u; i < sampleCount; i++)
 				{
-					GetMgn(num3, out array, out array2);
-					list[0].Add(new System.Drawing.PointF((float)num3, (float)array[0]));
-					list[1].Add(new System.Drawing.PointF((float)num3, (float)array[1]));
-					list[2].Add(new System.Drawing.PointF((float)num3, (float)array[2]));
-					list[3].Add(new System.Drawing.PointF((float)num3, (float)array2[0]));
-					list[4].Add(new System.Drawing.PointF((float)num3, (float)array2[1]));
-					list[5].Add(new System.Drawing.PointF((float)num3, (float)array2[2]));
-					num3 = -_settings.TSets.TPred + num4 / sampleRate;
+					GetMgn(t, out ut, out it);
+					list[0].Add(new System.Drawing.PointF((float)t, (float)ut[0]));
+					list[1].Add(new System.Drawing.PointF((float)t, (float)ut[1]));
+					list[2].Add(new System.Drawing.PointF((float)t, (float)ut[2]));
+					list[3].Add(new System.Drawing.PointF((float)t, (float)it[0]));
+					list[4].Add(new System.Drawing.PointF((float)t, (float)it[1]));
+					list[5].Add(new System.Drawing.PointF((float)t, (float)it[2]));
+					t = -_settings.TSets.TPred + i / sampleRate;
 				}
 				return list;
 			}
@@ -980,12 +980,12 @@ namespace Sequencer.Core
 				}
 
 				var ret = new System.Collections.Generic.List<System.Drawing.PointF>();
-				uint num = (uint)((_settings.TSets.TPred + _settings.TSets.TSC) * sampleRate);
-				double num2 = -_settings.TSets.TPred;
-				for (uint i = 0u; i < num; i++)
+				uint sampleCount = (uint)((_settings.TSets.TPred + _settings.TSets.TSC) * sampleRate);
+				double t = -_settings.TSets.TPred;
+				for (uint i = 0u; i < sampleCount; i++)
 				{
-					ret.Add(new System.Drawing.PointF((float)num2, (float)(GetMgn(num2, chIndex) * multY)));
-					num2 = -_settings.TSets.TPred + i / sampleRate;
+					ret.Add(new System.Drawing.PointF((float)t, (float)(GetMgn(t, chIndex) * multY)));
+					t = -_settings.TSets.TPred + i / sampleRate;
 				}
 				result = ret;
 			}
