@@ -286,8 +286,8 @@ namespace Sequencer.Core
 			}
 			// Absolute angle between the sources folded into [0, π]. For example, phases 3 and -3
 			// give 6, folded to 2π - 6 ≈ 0.283.
-			AgleE1E2 = System.Math.Abs(E2.Phase + 6.2831853071795862d - (E1.Phase + 6.2831853071795862d));
-			AgleE1E2 = (AgleE1E2 <= 3.1415926535897931d) ? AgleE1E2 : (6.2831853071795862d - AgleE1E2);
+			AgleE1E2 = System.Math.Abs(E2.Phase + Constants.cst2PI - (E1.Phase + Constants.cst2PI));
+			AgleE1E2 = (AgleE1E2 <= System.Math.PI) ? AgleE1E2 : (Constants.cst2PI - AgleE1E2);
 			switch (_settings.Model)
 			{
 				case 0:
@@ -757,7 +757,7 @@ namespace Sequencer.Core
 				deltaAngle = Constants.cst2PI * t * ((System.Math.Exp(-ResutlDiv(t, _settings.FtSets.AMov.Tau)) - 1.0d) / _settings.FtSets.AMov.T);
 			}
 			// The sign is flipped when the normalized E2-to-E1 angle is π or more.
-			return (Account.NormAngle(E2.Phase - E1.Phase) >= 3.1415926535897931d) ? (-deltaAngle) : deltaAngle;
+			return (Account.NormAngle(E2.Phase - E1.Phase) >= System.Math.PI) ? (-deltaAngle) : deltaAngle;
 		}
 
 		/// <summary>
