@@ -1058,8 +1058,8 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
 
                         LineEx lex = (LineEx)parameter;
 
-                        bool test = Lex.GetType() == typeof(LineEx);
-                        bool test2 = Lex.GetType() == typeof(PointEx);
+                        bool isLine = Lex.GetType() == typeof(LineEx);
+                        bool isPoint = Lex.GetType() == typeof(PointEx);
 
                         if (ControllingPoint != null)
                         {
@@ -1073,13 +1073,13 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                         // pairing used on deletion no longer holds.
                         if (myPathesCollection.Count > 3)
                         {
-                            if (test)
+                            if (isLine)
                             {
                                 myPathesCollection[3].Add((LineEx)Lex);
                                 LinePointType = true;
                             }
 
-                            if (test2)
+                            if (isPoint)
                             {
                                 myPathesCollection[3].Add((PointEx)Lex);
                                 LinePointType = false;
@@ -1107,7 +1107,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                                 case Element.Type.Line:
                                     {
                                         Point Onesert, Twosert;
-                                        int flag = 0;
+                                        int state = 0;
 
                                         Onesert = new Point(lex.X, lex.Y);
                                         Twosert = new Point(lex.VektorEnd.X, lex.VektorEnd.Y);
@@ -1117,9 +1117,9 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                                         // later match overwrites an earlier one. Circle and
                                         // ellipse elements are never matched.
                                         XrioFiguresManipulator.GetIntersectionPointOfTwoLines(Onesert, Twosert, new Point(el.IntersectionWithBehindElem.X, el.IntersectionWithBehindElem.Y),
-                                        new Point(el.IntersectionWithNextElem.X, el.IntersectionWithNextElem.Y), out flag);
+                                        new Point(el.IntersectionWithNextElem.X, el.IntersectionWithNextElem.Y), out state);
 
-                                        if (flag >= 1) lex.Elemlabel = el;
+                                        if (state >= 1) lex.Elemlabel = el;
 
                                         break;
                                     }

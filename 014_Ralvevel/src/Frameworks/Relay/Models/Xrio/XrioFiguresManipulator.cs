@@ -295,36 +295,36 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             // must already be set by Create90RotAutoTestLine.
             if (figure.myPathesCollection.Count > 3)
             {
-                LineEx point = new LineEx(
+                LineEx firstLine = new LineEx(
                     elem.FirstInterLine.IntersectionWithNextElem.X,
                     elem.FirstInterLine.IntersectionWithNextElem.Y,
                     elem.FirstInterLine.IntersectionWithBehindElem.X,
                     elem.FirstInterLine.IntersectionWithBehindElem.Y
                     );
-                figure.myPathesCollection[3].Add(point);
+                figure.myPathesCollection[3].Add(firstLine);
                 
 
-                LineEx point2 = new LineEx(
+                LineEx secondLine = new LineEx(
                     elem.SecondInterLine.IntersectionWithNextElem.X,
                     elem.SecondInterLine.IntersectionWithNextElem.Y,
                     elem.SecondInterLine.IntersectionWithBehindElem.X,
                     elem.SecondInterLine.IntersectionWithBehindElem.Y
                     );
-                figure.myPathesCollection[3].Add(point2);
+                figure.myPathesCollection[3].Add(secondLine);
 
                 if (elem.FirstInterLine != null)
                 {
-                    XrioData.Zone.Figure.VektorElem A = new XrioData.Zone.Figure.VektorElem(new Point(point.X1,point.Y1), "+Z");
+                    XrioData.Zone.Figure.VektorElem A = new XrioData.Zone.Figure.VektorElem(new Point(firstLine.X1,firstLine.Y1), "+Z");
                     A.Elemlabel = elem;
-                    A.VektorEnd = new XrioData.Zone.Figure.VektorElem(new Point(point.X2, point.Y2), "+Z");
+                    A.VektorEnd = new XrioData.Zone.Figure.VektorElem(new Point(firstLine.X2, firstLine.Y2), "+Z");
                     A.ParentFigure = figure;
                     figure.TestPoints.Add(A);
                 }
                 if (elem.SecondInterLine != null)
                 {
-                    XrioData.Zone.Figure.VektorElem B = new XrioData.Zone.Figure.VektorElem(new Point(point2.X1, point2.Y1), "+Z");
+                    XrioData.Zone.Figure.VektorElem B = new XrioData.Zone.Figure.VektorElem(new Point(secondLine.X1, secondLine.Y1), "+Z");
                     B.Elemlabel = elem;
-                    B.VektorEnd = new XrioData.Zone.Figure.VektorElem(new Point(point2.X2, point2.Y2), "+Z");
+                    B.VektorEnd = new XrioData.Zone.Figure.VektorElem(new Point(secondLine.X2, secondLine.Y2), "+Z");
                     B.ParentFigure = figure;
                     figure.TestPoints.Add(B);
                 }
@@ -895,45 +895,45 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 return ArcAngles;
             }
 
-            static public Tuple<double, double> GetLongerPara(double val1 , double val2 ,double val3)
+            static public Tuple<double, double> GetLongerPara(double startAngle , double splitAngle ,double endAngle)
             {
                 Tuple<double, double> tupleReslut = new Tuple<double, double>(0, 0);
                 // For a span that does not wrap, the longer of the two parts is taken. When the
                 // span wraps past zero, 2π is added to the part that crosses zero so both lengths
                 // are measured the same way.
-                if (val1 < val3)
+                if (startAngle < endAngle)
                 {// прямая ориентация
-                    if (val2 - val1 > val3 - val2)
+                    if (splitAngle - startAngle > endAngle - splitAngle)
                     {
-                        tupleReslut = new Tuple<double, double>(val1, val2);
+                        tupleReslut = new Tuple<double, double>(startAngle, splitAngle);
                     }
                     else
                     {
-                        tupleReslut = new Tuple<double, double>(val2, val3);
+                        tupleReslut = new Tuple<double, double>(splitAngle, endAngle);
                     }
                 }
                 else
                 {// обратная ориентация
-                    if (val2 >= 0 && val2 <= val3)
+                    if (splitAngle >= 0 && splitAngle <= endAngle)
                     {
-                        if (val2 + 2 * Math.PI - val1 > val3 - val2)
+                        if (splitAngle + 2 * Math.PI - startAngle > endAngle - splitAngle)
                         {
-                            tupleReslut = new Tuple<double, double>(val1, val2);
+                            tupleReslut = new Tuple<double, double>(startAngle, splitAngle);
                         }
                         else
                         {
-                            tupleReslut = new Tuple<double, double>(val2, val3);
+                            tupleReslut = new Tuple<double, double>(splitAngle, endAngle);
                         }
                     }
                     else
                     {
-                        if (val2 - val1 > val3 + 2 * Math.PI - val2)
+                        if (splitAngle - startAngle > endAngle + 2 * Math.PI - splitAngle)
                         {
-                            tupleReslut = new Tuple<double, double>(val1, val2);
+                            tupleReslut = new Tuple<double, double>(startAngle, splitAngle);
                         }
                         else
                         {
-                            tupleReslut = new Tuple<double, double>(val2, val3);
+                            tupleReslut = new Tuple<double, double>(splitAngle, endAngle);
                         }
                     }
                     
@@ -1013,12 +1013,12 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 // Writes the neighbour line as a·x + b·y + c = 0 relative to the arc centre, with
                 // normal (sin θ, −cos θ), so the circle can be intersected as one centred at the
                 // origin.
-                double x2 =
+                double lineOffset =
                 (LineElemNext.RefPointR - ArcElem.RefPointR) * c.Imaginary - (LineElemNext.RefPointX - ArcElem.RefPointX) * c.Real;
                 
                 List<double> ArcAngles = new List<double>();
 
-                List<Tuple<Point, double>> res = ArcWithLine(ArcElem.Radius, ArcElem.RefPointR, ArcElem.RefPointX, c.Imaginary, -c.Real, -x2);
+                List<Tuple<Point, double>> res = ArcWithLine(ArcElem.Radius, ArcElem.RefPointR, ArcElem.RefPointX, c.Imaginary, -c.Real, -lineOffset);
                 Point pfirst = new Point();
                 Point psecond = new Point();
                 // With two hits, the line's next corner takes the first point and its behind
