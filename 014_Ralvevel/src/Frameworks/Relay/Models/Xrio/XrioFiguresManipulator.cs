@@ -1093,9 +1093,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             }
             static public List<Tuple<Point,double>> ArcWithLine(double r, double x, double y, double a, double b, double c)
             {
-                List<Tuple<Point, double>> l = new List<Tuple<Point, double>>();
-                l = RoundWithLine(r, x, y, a, b, c);
-                return l;
+                return RoundWithLine(r, x, y, a, b, c);
             }
 
             static public List<Tuple<Point, double>> RoundWithLine(double r, double x, double y, double a, double b, double c)

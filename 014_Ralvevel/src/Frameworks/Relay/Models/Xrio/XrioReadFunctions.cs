@@ -81,8 +81,7 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
                 return "";
             }
             
-            string str = xat.Value;
-            return str;
+            return xat.Value;
         }
 
         /// <summary>
