@@ -190,9 +190,9 @@ namespace IECForm
                     byte[] bts = new byte[2];
                     Array.Copy(arr, 2, bts, 0, 2);
                     bts = bts.Reverse().ToArray();
-					UInt16 flag = BitConverter.ToUInt16(bts, 0);
+					UInt16 length = BitConverter.ToUInt16(bts, 0);
 
-                    if (!(flag + 4 == arr.Length))
+                    if (!(length + 4 == arr.Length))
                     {
                         receiveThread.Resume();
                         return;

@@ -509,14 +509,14 @@ namespace IECForm
             {
                 string StringConstant = "RET61850_SV";
                 string MacConstant = "01-0C-CD-04-00-";
-                string str = "01-0C-CD-04-00-01";
-                string str2 = "RET61850_SV1";
+                string id = "01-0C-CD-04-00-01";
+                string mac = "RET61850_SV1";
                 uint val = 1;
                 // The condition is always true for a uint, so only break ends the loop.
                 for (; val <= uint.MaxValue; val++)
                 {
-                    str = StringConstant + val;
-                    if (elSvOut.XPathSelectElement("SvCB" + "[@Id='" + str + "']") == null)
+                    id = StringConstant + val;
+                    if (elSvOut.XPathSelectElement("SvCB" + "[@Id='" + id + "']") == null)
                         break;   // Only undefined Id gotten
                 }
 
@@ -525,14 +525,14 @@ namespace IECForm
                 {
                     // Matching is an exact string comparison: 255 gives "FF" and 256 gives "100".
                     // A stored lowercase "0a" never matches the generated "0A".
-                    str2 = (MacConstant + String.Format("{0:X2}", val));
-                    if (elSvOut.XPathSelectElement("SvCB" + "[@MAC-Address='" + str2 + "']") == null)
+                    mac = (MacConstant + String.Format("{0:X2}", val));
+                    if (elSvOut.XPathSelectElement("SvCB" + "[@MAC-Address='" + mac + "']") == null)
                         break;   // Only undefined MAC gotten
                 }
 
                 // Both fields are assigned only after both searches finish.
-                m_strId = str;
-                m_strMAC = str2;
+                m_strId = id;
+                m_strMAC = mac;
                 return true;
             }
             catch
