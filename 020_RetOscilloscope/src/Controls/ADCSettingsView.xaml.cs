@@ -193,8 +193,8 @@ namespace RetOscilloscope.Controls
         /// </summary>
         private static void OnAnalogInputsChandeg(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ADCSettingsView obj = d as ADCSettingsView;
-            if (obj == null)
+            ADCSettingsView view = d as ADCSettingsView;
+            if (view == null)
                 return;
 
             if (e.NewValue != null && e.NewValue is IEnumerable<AnalogInputInfo>)
@@ -203,29 +203,29 @@ namespace RetOscilloscope.Controls
                 foreach (AnalogInputInfo info in newValue)
                 {
                     if (info != null)
-                        info.PropertyChanged += obj.ADCSettingsView_PropertyChanged;
+                        info.PropertyChanged += view.ADCSettingsView_PropertyChanged;
                 }
                 // Only lists that raise CollectionChanged can report added or removed inputs; any
                 // other list is tracked only for its current items.
                 if (newValue is INotifyCollectionChanged)
-                    (newValue as INotifyCollectionChanged).CollectionChanged += obj.ADCSettingsView_CollectionChanged;
+                    (newValue as INotifyCollectionChanged).CollectionChanged += view.ADCSettingsView_CollectionChanged;
                 // Handlers are removed from the replaced list, so its items no longer update this
                 // view.
                 if (e.OldValue != null && e.OldValue is IEnumerable<AnalogInputInfo>)
                 {
                     if (e.OldValue is INotifyCollectionChanged)
-                        (e.OldValue as INotifyCollectionChanged).CollectionChanged -= obj.ADCSettingsView_CollectionChanged;
+                        (e.OldValue as INotifyCollectionChanged).CollectionChanged -= view.ADCSettingsView_CollectionChanged;
                     foreach (AnalogInputInfo info in (e.OldValue as IEnumerable<AnalogInputInfo>))
                     {
                         if (info != null)
-                            info.PropertyChanged -= obj.ADCSettingsView_PropertyChanged;
+                            info.PropertyChanged -= view.ADCSettingsView_PropertyChanged;
                     }
                 }
 
                 // Where returns a new lazy query on every call, so the assignment always counts as
                 // a change and OnEnabledAnalogInputsChandeg always runs. Enumerating the query
                 // reads IsEnabled at that moment.
-                obj.EnabledAnalogInputs = obj.AnalogInputs.Where(p => p.IsEnabled == true);
+                view.EnabledAnalogInputs = view.AnalogInputs.Where(p => p.IsEnabled == true);
             }
         }
         /// <summary>
@@ -290,15 +290,15 @@ namespace RetOscilloscope.Controls
         /// </summary>
         private static void OnEnabledAnalogInputsChandeg(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ADCSettingsView obj = d as ADCSettingsView;
-            if (obj == null)
+            ADCSettingsView view = d as ADCSettingsView;
+            if (view == null)
                 return;
-            var enumerable = e.NewValue as IEnumerable<AnalogInputInfo>;
+            var enabledInputs = e.NewValue as IEnumerable<AnalogInputInfo>;
             // When enabled inputs exist, SelectedAnalogInput must be non-null, or Intersect throws
             // ArgumentNullException. It must also accept Add.
-            if (enumerable != null && (enumerable.Count() > 0 && enumerable.Intersect(obj.SelectedAnalogInput).Count() == 0))
+            if (enabledInputs != null && (enabledInputs.Count() > 0 && enabledInputs.Intersect(view.SelectedAnalogInput).Count() == 0))
             {
-                obj.SelectedAnalogInput.Add(enumerable.First());
+                view.SelectedAnalogInput.Add(enabledInputs.First());
             }
         }
         [XmlSerializable]
