@@ -21,9 +21,7 @@ namespace DranoVan.RetomConfig.Converters.AddNewRetomWizard
             var number = (SourceTypeEnum)parameter;
 
             // The query is deferred and re-runs each time the target enumerates it.
-            var result = analogues.Where(p =>p.SourceType == number);
-
-            return result;
+            return analogues.Where(p =>p.SourceType == number);
         }
     }
 }

@@ -21,9 +21,7 @@ namespace DranoVan.RetomConfig.Converters.AddNewRetomWizard
             var number = (DigitalIOTypeEnum)parameter;
 
             // The query is deferred and re-runs each time the target enumerates it.
-            var result = digitals.Where(p => p.ChanelType == number);
-
-            return result;
+            return digitals.Where(p => p.ChanelType == number);
         }
     }
 }

@@ -494,8 +494,7 @@ namespace DranoVan.Threading.Communication.Base
         public Func<int, bool> GetProgrammRunByUIDFunc { get; set; }
         public XElement GetRetomConfig()
         {
-            XElement ret = SendCommandFunction<XElement>(BasePoolCommands.GetRetomConfig, null);
-            return ret;
+            return SendCommandFunction<XElement>(BasePoolCommands.GetRetomConfig, null);
         }
         protected void GetRetomConfigCommandResive(XElement query, XElement xroot)
         {

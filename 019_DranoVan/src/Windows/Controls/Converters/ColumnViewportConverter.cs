@@ -16,8 +16,7 @@ namespace DranoVan.Windows.Controls.Converters
 		    double width = System.Convert.ToDouble(value);
 			// The width goes into the height slot: 25 gives (0, 0, 1, 25). A negative width makes
 			// Rect throw.
-			var rect = new Rect(0, 0, 1, width);
-		    return rect;
+		    return new Rect(0, 0, 1, width);
 		}
 
 	    /// <summary>
