@@ -145,21 +145,21 @@ namespace GaltaNex.ViewModel
             }
 
             XElement element = root.Element("IsEnaledAutoUpdate");
-            bool flag;
+            bool enabled;
             if (element != null)
             {
                 // Values that cannot be parsed are ignored, and the current value is kept.
-                if (bool.TryParse(element.Value, out flag))
+                if (bool.TryParse(element.Value, out enabled))
                 {
-                    IsEnaledAutoUpdate = flag;
+                    IsEnaledAutoUpdate = enabled;
                 }
             }
             element = root.Element("IsEnaledAutoDownloadUpdate");
             if (element != null)
             {
-                if (bool.TryParse(element.Value, out flag))
+                if (bool.TryParse(element.Value, out enabled))
                 {
-                    IsEnaledAutoDownloadUpdate = flag;
+                    IsEnaledAutoDownloadUpdate = enabled;
                 }
             }
             element = root.Element("UpdateServerAddress");
