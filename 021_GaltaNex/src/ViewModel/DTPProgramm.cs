@@ -125,8 +125,7 @@ namespace GaltaNex.ViewModel
                 // the finally block frees the buffer.
                 using (var btm = new Bitmap(width, height, stride, PixelFormat.Format32bppArgb, ptr))
                 {
-                    var retBtm = new Bitmap(btm);
-                    return retBtm;
+                    return new Bitmap(btm);
                 }
             }
             finally

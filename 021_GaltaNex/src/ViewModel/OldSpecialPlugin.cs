@@ -200,8 +200,7 @@ namespace GaltaNex.ViewModel
                 // block.
                 using (var btm = new Bitmap(width, height, stride, PixelFormat.Format32bppArgb, ptr))
                 {
-                    var retBtm = new Bitmap(btm);
-                    return retBtm;
+                    return new Bitmap(btm);
                 }
             }
             finally

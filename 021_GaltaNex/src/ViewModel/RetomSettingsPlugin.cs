@@ -121,8 +121,7 @@ namespace GaltaNex.ViewModel
                 // finally block.
                 using (var btm = new Bitmap(width, height, stride, PixelFormat.Format32bppArgb, ptr))
                 {
-                    var retBtm = new Bitmap(btm);
-                    return retBtm;
+                    return new Bitmap(btm);
                 }
             }
             finally
