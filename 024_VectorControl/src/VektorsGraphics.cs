@@ -106,8 +106,7 @@ namespace VectorControl
 
         private SizeF String2Pixels(string stroka, Font Shrift, Graphics g)
         {
-            SizeF StringSize = g.MeasureString(stroka, Shrift);
-            return StringSize;
+            return g.MeasureString(stroka, Shrift);
         }
 
         private float FromGradusToRadian(float gradus)
