@@ -85,7 +85,7 @@ namespace VectorControl
             // 360 is excluded so the 0 spoke is not drawn twice; a step of 30 gives 12 spokes.
             for (float AngleInDegrees = 0; AngleInDegrees < 360; AngleInDegrees += AngleShag)
             {
-                Complex PoleR = Complex.FromPolarCoordinates(R, FromGradusToRadian((float)AngleInDegrees));
+                Complex PoleR = Complex.FromPolarCoordinates(R, FromGradusToRadian(AngleInDegrees));
                 PointF PointWich = new PointF((float)(RectangleCentr.X + PoleR.Real), (float)(RectangleCentr.Y + PoleR.Imaginary));
                 CurrentGraphics.DrawLine(MFlabel.StyleOfPanel.LinesPen, RectangleCentr, PointWich);
                 if (MFlabel.StyleOfPanel.AnglesLabelsVisible)
@@ -95,7 +95,7 @@ namespace VectorControl
                     float textwidthOffset = stringSize.Width / 2;
                     float textheightOffset = stringSize.Height / 2;
                     //Part prorisovki 4isla
-                    PoleR = Complex.FromPolarCoordinates(R + MFlabel.StyleOfPanel.FontNames.Size * 1.3, -FromGradusToRadian((float)AngleInDegrees));
+                    PoleR = Complex.FromPolarCoordinates(R + MFlabel.StyleOfPanel.FontNames.Size * 1.3, -FromGradusToRadian(AngleInDegrees));
                     // The label sits 1.3 font sizes beyond the rim, centred on its own size. Its
                     // negated angle matches the phase flip in LoadVektors.
                     CurrentGraphics.DrawString(AngelName, MFlabel.StyleOfPanel.FontNames, MFlabel.StyleOfPanel.LinesPen.Brush,
