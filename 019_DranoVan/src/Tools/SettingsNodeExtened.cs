@@ -32,7 +32,7 @@ namespace DranoVan.Tools
           XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
           ns.Add("", "");
 
-          XmlSerializer reader2 = new XmlSerializer(typeof(T)); // Deserializer class
+          XmlSerializer serializer = new XmlSerializer(typeof(T)); // Deserializer class
 
           MemoryStream ms = new MemoryStream();
           XmlTextWriter w = new XmlTextWriter(ms, System.Text.Encoding.UTF8);
@@ -47,7 +47,7 @@ namespace DranoVan.Tools
           object value_read = def;
           try
           {
-              value_read = reader2.Deserialize(ms);
+              value_read = serializer.Deserialize(ms);
               value = (T)value_read;
           }
           catch(System.Exception e)

@@ -517,23 +517,23 @@ namespace DranoVan.RetomConfig.ViewModel
                                     // founded ends as the last one mapped. The dictionary is keyed
                                     // by the previous device, so each previous device is claimed
                                     // at most once.
-                                    foreach (var vms2 in rm51521same)
+                                    foreach (var previousRetom in rm51521same)
                                     {
-                                        if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                        if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                         {
-                                            _retomMatchingDictionary.Add(vms2, retom);
-                                            founded = vms2;
+                                            _retomMatchingDictionary.Add(previousRetom, retom);
+                                            founded = previousRetom;
                                         };
                                     }
                                 }
                                 if(founded == null)
                                 {
-                                    foreach (var vms2 in rm51521)
+                                    foreach (var previousRetom in rm51521)
                                     {
-                                        if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                        if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                         {
-                                            _retomMatchingDictionary.Add(vms2, retom);
-                                            founded = vms2;
+                                            _retomMatchingDictionary.Add(previousRetom, retom);
+                                            founded = previousRetom;
                                         };
                                     }
                                 }
@@ -550,23 +550,23 @@ namespace DranoVan.RetomConfig.ViewModel
                                     var rm61same = rm61.Where(p => p.Type == retom.Type);
                                     if (rm61same.Count() > 0)
                                     {
-                                        foreach (var vms2 in rm61same)
+                                        foreach (var previousRetom in rm61same)
                                         {
-                                            if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                            if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                             {
-                                                _retomMatchingDictionary.Add(vms2, retom);
-                                                founded = vms2;
+                                                _retomMatchingDictionary.Add(previousRetom, retom);
+                                                founded = previousRetom;
                                             };
                                         }
                                     }
                                     if (founded == null)
                                     {
-                                        foreach (var vms2 in rm61)
+                                        foreach (var previousRetom in rm61)
                                         {
-                                            if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                            if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                             {
-                                                _retomMatchingDictionary.Add(vms2, retom);
-                                                founded = vms2;
+                                                _retomMatchingDictionary.Add(previousRetom, retom);
+                                                founded = previousRetom;
                                             };
                                         }
                                     }
@@ -581,12 +581,12 @@ namespace DranoVan.RetomConfig.ViewModel
                                                                                    p => p.Type == retom.Type);
                                 if (vm10.Count() > 0)
                                 {
-                                    foreach (var vms2 in vm10)
+                                    foreach (var previousRetom in vm10)
                                     {
-                                        if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                        if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                         {
-                                            _retomMatchingDictionary.Add(vms2, retom);
-                                            founded = vms2;
+                                            _retomMatchingDictionary.Add(previousRetom, retom);
+                                            founded = previousRetom;
                                         };
                                     }
                                     // For Retom71 and 61850 the family is the type itself, so the
@@ -595,12 +595,12 @@ namespace DranoVan.RetomConfig.ViewModel
                                     if (founded != null)
                                         break;
                                 }
-                                foreach (var vms2 in tn)
+                                foreach (var previousRetom in tn)
                                 {
-                                    if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                    if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                     {
-                                        _retomMatchingDictionary.Add(vms2, retom);
-                                        founded = vms2;
+                                        _retomMatchingDictionary.Add(previousRetom, retom);
+                                        founded = previousRetom;
                                     };
                                 }
                                 break;
@@ -614,23 +614,23 @@ namespace DranoVan.RetomConfig.ViewModel
                                                 p.Type == retom.Type);
                                 if (vm61850.Count() > 0)
                                 {
-                                    foreach (var vms2 in vm61850)
+                                    foreach (var previousRetom in vm61850)
                                     {
-                                        if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                        if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                         {
-                                            _retomMatchingDictionary.Add(vms2, retom);
-                                            founded = vms2;
+                                            _retomMatchingDictionary.Add(previousRetom, retom);
+                                            founded = previousRetom;
                                         };
                                     }
                                     if (founded != null)
                                         break;
                                 }
-                                foreach (var vms2 in tk61850)
+                                foreach (var previousRetom in tk61850)
                                 {
-                                    if (!_retomMatchingDictionary.Keys.Contains(vms2))
+                                    if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                     {
-                                        _retomMatchingDictionary.Add(vms2, retom);
-                                        founded = vms2;
+                                        _retomMatchingDictionary.Add(previousRetom, retom);
+                                        founded = previousRetom;
                                     };
                                 }
                                 break;

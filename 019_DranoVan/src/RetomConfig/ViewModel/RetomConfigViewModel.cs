@@ -702,7 +702,7 @@ namespace DranoVan.RetomConfig.ViewModel
                         {
                             // Same structural checks as DoOK. Here the close is cancelled when a
                             // check fails.
-                            string caption1 = (string)Parent.TryFindResource("RetomIsBusy");
+                            string busyCaption = (string)Parent.TryFindResource("RetomIsBusy");
                             text = "";
                             bool isError = false;
                             text += (string)Parent.TryFindResource("RetomIsBusyMessag_TextBegin") + "\n";
@@ -754,7 +754,7 @@ namespace DranoVan.RetomConfig.ViewModel
                             if (isError)
                             {
                                 Logging.LogWriteLine(text, Logging.LogLevelEnum.Error);
-                                Xceed.Wpf.Toolkit.MessageBox.Show(text, caption1, MessageBoxButton.OK, MessageBoxImage.Hand);
+                                Xceed.Wpf.Toolkit.MessageBox.Show(text, busyCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                                 // Keeps the window open so the refused changes can be reviewed.
                                 e.Cancel = true;
                                 return;

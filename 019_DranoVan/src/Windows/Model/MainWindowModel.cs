@@ -346,13 +346,13 @@ namespace DranoVan.Windows.Model
                 Template = temp.Value;
             }
 
-            bool bool0;
+            bool advancedMode;
             temp = xmlRoot.Element("IsAdvancedMode");
             if(temp != null)
             {
-                if(bool.TryParse(temp.Value, out bool0))
+                if(bool.TryParse(temp.Value, out advancedMode))
                 {
-                    IsAdvancedMode = bool0;
+                    IsAdvancedMode = advancedMode;
                 }
             }
         }

@@ -933,19 +933,19 @@ namespace DranoVan.RetomConfig.ViewModel.RetomListDialogs
                     e.Handled = true;
                 if (e is CancelRoutedEventArgs)
                     (e as CancelRoutedEventArgs).Cancel = true;  
-                string s = null;
-                string s2 = null;
+                string caption = null;
+                string message = null;
                 if (Parent is FrameworkElement)
                 {
-                    s = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error") as string;
-                    s2 = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error_RetomInUnreachable") as string;
+                    caption = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error") as string;
+                    message = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error_RetomInUnreachable") as string;
 
                 }
-                if (string.IsNullOrEmpty(s))
-                    s = "Ошибка";
-                if (string.IsNullOrEmpty(s2))
-                    s2 = "РЕТОМ не ответил на запрос.";
-                MessageBox.Show(Parent as Window, s2, s,
+                if (string.IsNullOrEmpty(caption))
+                    caption = "Ошибка";
+                if (string.IsNullOrEmpty(message))
+                    message = "РЕТОМ не ответил на запрос.";
+                MessageBox.Show(Parent as Window, message, caption,
                     MessageBoxButton.OK, MessageBoxImage.Error);
                 retomFindEvent.Reset();
                 return;
@@ -959,19 +959,19 @@ namespace DranoVan.RetomConfig.ViewModel.RetomListDialogs
                 if (e is CancelRoutedEventArgs)
                     (e as CancelRoutedEventArgs).Cancel = true;
 
-                string s = null;
-                string s2 = null;
+                string caption = null;
+                string message = null;
                 if (Parent is FrameworkElement)
                 {
-                    s = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error") as string;
-                    s2 = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error_NotFindEmptyIPAddress") as string;
+                    caption = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error") as string;
+                    message = (Parent as FrameworkElement).TryFindResource("BaseWizard_Error_NotFindEmptyIPAddress") as string;
                     
                 }
-                if (string.IsNullOrEmpty(s))
-                    s = "Ошибка";
-                if (string.IsNullOrEmpty(s2))
-                    s2 = "РЕТОМ не ответил на запрос.";
-                MessageBox.Show(Parent as Window, s2, s,
+                if (string.IsNullOrEmpty(caption))
+                    caption = "Ошибка";
+                if (string.IsNullOrEmpty(message))
+                    message = "РЕТОМ не ответил на запрос.";
+                MessageBox.Show(Parent as Window, message, caption,
                     MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
