@@ -405,9 +405,9 @@ namespace GaltaNex.ViewModel
 			// 测试更新文件是否可获取
 			strFilePath = httpStr + fileName;
 			uri = new Uri(strFilePath);
-			var req2 = WebRequest.Create(uri);
-			var ack2 = req2.GetResponse();
-			ack2.Close();
+			var fileRequest = WebRequest.Create(uri);
+			var fileResponse = fileRequest.GetResponse();
+			fileResponse.Close();
 
 			Invoke(new Action(() =>
 			{
