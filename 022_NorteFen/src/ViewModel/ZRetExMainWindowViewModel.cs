@@ -226,15 +226,15 @@ namespace NorteFen.ViewModel
             {
 
 
-                ResourceDictionary r1 = new ResourceDictionary();
+                ResourceDictionary localization = new ResourceDictionary();
                 try
                 {
                     string culture = CultureInfo.CurrentCulture.ToString();
                     string applicationName = Assembly.GetAssembly(GetType()).GetName().Name;
-                    r1.Source = new Uri(applicationName + ";component/Resources/" + culture + "/LocalizationDictionary." + culture + ".xaml", UriKind.Relative);
-                    // r1 returns null for a missing key, so the message may show empty text
+                    localization.Source = new Uri(applicationName + ";component/Resources/" + culture + "/LocalizationDictionary." + culture + ".xaml", UriKind.Relative);
+                    // localization returns null for a missing key, so the message may show empty text
                     // without an exception.
-                    MessageBox.Show(string.Format(r1["Error_No_FileServer_Message"] as string, fileServer), r1["Error_No_FileServer_Caption"] as string, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(string.Format(localization["Error_No_FileServer_Message"] as string, fileServer), localization["Error_No_FileServer_Caption"] as string, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 catch (Exception exc)
                 {
@@ -270,13 +270,13 @@ namespace NorteFen.ViewModel
                     // Refreshes the status after the server has run, so the window shows the new
                     // version.
                     InitUpdate();
-                    ResourceDictionary r1 = new ResourceDictionary();
+                    ResourceDictionary localization = new ResourceDictionary();
                     try
                     {
                         string culture = CultureInfo.CurrentCulture.ToString();
                         string applicationName = Assembly.GetAssembly(GetType()).GetName().Name;
-                        r1.Source = new Uri(applicationName + ";component/Resources/" + culture + "/LocalizationDictionary." + culture + ".xaml", UriKind.Relative);
-                        MessageBox.Show(r1["SetupComplite_Message"] as string, r1["SetupComplite_Caption"] as string, MessageBoxButton.OK, MessageBoxImage.Information);
+                        localization.Source = new Uri(applicationName + ";component/Resources/" + culture + "/LocalizationDictionary." + culture + ".xaml", UriKind.Relative);
+                        MessageBox.Show(localization["SetupComplite_Message"] as string, localization["SetupComplite_Caption"] as string, MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                     catch (Exception exc)
                     {
