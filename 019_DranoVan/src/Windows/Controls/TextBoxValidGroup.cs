@@ -20,7 +20,7 @@ namespace DranoVan.Windows.Controls
         #region Variables: Private Variables
         private class stGroups
         {
-            public TextBoxValid list;
+            public TextBoxValid selected;
             public string strName;
         }
         /// <summary>
@@ -75,7 +75,7 @@ namespace DranoVan.Windows.Controls
             {
                 // Selecting the item that already holds the group skips the deselect and focus,
                 // but listeners are still notified.
-                if (joGroup.list == item)
+                if (joGroup.selected == item)
                 {
                     foreach (WeakReference joRef in listWeak)
                     {
@@ -85,12 +85,12 @@ namespace DranoVan.Windows.Controls
                     }
                     return;
                 }
-                if (joGroup.list != null)
+                if (joGroup.selected != null)
                 {
-                    joGroup.list.Selected = false;
+                    joGroup.selected.Selected = false;
                 }
             }
-            joGroup.list = item;
+            joGroup.selected = item;
             joGroup.strName = groupName;
             // Item is dereferenced here, so it must not be null.
             item.Focus();
@@ -116,9 +116,9 @@ namespace DranoVan.Windows.Controls
                     break;
                 }
             }
-            if (joGroup!=null && joGroup.list == item)
+            if (joGroup!=null && joGroup.selected == item)
             {
-                joGroup.list = null;
+                joGroup.selected = null;
             }
         }
         /// <summary>
@@ -132,7 +132,7 @@ namespace DranoVan.Windows.Controls
             {
                 if (joGroup.strName == groupName)
                 {
-                    return joGroup.list;
+                    return joGroup.selected;
                 }
             }
             return null;
