@@ -64,9 +64,9 @@ namespace DranoVan.RetomConfig.Converters
 
                     if (addressTypeOrder == 1)
                     {
-                        var value1 = "(255|254|252|248|240|224|192|128|0+)";
-                        var sub1 = @"(255\.)";
-                        var regex_mask = new Regex("^((" + sub1 + "{3}" + value1 + ")|(" + sub1 + "{2}" + value1 + @"\.0+)|(" + sub1 + value1 + @"(\.0+){2})|(" + value1 + @"(\.0+){3}))$");
+                        var maskOctet = "(255|254|252|248|240|224|192|128|0+)";
+                        var fullOctet = @"(255\.)";
+                        var regex_mask = new Regex("^((" + fullOctet + "{3}" + maskOctet + ")|(" + fullOctet + "{2}" + maskOctet + @"\.0+)|(" + fullOctet + maskOctet + @"(\.0+){2})|(" + maskOctet + @"(\.0+){3}))$");
 
                         if (!regex_mask.IsMatch(ipAddressString))
                         {
