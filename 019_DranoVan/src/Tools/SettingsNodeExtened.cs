@@ -70,7 +70,7 @@ namespace DranoVan.Tools
               return false;
           }
 
-          XElement value_element = parent.Element((XName)value_name);
+          XElement value_element = parent.Element(value_name);
           if (value_element == null)
           {
               // An existing element is reused even when empty, so no duplicate with the same name
