@@ -28,8 +28,7 @@ namespace DalriRex.Base
                     {
                         // A missing key, a non-string resource or no running application all land
                         // in the catch and return the raw text.
-                        var result = (string) Application.Current.FindResource(DescriptionValue);
-                        return result;
+                        return (string) Application.Current.FindResource(DescriptionValue);
                     }
                     catch
                     {

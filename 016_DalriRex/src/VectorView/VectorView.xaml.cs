@@ -204,8 +204,7 @@ namespace DalriRex.VectorView
         public bool IsRadian
         {
             get {
-                bool val = (bool)GetValue(IsRadianProperty);
-                return val;
+                return (bool)GetValue(IsRadianProperty);
             }
             set {
                 SetValue(IsRadianProperty, value);
@@ -366,8 +365,7 @@ namespace DalriRex.VectorView
             {
                 // Returns a deferred projection of the same elements, so the target sees a new
                 // enumerable rather than the original collection instance.
-                var res = (value as IEnumerable<IAnalogChanel>).Select(element =>  element );
-                return res;
+                return (value as IEnumerable<IAnalogChanel>).Select(element =>  element );
             }
 
             return null;
