@@ -226,8 +226,7 @@ namespace QuaneDor.Info
         public static Complex FromLineToPhaseStart_Voltage(Complex inValue = new Complex(), Complex Phase = new Complex(), bool LineIsBasePhase = true)
         {
             Complex ret = FromLineToPhaseNoSC_Voltage(inValue,Phase,LineIsBasePhase);
-            Complex ret1 = -ret / 2 + (inValue/2);
-            return ret1;
+            return -ret / 2 + (inValue/2);
             
         }
         /// <summary>
@@ -237,8 +236,7 @@ namespace QuaneDor.Info
         public static Complex FromLineToPhaseEnd_Voltage(Complex inValue = new Complex(), Complex Phase = new Complex(), bool LineIsBasePhase = true)
         {
             Complex ret = FromLineToPhaseNoSC_Voltage(inValue, Phase, LineIsBasePhase);
-            Complex ret1 = -ret / 2 - (inValue / 2);
-            return ret1;
+            return -ret / 2 - (inValue / 2);
         }
         /// <summary>
         /// When the line is the base, keeps the reference magnitude but sets its angle 90 degrees

@@ -445,8 +445,7 @@ namespace QuaneDor.Info.Base
         /// </summary>
         public virtual T Get(int index) 
         {
-            T returnValue = m_pChilds[index];
-            return returnValue;
+            return m_pChilds[index];
         }
 
         public virtual void Set(int index, T item) 
