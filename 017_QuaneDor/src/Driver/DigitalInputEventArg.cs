@@ -33,10 +33,10 @@ namespace QuaneDor.Driver {
 			var lst = new XObject[InputList.Count + 1];
 			int j = 0;
 			lst[j] = new XAttribute(TagGroup, Group.ToString());
-			foreach(var obj in InputList)
+			foreach(var input in InputList)
 				lst[++j] = new XElement(TagNameItem,
-					new XAttribute(AttributeKey, obj.Key.ToString()),
-					new XAttribute(AttributeValue, obj.Value.ToString()));
+					new XAttribute(AttributeKey, input.Key.ToString()),
+					new XAttribute(AttributeValue, input.Value.ToString()));
 
 			return new XElement(TagName, lst);
 		}

@@ -31,10 +31,10 @@ namespace QuaneDor.Driver {
 			var lst = new XObject[OutputList.Count + 1];
 			int j = 0;
 			lst[j] = new XAttribute(TagGroup, Group.ToString());
-			foreach(var obj in OutputList)
+			foreach(var output in OutputList)
 				lst[++j] = new XElement(TagNameItem,
-					new XAttribute(AttributeKey, obj.Key.ToString()),
-					new XAttribute(AttributeValue, obj.Value.ToString()));
+					new XAttribute(AttributeKey, output.Key.ToString()),
+					new XAttribute(AttributeValue, output.Value.ToString()));
 
 			return new XElement(TagName, lst);
 		}

@@ -135,12 +135,12 @@ namespace QuaneDor.Info.Base
             if (list != null)
             {
                 Type type;
-                foreach (object obj in list)
+                foreach (object child in list)
                 {
-                    type = obj.GetType();
+                    type = child.GetType();
                     writer.WriteStartElement(type.Name.ToString());
-                    if (obj is IXmlSerializable)
-                        (obj as IXmlSerializable).WriteXml(writer);
+                    if (child is IXmlSerializable)
+                        (child as IXmlSerializable).WriteXml(writer);
                     writer.WriteEndElement();
 
                 }

@@ -83,22 +83,22 @@ namespace QuaneDor.Info.Find
 			{
 				// RetomType is rounded down to its decade base, e.g. 54 gives 51 and 62 gives 61;
 				// values outside 51..80 give 0.
-				int num = 0;
+				int typeBase = 0;
 				if (this.RetomType >= 51 && this.RetomType < 61)
 				{
-					num = 51;
+					typeBase = 51;
 				}
 				else
 				{
 					if (this.RetomType >= 61 && this.RetomType < 71)
 					{
-						num = 61;
+						typeBase = 61;
 					}
 					else
 					{
 						if (this.RetomType >= 71 && this.RetomType < 81)
 						{
-							num = 71;
+							typeBase = 71;
 						}
 					}
 				}
@@ -108,7 +108,7 @@ namespace QuaneDor.Info.Find
 					// decade base, e.g. serial 1, type 51 gives USB="N51-1".
 					string format = "<Root><Retoms><Retom Number=\"{0}\" USB=\"N{1}-{0}\" Status=\"OK\" RetomType=\"{1}\" FWver=\"USB Link - Northwind(tm)\" /></Retoms></Root>";
 					int serialNumber = this.SerialNumber;
-					return string.Format(format, serialNumber.ToString(), num.ToString());
+					return string.Format(format, serialNumber.ToString(), typeBase.ToString());
 				}
 				// Network reply line; unset addresses fall back to fixed defaults so every
 				// placeholder is always filled.
@@ -116,7 +116,7 @@ namespace QuaneDor.Info.Find
 				{
 					(this.RetomMAC != null) ? this.RetomMAC.ToString() : "00:00:00:00:00:00",
 					(this.AssociateMAC != null) ? this.AssociateMAC.ToString() : "00:00:00:00:00:00",
-					num.ToString(),
+					typeBase.ToString(),
 					(this.IPaddress != null) ? this.IPaddress.ToString() : "192.168.0.2",
 					(this.Netmask != null) ? this.Netmask.ToString() : "255.255.255.0",
 					(this.Gateway != null) ? this.Gateway.ToString() : "0.0.0.0",
@@ -275,16 +275,16 @@ namespace QuaneDor.Info.Find
 				{
 					// Index 0 is stop and index 1 is find; on timeout the worker simply waits
 					// again.
-					int num = WaitHandle.WaitAny(new WaitHandle[]
+					int signaledIndex = WaitHandle.WaitAny(new WaitHandle[]
 					{
 						this._stopDemoThreadEvent,
 						this._startFindEvent
 					}, millisecondsTimeout);
-					if (num == 0)
+					if (signaledIndex == 0)
 					{
 						return;
 					}
-					if (num == 1)
+					if (signaledIndex == 1)
 					{
 						Random random = new Random();
 						// Small random delay so replies arrive after the broadcast is sent rather

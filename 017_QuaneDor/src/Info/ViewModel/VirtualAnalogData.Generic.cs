@@ -55,32 +55,32 @@ namespace QuaneDor.Info.ViewModel
                 // NaN.
                 if (Parent == null || !(Parent is IVirtualAnalogInfo<T>))
                     return Double.NaN;
-                var obj = (Parent as IVirtualAnalogInfo<T>);
-                var httr = Double.NaN;
-                foreach (var chanel in obj.ChildChanels)
+                var virtualParent = (Parent as IVirtualAnalogInfo<T>);
+                var combinedMin = Double.NaN;
+                foreach (var chanel in virtualParent.ChildChanels)
                 {
                     if (chanel == null)
                         continue;
-                    IAnalogData asdasdas = null;
+                    IAnalogData childData = null;
                     // Picks the matching quantity on each child by checking which of the parent's
                     // data objects this instance is.
                     if (Parent.Magnitude == this)
                     {
-                        asdasdas = chanel.Magnitude;
+                        childData = chanel.Magnitude;
                     }
                     else if (Parent.Phase == this)
                     {
-                        asdasdas = chanel.Phase;
+                        childData = chanel.Phase;
                     }
                     else if (Parent.Freq == this)
                     {
-                        asdasdas = chanel.Freq;
+                        childData = chanel.Freq;
                     }
 
                     // The first child seeds the result; the rest are combined by the union mode.
                     // With no children the result stays NaN.
-                    if (Double.IsNaN(httr))
-                        httr = asdasdas.Min;
+                    if (Double.IsNaN(combinedMin))
+                        combinedMin = childData.Min;
                     else
                     {
                         switch (((IVirtualAnalogInfo<T>)Parent).Union)
@@ -90,16 +90,16 @@ namespace QuaneDor.Info.ViewModel
                             case AnalogDataUnionEnum.Parallel:
                                 // Parallel: the combined minimum is the largest of the child
                                 // minimums.
-                                httr = Math.Max(httr, asdasdas.Min);
+                                combinedMin = Math.Max(combinedMin, childData.Min);
                                 break;
                             case AnalogDataUnionEnum.Summ:
                                 // Summ: the combined minimum is the smallest of the child
                                 // minimums.
-                                httr = Math.Min(httr, asdasdas.Min);
+                                combinedMin = Math.Min(combinedMin, childData.Min);
                                 break;
                             case AnalogDataUnionEnum.Mul:
                             case AnalogDataUnionEnum.Sub:
-                                httr *= asdasdas.Min;
+                                combinedMin *= childData.Min;
                                 break;
                             default:
                                 break;
@@ -107,7 +107,7 @@ namespace QuaneDor.Info.ViewModel
                     }
                 }
                 // For example, Summ over minimums 1 and 3 with ratio 2 gives 2.
-                return httr*_ratio;
+                return combinedMin*_ratio;
             }
         }
 
@@ -120,28 +120,28 @@ namespace QuaneDor.Info.ViewModel
             {
                 if (Parent == null || !(Parent is IVirtualAnalogInfo<T>))
                     return Double.NaN;
-                var obj = (Parent as IVirtualAnalogInfo<T>);
-                var httr = Double.NaN;
-                foreach (var chanel in obj.ChildChanels)
+                var virtualParent = (Parent as IVirtualAnalogInfo<T>);
+                var combinedMax = Double.NaN;
+                foreach (var chanel in virtualParent.ChildChanels)
                 {
                     // As in HardMin, null children are skipped here.
                     if (chanel == null)
                         continue;
-                    IAnalogData gntgth = null;
+                    IAnalogData childData = null;
                     if (Parent.Magnitude == this)
                     {
-                        gntgth = chanel.Magnitude;
+                        childData = chanel.Magnitude;
                     }
                     else if (Parent.Phase == this)
                     {
-                        gntgth = chanel.Phase;
+                        childData = chanel.Phase;
                     }
                     else if (Parent.Freq == this)
                     {
-                        gntgth = chanel.Freq;
+                        childData = chanel.Freq;
                     }
-                    if (Double.IsNaN(httr))
-                        httr = gntgth.Max;
+                    if (Double.IsNaN(combinedMax))
+                        combinedMax = childData.Max;
                     else
                     {
                         switch (((IVirtualAnalogInfo<T>)Parent).Union)
@@ -150,23 +150,23 @@ namespace QuaneDor.Info.ViewModel
                                 break;
                             case AnalogDataUnionEnum.Parallel:
                                 // Parallel: the combined maximum is the smallest child maximum.
-                                httr = Math.Min(httr, gntgth.Max);
+                                combinedMax = Math.Min(combinedMax, childData.Max);
                                 break;
                             case AnalogDataUnionEnum.Summ:
                                 // Summ: the maximums add up, so two children of 10 give 20 before
                                 // scaling.
-                                httr += gntgth.Max;
+                                combinedMax += childData.Max;
                                 break;
                             case AnalogDataUnionEnum.Mul:
                             case AnalogDataUnionEnum.Sub:
-                                httr *= gntgth.Max;
+                                combinedMax *= childData.Max;
                                 break;
                             default:
                                 break;
                         }
                     }
                 }
-                return httr * _ratio;
+                return combinedMax * _ratio;
             }
         }
 
