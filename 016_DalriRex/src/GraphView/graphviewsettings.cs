@@ -33,15 +33,15 @@ namespace DalriRex.GraphView
         }
 
         /// <summary>
-        /// flag is passed to each LoadValue, and the current property value is given as the default
+        /// allLoaded is passed to each LoadValue, and the current property value is given as the default
         /// when a key cannot be read.
         /// </summary>
         public override bool LoadNode()
         {
-            bool flag = true;
-            ItemsBindingPath = LoadValue<string>("ItemsBindingPath", SettingsTypeEnum.Local, ItemsBindingPath, ref flag);
-            DataContextBindingPath = LoadValue<string>("DataContextBindingPath", SettingsTypeEnum.Local, DataContextBindingPath, ref flag);
-            return flag;
+            bool allLoaded = true;
+            ItemsBindingPath = LoadValue<string>("ItemsBindingPath", SettingsTypeEnum.Local, ItemsBindingPath, ref allLoaded);
+            DataContextBindingPath = LoadValue<string>("DataContextBindingPath", SettingsTypeEnum.Local, DataContextBindingPath, ref allLoaded);
+            return allLoaded;
         }
     }
 }

@@ -524,20 +524,20 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// </summary>
         public void SetLock()
         {
-            bool flag = false;
-            _spinlock.Enter(ref flag);
+            bool lockTaken = false;
+            _spinlock.Enter(ref lockTaken);
             // If the spin lock was not taken, the flag is left unchanged. Lock then reads as
             // false.
-            if (!flag) return;
+            if (!lockTaken) return;
             _block = true;
             _spinlock.Exit();
         }
 
         public void ReleaseLock()
         {
-            bool flag = false;
-            _spinlock.Enter(ref flag);
-            if (!flag) return;
+            bool lockTaken = false;
+            _spinlock.Enter(ref lockTaken);
+            if (!lockTaken) return;
             _block = false;
             _spinlock.Exit();
         }

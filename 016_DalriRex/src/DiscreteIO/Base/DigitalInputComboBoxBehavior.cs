@@ -23,9 +23,9 @@ namespace DalriRex.DiscreteIO.Base
         }
         private static void SelectedItem_PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            DigitalInputComboBoxBehavior obj = d as DigitalInputComboBoxBehavior;
+            DigitalInputComboBoxBehavior behavior = d as DigitalInputComboBoxBehavior;
 
-            if (obj == null)
+            if (behavior == null)
             {
                 return;
             }
@@ -36,16 +36,16 @@ namespace DalriRex.DiscreteIO.Base
 
             if (newValue == InputTriggerEnum.None)
             {
-                if (obj.AssociatedObject != null)
+                if (behavior.AssociatedObject != null)
                 {
-                    obj.AssociatedObject.SelectedItem = null;
+                    behavior.AssociatedObject.SelectedItem = null;
                 }
             }
             else
             {
-                if (obj.AssociatedObject != null)
+                if (behavior.AssociatedObject != null)
                 {
-                    obj.AssociatedObject.SelectedItem = newValue;
+                    behavior.AssociatedObject.SelectedItem = newValue;
                 }
             }
         }
