@@ -255,9 +255,9 @@ namespace DalriRex.VectorView
 
 
                 tenPowcuur = one_element * tenPow;
-                Zoom sss = new Zoom(tenPowcuur);
-                sss.Count_circle = count;
-                List.Add(sss );
+                Zoom zoom = new Zoom(tenPowcuur);
+                zoom.Count_circle = count;
+                List.Add(zoom );
 
                 // The power of ten is raised only after the multiple 8, so each group of 8 shares
                 // one decade.

@@ -118,10 +118,10 @@ namespace DalriRex.AnalogOutput.ViewModel
                     // Power is the product of the voltage and current phasors. For example,
                     // 100∠0.5 rad × 2∠0.3 rad gives 200∠0.8 rad: magnitudes multiply and angles
                     // add.
-                    var taa = System.Numerics.Complex.FromPolarCoordinates(a.UChanel.Amp, a.UChanel.Angle) * System.Numerics.Complex.FromPolarCoordinates(a.IChanel.Amp, a.IChanel.Angle);
+                    var power = System.Numerics.Complex.FromPolarCoordinates(a.UChanel.Amp, a.UChanel.Angle) * System.Numerics.Complex.FromPolarCoordinates(a.IChanel.Amp, a.IChanel.Angle);
 
-                    a.Amp = taa.Magnitude;
-                    a.Angle = taa.Phase;
+                    a.Amp = power.Magnitude;
+                    a.Angle = power.Phase;
                 }
 
             }
