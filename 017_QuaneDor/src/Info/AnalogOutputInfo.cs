@@ -267,12 +267,12 @@ namespace QuaneDor.Info
 
                     try
                     {
-                        IEnumerable<SystemOscillator> ee = from p in ParentRetom.SystemOscillatorList where p.GUID == guid select p;
+                        IEnumerable<SystemOscillator> matchingOscillators = from p in ParentRetom.SystemOscillatorList where p.GUID == guid select p;
                         // Only an exact single match is used. No match or duplicate GUIDs keep the
                         // existing link.
-                        if (ee.Count() == 1)
+                        if (matchingOscillators.Count() == 1)
                         {
-                            SystemOscillator systemOscillator = ee.First();
+                            SystemOscillator systemOscillator = matchingOscillators.First();
                             // The same GUID as the current oscillator changes nothing and raises
                             // nothing.
                             if (m_pSystemOscillator == null || m_pSystemOscillator.GUID != systemOscillator.GUID)
@@ -353,10 +353,10 @@ namespace QuaneDor.Info
                             {
                                 try
                                 {
-                                    IEnumerable<Retom> ee = from p in infobase.WorkingRetoms where p.GUID == retom_guid select p;
-                                    if (ee.Count() == 1)
+                                    IEnumerable<Retom> matchingRetoms = from p in infobase.WorkingRetoms where p.GUID == retom_guid select p;
+                                    if (matchingRetoms.Count() == 1)
                                     {
-                                        retom = ee.First();
+                                        retom = matchingRetoms.First();
                                     }
                                 }
                                 catch { }

@@ -249,15 +249,15 @@ namespace QuaneDor.Info
                                     return;
                             }
 
-                            var gut = this.RangeList.Where(p => p.GUID.Equals(guid));
+                            var matchingRanges = this.RangeList.Where(p => p.GUID.Equals(guid));
                             // A match is taken only when exactly one range has this GUID; none or
                             // several clear the selection.
-                            if (gut.Count() == 1)
+                            if (matchingRanges.Count() == 1)
                             {
                                 if (m_pSelectedRande == null ||
-                                    m_pSelectedRande.GUID != (gut.First()).GUID)
+                                    m_pSelectedRande.GUID != (matchingRanges.First()).GUID)
                                 {
-                                    m_pSelectedRande = gut.First();
+                                    m_pSelectedRande = matchingRanges.First();
                                     RaisePropertyChanged("SelectedRange");
                                 }
                             }
