@@ -145,7 +145,7 @@ namespace QuaneDor.Info
                 {
                     // Changes smaller than 1e-9 are dropped. A NaN on either side always passes
                     // this test and is stored.
-                    if (Math.Abs(m_dOperatingTime - value) < 1e-9) return;
+                    if (Math.Abs(m_dOperatingTime - value) < Constant.epsilon) return;
                     m_dOperatingTime = value;
                     if (Parent != null && Parent != null && Parent.Union != DigitalIOUnionEnum.None)
                     {
@@ -169,7 +169,7 @@ namespace QuaneDor.Info
             {
                 if (m_dReleaseTime != value)
                 {
-                    if (Math.Abs(m_dReleaseTime - value) < 1e-9) return;
+                    if (Math.Abs(m_dReleaseTime - value) < Constant.epsilon) return;
                     m_dReleaseTime = value;
                     if (Parent != null && Parent != null && Parent.Union != DigitalIOUnionEnum.None)
                     {

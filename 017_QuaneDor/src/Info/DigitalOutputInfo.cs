@@ -85,7 +85,7 @@ namespace QuaneDor.Info
                 {
                     // Differences below 1e-9 count as no change, so Parent is not updated and no
                     // PropertyChanged event is raised.
-                    if (Math.Abs(m_dDelayTime - value) < 0.000000001)
+                    if (Math.Abs(m_dDelayTime - value) < Constant.epsilon)
                     {
                         return;
                     }
@@ -114,7 +114,7 @@ namespace QuaneDor.Info
             {
                 if (m_dHoldTime != value)
                 {
-                    if (Math.Abs(m_dHoldTime - value) < 0.000000001)
+                    if (Math.Abs(m_dHoldTime - value) < Constant.epsilon)
                     {
                         return;
                     }
@@ -207,7 +207,7 @@ namespace QuaneDor.Info
             {
                 if (m_dOperatingTime != value)
                 {
-                    if (Math.Abs(m_dOperatingTime - value) < 0.000000001)
+                    if (Math.Abs(m_dOperatingTime - value) < Constant.epsilon)
                     {
                         return;
                     }
@@ -235,7 +235,7 @@ namespace QuaneDor.Info
             {
                 if (m_dReleaseTime != value)
                 {
-                    if (Math.Abs(m_dReleaseTime - value) < 0.000000001)
+                    if (Math.Abs(m_dReleaseTime - value) < Constant.epsilon)
                     {
                         return;
                     }

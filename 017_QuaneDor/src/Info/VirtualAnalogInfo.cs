@@ -592,7 +592,7 @@ namespace QuaneDor.Info
 
                             // The tolerance of 1e-9 keeps rounding noise from starting another
                             // round of updates.
-                            if (Math.Abs(Magnitude.Value - newvalue) > 0.000000001)
+                            if (Math.Abs(Magnitude.Value - newvalue) > Constant.epsilon)
                                 Magnitude.Value = newvalue;
                             break;
                         case AnalogDataUnionEnum.Parallel:
@@ -603,13 +603,13 @@ namespace QuaneDor.Info
 
                                 // In parallel the group value is taken only once every child
                                 // matches this one, so a half-done push does not overwrite it.
-                                if (Math.Abs(analog.Magnitude.Value - data.Value) > 0.000000001)
+                                if (Math.Abs(analog.Magnitude.Value - data.Value) > Constant.epsilon)
                                     return;
                             }
 
                             newvalue = data.Value * _magnitude.Ratio;
 
-                            if (Math.Abs(Magnitude.Value - newvalue) > 0.000000001)
+                            if (Math.Abs(Magnitude.Value - newvalue) > Constant.epsilon)
                                 Magnitude.Value = newvalue;
                             break;
                         default:
@@ -632,7 +632,7 @@ namespace QuaneDor.Info
                             }
 
                             // Only the hard minimum changes here; the working Min is left alone.
-                            if (Math.Abs(_magnitude.HardMin - newmin) > 0.000000001)
+                            if (Math.Abs(_magnitude.HardMin - newmin) > Constant.epsilon)
                                 _magnitude.HardMin = newmin;
                             break;
                         case AnalogDataUnionEnum.Parallel:
@@ -647,7 +647,7 @@ namespace QuaneDor.Info
                                         newmin = analog.Magnitude.Min;
                             }
 
-                            if (Math.Abs(_magnitude.HardMin - newmin) > 0.000000001)
+                            if (Math.Abs(_magnitude.HardMin - newmin) > Constant.epsilon)
                                 _magnitude.HardMin = newmin;
                             break;
                         default:
@@ -669,7 +669,7 @@ namespace QuaneDor.Info
                                     newmax = newmax + analog.Magnitude.Max;
                             }
 
-                            if (Math.Abs(_magnitude.HardMax - newmax) > 0.000000001)
+                            if (Math.Abs(_magnitude.HardMax - newmax) > Constant.epsilon)
                                 _magnitude.HardMax = newmax;
                             break;
                         case AnalogDataUnionEnum.Parallel:
@@ -684,7 +684,7 @@ namespace QuaneDor.Info
                                         newmax = analog.Magnitude.Max;
                             }
 
-                            if (Math.Abs(_magnitude.HardMax - newmax) > 0.000000001)
+                            if (Math.Abs(_magnitude.HardMax - newmax) > Constant.epsilon)
                                 _magnitude.HardMax = newmax;
                             break;
                         default:
@@ -730,7 +730,7 @@ namespace QuaneDor.Info
                             {
                                 // For a two-child voltage group the phases must cancel, as
                                 // ChangeValues sets them, before the group phase is updated.
-                                if (Math.Abs((_childs[0].Phase.Value + _childs[1].Phase.Value)) > 0.000000001)
+                                if (Math.Abs((_childs[0].Phase.Value + _childs[1].Phase.Value)) > Constant.epsilon)
                                     return;
                             }
                             else
@@ -738,12 +738,12 @@ namespace QuaneDor.Info
                                 {
                                     IAnalogInfo analog = child;
 
-                                    if (Math.Abs(analog.Phase.Value - data.Value) > 0.000000001)
+                                    if (Math.Abs(analog.Phase.Value - data.Value) > Constant.epsilon)
                                         return;
                                 }
                             // The group then takes the sender's phase, which for a voltage pair is
                             // whichever child fired last, so it may come in negated.
-                            if (Math.Abs(Phase.Value - data.Value) > 0.000000001)
+                            if (Math.Abs(Phase.Value - data.Value) > Constant.epsilon)
                                 Phase.Value = data.Value;
                             break;
                         case AnalogDataUnionEnum.Parallel:
@@ -752,11 +752,11 @@ namespace QuaneDor.Info
                             {
                                 IAnalogInfo analog = child;
 
-                                if (Math.Abs(analog.Phase.Value - data.Value) > 0.000000001)
+                                if (Math.Abs(analog.Phase.Value - data.Value) > Constant.epsilon)
                                     return;
                             }
 
-                            if (Math.Abs(Phase.Value - data.Value) > 0.000000001)
+                            if (Math.Abs(Phase.Value - data.Value) > Constant.epsilon)
                                 Phase.Value = data.Value;
                             break;
                         default:
@@ -783,7 +783,7 @@ namespace QuaneDor.Info
                             }
 
 
-                            if (Math.Abs(_phase.HardMin - newmin) > 0.000000001)
+                            if (Math.Abs(_phase.HardMin - newmin) > Constant.epsilon)
                                 _phase.HardMin = newmin;
                             break;
                         default:
@@ -808,7 +808,7 @@ namespace QuaneDor.Info
                             }
 
 
-                            if (Math.Abs(_phase.HardMax - newmax) > 0.000000001)
+                            if (Math.Abs(_phase.HardMax - newmax) > Constant.epsilon)
                                 _phase.HardMax = newmax;
                             break;
                         default:
@@ -855,10 +855,10 @@ namespace QuaneDor.Info
                             {
                                 IAnalogInfo analog = child;
 
-                                if (Math.Abs(analog.Freq.Value - data.Value) > 0.000000001)
+                                if (Math.Abs(analog.Freq.Value - data.Value) > Constant.epsilon)
                                     return;
                             }
-                            if (Math.Abs(Freq.Value - data.Value) > 0.000000001)
+                            if (Math.Abs(Freq.Value - data.Value) > Constant.epsilon)
                                 Freq.Value = data.Value;
                             break;
                         default:
@@ -882,7 +882,7 @@ namespace QuaneDor.Info
                                         newmin = analog.Freq.Min;
                             }
 
-                            if (Math.Abs(_freq.HardMin - newmin) > 0.000000001)
+                            if (Math.Abs(_freq.HardMin - newmin) > Constant.epsilon)
                                 _freq.HardMin = newmin;
                             break;
                         default:
@@ -906,7 +906,7 @@ namespace QuaneDor.Info
                                         newmax = analog.Freq.Max;
                             }
 
-                            if (Math.Abs(_freq.HardMax - newmax) > 0.000000001)
+                            if (Math.Abs(_freq.HardMax - newmax) > Constant.epsilon)
                                 _freq.HardMax = newmax;
                             break;
                         default:

@@ -68,7 +68,7 @@ namespace QuaneDor.Info.ViewModel
                 // group sync, so a recomputed value does not start another round. While this
                 // instance holds the lock, a write arriving from the sync it started ends here.
                 // NaN never equals anything, so a NaN value always gets past these two checks.
-                if (Math.Abs(_value - value) < 1e-09 || _isLocked) { return; }
+                if (Math.Abs(_value - value) < Constant.epsilon || _isLocked) { return; }
 
                 var args = new AnalogDataEventArgs(value, _value);
                 // A subclass can set Cancel to reject the write before anything is stored or
@@ -206,7 +206,7 @@ namespace QuaneDor.Info.ViewModel
                                                 {
                                                     signle = item.Magnitude.Value;
                                                 }
-                                                else if (Math.Abs(signle - item.Magnitude.Value) > 1e-09)
+                                                else if (Math.Abs(signle - item.Magnitude.Value) > Constant.epsilon)
                                                 {
                                                     isAll = false;
                                                 }
@@ -218,7 +218,7 @@ namespace QuaneDor.Info.ViewModel
                                                 // or when all members agree and it differs from
                                                 // common × Ratio. For example, members at 2 with
                                                 // Ratio 1 give 2.
-                                                if (double.IsNaN(Parent1.Magnitude.Value) || (isAll && Math.Abs(Parent1.Magnitude.Value - signle * (Parent1.Magnitude as VirtualAnalogData).Ratio) > 1e-09))
+                                                if (double.IsNaN(Parent1.Magnitude.Value) || (isAll && Math.Abs(Parent1.Magnitude.Value - signle * (Parent1.Magnitude as VirtualAnalogData).Ratio) > Constant.epsilon))
                                                 {
                                                     (Parent1.Magnitude as AnalogData).Value = signle * (Parent1.Magnitude as VirtualAnalogData).Ratio;
                                                 }
@@ -227,7 +227,7 @@ namespace QuaneDor.Info.ViewModel
                                             {
                                                 // In Summ the members add up. For example, 3 members
                                                 // at 2 with Ratio 1 give an outer magnitude of 6.
-                                                if (double.IsNaN(Parent1.Magnitude.Value) || (isAll && Math.Abs(Parent1.Magnitude.Value - signle * (Parent1.Magnitude as VirtualAnalogData).Ratio * Parent1.Count) > 1e-09))
+                                                if (double.IsNaN(Parent1.Magnitude.Value) || (isAll && Math.Abs(Parent1.Magnitude.Value - signle * (Parent1.Magnitude as VirtualAnalogData).Ratio * Parent1.Count) > Constant.epsilon))
                                                 {
                                                     (Parent1.Magnitude as AnalogData).Value = signle * Parent1.Count * (Parent1.Magnitude as VirtualAnalogData).Ratio;
                                                 }
@@ -249,7 +249,7 @@ namespace QuaneDor.Info.ViewModel
                                                 // to zero within 1e-9. The comparison scales member
                                                 // 1 by Ratio, but the assignment copies member 1's
                                                 // phase unscaled.
-                                                if (Math.Abs(Parent1[0].Phase.Value + Parent1[1].Phase.Value) < 1e-09 && (double.IsNaN(Parent1.Phase.Value) || Math.Abs(Parent1.Phase.Value - Parent1[1].Phase.Value * (Parent1.Phase as VirtualAnalogData).Ratio) > 1e-09))
+                                                if (Math.Abs(Parent1[0].Phase.Value + Parent1[1].Phase.Value) < Constant.epsilon && (double.IsNaN(Parent1.Phase.Value) || Math.Abs(Parent1.Phase.Value - Parent1[1].Phase.Value * (Parent1.Phase as VirtualAnalogData).Ratio) > Constant.epsilon))
                                                 {
                                                     (Parent1.Phase as AnalogData).Value = Parent1[1].Phase.Value;
                                                 }
@@ -258,7 +258,7 @@ namespace QuaneDor.Info.ViewModel
                                             {
                                                 // Count > 0 keeps index 0 from being read on an
                                                 // empty group.
-                                                if (Parent1.Count > 0 && (double.IsNaN(Parent1.Phase.Value) || Math.Abs(Parent1.Phase.Value - Parent1[0].Phase.Value * (Parent1.Phase as VirtualAnalogData).Ratio) > 1e-09))
+                                                if (Parent1.Count > 0 && (double.IsNaN(Parent1.Phase.Value) || Math.Abs(Parent1.Phase.Value - Parent1[0].Phase.Value * (Parent1.Phase as VirtualAnalogData).Ratio) > Constant.epsilon))
                                                 {
                                                     (Parent1.Phase as AnalogData).Value = Parent1[0].Phase.Value;
                                                 }
@@ -273,7 +273,7 @@ namespace QuaneDor.Info.ViewModel
                                                 {
                                                     signle = item.Phase.Value;
                                                 }
-                                                else if (Math.Abs(signle - item.Phase.Value) > 1e-09)
+                                                else if (Math.Abs(signle - item.Phase.Value) > Constant.epsilon)
                                                 {
                                                     isAll = false;
                                                 }
@@ -281,7 +281,7 @@ namespace QuaneDor.Info.ViewModel
 
                                             // The comparison scales by Ratio, while the assignment
                                             // copies the common member phase unscaled.
-                                            if (double.IsNaN(Parent1.Phase.Value) || (isAll && Math.Abs(Parent1.Phase.Value - signle * (Parent1.Phase as VirtualAnalogData).Ratio) > 1e-09))
+                                            if (double.IsNaN(Parent1.Phase.Value) || (isAll && Math.Abs(Parent1.Phase.Value - signle * (Parent1.Phase as VirtualAnalogData).Ratio) > Constant.epsilon))
                                             {
                                                 (Parent1.Phase as AnalogData).Value = signle;
                                             }
@@ -304,7 +304,7 @@ namespace QuaneDor.Info.ViewModel
                                                 {
                                                     signle = item.Freq.Value;
                                                 }
-                                                else if (Math.Abs(signle - item.Freq.Value) > 1e-09)
+                                                else if (Math.Abs(signle - item.Freq.Value) > Constant.epsilon)
                                                 {
                                                     isAll = false;
                                                 }
@@ -312,7 +312,7 @@ namespace QuaneDor.Info.ViewModel
 
                                             // The comparison scales by Ratio, while the assignment
                                             // copies the common member frequency unscaled.
-                                            if (double.IsNaN(Parent1.Freq.Value) || (isAll && Math.Abs(Parent1.Freq.Value - signle * (Parent1.Freq as VirtualAnalogData).Ratio) > 1e-09))
+                                            if (double.IsNaN(Parent1.Freq.Value) || (isAll && Math.Abs(Parent1.Freq.Value - signle * (Parent1.Freq as VirtualAnalogData).Ratio) > Constant.epsilon))
                                             {
                                                 (Parent1.Freq as AnalogData).Value = signle;
                                             }
@@ -375,7 +375,7 @@ namespace QuaneDor.Info.ViewModel
 
                 // The tolerance and the lock check work as in Value. _isLocked is shared with
                 // Value, so a sync in either property blocks writes to both.
-                if (Math.Abs(_calculate_value - value) < 1e-09 || _isLocked) { return; }
+                if (Math.Abs(_calculate_value - value) < Constant.epsilon || _isLocked) { return; }
 
                 var args = new AnalogDataEventArgs(value, _calculate_value);
                 OnCalculateValueChanging(this, args);
@@ -478,7 +478,7 @@ namespace QuaneDor.Info.ViewModel
                                                 {
                                                     signle = item.Magnitude.CalculateValue;
                                                 }
-                                                else if (Math.Abs(signle - item.Magnitude.CalculateValue) > 1e-09)
+                                                else if (Math.Abs(signle - item.Magnitude.CalculateValue) > Constant.epsilon)
                                                 {
                                                     isAll = false;
                                                 }
@@ -486,7 +486,7 @@ namespace QuaneDor.Info.ViewModel
 
                                             if (Parent2.Union == AnalogDataUnionEnum.Parallel)
                                             {
-                                                if (double.IsNaN(Parent2.Magnitude.CalculateValue) || (isAll && Math.Abs(Parent2.Magnitude.CalculateValue - signle * (Parent2.Magnitude as VirtualAnalogData).Ratio) > 1e-09))
+                                                if (double.IsNaN(Parent2.Magnitude.CalculateValue) || (isAll && Math.Abs(Parent2.Magnitude.CalculateValue - signle * (Parent2.Magnitude as VirtualAnalogData).Ratio) > Constant.epsilon))
                                                 {
                                                     (Parent2.Magnitude as AnalogData).CalculateValue = signle * (Parent2.Magnitude as VirtualAnalogData).Ratio;
                                                 }
@@ -495,7 +495,7 @@ namespace QuaneDor.Info.ViewModel
                                             {
                                                 // In Summ the outer value is common member × Count ×
                                                 // Ratio, as in Value.
-                                                if (double.IsNaN(Parent2.Magnitude.CalculateValue) || (isAll && Math.Abs(Parent2.Magnitude.CalculateValue - signle * (Parent2.Magnitude as VirtualAnalogData).Ratio * Parent2.Count) > 1e-09))
+                                                if (double.IsNaN(Parent2.Magnitude.CalculateValue) || (isAll && Math.Abs(Parent2.Magnitude.CalculateValue - signle * (Parent2.Magnitude as VirtualAnalogData).Ratio * Parent2.Count) > Constant.epsilon))
                                                 {
                                                     (Parent2.Magnitude as AnalogData).CalculateValue = signle * Parent2.Count * (Parent2.Magnitude as VirtualAnalogData).Ratio;
                                                 }
@@ -513,7 +513,7 @@ namespace QuaneDor.Info.ViewModel
                                         case AnalogDataUnionEnum.Summ:
                                             if (Parent2.SourceType == SourceTypeEnum.Voltage && Parent2.Count == 2)
                                             {
-                                                if (Math.Abs(Parent2[0].Phase.CalculateValue + Parent2[1].Phase.CalculateValue) < 1e-09 && (double.IsNaN(Parent2.Phase.CalculateValue) || Math.Abs(Parent2.Phase.CalculateValue - Parent2[1].Phase.CalculateValue * (Parent2.Phase as VirtualAnalogData).Ratio) > 1e-09))
+                                                if (Math.Abs(Parent2[0].Phase.CalculateValue + Parent2[1].Phase.CalculateValue) < Constant.epsilon && (double.IsNaN(Parent2.Phase.CalculateValue) || Math.Abs(Parent2.Phase.CalculateValue - Parent2[1].Phase.CalculateValue * (Parent2.Phase as VirtualAnalogData).Ratio) > Constant.epsilon))
                                                 {
                                                     (Parent2.Phase as AnalogData).CalculateValue = Parent2[1].Phase.CalculateValue;
                                                 }
@@ -522,7 +522,7 @@ namespace QuaneDor.Info.ViewModel
                                             {
                                                 // Count > 0 keeps index 0 from being read on an
                                                 // empty group.
-                                                if (Parent2.Count > 0 && (double.IsNaN(Parent2.Phase.CalculateValue) || Math.Abs(Parent2.Phase.CalculateValue - Parent2[0].Phase.CalculateValue * (Parent2.Phase as VirtualAnalogData).Ratio) > 1e-09))
+                                                if (Parent2.Count > 0 && (double.IsNaN(Parent2.Phase.CalculateValue) || Math.Abs(Parent2.Phase.CalculateValue - Parent2[0].Phase.CalculateValue * (Parent2.Phase as VirtualAnalogData).Ratio) > Constant.epsilon))
                                                 {
                                                     (Parent2.Phase as AnalogData).CalculateValue = Parent2[0].Phase.CalculateValue;
                                                 }
@@ -537,13 +537,13 @@ namespace QuaneDor.Info.ViewModel
                                                 {
                                                     signle = item.Phase.CalculateValue;
                                                 }
-                                                else if (Math.Abs(signle - item.Phase.CalculateValue) > 1e-09)
+                                                else if (Math.Abs(signle - item.Phase.CalculateValue) > Constant.epsilon)
                                                 {
                                                     isAll = false;
                                                 }
                                             }
 
-                                            if (double.IsNaN(Parent2.Phase.CalculateValue) || (isAll && Math.Abs(Parent2.Phase.CalculateValue - signle * (Parent2.Phase as VirtualAnalogData).Ratio) > 1e-09))
+                                            if (double.IsNaN(Parent2.Phase.CalculateValue) || (isAll && Math.Abs(Parent2.Phase.CalculateValue - signle * (Parent2.Phase as VirtualAnalogData).Ratio) > Constant.epsilon))
                                             {
                                                 (Parent2.Phase as AnalogData).CalculateValue = signle;
                                             }
@@ -566,13 +566,13 @@ namespace QuaneDor.Info.ViewModel
                                                 {
                                                     signle = item.Freq.CalculateValue;
                                                 }
-                                                else if (Math.Abs(signle - item.Freq.CalculateValue) > 1e-09)
+                                                else if (Math.Abs(signle - item.Freq.CalculateValue) > Constant.epsilon)
                                                 {
                                                     isAll = false;
                                                 }
                                             }
 
-                                            if (double.IsNaN(Parent2.Freq.CalculateValue) || (isAll && Math.Abs(Parent2.Freq.CalculateValue - signle * (Parent2.Freq as VirtualAnalogData).Ratio) > 1e-09))
+                                            if (double.IsNaN(Parent2.Freq.CalculateValue) || (isAll && Math.Abs(Parent2.Freq.CalculateValue - signle * (Parent2.Freq as VirtualAnalogData).Ratio) > Constant.epsilon))
                                             {
                                                 (Parent2.Freq as AnalogData).CalculateValue = signle;
                                             }
