@@ -276,7 +276,7 @@ namespace QuaneDor.Server
                         switch (commandID)
                         {
                             case DriverCommandsEnum.GetLowLevelInit:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     GetLowLevelInitCommandResive(xchild, res);
@@ -284,7 +284,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.Connect:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ConnectCommandResive(xchild, res);
@@ -292,7 +292,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.Disconnect:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     DisconnectCommandResive(xchild, res);
@@ -300,7 +300,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.PowerOn:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     PowerOnCommandResive(xchild, res);
@@ -308,7 +308,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.PowerOff:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     PowerOffCommandResive(xchild, res);
@@ -316,7 +316,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SendManualBanks:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SendManualBanksCommandResive(xchild, res);
@@ -324,7 +324,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.StopProcess:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     StopProcessCommandResive(xchild, res);
@@ -332,7 +332,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetADCSettings:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetADCSettingsResive(xchild, res);
@@ -340,7 +340,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetAuxDCSettings:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetAuxDCSettingsResive(xchild, res);
@@ -348,7 +348,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetPowerSynchronization:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetPowerSynchronizationResive(xchild, res);
@@ -356,7 +356,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetInContactSynchronization:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetInContactSynchronizationResive(xchild, res);
@@ -364,7 +364,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SendTestObject:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SendTestObjectCommandResive(xchild, res);
@@ -372,7 +372,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SendSequencerBanks:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SendSequencerBanksCommandResive(xchild, res);
@@ -380,7 +380,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.OutRetomSequenceBanksOnlyProgram:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SendSequencerBanks_ProgrammCommandResive(xchild, res);
@@ -388,7 +388,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.OutRetomSequenceBanksStartProgram:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SendSequencerBanks_StartCommandResive(xchild, res);
@@ -396,7 +396,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.OutRetomStringCommand:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     OutRetomStringCommandResive(xchild, res);
@@ -404,7 +404,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.GetRetomNumber:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     GetRetomNumberCommandResive(xchild, res);
@@ -412,7 +412,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.ListOfOldSpecialDlls:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ListOfOldSpecialDllsCommandResive(xchild, res);
@@ -420,7 +420,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.RunSpecialOldDll:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     RunSpecialOldDllCommandResive(xchild, res);
@@ -428,7 +428,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetAllowCurrentsOverload:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetAllowCurrentsOverloadCommandResive(xchild, res);
@@ -436,7 +436,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetSyncMasterSlave:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetSyncMasterSlaveCommandResive(xchild, res);
@@ -444,7 +444,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetWorkWithoutFaults:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetWorkWithoutFaultsCommandResive(xchild, res);
@@ -452,7 +452,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.GetRetomFirmwareVersion:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     GetRetomFirmwareVersionCommandResive(xchild, res);
@@ -460,7 +460,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.UpdateRetomFirmware:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     UpdateRetomFirmwareCommandResive(xchild, res);
@@ -468,7 +468,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetContactBounceTime:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetContactBounceTimeCommandResive(xchild, res);
@@ -476,7 +476,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case DriverCommandsEnum.SetModeTriangle:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     SetModeTriangleCommandResive(xchild, res);
@@ -496,7 +496,7 @@ namespace QuaneDor.Server
                         switch (eventID)
                         {
                             case EventsEnum.IsConnected:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ConnectedRetomDriverEventResive(xchild, res);
@@ -504,7 +504,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.IsDisconnected:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     DisconnectedRetomDriverEventResive(xchild, res);
@@ -512,7 +512,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.IsPowerOn:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     PowerOnRetomDriverEventResive(xchild, res);
@@ -520,7 +520,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.IsPowerOff:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     PowerOffRetomDriverEventResive(xchild, res);
@@ -528,7 +528,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.IsStarted:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     StartedRetomDriverEventResive(xchild, res);
@@ -536,7 +536,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.IsStoped:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     StopedRetomDriverEventResive(xchild, res);
@@ -544,7 +544,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.ChangeDigitalInput:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ChangeDigitalInputRetomDriverEventResive(xchild, res);
@@ -552,7 +552,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.ChangeDigitalOutput:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ChangeDigitalOutputRetomDriverEventResive(xchild, res);
@@ -560,7 +560,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventStart:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     StartRetomDriverEventResive(xchild, res);
@@ -568,7 +568,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventStop:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     StopRetomDriverEventResive(xchild, res);
@@ -576,7 +576,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventADC:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ADCRetomDriverEventResive(xchild, res);
@@ -584,7 +584,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventFault:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     FaultRetomDriverEventResive(xchild, res);
@@ -592,7 +592,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventDefault:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     DefaultRetomDriverEventResive(xchild, res);
@@ -600,7 +600,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventState:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     StateRetomDriverEventResive(xchild, res);
@@ -608,7 +608,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventChangeCurrentBank:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ChangeCurrentBankRetomDriverEventResive(xchild, res);
@@ -616,7 +616,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventResult:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ResultRetomDriverEventResive(xchild, res);
@@ -624,7 +624,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventSyncMasterSlaveReady:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     MasterSlaveSyncRetomDriverEventResive(xchild, res);
@@ -632,7 +632,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.ProgressChanged:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     ProgressChangedEventResive(xchild, res);
@@ -640,7 +640,7 @@ namespace QuaneDor.Server
                                 });
                                 break;
                             case EventsEnum.EventStateRetom:
-                                ThreadPool.QueueUserWorkItem((object param0) =>
+                                ThreadPool.QueueUserWorkItem((object state) =>
                                 {
                                     XElement res = new XElement("Results");
                                     EventStateRetomDriverEventResive(xchild, res);

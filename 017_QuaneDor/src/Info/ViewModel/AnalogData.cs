@@ -21,7 +21,7 @@ namespace QuaneDor.Info.ViewModel
         /// <summary>
         /// The no-op handler keeps the event non-null, so it can be invoked without a null check.
         /// </summary>
-        public event EventHandler<AnalogDataEvent> ValueChangeEvent = new EventHandler<AnalogDataEvent>((param0, param1) => { return; });
+        public event EventHandler<AnalogDataEvent> ValueChangeEvent = new EventHandler<AnalogDataEvent>((sender, e) => { return; });
         #endregion 
 
         public AnalogData() : this(null, null)
