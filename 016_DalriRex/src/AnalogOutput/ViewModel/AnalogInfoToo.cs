@@ -16,7 +16,7 @@ namespace DalriRex.AnalogOutput.ViewModel
         /// <summary>
         /// Starts with a no-op handler, so the delegate is never null.
         /// </summary>
-        EventHandler<ValueChangeEvent> _handler = (param0, param1) => { return; };
+        EventHandler<ValueChangeEvent> _handler = (sender, e) => { return; };
         SpinLock _spinlock = new SpinLock();
 
         public AnalogInfoToo()
