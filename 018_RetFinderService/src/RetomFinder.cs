@@ -195,7 +195,7 @@ namespace RetFinderService
                                 // background. It is reported again only if the ping outcome, find
                                 // status or association differs from the last report, or nothing
                                 // has been sent yet.
-                                ThreadPool.QueueUserWorkItem(param0 =>
+                                ThreadPool.QueueUserWorkItem(state =>
                                 {
                                     if (item.Retom.Communication.NET_RetomFindStatus == RetomStatusEnum.StopSearch)
                                     {
@@ -231,7 +231,7 @@ namespace RetFinderService
                         {
                             // The ping starts from the current find status, so a failed ping can
                             // turn Querying into a subnet error.
-                            ThreadPool.QueueUserWorkItem(param0 =>
+                            ThreadPool.QueueUserWorkItem(state =>
                             {
                                 if (item.Retom.Communication.NET_RetomFindStatus == RetomStatusEnum.StopSearch)
                                 {
@@ -557,7 +557,7 @@ namespace RetFinderService
             // The worker sets _inStart for the duration of StartFind, which makes the timer skip
             // rounds meanwhile. If StartFind has not returned within 5 s, StopFind(true) forces it
             // to end. The worker signals waiteStartQuery once on entry and once on exit.
-            ThreadPool.QueueUserWorkItem(param0 =>
+            ThreadPool.QueueUserWorkItem(state =>
             {
                 _inStart = true;
                 waiteStartQuery.Set();
@@ -641,7 +641,7 @@ namespace RetFinderService
         /// </summary>
         private void SendCheckAccessRetomResult(RetomFindPoolServer server, Retom retom, RetomStatusStruct status)
         {
-            ThreadPool.QueueUserWorkItem((param0) =>
+            ThreadPool.QueueUserWorkItem((state) =>
                 {
                     retom.Communication.NET_RetomFindStatus = (retom.Communication.ConnectionType != ConnectTypeEnum.TcpIp) ? RetomStatusEnum.Querying : ICMPPing(retom, server, status.Client_IPAddress, status.Client_Netmask, status.Client_Gateway, status.Client_HW, status.IsReciveQuery ? retom.Communication.NET_RetomFindStatus : RetomStatusEnum.Failure);                    
                     server.CheckAccessRetomResult(retom);
