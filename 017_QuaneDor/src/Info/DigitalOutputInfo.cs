@@ -332,9 +332,9 @@ namespace QuaneDor.Info
         {
             for (int i = 1; i <= count; i++)
             {
-                DigitalOutputInfo variable = new DigitalOutputInfo(i-1);
-                variable.Name = i.ToString();
-                yield return variable;
+                DigitalOutputInfo output = new DigitalOutputInfo(i-1);
+                output.Name = i.ToString();
+                yield return output;
             }
         }
 
