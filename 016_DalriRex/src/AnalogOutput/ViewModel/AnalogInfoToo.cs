@@ -33,31 +33,31 @@ namespace DalriRex.AnalogOutput.ViewModel
         {
             add
             {
-                EventHandler<ValueChangeEvent> handler2;
-                EventHandler<ValueChangeEvent> _handler = this._handler;
+                EventHandler<ValueChangeEvent> expected;
+                EventHandler<ValueChangeEvent> current = this._handler;
                 // Lock-free add: it retries the compare-exchange until no other thread has
                 // replaced the delegate between the read and the write.
                 do
                 {
-                    handler2 = _handler;
-                    EventHandler<ValueChangeEvent> handler3 = (EventHandler<ValueChangeEvent>)Delegate.Combine(handler2, value);
-                    _handler = Interlocked.CompareExchange<EventHandler<ValueChangeEvent>>(ref this._handler, handler3, handler2);
+                    expected = current;
+                    EventHandler<ValueChangeEvent> updated = (EventHandler<ValueChangeEvent>)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange<EventHandler<ValueChangeEvent>>(ref this._handler, updated, expected);
                 }
-                while (_handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler<ValueChangeEvent> handler2;
-                EventHandler<ValueChangeEvent> _handler = this._handler;
+                EventHandler<ValueChangeEvent> expected;
+                EventHandler<ValueChangeEvent> current = this._handler;
                 do
                 {
-                    handler2 = _handler;
+                    expected = current;
                     // Removing a handler that was never added leaves the delegate unchanged, and
                     // the loop ends after one pass.
-                    EventHandler<ValueChangeEvent> handler3 = (EventHandler<ValueChangeEvent>)Delegate.Remove(handler2, value);
-                    _handler = Interlocked.CompareExchange<EventHandler<ValueChangeEvent>>(ref this._handler, handler3, handler2);
+                    EventHandler<ValueChangeEvent> updated = (EventHandler<ValueChangeEvent>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<EventHandler<ValueChangeEvent>>(ref this._handler, updated, expected);
                 }
-                while (_handler != handler2);
+                while (current != expected);
             }
         }
 
