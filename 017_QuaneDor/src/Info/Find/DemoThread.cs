@@ -107,8 +107,7 @@ namespace QuaneDor.Info.Find
 					// USB devices reply with an XML fragment; {0} is the serial number and {1} the
 					// decade base, e.g. serial 1, type 51 gives USB="N51-1".
 					string format = "<Root><Retoms><Retom Number=\"{0}\" USB=\"N{1}-{0}\" Status=\"OK\" RetomType=\"{1}\" FWver=\"USB Link - Northwind(tm)\" /></Retoms></Root>";
-					int serialNumber = this.SerialNumber;
-					return string.Format(format, serialNumber.ToString(), typeBase.ToString());
+					return string.Format(format, this.SerialNumber.ToString(), typeBase.ToString());
 				}
 				// Network reply line; unset addresses fall back to fixed defaults so every
 				// placeholder is always filled.
