@@ -239,10 +239,10 @@ namespace QuaneDor.Info.Find
 			// Each listener gets the callback, then its worker is woken to answer.
 			if (DemoThread._demoListenerThreads != null)
 			{
-				foreach (DemoThread current in DemoThread._demoListenerThreads)
+				foreach (DemoThread listener in DemoThread._demoListenerThreads)
 				{
-					current._asyncFindAction = asyncFindAction;
-					current._startFindEvent.Set();
+					listener._asyncFindAction = asyncFindAction;
+					listener._startFindEvent.Set();
 				}
 			}
 		}
@@ -294,12 +294,12 @@ namespace QuaneDor.Info.Find
 						{
 							// Only network devices answer broadcasts; each reply comes from port
 							// 27300 of the device's address.
-							foreach (DemoThread.RetomDemoSyncStruct current in 
+							foreach (DemoThread.RetomDemoSyncStruct demoRetom in 
 								from x in DemoThread._demoRetoms
 								where x.Interface == RetomFind.FindInterfacesEnum.Network
 								select x)
 							{
-								asyncFindAction(ipLocalEndPoint, new IPEndPoint(current.IPaddress, 27300), current.ToString());
+								asyncFindAction(ipLocalEndPoint, new IPEndPoint(demoRetom.IPaddress, 27300), demoRetom.ToString());
 							}
 						}
 					}
@@ -336,17 +336,17 @@ namespace QuaneDor.Info.Find
 			{
 				return;
 			}
-			IEnumerable<DemoThread.RetomDemoSyncStruct> enumerable = 
+			IEnumerable<DemoThread.RetomDemoSyncStruct> matchingRetoms = 
 				from x in DemoThread._demoRetoms
 				where x.RetomType == (int)retom.Type && x.SerialNumber == retom.RetomSN
 				select x;
-			if (enumerable == null || enumerable.Count<DemoThread.RetomDemoSyncStruct>() == 0)
+			if (matchingRetoms == null || matchingRetoms.Count<DemoThread.RetomDemoSyncStruct>() == 0)
 			{
 				return;
 			}
-			foreach (DemoThread.RetomDemoSyncStruct current in enumerable)
+			foreach (DemoThread.RetomDemoSyncStruct demoRetom in matchingRetoms)
 			{
-				current.AssociateMAC = DemoThread.GetMAC(retom);
+				demoRetom.AssociateMAC = DemoThread.GetMAC(retom);
 			}
 		}
 
@@ -359,28 +359,28 @@ namespace QuaneDor.Info.Find
 			IList<UnicastIPAddressInformation> networkInterfaces = RetomFind.GetNetworkInterfaces(retom.Communication.NET_IPAddress, retom.Communication.NET_Netmask);
 			if (networkInterfaces.Count > 0)
 			{
-				IEnumerable<IPAddress> enumerable = 
+				IEnumerable<IPAddress> hostAddresses = 
 					from i in Dns.GetHostAddresses(Dns.GetHostName())
 					where i.AddressFamily == AddressFamily.InterNetwork
 					select i;
 				// Throws when the host name resolves to no IPv4 address.
-				if (enumerable == null || enumerable.Count<IPAddress>() == 0)
+				if (hostAddresses == null || hostAddresses.Count<IPAddress>() == 0)
 				{
 					throw new Exception("Не найдены сетевые интерфейсы.");
 				}
 				// Addresses in the device's subnet are tried first, then all IPv4 addresses below.
 				IEnumerable<IPAddress> sameSubnetAddresses = 
-					from x in enumerable
+					from x in hostAddresses
 					where x.IsInSameSubnet(retom.Communication.NET_IPAddress, retom.Communication.NET_Netmask)
 					select x;
-				foreach (IPAddress current in sameSubnetAddresses)
+				foreach (IPAddress address in sameSubnetAddresses)
 				{
 					foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
 					{
 						IPInterfaceProperties iPProperties = networkInterface.GetIPProperties();
 						foreach (UnicastIPAddressInformation unicastAddress in iPProperties.UnicastAddresses)
 						{
-							if (unicastAddress.Address.AddressFamily == AddressFamily.InterNetwork && unicastAddress.Address.Equals(current) && unicastAddress.Address.Equals(networkInterfaces.First<UnicastIPAddressInformation>().Address))
+							if (unicastAddress.Address.AddressFamily == AddressFamily.InterNetwork && unicastAddress.Address.Equals(address) && unicastAddress.Address.Equals(networkInterfaces.First<UnicastIPAddressInformation>().Address))
 							{
 								// Formats bytes as uppercase hex joined by colons, e.g.
 								// 00:1F:C6:CA:0F:9D.
@@ -391,17 +391,17 @@ namespace QuaneDor.Info.Find
 						}
 					}
 				}
-				foreach (IPAddress current2 in enumerable)
+				foreach (IPAddress address in hostAddresses)
 				{
-					foreach (NetworkInterface networkInterface2 in NetworkInterface.GetAllNetworkInterfaces())
+					foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
 					{
-						IPInterfaceProperties iPProperties2 = networkInterface2.GetIPProperties();
-						foreach (UnicastIPAddressInformation unicastAddress2 in iPProperties2.UnicastAddresses)
+						IPInterfaceProperties iPProperties = networkInterface.GetIPProperties();
+						foreach (UnicastIPAddressInformation unicastAddress in iPProperties.UnicastAddresses)
 						{
-							if (unicastAddress2.Address.AddressFamily == AddressFamily.InterNetwork && unicastAddress2.Address.Equals(current2) && unicastAddress2.Address.Equals(networkInterfaces.First<UnicastIPAddressInformation>().Address))
+							if (unicastAddress.Address.AddressFamily == AddressFamily.InterNetwork && unicastAddress.Address.Equals(address) && unicastAddress.Address.Equals(networkInterfaces.First<UnicastIPAddressInformation>().Address))
 							{
 								return string.Join(":", (
-									from z in networkInterface2.GetPhysicalAddress().GetAddressBytes()
+									from z in networkInterface.GetPhysicalAddress().GetAddressBytes()
 									select z.ToString("X2")).ToArray<string>());
 							}
 						}
