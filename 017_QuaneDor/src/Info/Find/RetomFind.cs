@@ -165,14 +165,16 @@ namespace QuaneDor.Info.Find
         {
             // A previous search may still be running on another caller's thread. Its finders are
             // aborted here so two searches never broadcast or query USB together.
+            // The fields are cleared before the aborts, so the aborted search sees it was taken over.
             if (_usb_finder_thread != null || _net_finder_thread != null)
             {
-                if (_usb_finder_thread != null)
-                    _usb_finder_thread.Abort();
-                if (_net_finder_thread != null)
-                    _net_finder_thread.Abort();
+                Thread usbTakenOver = _usb_finder_thread, netTakenOver = _net_finder_thread;
                 _usb_finder_thread = null;
                 _net_finder_thread = null;
+                if (usbTakenOver != null)
+                    usbTakenOver.Abort();
+                if (netTakenOver != null)
+                    netTakenOver.Abort();
             }
             bool listener = false, superseded = false;
             Thread netFinder = null;
