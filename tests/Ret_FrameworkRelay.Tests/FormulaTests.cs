@@ -36,6 +36,13 @@ namespace Ret_FrameworkRelay.Tests
         }
 
         [Fact]
+        public void AppliesStackedPrefixOperatorsToTheirOperand()
+        {
+            Assert.Equal(2.0, Convert.ToDouble(Calc("--2").Data));
+            Assert.Equal(true, Calc("!!true").Data);
+        }
+
+        [Fact]
         public void ReportsErrorsInsteadOfThrowing()
         {
             Assert.False(Calc("2+").IsValid);

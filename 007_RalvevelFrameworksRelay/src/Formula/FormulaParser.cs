@@ -199,9 +199,8 @@ namespace Ralvevel.Frameworks.Relay.Formula
 							stack.Push(token);
 						else if (UnaryExpression.TryParse(input, index, inputLength, out current) || FunctionExpression.TryParse(input, index, inputLength, out current))
 						{
-							var priority = (current as OperationExpression).priority;
-							while (stack.Count > 0 && priority <= (stack.Peek().Data as OperationExpression).priority)
-								postNotationList.Add(stack.Pop());
+							// A prefix operator comes before its operand, so no operator on the
+							// stack has its operands yet: nothing is moved out.
 							stack.Push(token);
 						}
 						else if (previous != null && ReferenceEquals(previous, GroupExpression.Open) && OperationExpression.TryParse(GroupExpression.Closed, input, index, inputLength, out current))
