@@ -33,5 +33,18 @@ namespace Ret_FrameworkRelay.Tests
             loadedA.Data = 1;
             Assert.Equal(3.0, loadedB.ValueOut.Data);
         }
+
+        [Fact]
+        public void ClosingAValueKeepsTheFormulaItSharesWithItsBase()
+        {
+            FormulaTests.UseTestFunctions();
+            var baseValue = new Value<double>((Node)null);
+            var value = new Value<double>(baseValue);
+            // The same text is copied to the value, which then uses the base's evaluator.
+            baseValue.Formula = "1+2";
+
+            value.Close();
+            Assert.Equal(3.0, baseValue.GetFormulaValue().Data);
+        }
     }
 }

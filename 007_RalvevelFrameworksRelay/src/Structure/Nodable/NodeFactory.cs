@@ -989,16 +989,16 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                     _NodeManager = null;
                 }
 
+                // Detaches from the evaluator and closes it unless it belongs to BaseValue.
+                // Clearing BaseValue first would also close a borrowed evaluator, so this has to
+                // run before BaseValue is set to null.
+                SetFormula(null);
+
                 if (BaseValue != null)
                 {
                     BaseValue.PropertyChanged -= BaseValue_PropertyChanged;
                     BaseValue = null;
                 }
-
-                // Detaches from the evaluator and closes it unless it belongs to BaseValue.
-                // Clearing BaseValue first would also close a borrowed evaluator, so this has to
-                // run before BaseValue is set to null.
-                SetFormula(null);
 
                 // Goes through the setter so that the StructureChanged subscription is removed.
                 // This can raise a final ValueOutChanged before the output is cleared.
