@@ -46,5 +46,17 @@ namespace Ret_FrameworkRelay.Tests
             value.Close();
             Assert.Equal(3.0, baseValue.GetFormulaValue().Data);
         }
+
+        [Fact]
+        public void ForcedFormulaEditorKeepsFormulaSourceWhileOpen()
+        {
+            var value = new Value<double>((Node)null);
+            value.Source = SourceEnum.Formula;
+
+            value.ValueManager.IsFormulaEditorForcedOpen = true;
+            Assert.Equal(SourceEnum.Formula, value.Source);
+            value.ValueManager.IsFormulaEditorForcedOpen = false;
+            Assert.Equal(SourceEnum.Data, value.Source);
+        }
     }
 }

@@ -71,9 +71,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
             get { return _IsFormulaEditorForcedOpen; }
             set
             {
-                // This checks IsFormulaEditorOpen, not the forced flag, so clearing the forced
-                // flag while the normal editor is open leaves Source unchanged.
-                if (SetPropertyValue("IsFormulaEditorForcedOpen", value, ref _IsFormulaEditorForcedOpen) && !IsFormulaEditorOpen && string.IsNullOrEmpty(_Context.Formula))
+                // Only closing the forced editor resets Source; clearing the forced flag while the
+                // normal editor is open leaves Source unchanged.
+                if (SetPropertyValue("IsFormulaEditorForcedOpen", value, ref _IsFormulaEditorForcedOpen) && !IsFormulaEditorForcedOpen && !IsFormulaEditorOpen && string.IsNullOrEmpty(_Context.Formula))
                 {
                     _Context.Source = SourceEnum.Data;
                 }
