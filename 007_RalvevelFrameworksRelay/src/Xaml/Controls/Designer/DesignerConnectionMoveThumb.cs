@@ -67,10 +67,10 @@ namespace Ralvevel.Frameworks.Relay.Xaml.Controls.Designer
         }
         private void OnDragDelta(object sender, DragDeltaEventArgs e)
         {
-            var vx = LimiterHelper.SetLimit(horizontal, double.NegativeInfinity, double.PositiveInfinity, _Canvas.GridStep);
-            var vy = LimiterHelper.SetLimit(vertical, double.NegativeInfinity, double.PositiveInfinity, _Canvas.GridStep);
             if (_Canvas != null)
             {
+                var vx = LimiterHelper.SetLimit(horizontal, double.NegativeInfinity, double.PositiveInfinity, _Canvas.GridStep);
+                var vy = LimiterHelper.SetLimit(vertical, double.NegativeInfinity, double.PositiveInfinity, _Canvas.GridStep);
                 // Only whole grid steps reach Move. With GridStep 10, a snapped offset going from
                 // 10 to 20 sends (10, 0), and staying at 20 sends nothing.
                 if (horizontalSend != vx || verticalSend != vy)
