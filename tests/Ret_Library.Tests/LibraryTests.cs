@@ -75,6 +75,21 @@ namespace Ret_Library.Tests
             Assert.Equal(0.1, double.Parse((string)ramp.Attribute("Step"), CultureInfo.InvariantCulture), 6);
         }
 
+        [Fact]
+        public void OperateTestHoldsEachStepLongerThanTheOperateDelay()
+        {
+            var defend = new DefendF();
+            defend.GenerateDefault();
+            ((NumericUnit)defend.Settings["Toperate"]).Data = 1.0;
+            ((NumericUnit)defend.Settings["Treset"]).Data = 0.1;
+            var test = new FoperateTest();
+            defend.Tests.Add(test);
+
+            var ramp = XElement.Parse(test.DebugInfo).Descendants("FreqOperate").Single();
+            // 1.2 * Toperate + 0.1
+            Assert.Equal(1.3, double.Parse((string)ramp.Attribute("TimeSC"), CultureInfo.InvariantCulture), 6);
+        }
+
         [Theory]
         [InlineData("49.005", true)]
         [InlineData("49.3", false)]

@@ -63,7 +63,7 @@ namespace Ralvevel.Library.F.Tests
 			var timeNoLoad = AddNumericUnit(Parameters, LibraryFactory.T.NL(),
 				RatingT, null, null, "{[@]Parameters.TNL}");
 			var timeSC = AddNumericUnit(Parameters, LibraryFactory.T.SC(),
-				RatingT, null, null, "1.2*{[@]Settings.Treset}+0.1");
+				RatingT, null, null, "1.2*{[@]Settings.Toperate}+0.1");
 			var Pause = AddNumericUnit(Parameters, LibraryFactory.T.Pause(),
 				RatingT, null, null, "{[@]Parameters.TPause}");
 			AddUnit(Parameters, LibraryFactory.Wrapper.Numeric("WrapperT", timeNoLoad, timeSC, Pause));
