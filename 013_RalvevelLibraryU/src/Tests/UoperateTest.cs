@@ -61,8 +61,8 @@ namespace Ralvevel.Library.U.Tests
         protected override void FillTime()
         {
             var tnl = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.NL(), RatingT, derivedFormula: "{[@]Parameters.TNL}");
-            // This is the default fault time. Treset = 0.5 gives 1.2 * 0.5 + 0.1 = 0.7.
-            var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(isActive: true), RatingT, derivedFormula: "1.2*{[@]Settings.Treset}+0.1");
+            // This is the default fault time. Toperate = 0.5 gives 1.2 * 0.5 + 0.1 = 0.7.
+            var tsc = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.SC(isActive: true), RatingT, derivedFormula: "1.2*{[@]Settings.Toperate}+0.1");
             var tpause = LibraryHelper.AddNumericUnit(Parameters, LibraryFactory.T.Pause(), RatingT, derivedFormula: "{[@]Parameters.TPause}");
             // The pause time is editable unless the algorithm is NoPause, in which case the flag
             // is null.
