@@ -12,6 +12,7 @@ using Ralvevel.Frameworks.Relay.Formula;
 using Ralvevel.Frameworks.Relay.Formula.Functions;
 using Ralvevel.Frameworks.Relay.Formula.Functions.Math;
 using Ralvevel.Frameworks.Relay.Models.Characteristics;
+using Ralvevel.Frameworks.Relay.Models.Measures;
 using Ralvevel.Frameworks.Relay.Models.Results;
 using Ralvevel.Frameworks.Relay.Structure.Nodable;
 using Ralvevel.Frameworks.Relay.Structure.Unitable.Containers;
@@ -22,6 +23,7 @@ using Ralvevel.Library.F.Containers;
 using Ralvevel.Library.F.Tests;
 using Ralvevel.Library.I;
 using Ralvevel.Library.I.Functions;
+using Ralvevel.Library.I.Tests;
 using Ralvevel.Library.P.Containers;
 using Ralvevel.Library.P.Functions;
 using Ralvevel.Library.U;
@@ -88,6 +90,14 @@ namespace Ret_Library.Tests
             var ramp = XElement.Parse(test.DebugInfo).Descendants("FreqOperate").Single();
             // 1.2 * Toperate + 0.1
             Assert.Equal(1.3, double.Parse((string)ramp.Attribute("TimeSC"), CultureInfo.InvariantCulture), 6);
+        }
+
+        [Fact]
+        public void CurrentOperateTestInterpretsItsSettingAsACurrent()
+        {
+            var test = new IoperateTest();
+            Assert.Equal(Measure.Amp, test.Parameters.GetChild<NumericUnit>("Setting").MeasureData.Type.ValueOut.Data);
+            Assert.Equal(Measure.Amp, test.Results.GetChild<ResultMultiNumericUnit>("Result").MeasureData.Type.ValueOut.Data);
         }
 
         [Theory]

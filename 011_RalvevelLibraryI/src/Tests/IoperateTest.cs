@@ -197,7 +197,7 @@ namespace Ralvevel.Library.I.Tests
 		{
 			LibraryTestHelper.GetInterpretationMultiNumeric(this, out Setting, out Tolerance,
 				LibraryLocalization.I.Operate, 
-				Measure.Percent, idPostfix:       "", 
+				Measure.I, idPostfix:       "", 
 				rangeSource: RatingI, analogTransformer: TransformerI,
 				settingDerivedFormula: "{[@]Settings.Ioperate}",
 				toleranceDerivedFormula:       "{[@]Settings.dI}");
