@@ -75,9 +75,9 @@ namespace Ralvevel.Frameworks.Relay.Structure.Unitable.Units.Specialized
                 value.Zoperate = Zoperate.ValueOut.Data;
                 value.MeasureData = MeasureData;
                 // Switches the first figure to the generic shape type when the zone is first
-                // created (its figure has no elements yet), which assumes the zone has at least
-                // one figure; an imported or loaded zone keeps its shape.
-                if (value[0].ElemsList.Count == 0)
+                // created (its figure has no type yet), which assumes the zone has at least one
+                // figure; an imported or loaded zone keeps its shape.
+                if (value[0].NameOfFigure == "None")
                     value[0].ChangeZoneTypeCommand.Execute("GENERICSHAPE");// поменять тип на  генерик при первичном создании
             }
             
