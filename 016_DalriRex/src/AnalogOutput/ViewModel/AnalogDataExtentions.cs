@@ -363,11 +363,13 @@ namespace DalriRex.AnalogOutput.ViewModel
                 if (p.AnalogInfo.SourceType == Info.Base.SourceTypeEnum.Current)
                 {
                     a.IChanel = p;
+                    a.IChanel.ValueChange += IChanel_ValueChangeEvent;
                     _propertyStore[p] = a;
                 }
                 else if (p.AnalogInfo.SourceType == Info.Base.SourceTypeEnum.Voltage)
                 {
                     a.UChanel = p;
+                    a.UChanel.ValueChange += UChanel_ValueChangeEvent;
                     _propertyStore[p] = a;
                 }
 
