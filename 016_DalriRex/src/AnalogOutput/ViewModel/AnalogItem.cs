@@ -3040,7 +3040,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
                             case VirtualTypeEnum.PahseB:
-                                Magnitude.Value = 0;
+                                Magnitude.Value = _source_type == SourceTypeEnum.Current ? 0 : math_100_sqrt3;
                                 Phase.Value = -2.0943951023931953;
                                 Freq.Value = GlobalConstants.Freq;
                                 break;
