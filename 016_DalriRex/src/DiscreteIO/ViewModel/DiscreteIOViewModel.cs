@@ -106,10 +106,11 @@ namespace DalriRex.DiscreteIO.ViewModel
                         (_virtualItems as INotifyCollectionChanged).CollectionChanged -= DiscreteIOViewModel_CollectionChanged;
                     }
 
-                    // Dropping _groupList makes Groups rebuild its parent list from the new source
-                    // on its next read.
+                    // Dropping _groupList and _collectionView makes Groups and GroupsItems rebuild
+                    // from the new source on their next read.
                     _virtualItems = value;
                     _groupList = null;
+                    _collectionView = null;
 
                     if (_virtualItems != null && _virtualItems is INotifyCollectionChanged)
                     {
@@ -160,8 +161,8 @@ namespace DalriRex.DiscreteIO.ViewModel
         }
 
         /// <summary>
-        /// Built once and cached until the source collection changes. Reading it also sets
-        /// IsGrouping, so IsGrouping is only current after GroupsItems has been read.
+        /// Built once and cached until the source collection changes or is replaced. Reading it also
+        /// sets IsGrouping, so IsGrouping is only current after GroupsItems has been read.
         /// </summary>
         public object GroupsItems
         {
