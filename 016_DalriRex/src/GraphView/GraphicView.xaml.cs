@@ -761,22 +761,22 @@ namespace DalriRex.GraphView
         [Description("Цвет активности")]
         public static readonly DependencyProperty ActiveBrushProperty = DependencyProperty.Register("ActiveBrush", typeof(SolidColorBrush), typeof(GraphView), new FrameworkPropertyMetadata(Brushes.Blue, OnActiveBrushPropertyChange));
         /// <summary>
-        /// The getter casts a SolidColorBrush to bool.
+        /// Returns null while hidden or before loading.
         /// </summary>
-        public bool ActiveBrush
+        public SolidColorBrush ActiveBrush
         {
             get
             {
-                bool ret = false;
+                SolidColorBrush ret = null;
 
                 if (!IsVisible)
-                    return true;
+                    return null;
 
                 if (!IsLoaded_Mine)
-                    return true;
+                    return null;
 
 
-                ret = (bool)GetValue(ActiveBrushProperty);
+                ret = (SolidColorBrush)GetValue(ActiveBrushProperty);
 
                 return ret;
             }
@@ -797,19 +797,19 @@ namespace DalriRex.GraphView
         [Category("Attributes")]
         [Description("Цвет активности")]
         public static readonly DependencyProperty CoverBrushProperty = DependencyProperty.Register("CoverBrush", typeof(SolidColorBrush), typeof(GraphView), new FrameworkPropertyMetadata(Brushes.LightGray, OnCoverBrushPropertyChange));
-        public bool CoverBrush
+        public SolidColorBrush CoverBrush
         {
             get
             {
-                bool ret = false;
+                SolidColorBrush ret = null;
 
                 if (!IsVisible)
-                    return true;
+                    return null;
 
                 if (!IsLoaded_Mine)
-                    return true;
+                    return null;
 
-                ret = (bool)GetValue(CoverBrushProperty);
+                ret = (SolidColorBrush)GetValue(CoverBrushProperty);
 
                 return ret;
             }
