@@ -24,16 +24,16 @@ namespace DalriRex.Tests
         }
 
         /// <summary>
-        /// Фаза A прибора, сообщающая об изменении амплитуды
+        /// Фаза A прибора, сообщающая об изменении амплитуды и частоты
         /// </summary>
         private class Chanel : IVirtualAnalogChanel
         {
-            private double _amp;
+            private double _amp, _freq;
             public Chanel(SourceTypeEnum sourceType) { AnalogInfo = new Data(sourceType); }
             public event EventHandler<ValueChangeEvent> ValueChange;
             public double Amp { get { return _amp; } set { _amp = value; ValueChange?.Invoke(this, new ValueChangeEvent { ValueType = ValueChangeEvent.Type.Amp }); } }
             public double Angle { get; set; }
-            public double Freq { get; set; }
+            public double Freq { get { return _freq; } set { _freq = value; ValueChange?.Invoke(this, new ValueChangeEvent { ValueType = ValueChangeEvent.Type.Freq }); } }
             public int Phase { get; set; }
             public bool IsEnabled { get; set; }
             public int Index { get; set; }
@@ -64,6 +64,15 @@ namespace DalriRex.Tests
             current.Amp = 4;
 
             Assert.Equal(25, impedance.Amp, 6);
+        }
+
+        [Fact]
+        public void FrequencyChangeOfVoltageWithoutCurrentIsTaken()
+        {
+            var voltage = new Chanel(SourceTypeEnum.Voltage) { Amp = 100 };
+            ToImpedance(voltage);
+
+            Assert.Null(Record.Exception(() => voltage.Freq = 60));
         }
     }
 }

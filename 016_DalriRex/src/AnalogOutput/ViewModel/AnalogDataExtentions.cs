@@ -178,11 +178,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle =tp.Phase;
                         }
-                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq && parent.UChanel != null && parent.IChanel != null)
                         {
-                            // This branch reads both UChanel and IChanel, so it needs a complete
-                            // voltage/current pair. The voltage frequency wins and is copied to
-                            // the current channel and to the derived channel.
+                            // This branch reads both UChanel and IChanel, so it runs only for a
+                            // complete voltage/current pair. The voltage frequency wins and is
+                            // copied to the current channel and to the derived channel.
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
                         }
@@ -209,7 +209,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle = tp.Phase;
                         }
-                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq && parent.UChanel != null && parent.IChanel != null)
                         {
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
@@ -264,7 +264,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle = tp.Phase;
                         }
-                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq && parent.UChanel != null && parent.IChanel != null)
                         {
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
@@ -289,7 +289,7 @@ namespace DalriRex.AnalogOutput.ViewModel
                             parent.Amp = tp.Magnitude;
                             parent.Angle = tp.Phase;          
                         }
-                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq)
+                        else if (e.ValueType == DalriRex.AnalogOutput.Base.ValueChangeEvent.Type.Freq && parent.UChanel != null && parent.IChanel != null)
                         {
                             parent.IChanel.Freq = parent.UChanel.Freq;
                             parent.Freq = parent.UChanel.Freq;
