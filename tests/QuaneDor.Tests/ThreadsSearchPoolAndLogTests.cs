@@ -5,6 +5,7 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
@@ -102,6 +103,17 @@ namespace QuaneDor.Tests
             Assert.Null(first);
             Assert.Null(second);
             Assert.Equal(0, completions);
+        }
+
+        [Fact]
+        public void FoundDeviceWritesItsXml()
+        {
+            var found = new RetomFindEventArg(IPAddress.Parse("127.0.0.2"), IPAddress.Any, IPAddress.Parse("255.0.0.0"),
+                IPAddress.Loopback, IPAddress.Parse("255.0.0.0"), IPAddress.Any,
+                "00:11:22:33:44:55", "66:77:88:99:AA:BB", "00:00:00:00:00:00", "3001", "1.0", "Retom-51", "OK");
+            XElement xml = found.ToXElement();
+            Assert.Equal("127.0.0.2", (string)xml.Attribute("RetomIP"));
+            Assert.Equal("Retom52", (string)xml.Attribute("RetomType"));
         }
 
         [Fact]

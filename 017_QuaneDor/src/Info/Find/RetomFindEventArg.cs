@@ -20,6 +20,14 @@ namespace QuaneDor.Info.Find
     public class RetomFindEventArg : EventArgs, ISerializable, IXmlSerializable
     {
         /// <summary>
+        /// Инициализирует новый пустой экземпляр класса <see cref="RetomFindEventArg" />; его
+        /// требует XmlSerializer, а значения заполняет ReadXml.
+        /// </summary>
+        public RetomFindEventArg()
+        {
+        }
+
+        /// <summary>
         /// Инициализирует новый экземпляр класса <see cref="RetomFindEventArg" />.
         /// </summary>
         /// <param name="retom_ip">IP-адрес Ретома</param>
