@@ -10,6 +10,7 @@ using QuaneDor.Driver;
 using QuaneDor.Info;
 using QuaneDor.Info.Base;
 using QuaneDor.Info.Find;
+using QuaneDor.Loging;
 using QuaneDor.Resources;
 using QuaneDor.Server;
 using QuaneDor.Threading;
@@ -137,6 +138,31 @@ namespace QuaneDor.Tests
             var resource = LanguageResource.GetResource(new CultureInfo("en-US"));
             // the driver's ADC event log passes the device name, serial number and ADC data
             Assert.Equal("* Событие Retom [ 1 ] Данные АЦП: 'adc'", string.Format(resource.Logging_Driver_ADC_Event, "Retom", "1", "adc"));
+        }
+
+        [Fact]
+        public void WorkingDeviceConnectionIsLogged()
+        {
+            var info = new Info.Info();
+            typeof(Info.Info).Assembly.GetType("QuaneDor.Info.Extensions.InfoLoggingExtensions").GetMethod("StartLog").Invoke(null, new object[] { info });
+            var retom = new Retom { Type = RetomTypeEnum.Retom62, RetomSN = 8000 + Environment.TickCount % 1000 };
+            info.WorkingRetoms.Add(retom);
+            // the program's start creates the drivers of its working devices
+            info.GetLowLevelInit();
+            try
+            {
+                var connected = new ManualResetEventSlim();
+                retom.Driver.RetomEvent += (s, e) => { if (e.Signal == QuaneDor.Driver.RetomStatusEnum.Connected) connected.Set(); };
+                Assert.True(retom.Driver.Connect(new RetomDriver.sRetomAddress { IPAddress = "127.0.0.1", TypeRetom = 62, TypeConnect = 2 }));
+                Assert.True(connected.Wait(5000));
+            }
+            finally
+            {
+                retom.DriverDisconnect();
+            }
+            var resource = LanguageResource.GetResource();
+            string line = string.Format(resource.Logging_Device_Connected, resource.GetNameByType(retom.Type), resource.GetSerialNumberByType(retom.Type, retom.RetomSN));
+            Assert.Contains(RetomLogging.Log.XML.Elements("Item"), x => (string)x.Element("Message") == line);
         }
     }
 }

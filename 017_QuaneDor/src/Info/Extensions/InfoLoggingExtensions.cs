@@ -28,8 +28,10 @@ namespace QuaneDor.Info.Extensions
 			_resources = QuaneDor.Resources.LanguageResource.GetResource();
 			_logging.WriteLine(_resources.Logging_StartApplication, 99);
 
-			// From here on, every add, remove or reset of the working device list is logged.
+			// From here on, every add, remove or reset of the working device list is logged,
+			// and so is every status event of the working devices' drivers.
 			parent.WorkingRetoms.CollectionChanged += WorkingRetoms_CollectionChanged;
+			parent.RetomEvent += Driver_RetomEvent;
 		}
 
 		private static void WorkingRetoms_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
@@ -62,8 +64,9 @@ namespace QuaneDor.Info.Extensions
 
 		private static void Driver_RetomEvent(object sender, Driver.RetomEventArgs e)
 		{
-			// When the sender's Retom is null, there is no device to name, so nothing is logged.
-			Retom retom = (sender as RetomDriver).Retom;
+			// The sender is the device whose driver raised the event; without one there is no
+			// device to name, so nothing is logged.
+			Retom retom = sender as Retom;
 
 			if (retom == null)
 			{
@@ -96,9 +99,9 @@ namespace QuaneDor.Info.Extensions
 			}
 			if ((e.Signal & RetomStatusEnum.Stoped) == RetomStatusEnum.Stoped)
 			{
-				// Value carries a bool for a stop: true logs the stopped message, false logs
-				// run-complete.
-				if ((bool)e.Value)
+				// A bool true in Value logs the stopped message; anything else (the driver sends
+				// the stop time) logs run-complete.
+				if (e.Value is bool && (bool)e.Value)
 				{
 					_logging.WriteLine(string.Format(_resources.Logging_Device_Stoped, _resources.GetNameByType(retom.Type), _resources.GetSerialNumberByType(retom.Type, retom.RetomSN)), 4);
 				}
