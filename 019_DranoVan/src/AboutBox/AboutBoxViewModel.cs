@@ -22,13 +22,13 @@ namespace DranoVan.AboutBox
         private Assembly _applicationAssembly;
         private CultureInfo _applicationCulture;
         /// <summary>
-        /// Despite the null default, an assembly is required. Only its file name is used, as the
-        /// search pattern for a catalog over the current working directory, so MEF inspects just
-        /// that one file.
+        /// A null assembly stands for the program's entry assembly. Only its file name is used, as
+        /// the search pattern for a catalog over the current working directory, so MEF inspects
+        /// just that one file.
         /// </summary>
         public AboutBoxViewModel(Assembly assembly = null)
         {
-            _assembly = assembly;
+            _assembly = assembly ?? Assembly.GetEntryAssembly();
 
             var fileName = System.IO.Path.GetFileName(_assembly.Location);
             var catalog = new DirectoryCatalog(".", fileName);
