@@ -512,17 +512,17 @@ namespace DranoVan.RetomConfig.ViewModel
                                 var rm51521same = rm51521.Where(p => p.Type == retom.Type);
                                 if (rm51521same.Count() > 0)
                                 {
-                                    // The loop does not stop at the first free match. Every
-                                    // unclaimed same-type device is mapped to this new device, and
-                                    // founded ends as the last one mapped. The dictionary is keyed
-                                    // by the previous device, so each previous device is claimed
-                                    // at most once.
+                                    // The loop stops at the first unclaimed same-type device,
+                                    // which is mapped to this new device and becomes founded. The
+                                    // dictionary is keyed by the previous device, so each previous
+                                    // device is claimed at most once.
                                     foreach (var previousRetom in rm51521same)
                                     {
                                         if (!_retomMatchingDictionary.Keys.Contains(previousRetom))
                                         {
                                             _retomMatchingDictionary.Add(previousRetom, retom);
                                             founded = previousRetom;
+                                            break;
                                         };
                                     }
                                 }
@@ -534,6 +534,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                         {
                                             _retomMatchingDictionary.Add(previousRetom, retom);
                                             founded = previousRetom;
+                                            break;
                                         };
                                     }
                                 }
@@ -556,6 +557,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                             {
                                                 _retomMatchingDictionary.Add(previousRetom, retom);
                                                 founded = previousRetom;
+                                                break;
                                             };
                                         }
                                     }
@@ -567,6 +569,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                             {
                                                 _retomMatchingDictionary.Add(previousRetom, retom);
                                                 founded = previousRetom;
+                                                break;
                                             };
                                         }
                                     }
@@ -587,6 +590,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                         {
                                             _retomMatchingDictionary.Add(previousRetom, retom);
                                             founded = previousRetom;
+                                            break;
                                         };
                                     }
                                     // For Retom71 and 61850 the family is the type itself, so the
@@ -601,6 +605,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                     {
                                         _retomMatchingDictionary.Add(previousRetom, retom);
                                         founded = previousRetom;
+                                        break;
                                     };
                                 }
                                 break;
@@ -620,6 +625,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                         {
                                             _retomMatchingDictionary.Add(previousRetom, retom);
                                             founded = previousRetom;
+                                            break;
                                         };
                                     }
                                     if (founded != null)
@@ -631,6 +637,7 @@ namespace DranoVan.RetomConfig.ViewModel
                                     {
                                         _retomMatchingDictionary.Add(previousRetom, retom);
                                         founded = previousRetom;
+                                        break;
                                     };
                                 }
                                 break;
@@ -818,9 +825,8 @@ namespace DranoVan.RetomConfig.ViewModel
                     {
                         _retominfomodel.WorkingRetoms.Remove(retom);
                     }
-                    // Only the first entry whose value is this device is removed. Add can map
-                    // several previous devices to one new device, and any further entries stay
-                    // claimed.
+                    // Add maps at most one previous device to a new device, so removing the
+                    // first entry whose value is this device releases its claim.
                     if (_retomMatchingDictionary.Where(p => p.Value == retom).Count() > 0)
                     {
                         _retomMatchingDictionary.Remove(_retomMatchingDictionary.Where(p => p.Value == retom).First().Key);
