@@ -197,6 +197,19 @@ namespace RetOscilloscope.Controls
             if (view == null)
                 return;
 
+            // Handlers are removed from the replaced list, also when it is replaced by null, so its
+            // items no longer update this view.
+            if (e.OldValue != null && e.OldValue is IEnumerable<AnalogInputInfo>)
+            {
+                if (e.OldValue is INotifyCollectionChanged)
+                    (e.OldValue as INotifyCollectionChanged).CollectionChanged -= view.ADCSettingsView_CollectionChanged;
+                foreach (AnalogInputInfo info in (e.OldValue as IEnumerable<AnalogInputInfo>))
+                {
+                    if (info != null)
+                        info.PropertyChanged -= view.ADCSettingsView_PropertyChanged;
+                }
+            }
+
             if (e.NewValue != null && e.NewValue is IEnumerable<AnalogInputInfo>)
             {
                 IEnumerable<AnalogInputInfo> newValue = e.NewValue as IEnumerable<AnalogInputInfo>;
@@ -209,19 +222,6 @@ namespace RetOscilloscope.Controls
                 // other list is tracked only for its current items.
                 if (newValue is INotifyCollectionChanged)
                     (newValue as INotifyCollectionChanged).CollectionChanged += view.ADCSettingsView_CollectionChanged;
-                // Handlers are removed from the replaced list, so its items no longer update this
-                // view.
-                if (e.OldValue != null && e.OldValue is IEnumerable<AnalogInputInfo>)
-                {
-                    if (e.OldValue is INotifyCollectionChanged)
-                        (e.OldValue as INotifyCollectionChanged).CollectionChanged -= view.ADCSettingsView_CollectionChanged;
-                    foreach (AnalogInputInfo info in (e.OldValue as IEnumerable<AnalogInputInfo>))
-                    {
-                        if (info != null)
-                            info.PropertyChanged -= view.ADCSettingsView_PropertyChanged;
-                    }
-                }
-
                 // Where returns a new lazy query on every call, so the assignment always counts as
                 // a change and OnEnabledAnalogInputsChandeg always runs. Enumerating the query
                 // reads IsEnabled at that moment.
