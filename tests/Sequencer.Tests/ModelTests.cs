@@ -82,6 +82,21 @@ namespace Sequencer.Tests
         }
 
         [Fact]
+        public void LoadedComtradeAssignmentsFindTheirFile()
+        {
+            Info info = NewInfo();
+            var values = new ComtradeValues(info);
+            values.Files.Add(new ComtradeFileSettings { TimeStart = 0.1, TimeStop = 1 });
+            values.BinaryValues.Channels[0].FileIndex = 0;
+            values.BinaryValues.Channels[0].RecordIndex = 0;
+            values.AnalogValues.Channels[0].Records.Add(new ComtradeAnalogRecord { IsEnabled = true, Files = values.Files, FileIndex = 0, RecordIndex = 0 });
+            var loaded = new ComtradeValues(info);
+            Assert.True(loaded.LoadFromXElement(values.GetXElement, info));
+            Assert.Same(loaded.Files[0], loaded.BinaryValues.Channels[0].ActiveFile);
+            Assert.Same(loaded.Files[0], loaded.AnalogValues.Channels[0].Records[0].ActiveFile);
+        }
+
+        [Fact]
         public void OutContactStatesWithFewerReportedContacts()
         {
             Info info = NewInfo();

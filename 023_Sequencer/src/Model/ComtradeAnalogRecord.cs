@@ -48,8 +48,16 @@ namespace Sequencer.Model
         /// </summary>
         public List<ComtradeFileSettings> Files
         {
-            get;
-            set;
+            get
+            {
+                return _files;
+            }
+            set
+            {
+                _files = value;
+                // ActiveFile is resolved again against the new list.
+                FileIndex = _fileIndex;
+            }
         }
 
         /// <summary>
@@ -117,9 +125,9 @@ namespace Sequencer.Model
             set
             {
                 _fileIndex = value;
-                // ActiveFile is resolved only here, so changing Files later does not rebind it
-                // until FileIndex is set again. An out-of-range index is kept but gives a null
-                // ActiveFile: FileIndex 3 with two files leaves IsActive false.
+                // ActiveFile is resolved here, also when Files is replaced; filling the same list
+                // later does not rebind it until FileIndex is set again. An out-of-range index is
+                // kept but gives a null ActiveFile: FileIndex 3 with two files leaves IsActive false.
                 ActiveFile = Files != null && _fileIndex > -1 && _fileIndex < Files.Count ? Files[_fileIndex] : null;
             }
         }
@@ -215,8 +223,8 @@ namespace Sequencer.Model
                 IsEnabled = attr != null && bool.TryParse(attr.Value, out res) ? res : false;
 
                 attr = el.Attribute("FileIndex");
-                // Files must already hold the file list, since this assignment binds ActiveFile at
-                // once; filling Files afterwards does not rebind it.
+                // This assignment binds ActiveFile against Files at once; assigning Files
+                // afterwards binds it again, but filling the same list does not.
                 FileIndex = attr == null || !int.TryParse(attr.Value, out ind) ? -1 : ind;
                 // установка индекса выбирает ActiveFile
 
@@ -383,5 +391,6 @@ namespace Sequencer.Model
         }
 
         private int _fileIndex;
+        private List<ComtradeFileSettings> _files;
     }
 }

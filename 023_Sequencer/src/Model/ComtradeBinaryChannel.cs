@@ -21,6 +21,7 @@ namespace Sequencer.Model
     #region Private Fields
         
         private int _fileIndex;
+        private List<ComtradeFileSettings> _files;
 
     #endregion Private Fields
 
@@ -75,7 +76,18 @@ namespace Sequencer.Model
 
     #region Public Properties
 
-        public List<ComtradeFileSettings> Files { get; set; }
+        public List<ComtradeFileSettings> Files
+        {
+            get { return _files; }
+
+            set
+            {
+                _files = value;
+
+                // ActiveFile is resolved again against the new list.
+                FileIndex = _fileIndex;
+            }
+        }
 
         public ComtradeFileSettings ActiveFile { get; set; }
 
@@ -94,8 +106,8 @@ namespace Sequencer.Model
             {
                 _fileIndex = value;
 
-                // ActiveFile is recalculated only here. If Files is replaced or reordered later,
-                // ActiveFile keeps the old entry until FileIndex is set again.
+                // ActiveFile is recalculated here, also when Files is replaced. If the list is
+                // reordered in place, ActiveFile keeps the old entry until FileIndex is set again.
                 ActiveFile = Files != null && _fileIndex > -1 && _fileIndex < Files.Count
                     ? Files[_fileIndex]
                     : null;

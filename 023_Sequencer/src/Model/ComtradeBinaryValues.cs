@@ -67,8 +67,7 @@ namespace Sequencer.Model
             set
             {
                 // The same list is pushed to every channel so their FileIndex values resolve
-                // against it. This does not refresh each channel's ActiveFile, which changes only
-                // when its FileIndex is set.
+                // against it. Each channel's ActiveFile is resolved again from it.
                 _files = value;
 
                 if (Channels == null) return;
@@ -197,8 +196,7 @@ namespace Sequencer.Model
 
                 // Outputs are sorted by their Index attribute. A missing or non-numeric Index
                 // throws, and the catch falls back to default channels. Each channel gets the
-                // current Files list, so its FileIndex resolves only if Files was set before
-                // loading.
+                // current Files list; setting Files later resolves its FileIndex again.
                 List<XElement> chsEl = el.Elements("Output").OrderBy(el2 => Int32.Parse(el2.Attribute("Index").Value)).ToList();
                 if (chsEl == null)
                 {
