@@ -44,6 +44,16 @@ public class GooseViewTests : IDisposable
     }
 
     [Fact]
+    public void DataSetEntryWithEmptyVisibleStringIsRead()
+    {
+        // a structure of a visible string of length 0 and boolean true
+        var data = (System.Collections.Generic.List<ASN.Data>)new ASN.Data(2, new byte[] { 0x8A, 0x00, 0x83, 0x01, 0x01 }, 0, 5).Content;
+        Assert.Equal(2, data.Count);
+        Assert.Equal(ASN.DataType.visible_string, data[0].type);
+        Assert.True(data[1].Content);
+    }
+
+    [Fact]
     public void UtcTimeReadsFractionAndQualityOctet()
     {
         // 13.09.2020 22:13:20, fraction 0x4CCCCD = .3 s, quality 0x2A: ClockNotSynchronized, accuracy 10

@@ -271,7 +271,7 @@ namespace ASN
                     break;
                 case DataType.visible_string:
                     _content = OctetConverter.ToVisibleString(buffer, index, size);
-                    _dim = ((string)_content).Length;
+                    _dim = ((string)_content)?.Length ?? 0;
                     break;
                 case DataType.utcTime:
                     _content = OctetConverter.ToUtcTime(buffer, index, size);
