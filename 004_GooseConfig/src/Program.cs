@@ -137,7 +137,7 @@ namespace GooseConfig
             ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[3].Value),
                 new XElement("P",
             new XAttribute("type", "tP_VLAN-ID"),
-            ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[2].Value),
+            ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[9].Value),
                 new XElement("P",
             new XAttribute("type", "tP_VLAN-PRIORITY"),
             ( (GooseConfigForm.GooseNode)(GooseTree.Nodes[0])).ValsList[10].Value),

@@ -21,14 +21,19 @@ public class GooseConfigTests : IDisposable
         GooseCapture.Write(pcap);
         form.Show();
         tree = F<TreeView>(form, "GooseTree");
-        using (var view = Open(pcap))
+        TakeFromCapture(form);
+    }
+
+    void TakeFromCapture(GooseConfigForm into)
+    {
+        using (var view = Open(Path.Combine(dir, "goose.pcap")))
         {
             var list = F<CheckedListBox>(view, "GooseListView");
             list.SetItemChecked(0, true);
             list.SetItemChecked(1, true);
             list.SetItemChecked(2, true);
             Call(view, "ExportButton_Click", null, EventArgs.Empty);
-            Call(form, "AddFromExport", view.ExportTree);
+            Call(into, "AddFromExport", view.ExportTree);
         }
     }
 
@@ -77,6 +82,17 @@ public class GooseConfigTests : IDisposable
         Assert.Equal("0", Val(back.Nodes[0].Nodes[0].Nodes[0], "contacts"));
         Assert.Equal("unsigned DA5", back.Nodes[1].Nodes[0].Nodes[3].Nodes[0].Text);
         read.Dispose();
+    }
+
+    [Fact]
+    public void OutgoingConfigurationWritesTheBlocksVlanId()
+    {
+        var outgoing = new GooseConfigForm(new XElement("ds"), "RET_00012", false);
+        TakeFromCapture(outgoing);
+        var address = outgoing.CreateXDocument().Root.Element("GOOSEIn").Element("IED").Element("GSEControl").Element("Address").Elements("P").ToList();
+        Assert.Equal("5", address.Single(p => (string)p.Attribute("type") == "tP_VLAN-ID").Value);
+        Assert.Equal("1", address.Single(p => (string)p.Attribute("type") == "tP_APPID").Value);
+        outgoing.Dispose();
     }
 
     [Fact]
