@@ -73,7 +73,9 @@ namespace DiagramsOscilograms
         private void toolStripMenuItem1_Click_1(object sender, EventArgs e)
         {
             List<Complex> cs = new List<Complex>();
-            // First() throws when there is no signal series.
+            // With no oscillogram loaded there is no signal series to transform.
+            if (GZ.StructOb.SignalsSeriesList.Count == 0)
+                return;
             foreach (var item in GZ.StructOb.SignalsSeriesList.First().AlRealPoints)
             {
                 cs.Add(new Complex(item.X, item.Y));

@@ -170,6 +170,13 @@ namespace DiagramsOscilograms.Tests
         }
 
         [Fact]
+        public void SpectrumMenu_OpensWithNoOscillogramLoaded()
+        {
+            Assert.Empty(osc.GZ.StructOb.SignalsSeriesList);
+            Call("toolStripMenuItem1_Click_1", null, EventArgs.Empty);
+        }
+
+        [Fact]
         public void ComtradeExport_WritesCfgAndDatOfTheRange()
         {
             LoadSv();
