@@ -12,41 +12,6 @@ namespace DalriRex.Tests
     /// </summary>
     public class AnalogDataExtentionsTests
     {
-        private class Data : QuaneDor.Info.ViewModel.AnalogInfo
-        {
-            public Data(SourceTypeEnum sourceType) : base(null, true)
-            {
-                SourceType = sourceType;
-                m_pMagnitudeData = new QuaneDor.Info.ViewModel.AnalogData(this) { Min = 0, Max = 1000 };
-                m_pPhaseData = new QuaneDor.Info.ViewModel.AnalogData(this) { Min = -10, Max = 10 };
-                m_pFreqData = new QuaneDor.Info.ViewModel.AnalogData(this) { Min = 0, Max = 1000 };
-            }
-        }
-
-        /// <summary>
-        /// Фаза A прибора, сообщающая об изменении амплитуды и частоты
-        /// </summary>
-        private class Chanel : IVirtualAnalogChanel
-        {
-            private double _amp, _freq;
-            public Chanel(SourceTypeEnum sourceType) { AnalogInfo = new Data(sourceType); }
-            public event EventHandler<ValueChangeEvent> ValueChange;
-            public double Amp { get { return _amp; } set { _amp = value; ValueChange?.Invoke(this, new ValueChangeEvent { ValueType = ValueChangeEvent.Type.Amp }); } }
-            public double Angle { get; set; }
-            public double Freq { get { return _freq; } set { _freq = value; ValueChange?.Invoke(this, new ValueChangeEvent { ValueType = ValueChangeEvent.Type.Freq }); } }
-            public int Phase { get; set; }
-            public bool IsEnabled { get; set; }
-            public int Index { get; set; }
-            public string Name { get; set; }
-            public string Identifier { get; set; }
-            public int Type { get; set; }
-            public SourceTypeEnum SourceType { get; set; }
-            public IAnalogInfo AnalogInfo { get; }
-            public bool Lock { get; private set; }
-            public void SetLock() { Lock = true; }
-            public void ReleaseLock() { Lock = false; }
-        }
-
         private static IList<IVirtualAnalogChanel> ToImpedance(params IVirtualAnalogChanel[] parent)
         {
             return (IList<IVirtualAnalogChanel>)typeof(IVirtualAnalogChanel).Assembly.GetType("DalriRex.AnalogOutput.ViewModel.AnalogDataExtentions")

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Linq;
 using DalriRex.AnalogOutput;
 using DalriRex.AnalogOutput.Base;
@@ -14,41 +13,6 @@ namespace DalriRex.Tests
     public class SymmetricalChanelsTests
     {
         private static readonly double deg120 = 120 * Math.PI / 180;
-
-        private class Data : QuaneDor.Info.ViewModel.AnalogInfo
-        {
-            public Data() : base(null, true)
-            {
-                m_pMagnitudeData = new QuaneDor.Info.ViewModel.AnalogData(this) { Min = 0, Max = 1000 };
-                m_pPhaseData = new QuaneDor.Info.ViewModel.AnalogData(this) { Min = -10, Max = 10 };
-                m_pFreqData = new QuaneDor.Info.ViewModel.AnalogData(this) { Min = 0, Max = 1000 };
-            }
-        }
-
-        /// <summary>
-        /// Фаза прибора: тип 0 - ток
-        /// </summary>
-        private class Chanel : IVirtualAnalogChanel, INotifyPropertyChanged
-        {
-            private double _amp, _angle, _freq = 50;
-            public event PropertyChangedEventHandler PropertyChanged;
-            public event EventHandler<ValueChangeEvent> ValueChange { add { } remove { } }
-            private void Raise(string name) { PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name)); }
-            public double Amp { get { return _amp; } set { _amp = value; Raise("Amp"); } }
-            public double Angle { get { return _angle; } set { _angle = value; Raise("Angle"); } }
-            public double Freq { get { return _freq; } set { _freq = value; Raise("Freq"); } }
-            public int Phase { get; set; }
-            public bool IsEnabled { get; set; }
-            public int Index { get; set; }
-            public string Name { get; set; }
-            public string Identifier { get; set; }
-            public int Type { get; set; }
-            public SourceTypeEnum SourceType { get; set; }
-            public IAnalogInfo AnalogInfo { get; } = new Data();
-            public bool Lock { get; private set; }
-            public void SetLock() { Lock = true; }
-            public void ReleaseLock() { Lock = false; }
-        }
 
         private static Chanel[] BalancedCurrents()
         {
