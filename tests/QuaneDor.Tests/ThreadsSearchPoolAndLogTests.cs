@@ -118,6 +118,17 @@ namespace QuaneDor.Tests
         }
 
         [Fact]
+        public void PingReplyWritesItsXmlWithoutNewAssemblyPerCall()
+        {
+            var reply = new RetomPingReplay();
+            Assert.Equal("RetomPingReplay", reply.ToXElement().Name.LocalName);
+            int assemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
+            for (int i = 0; i < 20; i++)
+                reply.XSerialize();
+            Assert.Equal(assemblies, AppDomain.CurrentDomain.GetAssemblies().Length);
+        }
+
+        [Fact]
         public void ClientGetsListOfOldSpecialDllsFromServer()
         {
             string pipe = "QuaneDorPool_" + Guid.NewGuid().ToString("N");

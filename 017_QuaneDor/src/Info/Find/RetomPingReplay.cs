@@ -281,10 +281,7 @@ namespace QuaneDor.Info.Find
 			XElement result;
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
-				XmlSerializer xmlSerializer = XmlSerializer.FromTypes(new Type[]
-				{
-					base.GetType()
-				})[0];
+				XmlSerializer xmlSerializer = new XmlSerializer(base.GetType());
 				xmlSerializer.Serialize(memoryStream, this);
 				memoryStream.Position = 0L;
 				using (XmlReader xmlReader = XmlReader.Create(memoryStream))
