@@ -97,8 +97,9 @@ namespace QuaneDor.Info.RetomCommands
                         _resources = LanguageResource.GetResource(null);
 
                         // With an error handler, each per-device error is wrapped and passed to
-                        // it. Without one, the first error is thrown from the post-phase action,
-                        // and Barrier passes it on to the SignalAndWait calls.
+                        // it. Without one, the caller's continuation runs, so it finds the devices
+                        // not connected, and then the first error is thrown from the post-phase
+                        // action, and Barrier passes it on to the SignalAndWait calls.
                         if (exeption != null)
                         {                            
                             foreach (var excep in _exeptions)
@@ -108,6 +109,10 @@ namespace QuaneDor.Info.RetomCommands
                         }
                         else
                         {
+                            if (postCommandAction != null)
+                            {
+                                postCommandAction(this);
+                            }
                             foreach (var excep in _exeptions)
                             {
                                 throw new InfoException(_resources.Exception_Connect, _resources.Exception_Title, excep);
