@@ -124,6 +124,25 @@ namespace QuaneDor.Tests
         }
 
         [Fact]
+        public void PowerOnOfUnconnectedDeviceStillRunsContinuation()
+        {
+            var info = new Info.Info();
+            var retom = new Retom { Type = RetomTypeEnum.Retom62, RetomSN = 7000 + Environment.TickCount % 1000 };
+            info.WorkingRetoms.Add(retom);
+            try
+            {
+                var done = new ManualResetEventSlim();
+                Assert.True(info.RetomCommands.PowerOnCommand(c => done.Set()));
+                Assert.True(done.Wait(5000));
+                Assert.False(retom.IsPowerOn);
+            }
+            finally
+            {
+                retom.DriverDisconnect();
+            }
+        }
+
+        [Fact]
         public void DriverPoolForwardsCallAndEvent()
         {
             string pipe = "QuaneDorTests_" + Guid.NewGuid().ToString("N");

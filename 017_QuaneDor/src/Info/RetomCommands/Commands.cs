@@ -332,6 +332,10 @@ namespace QuaneDor.Info.RetomCommands
                         }
                         else
                         {
+                            if (postCommandAction != null)
+                            {
+                                postCommandAction(this);
+                            }
                             foreach (var excep in _exeptions)
                             {
                                 throw new InfoException(_resources.Exception_Connect, _resources.Exception_Title, excep);
@@ -439,6 +443,10 @@ namespace QuaneDor.Info.RetomCommands
                     }
                     else
                     {
+                        if (postCommandAction != null)
+                        {
+                            postCommandAction(this);
+                        }
                         foreach (var excep in _exeptions)
                         {
                             throw new InfoException(_resources.Exception_Connect, _resources.Exception_Title, excep);
@@ -549,6 +557,10 @@ namespace QuaneDor.Info.RetomCommands
                         }
                         else
                         {
+                            if (postCommandAction != null)
+                            {
+                                postCommandAction(this);
+                            }
                             foreach (var excep in _exeptions)
                             {
                                 throw new InfoException(_resources.Exception_Connect, _resources.Exception_Title, excep);
