@@ -34,7 +34,7 @@ namespace QuaneDor.Info
             IsEnabled = false;
         }
         public AnalogInputInfo(object parent = null, AnalogInfoModel model = null, AnalogChanelIDEnum type = AnalogChanelIDEnum.A)
-            : base()
+            : base(parent as IInfo, parent as Retom, model != null ? model.RangeList : new List<AnalogRange>(), type)
         {
             IsEnabled = false;
         }
