@@ -97,6 +97,23 @@ namespace Sequencer.Tests
         }
 
         [Fact]
+        public void ImpedanceDefaultsFromMismatchedFileDriveTheirChannels()
+        {
+            Info info = NewInfo();
+            var empty = new XElement("Outputs");
+            var perI = new ZPerIConstValues(info);
+            Assert.False(perI.LoadFromXElement(empty, info));
+            var perU = new ZPerUConstValues(info);
+            Assert.False(perU.LoadFromXElement(empty, info));
+            foreach (BaseZConstValues values in new BaseZConstValues[] { perI, perU })
+            {
+                List<double> amps = values.Channels.Select(ch => ch.Amp).ToList();
+                values.CalcAnalogChannels();
+                Assert.Equal(values.Channels.Select(ch => ch.Amp), amps);
+            }
+        }
+
+        [Fact]
         public void OutContactStatesWithFewerReportedContacts()
         {
             Info info = NewInfo();

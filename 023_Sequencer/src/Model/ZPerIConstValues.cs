@@ -139,6 +139,7 @@ namespace Sequencer.Model
 				z._zTestAmp = 1.0;
 				z._zTestAngle = 0.0;
             }
+			CalcAnalogChannels();
 		}
 
 		#endregion Повторяющиеся методы
