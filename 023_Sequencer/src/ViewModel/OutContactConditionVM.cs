@@ -144,25 +144,22 @@ namespace Sequencer.ViewModel
                 try
                 {
                     // Rebuilds the model lists from the selected items. Each item's settings are
-                    // laid over the full contact at position selIn.Index in AllInContacts, so
-                    // AllInContacts must be ordered with position equal to Index. The sort in
-                    // UnionOfInContacts keeps this. An index out of range throws; the exception is
-                    // logged and Mdl is returned.
+                    // laid over the full contact with the same Index in AllInContacts; a selected
+                    // contact missing from the full list is kept as it is.
                     _mdl.AllInContacts.Clear();
                     foreach (InContactVM selIn in _selectedInContacts)
                     {
-                        var inCont = AllInContacts[selIn.Index];
+                        var inCont = AllInContacts.FirstOrDefault(c => c.Index == selIn.Index) ?? selIn;
                         InContact newInCont = inCont.GetMdl;
                         newInCont.IsEnabled = selIn.IsEnabled;
                         newInCont.Type = selIn.Type;
                         _mdl.AllInContacts.Add(newInCont);
                     }
                     _mdl.AllOutContacts.Clear();
-                    // Same rebuild for outputs, also looked up by Index as a position in
-                    // AllOutContacts.
+                    // Same rebuild for outputs, also looked up by Index in AllOutContacts.
                     foreach (OutContactVM selOut in _selectedOutContacts)
                     {
-                        var outCont = AllOutContacts[selOut.Index];
+                        var outCont = AllOutContacts.FirstOrDefault(c => c.Index == selOut.Index) ?? selOut;
                         OutContact newOutCont = outCont.GetMdl;
                         newOutCont.IsEnabled = selOut.IsEnabled;
                         newOutCont.InitState = selOut.InitState;
