@@ -85,6 +85,18 @@ namespace Sequencer.Tests
         }
 
         [Fact]
+        public void CopiedSequenceSavesItsTexts()
+        {
+            Retom retom;
+            Seq seq = NewSeq(NewInfo(out retom));
+            seq.Comment = "Комментарий";
+            XElement saved = new Seq(seq).GetXElement(true);
+            Assert.NotNull(saved);
+            Assert.Equal("Проверка", saved.Attribute("Title").Value);
+            Assert.Equal("Комментарий", saved.Attribute("Comment").Value);
+        }
+
+        [Fact]
         public void BankXmlForDriver()
         {
             Retom retom;

@@ -66,6 +66,9 @@ namespace Sequencer.Model
         {
             IsAdvancedMode = val.IsAdvancedMode;
             IsRedrawOscilFromButton = val.IsRedrawOscilFromButton;
+            Title = val.Title;
+            Comment = val.Comment;
+            Summary = val.Summary;
             Retom = val.Retom;
             ProcParams = new ProcessParameters(val.ProcParams);
             Banks = new Banks(val.Banks);
