@@ -40,7 +40,7 @@ namespace Sequencer.ViewModel
 
         #region variables
 
-        protected BaseZConst _mdl;
+        protected BaseZConstValues _mdl;
         protected List<AnalogChannelVM> _channels;
         protected List<ZConstVM> _zList;
 

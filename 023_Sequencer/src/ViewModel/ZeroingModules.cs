@@ -62,6 +62,7 @@ namespace Sequencer.ViewModel
 			// active. The result is an OR over all stages, and false when the list is empty.
 			IsActiveOnePhaseFault = false;
 			_mdl = mdl;
+			base._mdl = mdl;
 			_channels = new List<AnalogChannelVM>();
 			_zList = new List<ZConstVM>();
 
@@ -146,6 +147,7 @@ namespace Sequencer.ViewModel
 		{
 			IsActiveOnePhaseFault = false;
 			_mdl = mdl;
+			base._mdl = mdl;
 			_channels = new List<AnalogChannelVM>();
 			_zList = new List<ZConstVM>();
 
@@ -224,6 +226,7 @@ namespace Sequencer.ViewModel
 		{
 			IsActiveOnePhaseFault = false;
 			_mdl = mdl;
+			base._mdl = mdl;
 			_channels = new List<AnalogChannelVM>();
 			_zList = new List<ZConstVM>();
 
@@ -301,6 +304,7 @@ namespace Sequencer.ViewModel
 		{
 			IsActiveOnePhaseFault = false;
 			_mdl = mdl;
+			base._mdl = mdl;
 			_channels = new List<AnalogChannelVM>();
 			_zList = new List<ZConstVM>();
 
