@@ -114,6 +114,18 @@ namespace Sequencer.Tests
         }
 
         [Fact]
+        public void CopiedImpedanceValuesBuildDeviceOutputs()
+        {
+            Info info = NewInfo();
+            Retom retom = info.WorkingRetoms[0];
+            var copies = new BaseZConstValues[] {
+                new ZIConstValues(new ZIConstValues(info)), new ZUConstValues(new ZUConstValues(info)),
+                new ZPerIConstValues(new ZPerIConstValues(info)), new ZPerUConstValues(new ZPerUConstValues(info)) };
+            foreach (BaseZConstValues copy in copies)
+                Assert.Equal(6, copy.GetRetomXElement(retom).Elements().Count());
+        }
+
+        [Fact]
         public void OutContactStatesWithFewerReportedContacts()
         {
             Info info = NewInfo();

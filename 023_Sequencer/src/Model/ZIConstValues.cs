@@ -28,6 +28,7 @@ namespace Sequencer.Model
             // Each item is copied through the ZIConst copy constructor, so the new list shares no
             // items with val.
             OutputsDataType = (int)emBankType.ZIConst;
+            Retom = val.Retom;
             ZList = new List<BaseZConst>();
             var channels = new List<AnalogChannel>();
             foreach (var dScheme in val.ZList)

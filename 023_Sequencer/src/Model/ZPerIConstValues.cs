@@ -29,6 +29,7 @@ namespace Sequencer.Model
 		/// </summary>
 		public ZPerIConstValues(ZPerIConstValues val) {
 			OutputsDataType = (int)emBankType.ZPerIConst;
+			Retom = val.Retom;
 			ZList = new List<BaseZConst>();
 			List<AnalogChannel> analogChannels = new List<AnalogChannel>();
 			ZPerIConst zConst;

@@ -26,6 +26,7 @@ namespace Sequencer.Model
 		/// </summary>
 		public ZPerUConstValues(ZPerUConstValues val) {
 			OutputsDataType = (int)emBankType.ZPerUConst;
+			Retom = val.Retom;
 			ZList = new List<BaseZConst>();
 			List<AnalogChannel> analogChannels = new List<AnalogChannel>();
 			ZPerUConst zConst;

@@ -28,6 +28,7 @@ namespace Sequencer.Model
             // Each item is copied through the ZUConst copy constructor, so the copy and the source
             // share no items.
             OutputsDataType = (int)emBankType.ZUConst;
+            Retom = val.Retom;
             ZList = new List<BaseZConst>();
             var channels = new List<AnalogChannel>();
             foreach (var dScheme in val.ZList)
