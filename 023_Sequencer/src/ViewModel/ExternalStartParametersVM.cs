@@ -103,11 +103,11 @@ namespace Sequencer.ViewModel
         }
 
         /// <summary>
-        /// Reads from _mdl, not from the mdl parameter, so passing a different model does not load
-        /// it. The fields are set directly, so no change notifications are raised.
+        /// The fields are set directly, so no change notifications are raised.
         /// </summary>
         public void LoadFromModel(ExternalStartParameters mdl)
         {
+            _mdl = mdl;
             _isEnabled = _mdl.IsEnabled;
             _startContact = new InContactVM(_mdl.StartContact);
             _delay = _mdl.Delay;
