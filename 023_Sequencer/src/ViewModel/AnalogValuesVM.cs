@@ -289,6 +289,8 @@ namespace Sequencer.ViewModel
 
                     case (int)emBankType.ZPerUConst: return _zPerUConstValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
+                    case (int)emBankType.SymComp: return _symCompValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
+
                     case (int)emBankType.RLModel: return _rlModelValues.Channels.Select(ch => new ProtAnalogChannel(ch.Name, ch.Amp, ch.Angle, ch.Freq)).ToList();
 
                     // Throws if SetNullChannels failed and left NullChannels null.
