@@ -170,6 +170,7 @@ namespace Sequencer.Model
             set
             {
                 analogChannels[(Int32)emPhase.A] = value;
+                value.Changed += OnChangePhaseValues;
             }
         }
         public AnalogChannel B
@@ -181,6 +182,7 @@ namespace Sequencer.Model
             set
             {
                 analogChannels[(Int32)emPhase.B] = value;
+                value.Changed += OnChangePhaseValues;
             }
         }
         public AnalogChannel C
@@ -192,6 +194,7 @@ namespace Sequencer.Model
             set
             {
                 analogChannels[(Int32)emPhase.C] = value;
+                value.Changed += OnChangePhaseValues;
             }
         }
         public AnalogChannel N
