@@ -81,6 +81,27 @@ public class GooseViewTests : IDisposable
         }
     }
 
+    [Fact]
+    public void SecondLoadDuringFirstListsOnlyTheSecondFile()
+    {
+        // the first file repeats the capture's records 2000 times, so its worker is still running
+        var bytes = File.ReadAllBytes(pcap);
+        string big = Path.Combine(dir, "big.pcap");
+        File.WriteAllBytes(big, bytes.Take(24).Concat(Enumerable.Repeat(bytes.Skip(24), 2000).SelectMany(b => b)).ToArray());
+        using (var form = new GooseViewForm())
+        {
+            form.Show();
+            Call(form, "LoadFile", big);
+            Call(form, "LoadFile", pcap);
+            Pump(() => F<Label>(form, "StatusLabel").Text == pcap + ": loading complete");
+            var end = DateTime.Now.AddSeconds(2);
+            while (DateTime.Now < end)
+                Application.DoEvents();
+            Assert.Equal(new[] { "[0]", "[1]", "[2]" }, F<CheckedListBox>(form, "GooseListView").Items.Cast<string>().Select(s => s.Substring(0, 3)));
+            Assert.Equal(pcap + ": loading complete", F<Label>(form, "StatusLabel").Text);
+        }
+    }
+
     static System.Collections.Generic.IEnumerable<TreeNode> Flatten(TreeNode n)
     {
         return new[] { n }.Concat(n.Nodes.Cast<TreeNode>().SelectMany(Flatten));

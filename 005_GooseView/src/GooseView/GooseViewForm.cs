@@ -65,23 +65,24 @@ namespace GooseView
             StatusLabel.Text = "loading " + filename;
             LoadProgressBar.Visible = true;
             LoadProgressBar.Value = 0;
-            // The collection, list and tree are cleared on the UI thread before the worker starts
-            // refilling them.
-            GooseCollection.Clear();
+            // Each load fills a new collection, and the list and tree are cleared on the UI thread
+            // before its worker starts. A worker of an earlier load still running no longer owns
+            // GooseCollection: it stops and its list items are dropped.
+            GooseCollection = new List<Packet>();
             GooseListView.Items.Clear();
             GooseTreeView.Nodes.Clear();
             var bgWorker = new System.ComponentModel.BackgroundWorker();
             bgWorker.WorkerSupportsCancellation = true;
             bgWorker.DoWork += dowork;
             bgWorker.WorkerReportsProgress = true;
-            bgWorker.RunWorkerAsync();
+            bgWorker.RunWorkerAsync(GooseCollection);
         }
 
         private void dowork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             try
             {
-                PCapLoad();
+                PCapLoad((List<Packet>)e.Argument);
             }
             catch (Exception err)
             {
@@ -104,11 +105,12 @@ namespace GooseView
             GooseListView.Items.Add(str);
         }
 
-        private void PCapLoad()
+        private void PCapLoad(List<Packet> collection)
         {
             var dump = new PCAP.Dump();
             dump.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler((sender, e) =>
             {
+                if (collection != GooseCollection) return;
                 StatusLabel.BeginInvoke(new SetString((s) => StatusLabel.Text = s), dump.UserState);
                 LoadProgressBar.BeginInvoke(new SetInteger((d) => LoadProgressBar.Value = d), dump.ReportPercentage);
             });
@@ -117,6 +119,7 @@ namespace GooseView
                 StatusLabel.BeginInvoke(new SetString((s) => StatusLabel.Text = s), LoadFileName + " loading failed");
                 return;
             }
+            if (collection != GooseCollection) return;
             StatusLabel.BeginInvoke(new SetString((s) => StatusLabel.Text = s), LoadFileName+": filtering goose packets");
             int i, persent, oldpersent;
             Packet packet;
@@ -127,7 +130,7 @@ namespace GooseView
                 // 0x88B8 is the EtherType assigned to GOOSE; packets with any other type are
                 // decoded but dropped.
                 if (packet.Proto == 0x88b8)
-                    GooseCollection.Add(packet);
+                    collection.Add(packet);
                 // This is the integer percent of packets processed. With 250 packets, i = 2 gives
                 // 300 / 250 = 1. The bar is only updated when the value changes, so at most 100
                 // updates are posted. The product 100 * (i + 1) fits in an int only below about
@@ -139,18 +142,19 @@ namespace GooseView
                     oldpersent = persent;
                 }
             }
+            if (collection != GooseCollection) return;
             StatusLabel.BeginInvoke(new SetString((s) => StatusLabel.Text = s), LoadFileName + ": loading goose list view");
             int n, m;
             m = 0;
-            for (n = 0; n < GooseCollection.Count; n++)
+            for (n = 0; n < collection.Count; n++)
             {
                 // BeginInvoke calls run on the UI thread in the order they were posted, which
                 // keeps list item n matched to GooseCollection[n].
-                GooseListView.BeginInvoke(new SetString(AddString),
-                    string.Format("[{0}] {1}", n, GooseCollection[n].ToString()));
+                GooseListView.BeginInvoke(new SetString((s) => { if (collection == GooseCollection) AddString(s); }),
+                    string.Format("[{0}] {1}", n, collection[n].ToString()));
                 // This restarts the bar from 0 for the second pass. The loop body only runs when
-                // GooseCollection is non-empty, so the division never sees zero.
-                persent = (100 * (n + 1)) / GooseCollection.Count;
+                // the collection is non-empty, so the division never sees zero.
+                persent = (100 * (n + 1)) / collection.Count;
                 if (persent != m)
                 {
                     LoadProgressBar.BeginInvoke(new SetInteger((d) => LoadProgressBar.Value = d), persent);
@@ -159,6 +163,7 @@ namespace GooseView
             }
             // This is posted after all bar updates, so the bar is hidden only once the last queued
             // value has been applied.
+            if (collection != GooseCollection) return;
             LoadProgressBar.BeginInvoke(new SetBool((b) => LoadProgressBar.Visible = b), false);
             StatusLabel.BeginInvoke(new SetString((s) => StatusLabel.Text = s), LoadFileName + ": loading complete");
         }
