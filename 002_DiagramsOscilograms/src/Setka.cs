@@ -445,7 +445,7 @@ namespace DiagramsOscilograms
                     Int16 potok = Convert.ToInt16(rr[0].Substring(1, rr[0].Length - 1));
                     Int16 signal = Convert.ToInt16(rr[1].Substring(1, rr[1].Length - 1));
 
-                    if (sss.visible)
+                    if (sss.visible && (sss.SignalType == StructurePotok.Signal.type.signal || sss.SignalType == StructurePotok.Signal.type.contact))
                     {
                         if (GuidsList.Count == 1) t = 0;
                         sss.Rect.Location = new PointF(OYoffsetPixel, sss.Rect.Location.Y);

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using Xunit;
+using static DiagramsOscilograms.Potok;
+
+namespace DiagramsOscilograms.Tests
+{
+    /// <summary>The grid's layout of ticks, margins and signal rectangles on a 400 x 300 panel.</summary>
+    public class SetkaTests
+    {
+        readonly Setka setka = new Setka();
+
+        public SetkaTests()
+        {
+            setka.panel.Size = new Size(400, 300);
+        }
+
+        void Call(string method, params object[] args)
+        {
+            typeof(Setka).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(setka, args);
+        }
+
+        [Fact]
+        public void RectanglesOfGroupsWithAnRmsCurveStayOnThePanel()
+        {
+            var potok = new StructurePotok();
+            potok.Signals.Add(new StructurePotok.Signal());
+            potok.Signals.Add(new StructurePotok.Signal(StructurePotok.Signal.type.DeistvValue));
+            potok.Signals.Add(new StructurePotok.Signal());
+            setka.GuidsList = new List<List<string>> { new List<string> { "p0|s0" }, new List<string> { "p0|s1" }, new List<string> { "p0|s2" } };
+            Call("FindRectOffsets", new List<StructurePotok> { potok });
+            Assert.True(potok.Signals[0].Rect.Bottom <= potok.Signals[2].Rect.Top);
+            Assert.True(potok.Signals[2].Rect.Bottom <= setka.panel.Height - setka.OXoffsetPixel);
+        }
+    }
+}
