@@ -129,6 +129,7 @@ namespace DiagramsOscilograms
             Yelements.Clear();
             RecalcPixels();
             FindOffsets();
+            RecalcPixels();
 
             if (MiddleYviravn)
             {

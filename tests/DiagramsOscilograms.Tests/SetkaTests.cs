@@ -22,6 +22,20 @@ namespace DiagramsOscilograms.Tests
         }
 
         [Fact]
+        public void RefreshStartsTheTicksAtTheMarginsOfItsOwnLabels()
+        {
+            setka.StartXCoord = 0; setka.EndXCoord = 2;
+            foreach (double amp in new[] { 3, 3000 })
+            {
+                setka.StartYCoord = -amp; setka.EndYCoord = amp;
+                Call("RefreshRecalc");
+                Assert.True(setka.OYoffsetPixel > 0);
+                Assert.Equal(setka.OYoffsetPixel, setka.Xelements[0].Pixel);
+                Assert.Equal(setka.panel.ClientRectangle.Height - setka.OXoffsetPixel, setka.StartYpixel);
+            }
+        }
+
+        [Fact]
         public void RectanglesOfGroupsWithAnRmsCurveStayOnThePanel()
         {
             var potok = new StructurePotok();
