@@ -34,7 +34,7 @@ namespace Ralvevel.Library.I
 			Items = new CharacteristicItem[] {
                 new CharacteristicItem("NormalInverse", new LocalString("Normal inverse"){ { "ru-RU", "Нормально инверсная" } }, null, "0.14/(({x}/{I})^0.02-1)*{T}"),
                 new CharacteristicItem("StronglyInverse", new LocalString("Strongly inverse"){ { "ru-RU", "Сильно инверсная" } }, null, "13.5/({x}/{I}-1)*{T}"),
-                new CharacteristicItem("ExtraInverse", new LocalString("Extra inverse"){ { "ru-RU", "Чрезвычайно инверсная" } }, null, "80/(({x}/{I})^2)*{T}"),
+                new CharacteristicItem("ExtraInverse", new LocalString("Extra inverse"){ { "ru-RU", "Чрезвычайно инверсная" } }, null, "80/(({x}/{I})^2-1)*{T}"),
                 new CharacteristicItem("IECStandartInverse", new LocalString("IEC standart inverse"){ { "ru-RU", "МЭК стандартно инверсная" } }, null, "0.14/(({x}/{I})^0.02-1)*({T}/2.97)"),
                 new CharacteristicItem("IECVeryInverse", new LocalString("IEC very inverse"){ { "ru-RU", "МЭК очень инверсная" } }, null, "13.5/(({x}/{I})-1)*({T}/1.5)"),
                 new CharacteristicItem("IECLongTimeInverse", new LocalString("IEC long time inverse"){ { "ru-RU", "МЭК длительно инверсная" } }, null, "120/(({x}/{I})-1)*({T}/13.33)"),

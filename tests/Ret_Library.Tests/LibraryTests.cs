@@ -175,6 +175,8 @@ namespace Ret_Library.Tests
             // At ten times the operate current the IEC curves give the time setting T.
             Assert.Equal(1.0, TripTime(LibraryICharacteristic.Items, "IECRI", "I", 2, 20), 3);
             Assert.Equal(1.0, TripTime(LibraryICharacteristic.Items, "IECStandartInverse", "I", 2, 20), 2);
+            // Extra inverse 80/(M^2-1)·T: at twice the operate current 80/3 s.
+            Assert.Equal(80.0 / 3, TripTime(LibraryICharacteristic.Items, "ExtraInverse", "I", 2, 4), 6);
             Assert.Equal(2.0, TripTime(LibraryUCharacteristic.Items, "ANSI_27", "U", 100, 50), 6);
             Assert.Equal(1.0, TripTime(LibraryUCharacteristic.Items, "ANSI_59N", "U", 100, 200), 6);
         }
