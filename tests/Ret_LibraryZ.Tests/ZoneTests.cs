@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Xml.Linq;
 using Ralvevel.Frameworks.Relay.Models.Xrio;
 using Ret_LibraryZ.ObjectsMethodeExpanders;
 using Xunit;
@@ -34,6 +35,22 @@ namespace Ret_LibraryZ.Tests
             }
             // A band wider than the zone leaves no inner contour.
             Assert.Empty(ToleranceMethodes.GetTolerance(zone, -6));
+        }
+
+        [Fact]
+        public void XrioNumbersWithAPointReadTheSameOnACommaCultureMachine()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, XrioReadFunctions.GetDoubleFromX_Element(new XElement("ZTOLABS", new XElement("Value", "1.5"))));
+                Assert.Equal(1.5, XrioReadFunctions.GetDoubleFromX_Element(new XElement("ZTOLABS", new XElement("Value", "1,5"))));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

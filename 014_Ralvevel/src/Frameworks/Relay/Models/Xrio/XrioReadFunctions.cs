@@ -25,8 +25,9 @@ namespace Ralvevel.Frameworks.Relay.Models.Xrio
             }
             // Parsing tries the current culture first, then en-US, then the invariant culture;
             // only when all three fail is defaultValue used, so "1,5" can parse differently
-            // depending on the machine culture.
-            if (!double.TryParse(str, NumberStyles.Any, CultureInfo.CurrentCulture, out d))
+            // depending on the machine culture. The current culture takes no group separators,
+            // so a culture that groups with a point leaves "1.5" to en-US instead of reading 15.
+            if (!double.TryParse(str, NumberStyles.Float, CultureInfo.CurrentCulture, out d))
             {
                 if (!double.TryParse(str, NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out d))
                 {
