@@ -48,6 +48,33 @@ namespace Ret_FrameworkRelay.Tests
         }
 
         [Fact]
+        public void ARepeatedInitServesTheNodesOfItsOwnCatalog()
+        {
+            // Init scans the framework's folder, which the runner's shadow copy leaves without the
+            // libraries: it runs in a domain over the build folder, which also keeps its state there.
+            var folder = System.IO.Path.GetDirectoryName(new System.Uri(typeof(NodeXmlTests).Assembly.CodeBase).LocalPath);
+            var domain = System.AppDomain.CreateDomain("NodeFactory", null, new System.AppDomainSetup { ApplicationBase = folder });
+            try
+            {
+                domain.DoCallBack(InitWithoutAndThenWithTheLibrary);
+                Assert.Equal(new[] { 0, 1 }, (int[])domain.GetData("Counts"));
+            }
+            finally
+            {
+                System.AppDomain.Unload(domain);
+            }
+        }
+
+        static void InitWithoutAndThenWithTheLibrary()
+        {
+            var types = new[] { typeof(Ralvevel.Library.F.Containers.DefendF) };
+            NodeFactory.Init(new[] { "Ret_NoLibrary" }, new string[0]);
+            var before = NodeFactory.GetInstancesByTypes(types).Length;
+            NodeFactory.Init(new[] { "Ret_LibraryF" }, new string[0]);
+            System.AppDomain.CurrentDomain.SetData("Counts", new[] { before, NodeFactory.GetInstancesByTypes(types).Length });
+        }
+
+        [Fact]
         public void ForcedFormulaEditorKeepsFormulaSourceWhileOpen()
         {
             var value = new Value<double>((Node)null);

@@ -96,10 +96,10 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
                 EvaluationHelper.Try(() => Directory.CreateDirectory(UserTemplateDirectory));
 
             // Clears the per-type caches so a repeated Init does not return nodes built from an
-            // earlier catalog. MultiTypedObjects is not reset here, so its cached results remain
-            // after a repeated Init.
+            // earlier catalog.
             TypedActivators = new Dictionary<Type, INodeActivator[]>();
             TypedObjects = new Dictionary<Type, Node[]>();
+            MultiTypedObjects = new Dictionary<IList<Type>, Node[]>(new Collections.Generic.ListComparer<Type>());
 
             var catalog = CompositionHelper.GetCatalog(AssemblyHelper.GetDirectory(), dllNamePatterns);
 
