@@ -85,5 +85,20 @@ namespace Ret_FrameworkRelay.Tests
             value.ValueManager.IsFormulaEditorForcedOpen = false;
             Assert.Equal(SourceEnum.Data, value.Source);
         }
+
+        [Fact]
+        public void AClosedValuesEditorFlagsNoLongerReachTheValue()
+        {
+            var value = new Value<double>((Node)null);
+            var manager = value.ValueManager;
+            manager.IsFormulaEditorForcedOpen = true;
+
+            value.Close();
+            Assert.True(manager.Closed);
+            // The view closing its editor after the value is gone.
+            manager.IsFormulaEditorForcedOpen = false;
+            manager.IsFormulaEditorOpen = true;
+            manager.IsFormulaEditorOpen = false;
+        }
     }
 }

@@ -58,8 +58,8 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
             set 
             {
                 // The reset happens only on a real change to closed; a formula that was entered
-                // keeps the cell on Formula.
-                if (SetPropertyValue("IsFormulaEditorOpen", value, ref _IsFormulaEditorOpen) && !IsFormulaEditorOpen && string.IsNullOrEmpty(_Context.Formula))
+                // keeps the cell on Formula, and a closed manager has no cell to reset.
+                if (SetPropertyValue("IsFormulaEditorOpen", value, ref _IsFormulaEditorOpen) && !IsFormulaEditorOpen && !Closed && string.IsNullOrEmpty(_Context.Formula))
                 {
                     _Context.Source = SourceEnum.Data;
                 }
@@ -73,7 +73,7 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
             {
                 // Only closing the forced editor resets Source; clearing the forced flag while the
                 // normal editor is open leaves Source unchanged.
-                if (SetPropertyValue("IsFormulaEditorForcedOpen", value, ref _IsFormulaEditorForcedOpen) && !IsFormulaEditorForcedOpen && !IsFormulaEditorOpen && string.IsNullOrEmpty(_Context.Formula))
+                if (SetPropertyValue("IsFormulaEditorForcedOpen", value, ref _IsFormulaEditorForcedOpen) && !IsFormulaEditorForcedOpen && !IsFormulaEditorOpen && !Closed && string.IsNullOrEmpty(_Context.Formula))
                 {
                     _Context.Source = SourceEnum.Data;
                 }
@@ -88,11 +88,11 @@ namespace Ralvevel.Frameworks.Relay.Structure.Nodable
 
         public void Close()
         {
-            // Closed is never set, so every call repeats this step; after it, setting either flag
-            // throws because _Context is null.
+            // After this, setting either flag no longer resets the Source of the released cell.
             if (!Closed)
             {
                 _Context = null;
+                Closed = true;
             }
         }
     }
