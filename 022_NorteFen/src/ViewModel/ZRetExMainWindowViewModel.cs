@@ -270,6 +270,9 @@ namespace NorteFen.ViewModel
                     // Refreshes the status after the server has run, so the window shows the new
                     // version.
                     InitUpdate();
+                    RaisePropertyChanged("Message");
+                    RaisePropertyChanged("ServerVersion");
+                    RaisePropertyChanged("FileVersion");
                     ResourceDictionary localization = new ResourceDictionary();
                     try
                     {
