@@ -41,9 +41,6 @@ namespace ComtradeLib
         {
             get
             {
-                // Reading ChannelInfo changes Config.A, so that the largest loaded |Y| scales to
-                // 32700. If all Y are zero, A becomes zero.
-                ResetChannelFactor();
                 return Config.ToString();                
             }
         }
