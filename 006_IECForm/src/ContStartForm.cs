@@ -55,11 +55,8 @@ namespace IECForm
             }
             catch (Exception)
             {
-                // Text that cannot be parsed, including text cleared by OnTextChanged, still
-                // closes with OK and contact 1.
-                StartContNum = 1;
-                this.DialogResult = System.Windows.Forms.DialogResult.OK;
-                Close();
+                // Text that cannot be parsed, including text cleared by OnTextChanged, keeps the
+                // dialog open.
             }
         }
 

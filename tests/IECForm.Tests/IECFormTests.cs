@@ -216,6 +216,19 @@ public class IECFormTests : IDisposable
     }
 
     [Fact]
+    public void ContStartForm_OkTakesOnlyANumber()
+    {
+        using (var dlg = new ContStartForm())
+        {
+            dlg.Show();
+            Find<ComboBox>(dlg, "comboBoxStartContNum").Text = "";
+            Find<Button>(dlg, "buttonOK").PerformClick();
+            Assert.NotEqual(DialogResult.OK, dlg.DialogResult);
+            Assert.True(dlg.Visible);
+        }
+    }
+
+    [Fact]
     public void SequenceCommands_SendStopAndSwitchBank()
     {
         var form = OpenForm();
