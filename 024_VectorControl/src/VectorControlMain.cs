@@ -34,11 +34,12 @@ namespace VectorControl
 
         public void LoadVektors(List<VektorsData.Vektor> LoadedVektorsList)
         {
+            LoadedVektorsList = LoadedVektorsList.ConvertAll(v => new VektorsData.Vektor { PotokId = v.PotokId, VektorType = v.VektorType, name = v.name, complex = v.complex, Mkoef = v.Mkoef, pen = v.pen });
             for (int i = 0; i < LoadedVektorsList.Count; i++)
             {
-                // Every phase is negated in place on the caller's objects because screen Y grows
-                // downward. The angle labels are negated the same way, so 90 sits above the
-                // centre. Loading the same objects again flips them back.
+                // Every phase is negated on the control's copies, not on the caller's objects,
+                // because screen Y grows downward. The angle labels are negated the same way, so
+                // 90 sits above the centre.
                 LoadedVektorsList[i].complex = System.Numerics.Complex.FromPolarCoordinates(LoadedVektorsList[i].complex.Magnitude, -LoadedVektorsList[i].complex.Phase);
                 if (LoadedVektorsList[i].VektorType == VektorsData.Vektor.type.I)
                 {
@@ -51,8 +52,7 @@ namespace VectorControl
                     VektorDate.MaxU = Math.Max(VektorDate.MaxU, LoadedVektorsList[i].complex.Magnitude);
                 }
             }
-            // The list is stored by reference, so later changes to the caller's list show on the
-            // next paint.
+            // The copies are stored, so the caller's list and vectors keep their values.
             this.VektorDate.VektorsList = LoadedVektorsList;
             // The row count must be recomputed from the new list before the table is filled.
             SettingsDgv();

@@ -59,9 +59,23 @@ public class VectorControlTests
             Application.DoEvents();
             Assert.Equal(5, vc.VektorDate.MaxI, 6);
             Assert.Equal(100, vc.VektorDate.MaxU, 6);
-            Assert.Equal(0.2, list[3].Mkoef, 6);  // In: 1 из 5
-            Assert.Equal(0.01, list[7].Mkoef, 6); // Un: 1 из 100
+            Assert.Equal(0.2, vc.VektorDate.VektorsList[3].Mkoef, 6);  // In: 1 из 5
+            Assert.Equal(0.01, vc.VektorDate.VektorsList[7].Mkoef, 6); // Un: 1 из 100
         }
+    }
+
+    [Fact]
+    public void LoadVektors_SameVectorsLoadedAgainKeepTheirPhase()
+    {
+        var vc = new VectorControlMain();
+        foreach (var cb in All(vc).OfType<CheckBox>()) cb.Checked = true;
+        var list = Potok();
+        vc.LoadVektors(list);
+        vc.LoadVektors(list);  // обновление тем же набором
+        var dgv = All(vc).OfType<DataGridView>().Single();
+
+        Assert.Equal(-120, System.Convert.ToDouble(dgv[2, 6].Value), 3);  // Ub
+        Assert.Equal(-120, list[5].complex.Phase * 180 / System.Math.PI, 3);
     }
 
     [Fact]
