@@ -203,6 +203,9 @@ namespace GooseConfig
                 // InXelement must itself be a GSEControl element with an Address child holding P
                 // elements. Otherwise these lookups return null.
                 XElement XEl7 = XEl.Element("GSEControl").Element("Address");
+                // The template holds the first block's settings, so each block writes its own.
+                XEl.Element("GSEControl").SetAttributeValue("Enable", ( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[4].Value);
+                XEl.Element("GSEControl").SetAttributeValue("appID", ( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[2].Value);
                 if (in_out_param == "In")
                     {
                     // The first P is taken as the MAC address. Colons are turned into dashes, the
@@ -222,6 +225,9 @@ namespace GooseConfig
                     XEl7.Element("P").SetValue(( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[3].Value.Replace(':', '-'));
                     
                     XEl7.Elements("P").Last().SetValue(( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[2].Value);
+                    XEl.Element("GSEControl").SetAttributeValue("confRev", ( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[6].Value);
+                    XEl7.Elements("P").ElementAt(1).SetValue(( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[9].Value);
+                    XEl7.Elements("P").ElementAt(2).SetValue(( (GooseConfigForm.GooseNode)( GooseTree.Nodes[i])).ValsList[10].Value);
                     XEl.Add(new XElement("DataSet"));
                     
                     RekursRunLists(GooseTree.Nodes[i].Nodes[0], XEl.Element("DataSet"));

@@ -96,6 +96,25 @@ public class GooseConfigTests : IDisposable
     }
 
     [Fact]
+    public void SecondBlockIsWrittenWithItsOwnSettings()
+    {
+        var outgoing = new GooseConfigForm(new XElement("ds"), "RET_00012", false);
+        outgoing.Show();
+        TakeFromCapture(outgoing);
+        var blocks = F<TreeView>(outgoing, "GooseTree");
+        blocks.SelectedNode = blocks.Nodes[1];
+        F<DataGridView>(outgoing, "ValuesGrid").Rows[4].Cells[1].Value = "false";
+        Call(outgoing, "ValuesGrid_CellEndEdit", null, new DataGridViewCellEventArgs(1, 4));
+
+        var read = new GooseConfigForm(outgoing.CreateXDocument().Root, "RET_00012", false);
+        var back = F<TreeView>(read, "GooseTree");
+        foreach (string key in new[] { "Enable", "confRev", "VLAN-ID", "VLAN-PRIORITY" })
+            Assert.Equal(Val(blocks.Nodes[1], key), Val(back.Nodes[1], key));
+        read.Dispose();
+        outgoing.Dispose();
+    }
+
+    [Fact]
     public void DeletesTheWholeBlock()
     {
         tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes[3].Nodes[1];
