@@ -93,9 +93,9 @@ namespace DiagramsOscilograms
                     DataGridViewComboBoxCell cb1 = new DataGridViewComboBoxCell();
                     cb1.Items.AddRange(new String[] { "I", "U" });
                     dr.Cells[1] = cb1;
-                    // The type column is hidden and always starts at "I", so saving writes "I" to
-                    // IUtype for every row.
-                    dr.Cells[1].Value = ((DataGridViewComboBoxCell)dr.Cells[1]).Items[0];
+                    // The type column is hidden and starts at the signal's own type, "U" for a
+                    // voltage ("U" or "u") and "I" otherwise, so saving keeps it.
+                    dr.Cells[1].Value = ((DataGridViewComboBoxCell)dr.Cells[1]).Items[string.Equals(StructOb.SignalsSeriesList[i].IUtype, "u", StringComparison.OrdinalIgnoreCase) ? 1 : 0];
 
 
                     dr.Tag = i;
