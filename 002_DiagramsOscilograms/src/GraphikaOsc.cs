@@ -100,13 +100,13 @@ namespace DiagramsOscilograms
 
         /// <summary>
         /// Maps one point from signal coordinates to panel pixels using the grid's
-        /// coordinate-per-pixel step; X is shifted by the Y axis offset and the grid start.
+        /// pixel-per-coordinate step; X is shifted by the Y axis offset and the grid start.
         /// </summary>
         public static PointF ConvertToPanelPoints(PointF point, DbPanel DrawPanel, Setka setka)
         {
             PointF result;
-            var ShagPixelX = setka.CoordShagX / setka.PixelShagX;
-            var ShagPixelY = setka.CoordShagY / setka.PixelShagY;
+            var ShagPixelX = setka.PixelShagX / setka.CoordShagX;
+            var ShagPixelY = setka.PixelShagY / setka.CoordShagY;
             result = new PointF();
             result.X = setka.OYoffsetPixel + (float)((point.X - setka.StartXCoord) * ShagPixelX);
             result.Y = (float)((point.Y + setka.StartYCoordOffset) * ShagPixelY);

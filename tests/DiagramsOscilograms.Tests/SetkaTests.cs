@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
@@ -33,6 +34,19 @@ namespace DiagramsOscilograms.Tests
                 Assert.Equal(setka.OYoffsetPixel, setka.Xelements[0].Pixel);
                 Assert.Equal(setka.panel.ClientRectangle.Height - setka.OXoffsetPixel, setka.StartYpixel);
             }
+        }
+
+        [Fact]
+        public void PanelPointsOneGridStepApartAreOnePixelStepApart()
+        {
+            setka.StartXCoord = 0.01; setka.EndXCoord = 0.05;
+            setka.StartYCoord = -3; setka.EndYCoord = 3;
+            Call("RefreshRecalc");
+            var p0 = GraphikaOsc.ConvertToPanelPoints(new PointF((float)setka.StartXCoord, 0), setka.panel, setka);
+            var p1 = GraphikaOsc.ConvertToPanelPoints(new PointF((float)(setka.StartXCoord + setka.CoordShagX), (float)setka.CoordShagY), setka.panel, setka);
+            Assert.Equal(setka.StartXpixel, p0.X, 3);
+            Assert.Equal(setka.StartXpixel + setka.PixelShagX, p1.X, 3);
+            Assert.Equal(setka.PixelShagY, Math.Abs(p0.Y - p1.Y), 3);
         }
 
         [Fact]
