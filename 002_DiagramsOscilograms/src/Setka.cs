@@ -56,13 +56,14 @@ namespace DiagramsOscilograms
         { }
 
         /// <summary>
-        /// Moves the left edge right by a tenth of the span, extends the right edge by the new span
-        /// divided by 1.2, and shrinks the step by 1.2. RecalcElements then rebuilds the ticks.
+        /// Moves the left edge right by a tenth of the span, puts the right edge at the new left edge
+        /// plus the new span divided by 1.2, and shrinks the step by 1.2. RecalcElements then
+        /// rebuilds the ticks.
         /// </summary>
         public void ZoomXPlus(ref List<StructurePotok> PotokList)
         {
             StartXCoord = (EndXCoord - StartXCoord) / 10 + StartXCoord;
-            EndXCoord = EndXCoord + (EndXCoord - StartXCoord) / 1.2;
+            EndXCoord = StartXCoord + (EndXCoord - StartXCoord) / 1.2;
             CoordShagX = CoordShagX / 1.2;
             RecalcElements(RecalcType.Refresh, PotokList);
         }

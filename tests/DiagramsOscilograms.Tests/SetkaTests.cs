@@ -50,6 +50,16 @@ namespace DiagramsOscilograms.Tests
         }
 
         [Fact]
+        public void ZoomInOnXNarrowsTheViewInsideTheOldOne()
+        {
+            setka.StartXCoord = 0; setka.EndXCoord = 2;
+            var potoks = new List<StructurePotok>();
+            setka.ZoomXPlus(ref potoks);
+            Assert.True(setka.StartXCoord > 0);
+            Assert.True(setka.EndXCoord > setka.StartXCoord && setka.EndXCoord < 2);
+        }
+
+        [Fact]
         public void RectanglesOfGroupsWithAnRmsCurveStayOnThePanel()
         {
             var potok = new StructurePotok();
