@@ -351,6 +351,7 @@ namespace DiagramsOscilograms
                 }
 
                 OutList.Last().Phase = S.Phase;
+                OutList.Last().IUtype = S.IUtype;
                 OutList.Last().visible = S.visible;
                 OutList.Last().name = S.name;
                 OutList.Last().dattype = S.dattype;

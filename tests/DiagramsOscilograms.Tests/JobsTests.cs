@@ -189,6 +189,18 @@ namespace DiagramsOscilograms.Tests
         }
 
         [Fact]
+        public void ComtradeExportMenu_WritesAVoltageChannelInVolts()
+        {
+            LoadSv();
+            osc.GZ.StructOb.SignalsSeriesList[4].IUtype = "U";
+            Call("экспортВКомтрейдToolStripMenuItem_Click", null, EventArgs.Empty);
+            Field<f_ComtradeRange>("cr").Export(Path.Combine(dir, "exp.cfg"), 0, 0.01);
+            var cfg = File.ReadAllLines(Path.Combine(dir, "exp.cfg"));
+            Assert.Equal("A", cfg[2].Split(',')[4]);
+            Assert.Equal("V", cfg[6].Split(',')[4]);
+        }
+
+        [Fact]
         public void RmsCurve_IsTheRootMeanSquareOfTheWindowEndingAtEachPoint()
         {
             var ramp = Enumerable.Range(0, 10).Select(i => new PointF(i, i)).ToList();
