@@ -178,13 +178,14 @@ namespace DranoVan.RetomConfig.ViewModel
                 if (_powerSynchronization == value)
                     return;
                 _powerSynchronization = value;
-                // Assigning true or false pushes the flag to every working device. Null is written
-                // to the devices as false, so the mixed state cannot be stored per device.
+                // Assigning true or false pushes the flag to every working device. Null, the mixed
+                // state, leaves each device's own flag as it is.
                 // WorkingRetoms must be set before this setter runs.
-                foreach (var retom in _workingRetoms)
-                {
-                    retom.IsPowerSynchronization = (_powerSynchronization ?? false);
-                }
+                if (_powerSynchronization.HasValue)
+                    foreach (var retom in _workingRetoms)
+                    {
+                        retom.IsPowerSynchronization = (_powerSynchronization ?? false);
+                    }
                 RaisePropertyChanged("PowerSynchronization");
             }
         }
