@@ -439,13 +439,11 @@ namespace DranoVan.RetomConfig.ViewModel
                         retom.ResetVirtualDigitalInputsToDefault(_retominfomodel);
                         retom.ResetVirtualDigitalOutputsToDefault(_retominfomodel);
                         #region 732 packet
-                        if (_retominfomodel.IsGroupDigitalInputs)
+                        // Grouping needs at least two working devices; with fewer it is skipped
+                        // for this device only, so later devices in NewItems and the master
+                        // assignment below still run.
+                        if (_retominfomodel.IsGroupDigitalInputs && _retominfomodel.WorkingRetoms.Count > 1)
                         {
-                            // These returns leave the handler, not just this device. Any later
-                            // devices in NewItems, and the master assignment below, are skipped
-                            // whenever fewer than two devices are working.
-                            if (_retominfomodel.WorkingRetoms.Count < 1)
-                                return;
                             Retom master = null;
                             // The master is used as the reference only when master/slave sync is
                             // on and a master is set. Otherwise the first working device is used,
@@ -454,9 +452,6 @@ namespace DranoVan.RetomConfig.ViewModel
                                 master = _retominfomodel.Master;
                             else
                                 master = _retominfomodel.WorkingRetoms.First();
-
-                            if (_retominfomodel.WorkingRetoms.Count < 2)
-                                return;
 
                             foreach (var chanel in retom.RetomDigitalInputs)
                             {
