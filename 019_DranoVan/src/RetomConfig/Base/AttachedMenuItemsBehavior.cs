@@ -27,16 +27,14 @@ namespace DranoVan.RetomConfig.Base
             // collections does not leave stale entries behind.
             if (e.OldValue != null && e.OldValue is System.Collections.IEnumerable)
             {
-                List<FrameworkElement> itemsControlItems = null;
+                List<object> itemsControlItems = null;
 
                 if (itemsControl.ItemsSource != null)
                 {
                     // Items is read-only while ItemsSource is set, so the bound list is copied,
-                    // trimmed and assigned back; only FrameworkElement entries survive the copy.
-                    itemsControlItems = new List<FrameworkElement>(
-                        from x in itemsControl.ItemsSource.Cast<object>()
-                        where x is FrameworkElement
-                        select (FrameworkElement)x);
+                    // trimmed and set back as its current value, keeping the data items and the
+                    // binding.
+                    itemsControlItems = new List<object>(itemsControl.ItemsSource.Cast<object>());
 
                     foreach (var o in e.OldValue as System.Collections.IEnumerable)
                     {
@@ -44,7 +42,7 @@ namespace DranoVan.RetomConfig.Base
                             itemsControlItems.Remove((FrameworkElement)o);
                     }
 
-                    itemsControl.ItemsSource = itemsControlItems;
+                    itemsControl.SetCurrentValue(ItemsControl.ItemsSourceProperty, itemsControlItems);
                 }
                 else
                 {
@@ -78,7 +76,7 @@ namespace DranoVan.RetomConfig.Base
                                 // While ItemsSource is set, Items is read-only, so the bound list
                                 // is copied, extended and assigned back.
                                 if (itemsControl.ItemsSource != null)
-                                    itemsControl.ItemsSource = new List<object>(itemsControl.ItemsSource.Cast<object>()) { z };
+                                    itemsControl.SetCurrentValue(ItemsControl.ItemsSourceProperty, new List<object>(itemsControl.ItemsSource.Cast<object>()) { z });
                                 else
                                     itemsControl.Items.Add(z);
                             }
@@ -87,7 +85,7 @@ namespace DranoVan.RetomConfig.Base
                             foreach (var z in arg.OldItems)
                             {
                                 if (itemsControl.ItemsSource != null)
-                                    itemsControl.ItemsSource = itemsControl.ItemsSource.Cast<object>().Where(x => !Equals(x, z)).ToList();
+                                    itemsControl.SetCurrentValue(ItemsControl.ItemsSourceProperty, itemsControl.ItemsSource.Cast<object>().Where(x => !Equals(x, z)).ToList());
                                 else
                                     itemsControl.Items.Remove(z);
                             }
@@ -109,14 +107,11 @@ namespace DranoVan.RetomConfig.Base
                     onLoaded = (sender, arg) =>
                     {
                         itemsControl.Loaded -= onLoaded;
-                        List<FrameworkElement> itemsControlItems = null;
+                        List<object> itemsControlItems = null;
 
                         if (itemsControl.ItemsSource != null)
                         {
-                            itemsControlItems = new List<FrameworkElement>(
-                                from x in itemsControl.ItemsSource.Cast<object>()
-                                where x is FrameworkElement
-                                select (FrameworkElement)x);
+                            itemsControlItems = new List<object>(itemsControl.ItemsSource.Cast<object>());
 
                             foreach (var o in elements)
                             {
@@ -124,7 +119,7 @@ namespace DranoVan.RetomConfig.Base
                                     itemsControlItems.Add((FrameworkElement)o);
                             }
 
-                            itemsControl.ItemsSource = itemsControlItems;
+                            itemsControl.SetCurrentValue(ItemsControl.ItemsSourceProperty, itemsControlItems);
                         }
                         else
                         {
@@ -145,16 +140,13 @@ namespace DranoVan.RetomConfig.Base
                 }
                 else
                 {
-                    List<FrameworkElement> itemsControlItems = null;
+                    List<object> itemsControlItems = null;
 
                     // As on load: with an ItemsSource, the elements are appended to a copied list,
                     // otherwise to Items.
                     if (itemsControl.ItemsSource != null)
                     {
-                        itemsControlItems = new List<FrameworkElement>(
-                            from x in itemsControl.ItemsSource.Cast<object>()
-                            where x is FrameworkElement
-                            select (FrameworkElement)x);
+                        itemsControlItems = new List<object>(itemsControl.ItemsSource.Cast<object>());
 
                         foreach (var o in elements)
                         {
@@ -162,7 +154,7 @@ namespace DranoVan.RetomConfig.Base
                                 itemsControlItems.Add((FrameworkElement)o);
                         }
 
-                        itemsControl.ItemsSource = itemsControlItems;
+                        itemsControl.SetCurrentValue(ItemsControl.ItemsSourceProperty, itemsControlItems);
                     }
                     else
                     {
