@@ -101,11 +101,12 @@ namespace DranoVan.RetomConfig.ViewModel
             else
             {
 
-                // Every known device is appended without a duplicate check, so toggling this off
-                // while entries are already listed repeats them.
+                // Every known device not listed yet is appended, so toggling this off while
+                // entries are already listed does not repeat them.
                 foreach (var retom in Retoms.RetomsList)
                 {
-                    _retoms.Add(retom);
+                    if (!_retoms.Any(p => p.Type == retom.Type && p.RetomSN == retom.RetomSN))
+                        _retoms.Add(retom);
                 }
             }
             if (IsShowOnlyConnectedRetoms != param)
