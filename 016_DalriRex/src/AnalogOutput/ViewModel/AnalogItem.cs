@@ -666,6 +666,11 @@ namespace DalriRex.AnalogOutput.ViewModel
                         // The neutral is left out, so the limits of symmetrical and ABC items
                         // depend only on A, B and C.
                         IAnalogChanel[] chanels = new IAnalogChanel[] { _phaseA, _phaseB, _phaseC };
+                        // Every recalculation starts from unset limits, so a channel limit that
+                        // was widened widens the item again.
+                        _magnitude.Min = _magnitude.Max = _magnitude.HardMin = _magnitude.HardMax = double.NaN;
+                        _phase.Min = _phase.Max = _phase.HardMin = _phase.HardMax = double.NaN;
+                        _freq.Min = _freq.Max = _freq.HardMin = _freq.HardMax = double.NaN;
                         foreach (var item in chanels)
                         {
                             if (item != null)
