@@ -67,9 +67,10 @@ namespace IECForm
         {
             // Any exception stops reading at the failing step and shows a message. Fields not
             // reached by then keep their type defaults (null, 0, false), not the defaults of the
-            // parameterless constructor.
+            // parameterless constructor; the contact table is created first, so it is never null.
             try
             {
+                m_arrContType = new byte[Constants.MaxOutContNum];
                 m_boSelectContacts = false;
                 m_boDP = false;
 
@@ -169,7 +170,6 @@ namespace IECForm
                // fills index 2. An entry without ContNum or ContType is skipped. A ContNum of 0,
                // one above MaxOutContNum, or non-numeric text throws and ends reading in the catch
                // below.
-               m_arrContType = new byte[Constants.MaxOutContNum];
                IEnumerable<XElement> DataSet = el.Element("DataSet").Elements("FCDA");
                byte contNum;
                byte contType;

@@ -216,6 +216,22 @@ public class IECFormTests : IDisposable
     }
 
     [Fact]
+    public void EditGooseOut_WithUnreadableVlanIdOpensItsDialog()
+    {
+        var form = OpenForm();
+        Find<TabControl>(form, "tabControlMain").SelectedIndex = 1;
+        var grid = Find<DataGridView>(form, "gridGooseOut");
+        // VLAN-ID не число: чтение прерывается сообщением, окно правки всё равно открывается
+        ((XElement)grid.Rows[0].Tag).XPathSelectElement("Address/P[@type='VLAN-ID']").Value = "x";
+        grid.CurrentCell = grid.Rows[0].Cells[1];
+        bool opened = false;
+        Answer(DialogResult.Cancel, () => Find<Button>(form, "buttonEditGooseOut").PerformClick(),
+            box => opened |= box is GooseOutForm);
+        Assert.True(opened);
+        form.Close();
+    }
+
+    [Fact]
     public void ContStartForm_OkTakesOnlyANumber()
     {
         using (var dlg = new ContStartForm())
