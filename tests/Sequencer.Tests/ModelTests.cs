@@ -126,6 +126,17 @@ namespace Sequencer.Tests
         }
 
         [Fact]
+        public void BankWithoutAnalogCurvesStillShiftsLaterBanks()
+        {
+            var seq = new Seq(NewInfo(), 2);
+            seq.Banks.BanksList[0].Time = 0.5;
+            seq.Banks.BanksList[1].Time = 0.5;
+            seq.Banks.BanksList[0].AnalogValues.IndependendValues.Channels = new List<AnalogChannel>();
+            List<List<System.Drawing.PointF>> curves = seq.Banks.GetAnalogSamples(1000);
+            Assert.Equal(0.5, curves[0].First().X, 3);
+        }
+
+        [Fact]
         public void OutContactStatesWithFewerReportedContacts()
         {
             Info info = NewInfo();

@@ -552,10 +552,9 @@ namespace Sequencer.Model
                                 analogChannelsBanks[j].AddRange(analogChannelPoints[j]);
                             }
                         }
-                        // Banks returning null, or no channels before any curve exists, do not
-                        // advance the offset.
-                        if (analogChannelsBanks.Count > 0) { ClearTime += (float)EnabledBanks[i].Time; }
                     }
+                    // Every enabled bank advances the offset, also one without analog curves.
+                    ClearTime += (float)EnabledBanks[i].Time;
                 }
                 return analogChannelsBanks;
             }
