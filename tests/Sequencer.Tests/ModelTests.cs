@@ -137,6 +137,20 @@ namespace Sequencer.Tests
         }
 
         [Fact]
+        public void BankWithoutBinaryCurvesStillShiftsLaterBanks()
+        {
+            var seq = new Seq(NewInfo(), 2);
+            seq.Banks.BanksList[0].Time = 0.5;
+            seq.Banks.BanksList[1].Time = 0.5;
+            // only the second bank switches an output, so only it has a binary curve
+            var cond = new OutContactCondition(0, (int)emOutContConditionType.FromStartBank) { Delay = 0.1 };
+            cond.AllOutContacts.Add(new OutContact(0));
+            seq.Banks.BanksList[1].OutContactsConditions.Conditions.Add(cond);
+            List<List<System.Drawing.PointF>> curves = seq.Banks.GetBinarySamples();
+            Assert.Equal(0.5, curves[0].First().X, 3);
+        }
+
+        [Fact]
         public void OutContactStatesWithFewerReportedContacts()
         {
             Info info = NewInfo();

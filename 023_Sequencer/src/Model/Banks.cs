@@ -586,8 +586,8 @@ namespace Sequencer.Model
                                 binaryChannelsBanks[j].AddRange(binaryChannelPoints[j]);
                             }
                         }
-                        if (binaryChannelsBanks.Count > 0) { ClearTime += (float)EnabledBanks[i].Time; }
                     }
+                    ClearTime += (float)EnabledBanks[i].Time;
                 }
                 return binaryChannelsBanks;
             }
