@@ -284,9 +284,9 @@ namespace RetOscilloscope.Controls
             }
         }
         /// <summary>
-        /// Makes sure an enabled input is selected when one exists. For example, with enabled {A2,
-        /// A3} and selected {A1}, A2 is appended and the selection becomes {A1, A2}. If the
-        /// selection already contains an enabled input, it is left as is.
+        /// Makes sure an enabled input is selected when one exists and SelectedAnalogInput is set.
+        /// For example, with enabled {A2, A3} and selected {A1}, A2 is appended and the selection
+        /// becomes {A1, A2}. If the selection already contains an enabled input, it is left as is.
         /// </summary>
         private static void OnEnabledAnalogInputsChandeg(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -294,9 +294,9 @@ namespace RetOscilloscope.Controls
             if (view == null)
                 return;
             var enabledInputs = e.NewValue as IEnumerable<AnalogInputInfo>;
-            // When enabled inputs exist, SelectedAnalogInput must be non-null, or Intersect throws
-            // ArgumentNullException. It must also accept Add.
-            if (enabledInputs != null && (enabledInputs.Count() > 0 && enabledInputs.Intersect(view.SelectedAnalogInput).Count() == 0))
+            // A SelectedAnalogInput that is still null (not bound yet) is left alone. A set one
+            // must accept Add.
+            if (enabledInputs != null && view.SelectedAnalogInput != null && (enabledInputs.Count() > 0 && enabledInputs.Intersect(view.SelectedAnalogInput).Count() == 0))
             {
                 view.SelectedAnalogInput.Add(enabledInputs.First());
             }
